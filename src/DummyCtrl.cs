@@ -1,0 +1,12 @@
+using DG.Tweening;
+using UnityEngine;
+using Character.State.Pim.Boss002Phase3;
+
+public class DummyCtrl : MonoBehaviour
+{
+    /// <summary>
+    /// Created with new rather than through AddComponent, so this is not attached to any
+    /// GameObject.
+    /// </summary>
+    public static DummyCtrl Instance = new DummyCtrl();
+}

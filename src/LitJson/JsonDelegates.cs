@@ -1,0 +1,13 @@
+namespace LitJson
+{
+    /// <summary>
+    /// Internal non-generic forms pair with the public generic ones below.
+    /// </summary>
+    internal delegate void ExporterFunc( object obj, JsonWriter writer );
+    public delegate void ExporterFunc<T>(T obj, JsonWriter writer);
+
+    internal delegate object ImporterFunc( object input );
+    public delegate TValue ImporterFunc<TJson, TValue>(TJson input);
+
+    public delegate IJsonWrapper WrapperFactory();
+}

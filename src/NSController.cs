@@ -1,0 +1,10 @@
+using ElleRel.InputDevice;
+
+
+/// <summary>
+/// Has no members; used only as the element type of MotionController's controller list.
+/// </summary>
+public class NSController
+{
+  
+}

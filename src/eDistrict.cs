@@ -1,0 +1,9 @@
+/// <summary>
+/// Districts are 100 apart and none is 0, so a default field matches no district.
+/// </summary>
+public enum eDistrict
+{
+	CANAL		= 100,
+    RED_LIGHT	= 200,
+    MARLO		= 300
+}
