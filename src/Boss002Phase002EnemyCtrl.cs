@@ -1,4 +1,3 @@
-using Hamsterdam.LevelGenerate;
 using Ellerel.Utility.CustomStructure;
 using Manager.State;
 using UnityEngine;

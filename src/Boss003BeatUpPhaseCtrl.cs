@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Hamsterdam;
 using Ellerel.Manager;
 using Ellerel.Parameter.CustomStructure;
 

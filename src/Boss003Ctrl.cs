@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Hamsterdam;
 using Ellerel.CustomCamera;
 using TMPro;
 using UnityEngine;

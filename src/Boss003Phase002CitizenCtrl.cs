@@ -1,10 +1,8 @@
 using UnityEngine;
-using Hamsterdam;
 using Ellerel.Manager;
 using Ellerel.CustomCamera;
 using DG.Tweening;
 
-using Hamsterdam.Ingame;
 
     /// <summary>
     /// A citizen hanging from a rope. It gets random colours, is rescued on touching the player,

@@ -1,4 +1,3 @@
-using Hamsterdam;
 using Manager;
 using UnityEngine;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Xml.Serialization;
 using UnityEngine.Assertions;
 using Ellerel.Parameter.CustomStructure;
-using Ellerel.GameScene;
-using Ellerel.Parameter.Struct;
 
 public class BottleWeaponCtrl : BaseCharacterCtrl
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using Ellerel.Utility.CustomStructure;
 using HutongGames.PlayMaker;
-using Ellerel.Utility.PlayMakerCustomAction;
 
 //=========================================================================================
 

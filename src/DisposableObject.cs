@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Hamsterdam;
 using Manager.State;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using Character.State.Pim.Boss002Phase3;
 
 public class DummyCtrl : MonoBehaviour
 {

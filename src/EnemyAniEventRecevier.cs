@@ -2,13 +2,10 @@ using Character.State.Pim;
 using DG.Tweening;
 using UnityEngine;
 using Ellerel.CustomCamera;
-using Hamsterdam.Animating;
 
-using Hamsterdam;
 using Torrenia.Prototype.BrickDetection;
 using Ellerel.Utility.CustomStructure;
 using HutongGames.PlayMaker.Actions;
-using Hamsterdam.Message;
 using LitJson;
 
 #region animator event 備註說明

@@ -4,21 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using TMPro;
-using Hamsterdam;
 
-/***
- * Enum of enemy types
- * Have to treat small enemies with special guys differently.
- */
-public enum eEnemyType
-{
-    SMALL,
-    MEDIUM,
-    LARGE,
-    MEDIUM2,
-    LARGE2,
-    MOKUJIN,
-};
 
 public class EnemyCtrlPhase4 : BaseCharacterCtrl
 {

@@ -1,7 +1,6 @@
 using System;
 using FMOD.Studio;
 using FMODUnity;
-using Hamsterdam;
 using Manager.State;
 using UnityEngine;
 using Character.State.Enemy;

@@ -1,4 +1,3 @@
-using Eltenex.HamsterDam;
 
 public class GameplayStrategy : BaseStrategySelector
 {

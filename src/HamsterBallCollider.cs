@@ -1,6 +1,5 @@
 using UnityEngine;
 using Manager.State;
-using Hamsterdam.DataStructure;
 
 /// <summary>
 /// Rolling ball that smashes obstacles and bridges; it counts the bridge hits that decide the final

@@ -1,4 +1,3 @@
-using ElleRel.InputDevice;
 using System;
 using System.Collections;
 using System.Collections.Generic;

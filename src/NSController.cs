@@ -1,4 +1,3 @@
-using ElleRel.InputDevice;
 
 
 /// <summary>

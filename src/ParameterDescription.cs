@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using Hamsterdam.Core.Core;
 using Ellerel.Parameter.CustomStructure;
 
 #if UNITY_EDITOR

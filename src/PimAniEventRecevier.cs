@@ -3,7 +3,6 @@ using Character.State.Boss;
 using Character.State.Enemy;
 using Character.State.Pim;
 using DG.Tweening;
-using Hamsterdam;
 using Ellerel.CustomCamera;
 using Ellerel.Parameter.CustomStructure;
 using Ellerel.Utility.CustomStructure;

@@ -1,8 +1,5 @@
 using DG.Tweening;
-using FMODEvents;
-using Hamsterdam;
 using Ellerel.Character.CustomStructure;
-using Hamsterdam.VisaulEffect;
 using StrategyKeyWord;
 using System;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using Hamsterdam;
 using Ellerel.Character.CustomStructure;
 using Ellerel.Character.State.Pim.BossFight;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using Character;
 using Character.State.Pim;
 using Character.State.Enemy;
-using Hamsterdam;
 using Ellerel.CustomCamera;
 using Ellerel.Animation;
 using Ellerel.Animation.CustomStructure;

@@ -1,6 +1,5 @@
 using Ellerel.Animation.CustomStructure;
 using Ellerel.CustomCamera;
-using GarleRa;
 using System.Linq;
 using UnityEngine;
 

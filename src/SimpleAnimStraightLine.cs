@@ -24,7 +24,7 @@ public class SimpleAnimStraightLine : BaseVectorLine
     {
         base.Initial();
 
-        _tween = Hamsterdam.HamsterdamExtensions.CreateDummyTween();
+        _tween = HamsterdamExtensions.CreateDummyTween();
     }
 
     protected override void OnDestroy()

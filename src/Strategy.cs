@@ -3,30 +3,6 @@ using UnityEngine;
 
 #region base
 
-/// <summary>
-/// Unity stores serialized enum fields by value. Inserting or reordering members changes what
-/// existing Inspector settings select.
-/// </summary>
-public enum eStrategy {
-    CUTSCENE,               // 過場 (PROLOGUE, POWER_UP, WIN, LOSE...etc)
-    TEST_CUTSCENE,          // 測試用過場
-    PATTERN,                // 招式
-    COUNTER,                // 反擊
-    UI_NORMAL,              // 一般UI
-    DETAILED_RESULT_PANEL,  // 擊敗數、讚賞分數結果面板
-    CLASSIC,                // 經典模式(Gameplay)
-    CARNIVAL_SEASON1,       // 狂歡祭
-    RUNNER,                 // 街機(Runner)
-    SPREEADSHEADT,          // 平板模式(Gameplay)
-    TEST,                   // 測試用Gameplay
-    TEST_RUNNER,            // 測試用Runner
-    TEST_MOCKINGBIRD,       // 測試用街機夜鶯
-    KITCHEN_KNIFE_RUNNER,   // 廚房刀陣Runner
-    RUNNER_BOSS_FIGHT,      // Runner結局戰 (Dummy give gameplayStrategy)
-    ADVENTURE,              // 副線劇情
-    DUMMY,
-}
-
 public class BaseStrategySelector : MonoBehaviour {
 
     [SerializeField]
@@ -37,7 +13,7 @@ public class BaseStrategySelector : MonoBehaviour {
 
     protected virtual eStrategy[] enableStrategy {
         get {
-            // This is a one-element array holding default(eStrategy), which is CUTSCENE, the first
+            // This is a one-element array holding default(eStrategy), which is DUMMY, the first
             // member. Subclasses override it to list the strategies they allow.
             return new eStrategy[1];
         }

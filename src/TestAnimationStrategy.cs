@@ -1,12 +1,9 @@
 using System;
 using Character;
-using Character.Controller;
-using Character.Controller.Part;
 using Ellerel.CustomCamera;
 using Ellerel.Parameter.CustomStructure;
 using Ellerel.Utility;
 using Ellerel.Utility.CustomStructure;
-using Ellerel.Utility.LevelDesignTools.PerformanceTestAnimation;
 using UnityEngine;
 
 /// <summary>

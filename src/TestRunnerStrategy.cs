@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Hamsterdam.Fmod;
 using Ellerel.Parameter.CustomStructure;
 using Ellerel.CustomCamera;
 using Ellerel.Utility;

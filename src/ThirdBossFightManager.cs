@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-using Hamsterdam;
 
 using Ellerel.Character;
 using Ellerel.Character.CustomStructure;

@@ -5,9 +5,7 @@ using UnityEngine;
 
 using DG.Tweening;
 
-using Hamsterdam;
 using Ellerel.CustomCamera;
-using Ellerel.CustomCamera.Event;
 using Ellerel.Parameter.CustomStructure;
 using Ellerel.Utility.CustomStructure;
 

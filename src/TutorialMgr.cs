@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
-using Hamsterdam;
-using Hamsterdam.CameraControl;
 using Ellerel.CustomCamera;
 using HedgehogTeam.EasyTouch;
 using UnityEngine;

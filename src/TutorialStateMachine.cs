@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Ph3Nrml_Baking;
-using Eltenex.HamsterDam;
 
 public class TutorialStateMachine : BaseStateMachine
 {

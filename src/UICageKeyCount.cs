@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Ellerel.Parameter.Param.UI;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

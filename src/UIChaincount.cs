@@ -1,5 +1,4 @@
 using Ellerel.Parameter.CustomStructure;
-using Ellerel.Parameter.Param.UI;
 using System;
 using System.Collections;
 using TMPro;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Character.State.Pim;
 using DG.Tweening;
-using Hamsterdam;
 using Ellerel.Utility;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Ellerel.Graphics;
 
 /// <summary>
 /// Fight intro panel: challenge goals, corner loading or tap-to-start text, and the countdown

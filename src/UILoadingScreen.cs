@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Ellerel.Graphics;
 
 public class UILoadingScreen : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Hamsterdam.Base;
 using UnityEngine.Events;
 using TMPro;
 

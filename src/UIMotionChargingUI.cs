@@ -1,5 +1,3 @@
-using Hamsterdam;
-using Hamsterdam.Achievement;
 using Ellerel.UI.CustomStructure;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Hamsterdam.Base;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using Hamsterdam.Patterns.Events;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

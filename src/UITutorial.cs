@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Hamster;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,12 +1,6 @@
 using UnityEngine;
 using System;
 
-/// <summary>
-/// Receives the cells of one XML row, in column order.
-/// </summary>
-public delegate void DoWithTypeConvertArray(TypeConvert[] aoDatas);
-public delegate void DoWithString(string oText);
-
 public class XmlLoader
 {
 	public XmlLoader(string oFileName, DoWithTypeConvertArray DoEachRol)

@@ -9,6 +9,8 @@ public enum eEnemyType
 
     MOKUJIN     = 1001,
 
+    BOSS,
+
     CAR_LRG     = 2001,
     CAR_SML     = 2003,
 }

@@ -5,7 +5,6 @@ namespace Manager.State
     using Lean;
     using Character.State.Pim.Runner;
     using System;
-    using Hamsterdam;
     using Ellerel.CustomCamera;
     using Ellerel.Parameter.CustomStructure;
     using Ellerel.Utility.CustomStructure;

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 using Ellerel.Parameter.CustomStructure;
-using Ellerel.CustomSoundEvent;
-using Ellerel.Common;
 using Ellerel.CustomCamera;
 using Ellerel.Utility.CustomStructure;
 

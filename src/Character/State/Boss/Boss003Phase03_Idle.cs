@@ -1,4 +1,3 @@
-using Hamsterdam;
 using Ellerel.CustomCamera;
 using UnityEngine;
 

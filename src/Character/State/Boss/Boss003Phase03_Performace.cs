@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using PlayMaker;
-using Hamsterdam;
 using UnityStandardAssets.ImageEffects;
 using Ellerel.CustomCamera;
 using Ellerel.Parameter.CustomStructure;

@@ -1,4 +1,3 @@
-using Hamsterdam;
 using UnityEngine;
 using Ellerel.CustomCamera;
 using Ellerel.Character.CustomStructure;

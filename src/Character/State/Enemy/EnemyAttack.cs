@@ -1,6 +1,5 @@
 using UnityEngine;
 using PlayMaker;
-using Hamsterdam;
 using Ellerel.CustomCamera;
 
 namespace Character.State.Enemy

@@ -1,6 +1,5 @@
 using UnityEngine;
 using PlayMaker;
-using Hamsterdam;
 
 namespace Character.State.Enemy
 {

@@ -3,8 +3,6 @@ using Ellerel.Utility.CustomStructure;
 using Lean;
 using System;
 using UnityEngine;
-using EnemyStructure = Ellerel.Parameter.CustomStructure.EnemyStructure;
-using GlobalEnum = Ellerel.Parameter.CustomStructure.GlobalEnum;
 
 namespace Character.State.Enemy
 {

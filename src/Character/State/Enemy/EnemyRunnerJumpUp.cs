@@ -2,8 +2,6 @@ using DG.Tweening;
 using Ellerel.Utility.CustomStructure;
 using System;
 using UnityEngine;
-using EnemyStructure = Ellerel.Parameter.CustomStructure.EnemyStructure;
-using GlobalEnum = Ellerel.Parameter.CustomStructure.GlobalEnum;
 using Ellerel.Parameter.CustomStructure;
 
 namespace Character.State.Enemy

@@ -1,6 +1,3 @@
-using Character.CoinSystem;
-using DataModel.StageDataModel;
-using Defines;
 using Ellerel.Animation.CustomStructure;
 using Ellerel.CustomCamera;
 using UnityEngine;

@@ -1,6 +1,5 @@
 namespace Character.State.Enemy
 {
-	using Hamsterdam;
 	using Ellerel.CustomCamera;
 	using UnityEngine;
 

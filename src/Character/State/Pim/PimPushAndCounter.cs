@@ -1,4 +1,3 @@
-using Character.StateMachine.Pim;
 using Ellerel.CustomCamera;
 using Ellerel.UI.CustomStructure;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Character.StateMachine.Pim;
 using UnityEngine;
 
 namespace Character.State.Pim

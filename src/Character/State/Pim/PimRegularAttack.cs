@@ -1,4 +1,3 @@
-using Character.StateMachine.Pim;
 
 namespace Character.State.Pim
 {

@@ -1,4 +1,3 @@
-using Ellerel.Manager.CustomEnum;
 
 namespace Ellerel.Manager.CustomStructure
 {

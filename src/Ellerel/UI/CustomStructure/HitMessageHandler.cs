@@ -1,4 +1,3 @@
-using Ellerel.Graphics;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -7,7 +7,6 @@ using Character.State.Boss;
 using Ellerel.CustomCamera;
 using Ellerel.Parameter.CustomStructure;
 
-using Debug = Ellerel.Debug;
 using Ellerel.UI.CustomStructure;
 
 namespace Character.State.Pim.BossFight

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Character.StateMachine.Pim;
 using Ellerel.Parameter.CustomStructure;
 using Ellerel.Utility.CustomStructure;
 using Lean;

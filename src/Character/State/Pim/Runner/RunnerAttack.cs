@@ -1,5 +1,4 @@
 using UnityEngine;
-using Character.StateMachine.Pim;
 
 namespace Character.State.Pim.Runner
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Hamsterdam;
 
 namespace Character.State.Pim.Runner
 {

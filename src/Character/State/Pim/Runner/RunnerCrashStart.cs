@@ -1,5 +1,4 @@
 using UnityEngine;
-using Hamsterdam;
 
 using Ellerel.CustomCamera;
 using Character.State.Pim;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Hamsterdam;
 using Lean;
 using DG.Tweening;
 

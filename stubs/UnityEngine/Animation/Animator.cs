@@ -1,0 +1,294 @@
+// Stand-in for UnityEngine.Animator: keeps its parameters, layer weights and the state last played on
+// each layer (with its normalized time running on the frame clock). No state machine or clips are evaluated.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour, IAnimationTicked
+    {
+        class LayerState
+        {
+            public string name;
+            public int fullPathHash;
+            public int shortNameHash;
+            public float seconds;
+        }
+
+        // Every name given to StringToHash, so a state played by hash can still be named.
+        static readonly Dictionary<int, string> hashNames = new Dictionary<int, string>();
+
+        readonly Dictionary<int, float> parameterValues = new Dictionary<int, float>();
+        readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
+        readonly Dictionary<int, LayerState> layerStates = new Dictionary<int, LayerState>();
+
+        public float speed { get; set; } = 1f;
+        RuntimeAnimatorController controller;
+
+        // A new controller starts over from its own defaults: no state played, parameters and weights unset.
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return controller; }
+            set
+            {
+                if (ReferenceEquals(controller, value)) return;
+                controller = value;
+                layerStates.Clear();
+                parameterValues.Clear();
+                layerWeights.Clear();
+            }
+        }
+        public bool isInitialized { get { return runtimeAnimatorController != null && isActiveAndEnabled; } }
+
+        // Root motion comes from clips, which are not evaluated here.
+        public Vector3 deltaPosition { get { return Vector3.zero; } }
+        public Quaternion deltaRotation { get { return Quaternion.identity; } }
+        public Vector3 rootPosition { get { return transform.position; } }
+
+        public static int StringToHash(string name)
+        {
+            int hash = (int)Crc32(name ?? "");
+            lock (hashNames)
+            {
+                hashNames[hash] = name ?? "";
+            }
+            return hash;
+        }
+
+        static uint Crc32(string text)
+        {
+            uint crc = 0xFFFFFFFFu;
+            foreach (byte b in Encoding.UTF8.GetBytes(text))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                {
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+                }
+            }
+            return ~crc;
+        }
+
+        static string NameOf(int hash)
+        {
+            string name;
+            lock (hashNames)
+            {
+                return hashNames.TryGetValue(hash, out name) ? name : null;
+            }
+        }
+
+        // Parameters: one value per name hash; a bool or trigger is 1 or 0, an int is stored as a float.
+        float Get(int id)
+        {
+            float v;
+            return parameterValues.TryGetValue(id, out v) ? v : 0f;
+        }
+
+        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
+        public void SetFloat(int id, float value) { parameterValues[id] = value; }
+        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+        public float GetFloat(int id) { return Get(id); }
+
+        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
+        public void SetInteger(int id, int value) { parameterValues[id] = value; }
+        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+        public int GetInteger(int id) { return (int)Get(id); }
+
+        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+        public void SetBool(int id, bool value) { parameterValues[id] = value ? 1f : 0f; }
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+        public bool GetBool(int id) { return Get(id) != 0f; }
+
+        // No transitions consume triggers here, so a trigger stays set until ResetTrigger.
+        public void SetTrigger(string name) { SetBool(name, true); }
+        public void SetTrigger(int id) { SetBool(id, true); }
+        public void ResetTrigger(string name) { SetBool(name, false); }
+        public void ResetTrigger(int id) { SetBool(id, false); }
+
+        // Layers: only the base layer is known without the controller's data.
+        public int GetLayerIndex(string layerName) { return layerName == "Base Layer" ? 0 : -1; }
+
+        public float GetLayerWeight(int layerIndex)
+        {
+            float w;
+            if (layerWeights.TryGetValue(layerIndex, out w)) return w;
+            return layerIndex == 0 ? 1f : 0f;
+        }
+
+        public void SetLayerWeight(int layerIndex, float weight)
+        {
+            if (layerIndex < 0)
+            {
+                Debug.LogError("Invalid Layer Index '" + layerIndex + "'");
+                return;
+            }
+            layerWeights[layerIndex] = weight;
+        }
+
+        // States.
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            PlayState(stateName, StringToHash(stateName), layer, normalizedTime);
+        }
+
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            PlayState(NameOf(stateNameHash), stateNameHash, layer, normalizedTime);
+        }
+
+        void PlayState(string stateName, int hash, int layer, float normalizedTime)
+        {
+            if (layer < 0) layer = 0;
+            LayerState state;
+            layerStates.TryGetValue(layer, out state);
+            bool same = state != null && (state.fullPathHash == hash || state.shortNameHash == hash);
+            if (!same)
+            {
+                state = new LayerState();
+                if (stateName == null)
+                {
+                    state.fullPathHash = hash;
+                    state.shortNameHash = hash;
+                }
+                else
+                {
+                    int dot = stateName.LastIndexOf('.');
+                    string shortName = dot >= 0 ? stateName.Substring(dot + 1) : stateName;
+                    string fullPath = dot >= 0 ? stateName : (layer == 0 ? "Base Layer." + stateName : stateName);
+                    state.name = shortName;
+                    state.shortNameHash = StringToHash(shortName);
+                    state.fullPathHash = StringToHash(fullPath);
+                }
+                layerStates[layer] = state;
+            }
+            // Without a time the state starts from the beginning, or keeps its time if already playing.
+            if (!float.IsNegativeInfinity(normalizedTime))
+            {
+                state.seconds = normalizedTime * StateLength(state);
+            }
+            else if (!same)
+            {
+                state.seconds = 0f;
+            }
+            AnimationClock.Register(this);
+        }
+
+        AnimationClip StateClip(LayerState state)
+        {
+            if (state == null || state.name == null || runtimeAnimatorController == null) return null;
+            var clips = runtimeAnimatorController.animationClips;
+            if (clips == null) return null;
+            foreach (var clip in clips)
+            {
+                if (clip != null && clip.name == state.name) return clip;
+            }
+            return null;
+        }
+
+        float StateLength(LayerState state)
+        {
+            var clip = StateClip(state);
+            return clip != null ? clip.length : 0f;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            LayerState state;
+            if (!layerStates.TryGetValue(layerIndex, out state)) return new AnimatorStateInfo();
+            float length = StateLength(state);
+            return new AnimatorStateInfo(state.fullPathHash, state.shortNameHash, length > 0f ? state.seconds / length : 0f, length);
+        }
+
+        // Transitions are immediate here, so there is never a next state.
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return new AnimatorTransitionInfo(); }
+        public bool IsInTransition(int layerIndex) { return false; }
+
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            LayerState state;
+            layerStates.TryGetValue(layerIndex, out state);
+            var clip = StateClip(state);
+            return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(clip, 1f) };
+        }
+
+        public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
+
+        // State machine behaviours live in the controller's states, which are not loaded here.
+        public T GetBehaviour<T>() where T : StateMachineBehaviour { return null; }
+        public T[] GetBehaviours<T>() where T : StateMachineBehaviour { return new T[0]; }
+
+        bool IAnimationTicked.Tick(float deltaTime)
+        {
+            if (isActiveAndEnabled)
+            {
+                Advance(deltaTime);
+            }
+            return true;
+        }
+
+        void Advance(float deltaTime)
+        {
+            foreach (var state in layerStates.Values)
+            {
+                state.seconds += deltaTime * speed;
+            }
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        int fullPath;
+        int shortName;
+        float normalized;
+        float stateLength;
+
+        internal AnimatorStateInfo(int fullPathHash, int shortNameHash, float normalizedTime, float length)
+        {
+            fullPath = fullPathHash;
+            shortName = shortNameHash;
+            normalized = normalizedTime;
+            stateLength = length;
+        }
+
+        public int fullPathHash { get { return fullPath; } }
+        public int shortNameHash { get { return shortName; } }
+        public int nameHash { get { return fullPath; } }
+        // Tags are part of the controller's data, which is not loaded here.
+        public int tagHash { get { return 0; } }
+        public float normalizedTime { get { return normalized; } }
+        public float length { get { return stateLength; } }
+
+        public bool IsName(string name)
+        {
+            int hash = Animator.StringToHash(name);
+            return fullPath != 0 && (hash == fullPath || hash == shortName);
+        }
+
+        public bool IsTag(string tag) { return tagHash != 0 && Animator.StringToHash(tag) == tagHash; }
+    }
+
+    public struct AnimatorTransitionInfo
+    {
+        public int fullPathHash { get { return 0; } }
+        public int nameHash { get { return 0; } }
+        public float normalizedTime { get { return 0f; } }
+    }
+
+    public struct AnimatorClipInfo
+    {
+        readonly AnimationClip clipValue;
+        readonly float weightValue;
+
+        internal AnimatorClipInfo(AnimationClip clip, float weight)
+        {
+            clipValue = clip;
+            weightValue = weight;
+        }
+
+        public AnimationClip clip { get { return clipValue; } }
+        public float weight { get { return weightValue; } }
+    }
+}

@@ -1,0 +1,72 @@
+// Stand-in for UnityEngine.RuntimeAnimatorController, AnimatorOverrideController, AnimationClipPair, Motion,
+// AnimationClip and StateMachineBehaviour: plain holders; clips carry a name and a length, nothing is sampled.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Motion : Object
+    {
+    }
+
+    public class AnimationClip : Motion
+    {
+        // Unity reads the length from the clip's curves; with no curves here the host sets it.
+        public float length { get; set; }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        protected RuntimeAnimatorController()
+        {
+        }
+
+        // A controller's own states and clips are asset data, not loaded here.
+        public virtual AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
+    }
+
+    public class AnimationClipPair
+    {
+        public AnimationClip originalClip;
+        public AnimationClip overrideClip;
+    }
+
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+        AnimationClipPair[] pairs = new AnimationClipPair[0];
+
+        public AnimatorOverrideController()
+        {
+        }
+
+        public AnimationClipPair[] clips
+        {
+            get { return pairs; }
+            set { pairs = value ?? new AnimationClipPair[0]; }
+        }
+
+        // The clips played: each original clip replaced by its override when it has one.
+        public override AnimationClip[] animationClips
+        {
+            get
+            {
+                var result = new List<AnimationClip>();
+                foreach (var pair in pairs)
+                {
+                    if (pair == null) continue;
+                    result.Add(pair.overrideClip != null ? pair.overrideClip : pair.originalClip);
+                }
+                return result.ToArray();
+            }
+        }
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
+        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
+    }
+}
