@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using Ellerel.Utility.CustomStructure;
 using Manager.State;
-using Manager.Tutorial;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;

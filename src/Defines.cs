@@ -52,6 +52,16 @@ public class EllerelDefine
     public readonly static string IK_HEAD = "HeadPart";
 
     /// <summary>
+    /// GenericType of the third boss's regular attack in the runner phase: the low (down) attack
+    /// and the mid (head-height) attack.
+    /// </summary>
+    public enum eRegularAttackType
+    {
+        DOWN_ATTACK = 0,
+        HEAD_ATTACK = 1
+    }
+
+    /// <summary>
     /// Ids start at 1 because the counter is pre-incremented; 0 is never handed out.
     /// </summary>
     private static uint AccuCustomStateId = 0;

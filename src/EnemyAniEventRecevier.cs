@@ -3,7 +3,6 @@ using DG.Tweening;
 using UnityEngine;
 using Ellerel.CustomCamera;
 
-using Torrenia.Prototype.BrickDetection;
 using Ellerel.Utility.CustomStructure;
 using HutongGames.PlayMaker.Actions;
 using LitJson;

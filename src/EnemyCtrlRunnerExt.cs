@@ -7,7 +7,6 @@ using Character.State.Enemy;
 using Ellerel.Character.CustomStructure;
 using Ellerel.Parameter.CustomStructure;
 using DG.Tweening;
-using InControl;
 
 /// <summary>
 /// 角色逻辑控制器 - &quot;敌人 - runner&quot;

@@ -2,13 +2,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Hint.GlobalHint;
-using NaughtyProperty;
 using Animancer;
 using Animancer.Evaluation;
 using Animancer.FSM;
 using DG.Tweening;
-using SngUtils.Utils;
 using Ellerel.Animation.CustomStructure;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Animancer;
 using DG.Tweening;
 using UnityEngine;
-using NaughtyProperty;
 using Ellerel.Animation.CustomStructure;
 using System;
 

@@ -115,7 +115,7 @@ public class MinorMove : MonoBehaviour {
         _controller.EnableFartherEffect(0.3f, 0.5f);
 
         if (_controller.ArmedState == 0 && EnemyDataMgr.Instance.dic_EnemyData[_controller.EnemyID].Weapon !=
-            EnemyWeapon.NULL)
+            eWeaponType.NONE)
         {
             EnemyData data = EnemyDataMgr.Instance.dic_EnemyData[_controller.EnemyID];
             float rearmTimer = Random.Range(data.ReArmTimer_Min, data.ReArmTimer_Max);

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Ellerel.Character.CustomStructure;
-using StrategyKeyWord;
 using System;
 using UnityEngine;
 

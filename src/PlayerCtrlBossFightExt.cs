@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using Ellerel.Character.CustomStructure;
-using Ellerel.Character.State.Pim.BossFight;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using JetBrains.Annotations;
-using Bardent.CoroutineHandling;
 using Ellerel.UI.CustomStructure;
 using Ellerel.UI;
 using Ellerel.CustomCamera;
@@ -11,8 +10,6 @@ using Ellerel.Utility;
 using VacuumShaders.CurvedWorld;
 using Ellerel.Utility.CustomStructure;
 using System.Linq;
-using FullInspector;
-using FullSerializer;
 using System.Collections;
 
 public class PlayerCtrlPhase4 : BaseCharacterCtrl

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using DG.Tweening;
-using GoogleAnalyticsV4.PersistentData;
 using Ellerel.Manager;
 using Ellerel.Utility.CustomStructure;
 using Manager.State;

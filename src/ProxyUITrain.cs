@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Runtime.Remoting.Proxies;
 using Ellerel.UI.CustomStructure;
 
 public class ProxyUITrain : BaseProxyIAWidget {

@@ -1,7 +1,6 @@
 using System;
 
 using Ellerel.CustomCamera;
-using Solrevio.IceFlow;
 
 using UnityEngine;
 

@@ -11,7 +11,7 @@ public static class StrategyDefine
         new DummyStrategy(),
         new PrototypePhase4Strategy(),
         new TestAnimationStrategy(),
-        new NewTutorialStrategy(),
+        new TutorialStrategy(),
         new TestRunnerStrategy(),
         new MainMenuStrategy(),
         new TransitionStrategy(),

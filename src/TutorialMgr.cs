@@ -5,7 +5,6 @@ using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using Ellerel.CustomCamera;
-using HedgehogTeam.EasyTouch;
 using UnityEngine;
 
 /// <summary>

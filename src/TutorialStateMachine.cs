@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Ph3Nrml_Baking;
 
 public class TutorialStateMachine : BaseStateMachine
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityExtensions;
 
 /// <summary>
 /// Combo counter: it shows "xN", shakes while a combo runs, and applies combo-based item buffs

@@ -154,6 +154,15 @@ public partial class UIMenu_Stable : MonoBehaviour
         LoadSceneManager.Instance.LoadScene(_SceneName);
     }
 
+    /// <summary>
+    /// Hides the controller tips shown at start.
+    /// </summary>
+    public void CloseRecommend()
+    {
+        ControllerRecommend.SetActive(false);
+        JoyconRecommend.SetActive(false);
+    }
+
     public void UpdateTextLanguage()
     {
         lab_Play.text = StringDataMgr.Instance.GetString("Str_Map_01");

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using TMPro;
 
-using mibevan;
 using UnityEngine.Video;
 using System;
 

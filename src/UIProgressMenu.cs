@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-using mibevan;
 
 /// <summary>
 /// World-map menu. It opens the shop, achievements, move list and settings, goes back to the main

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using DG.Tweening;
 
 /// <summary>
 /// Gauge for the combo resource. It fills toward MaxResourceValue and, once full, opens the

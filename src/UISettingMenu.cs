@@ -473,6 +473,21 @@ public partial class UISettingMenu : MonoBehaviour
         grp_Xbox.SetActive(true);
         grp_Switch.SetActive(false);
     }
+    /// <summary>
+    /// Back from the controller map to the settings menu, whose controller buttons come back.
+    /// </summary>
+    void CloseControllerMap()
+    {
+        grp_ControllerMap.SetActive(false);
+
+        if (GlobalManager.Instance.IsConnectXBoxController())
+        {
+            GamepadController.OnPressButtonB -= CloseControllerMap;
+            GamepadController.OnPressButtonB += ClickClose;
+            GamepadController.OnPressButtonY += ClickCredits;
+            GamepadController.OnPressButtonX += ClickControllerMap;
+        }
+    }
     void OpenSwitchAnalogControls()
     {
         grp_Motion.SetActive(false);

@@ -1,8 +1,6 @@
 using UnityEngine.UI;
 using UnityEngine;
 using System.Collections.Generic;
-using Rewired.Demos;
-using Muse.Goi2.Entity;
 using System;
 using TMPro;
 

@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
     public static class DOTween
     {
-        public static Ease defaultEaseType = Ease.OutQuad;
+        internal static Ease defaultEaseType = Ease.OutQuad;
 
         static readonly List<Tween> activeTweens = new List<Tween>();
         static DOTweenComponent component;
@@ -68,31 +68,44 @@ namespace DG.Tweening
         public static TweenerCore<Vector3, Vector3[], Vector3ArrayOptions> Shake(DOGetter<Vector3> getter, DOSetter<Vector3> setter,
             float duration, float strength = 3f, int vibrato = 10, float randomness = 90f, bool ignoreZAxis = true, bool fadeOut = true)
         {
+            return Shake(getter, setter, duration, new Vector3(strength, strength, strength), vibrato, randomness, ignoreZAxis, fadeOut);
+        }
+
+        // The strength is given per axis.
+        public static TweenerCore<Vector3, Vector3[], Vector3ArrayOptions> Shake(DOGetter<Vector3> getter, DOSetter<Vector3> setter,
+            float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        {
+            return Shake(getter, setter, duration, strength, vibrato, randomness, false, fadeOut);
+        }
+
+        static TweenerCore<Vector3, Vector3[], Vector3ArrayOptions> Shake(DOGetter<Vector3> getter, DOSetter<Vector3> setter,
+            float duration, Vector3 strength, int vibrato, float randomness, bool ignoreZAxis, bool fadeOut)
+        {
             int count = Math.Max(2, (int)(vibrato * duration));
-            TweenerCore<Vector3, Vector3[], Vector3ArrayOptions> tween = null;
-            tween = new TweenerCore<Vector3, Vector3[], Vector3ArrayOptions>(
+            TweenerCore<Vector3, Vector3[], Vector3ArrayOptions> tween = new TweenerCore<Vector3, Vector3[], Vector3ArrayOptions>(
                 getter, setter, new Vector3[count + 1], duration,
                 v => new[] { v },
                 (s, e, t) =>
                 {
-                    Vector3 origin = s[0];
                     float segment = Math.Max(0f, Math.Min(1f, t)) * count;
                     int i = Math.Min(count - 1, (int)segment);
-                    Vector3 a = i == 0 ? Vector3.zero : e[i];
-                    Vector3 b = i + 1 >= count ? Vector3.zero : e[i + 1];
-                    return origin + LerpVector3(a, b, segment - i);
+                    return s[0] + LerpVector3(e[i], e[i + 1], segment - i);
                 });
+            // Points 0 and count stay at zero offset: the shake starts and ends on the start value.
             tween.onStartup = t =>
             {
                 float angle = UnityEngine.Random.Range(0f, 360f);
                 for (int i = 1; i < count; i++)
                 {
-                    float size = fadeOut ? strength * (1f - (float)(i - 1) / count) : strength;
+                    float size = fadeOut ? 1f - (float)(i - 1) / count : 1f;
                     angle += 180f + UnityEngine.Random.Range(-randomness, randomness);
                     float rad = angle * (float)Math.PI / 180f;
                     float z = ignoreZAxis ? 0f : UnityEngine.Random.Range(-1f, 1f);
                     float flat = (float)Math.Sqrt(1f - z * z);
-                    t.endValue[i] = new Vector3((float)Math.Cos(rad) * flat, (float)Math.Sin(rad) * flat, z) * size;
+                    t.endValue[i] = new Vector3(
+                        (float)Math.Cos(rad) * flat * strength.x * size,
+                        (float)Math.Sin(rad) * flat * strength.y * size,
+                        z * strength.z * size);
                 }
             };
             tween.easeType = Ease.Linear;

@@ -97,17 +97,19 @@ namespace DG.Tweening
             }
             else
             {
-                float full = completedLoops * duration + position + deltaTime;
-                if (loops >= 0 && full >= duration * loops - 1e-5f)
+                // A hair under the end counts as the end, so 60 frames of 1/60 s finish a 1 s tween.
+                position += deltaTime;
+                while (position >= duration - 1e-5f)
                 {
-                    completedLoops = loops;
-                    position = duration;
-                    isComplete = true;
-                }
-                else
-                {
-                    completedLoops = (int)Math.Floor(full / duration);
-                    position = full - completedLoops * duration;
+                    completedLoops++;
+                    if (loops >= 0 && completedLoops >= loops)
+                    {
+                        completedLoops = loops;
+                        position = duration;
+                        isComplete = true;
+                        break;
+                    }
+                    position = Math.Max(0f, position - duration);
                 }
             }
             Refresh();

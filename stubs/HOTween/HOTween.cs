@@ -150,7 +150,7 @@ namespace Holoville.HOTween
                 return;
             }
             elapsed += deltaTime;
-            float t = duration > 0f ? Math.Min(1f, elapsed / duration) : 1f;
+            float t = duration > 0f && elapsed < duration - 1e-5f ? elapsed / duration : 1f;
             SetValue(Interpolate(Ease(t)));
             if (t >= 1f)
             {

@@ -195,7 +195,7 @@ namespace Ellerel.CustomCamera
         {
             if (_tweenPos != null) _tweenPos.Kill();
 
-            Action OnCompleteHandler = (() =>
+            System.Action OnCompleteHandler = (() =>
             {
                 // Once it arrives, the camera is reparented to the root with zero local offset, so
                 // it follows the root exactly again.

@@ -194,7 +194,7 @@ namespace Ellerel.Utility
         /// Any running position tween is killed first so only one drives the root at a time;
         /// ignoreScale defaults to true so tweens run during slow motion.
         /// </summary>
-        private void TweenCameraLocPos(Vector3 to, float duration, float delay = 0, bool ignoreScale = true, Action callback = null)
+        private void TweenCameraLocPos(Vector3 to, float duration, float delay = 0, bool ignoreScale = true, System.Action callback = null)
         {
             if (_tweenPos != null)
             {
@@ -221,7 +221,7 @@ namespace Ellerel.Utility
         /// Shares _tweenPos with the local-position tween, so starting either one cancels the
         /// other.
         /// </summary>
-        private void TweenCameraWorldPos(Vector3 to, float duration, float delay = 0, bool ignoreScale = true, Action callback = null)
+        private void TweenCameraWorldPos(Vector3 to, float duration, float delay = 0, bool ignoreScale = true, System.Action callback = null)
         {
             if (_tweenPos != null)
             {
@@ -243,12 +243,12 @@ namespace Ellerel.Utility
             });
         }
 
-        private void TweenCameraLocRot(Vector3 to, float duration, float delay = 0, bool ignoreScale = true, Action callback = null)
+        private void TweenCameraLocRot(Vector3 to, float duration, float delay = 0, bool ignoreScale = true, System.Action callback = null)
         {
             TweenCameraLocRot(Quaternion.Euler(to), duration, delay, ignoreScale, callback);
         }
 
-        private void TweenCameraLocRot(Quaternion to, float duration, float delay = 0, bool ignoreScale = true, Action callback = null)
+        private void TweenCameraLocRot(Quaternion to, float duration, float delay = 0, bool ignoreScale = true, System.Action callback = null)
         {
             if (_tweenRot != null)
             {
@@ -277,7 +277,7 @@ namespace Ellerel.Utility
         /// Moves the root to the target transform, then reparents it and zeros its local pose once
         /// the position tween completes.
         /// </summary>
-        private void StartTweenCameraParent(Transform to, float duration, Action callback = null)
+        private void StartTweenCameraParent(Transform to, float duration, System.Action callback = null)
         {
             if (_tweenPos != null)
             {

@@ -1,6 +1,5 @@
 using Ellerel.CustomCamera;
 using UnityEngine;
-using Manager.RunnerExtend.Interative;
 using Ellerel.Parameter.CustomStructure;
 
 namespace Manager.State

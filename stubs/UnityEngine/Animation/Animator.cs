@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly Dictionary<int, string> hashNames = new Dictionary<int, string>();
 
         readonly Dictionary<int, float> parameterValues = new Dictionary<int, float>();
+        readonly Dictionary<int, AnimatorControllerParameterType> parameterTypes = new Dictionary<int, AnimatorControllerParameterType>();
         readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         readonly Dictionary<int, LayerState> layerStates = new Dictionary<int, LayerState>();
 
@@ -36,6 +37,7 @@ namespace UnityEngine
                 controller = value;
                 layerStates.Clear();
                 parameterValues.Clear();
+                parameterTypes.Clear();
                 layerWeights.Clear();
             }
         }
@@ -79,33 +81,60 @@ namespace UnityEngine
             }
         }
 
-        // Parameters: one value per name hash; a bool or trigger is 1 or 0, an int is stored as a float.
+        // Parameters: the ones set so far, by name hash; a bool or trigger is 1 or 0, an int is stored as a float.
         float Get(int id)
         {
             float v;
             return parameterValues.TryGetValue(id, out v) ? v : 0f;
         }
 
+        void Set(int id, float value, AnimatorControllerParameterType type)
+        {
+            parameterValues[id] = value;
+            parameterTypes[id] = type;
+        }
+
+        public AnimatorControllerParameter[] parameters
+        {
+            get
+            {
+                var list = new List<AnimatorControllerParameter>();
+                foreach (var entry in parameterTypes)
+                {
+                    list.Add(new AnimatorControllerParameter(NameOf(entry.Key), entry.Key, entry.Value));
+                }
+                return list.ToArray();
+            }
+        }
+
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { parameterValues[id] = value; }
+        public void SetFloat(int id, float value) { Set(id, value, AnimatorControllerParameterType.Float); }
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { return Get(id); }
 
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-        public void SetInteger(int id, int value) { parameterValues[id] = value; }
+        public void SetInteger(int id, int value) { Set(id, value, AnimatorControllerParameterType.Int); }
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { return (int)Get(id); }
 
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-        public void SetBool(int id, bool value) { parameterValues[id] = value ? 1f : 0f; }
+        public void SetBool(int id, bool value)
+        {
+            AnimatorControllerParameterType type;
+            if (!parameterTypes.TryGetValue(id, out type) || type != AnimatorControllerParameterType.Trigger)
+            {
+                type = AnimatorControllerParameterType.Bool;
+            }
+            Set(id, value ? 1f : 0f, type);
+        }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { return Get(id) != 0f; }
 
         // No transitions consume triggers here, so a trigger stays set until ResetTrigger.
-        public void SetTrigger(string name) { SetBool(name, true); }
-        public void SetTrigger(int id) { SetBool(id, true); }
-        public void ResetTrigger(string name) { SetBool(name, false); }
-        public void ResetTrigger(int id) { SetBool(id, false); }
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+        public void SetTrigger(int id) { Set(id, 1f, AnimatorControllerParameterType.Trigger); }
+        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
+        public void ResetTrigger(int id) { Set(id, 0f, AnimatorControllerParameterType.Trigger); }
 
         // Layers: only the base layer is known without the controller's data.
         public int GetLayerIndex(string layerName) { return layerName == "Base Layer" ? 0 : -1; }
@@ -236,6 +265,28 @@ namespace UnityEngine
                 state.seconds += deltaTime * speed;
             }
         }
+    }
+
+    public enum AnimatorControllerParameterType
+    {
+        Float = 1,
+        Int = 3,
+        Bool = 4,
+        Trigger = 9
+    }
+
+    public class AnimatorControllerParameter
+    {
+        internal AnimatorControllerParameter(string name, int nameHash, AnimatorControllerParameterType type)
+        {
+            this.name = name ?? "";
+            this.nameHash = nameHash;
+            this.type = type;
+        }
+
+        public string name { get; }
+        public int nameHash { get; }
+        public AnimatorControllerParameterType type { get; }
     }
 
     public struct AnimatorStateInfo

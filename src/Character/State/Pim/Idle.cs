@@ -1,5 +1,4 @@
 using UnityEngine;
-using DoozyUI;
 using DG.Tweening;
 using SimpleInfoManager;
 using Lean;

@@ -12,14 +12,14 @@ namespace Ellerel.EquipmentItem.CustomStructure
             base.Inital(itemData);
             // Destroy removes these handlers with new delegates. That works because delegate
             // equality compares target and method, so the same instance must call both.
-            GenericEventManager.Get().BeginRegenHPOverTimeEvents += new Action(BeginHandler);
-            GenericEventManager.Get().EndRegenHPOverTimeEvents += new Action(EndHandler);
+            GenericEventManager.Get().BeginRegenHPOverTimeEvents += new System.Action(BeginHandler);
+            GenericEventManager.Get().EndRegenHPOverTimeEvents += new System.Action(EndHandler);
         }
 
         public override void Destroy()
         {
-            GenericEventManager.Get().BeginRegenHPOverTimeEvents -= new Action(BeginHandler);
-            GenericEventManager.Get().EndRegenHPOverTimeEvents -= new Action(EndHandler);
+            GenericEventManager.Get().BeginRegenHPOverTimeEvents -= new System.Action(BeginHandler);
+            GenericEventManager.Get().EndRegenHPOverTimeEvents -= new System.Action(EndHandler);
         }
 
         void BeginHandler()

@@ -14,14 +14,14 @@ namespace Ellerel.EquipmentItem.CustomStructure
             PlayerCtrlPhase4.Instance.ContinuousExecutionTarget = 2;
             // The begin and end events set the shared ExecutionTimesParameter to 1 and back to 0.
             // WeakKOItem writes the same field, so the last event to fire wins.
-            GenericEventManager.Get().BeginWeakExecution2EnemiesEvents += new Action(BeginHandler);
-            GenericEventManager.Get().EndWeakExecution2EnemiesEvents += new Action(EndHandler);
+            GenericEventManager.Get().BeginWeakExecution2EnemiesEvents += new System.Action(BeginHandler);
+            GenericEventManager.Get().EndWeakExecution2EnemiesEvents += new System.Action(EndHandler);
         }
 
         public override void Destroy()
         {
-            GenericEventManager.Get().BeginWeakExecution2EnemiesEvents -= new Action(BeginHandler);
-            GenericEventManager.Get().EndWeakExecution2EnemiesEvents -= new Action(EndHandler);
+            GenericEventManager.Get().BeginWeakExecution2EnemiesEvents -= new System.Action(BeginHandler);
+            GenericEventManager.Get().EndWeakExecution2EnemiesEvents -= new System.Action(EndHandler);
         }
 
         void BeginHandler()

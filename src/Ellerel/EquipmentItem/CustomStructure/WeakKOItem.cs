@@ -12,14 +12,14 @@ namespace Ellerel.EquipmentItem.CustomStructure
             base.Inital(itemData);
             // Destroy unsubscribes with fresh delegates, which match because they name the same
             // instance and method.
-            GenericEventManager.Get().BeginWeakKOEvents += new Action(BeginHandler);
-            GenericEventManager.Get().EndWeakKOEvents += new Action(EndHandler);
+            GenericEventManager.Get().BeginWeakKOEvents += new System.Action(BeginHandler);
+            GenericEventManager.Get().EndWeakKOEvents += new System.Action(EndHandler);
         }
 
         public override void Destroy()
         {
-            GenericEventManager.Get().BeginWeakKOEvents -= new Action(BeginHandler);
-            GenericEventManager.Get().EndWeakKOEvents -= new Action(EndHandler);
+            GenericEventManager.Get().BeginWeakKOEvents -= new System.Action(BeginHandler);
+            GenericEventManager.Get().EndWeakKOEvents -= new System.Action(EndHandler);
         }
 
         void BeginHandler()

@@ -74,7 +74,7 @@ namespace Ellerel.Utility.CustomStructure
                         int fallPlatformIndex = GetFallingIndex(i);
                         // Landing re-registers on the new tile, which also resets the status to
                         // DEFAULT; falling off the arena only resets the status.
-                        Action completeCallback = ()=>{ 
+                        System.Action completeCallback = ()=>{ 
                             if (fallPlatformIndex == -1)
                                 _registerStatus[register] = eRegisterStatus.DEFAULT;
                             else

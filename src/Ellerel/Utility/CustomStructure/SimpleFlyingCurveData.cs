@@ -33,7 +33,7 @@ namespace Ellerel.Utility.CustomStructure
 
         private Transform _goal;
 
-        private Action _completeCallback;
+        private System.Action _completeCallback;
 
         private GameObject _gameObject;
 
@@ -89,7 +89,7 @@ namespace Ellerel.Utility.CustomStructure
             set { _goalOffset = value; }
         }
 
-        public Action CompleteCallback
+        public System.Action CompleteCallback
         {
             get { return _completeCallback; }
             set { _completeCallback = value; }

@@ -184,7 +184,7 @@ namespace Character.State.Pim.BossFight
         /// </summary>
         private void TimedInputSuccessHandler()
         {
-            if (Boss003BeatUpPhaseCtrl.Get().LastTIAType == Boss003Phase3_ATKEntity.TIAType.FRANTIC_TAP)
+            if (Boss003BeatUpPhaseCtrl.Get().LastTIAType == Boss003BeatUpPhaseCtrl.eBoss003Phase03TIA.FRANTIC)
             {
                 Boss003BeatUpPhaseCtrl.Get().Animator.SetTrigger(HashIDs.DoNext);
 
@@ -236,7 +236,7 @@ namespace Character.State.Pim.BossFight
         {
             // During a frantic-tap attack, progress steps are ignored and only the final success
             // in TimedInputSuccessHandler acts.
-            if (Boss003BeatUpPhaseCtrl.Get().LastTIAType == Boss003Phase3_ATKEntity.TIAType.FRANTIC_TAP)
+            if (Boss003BeatUpPhaseCtrl.Get().LastTIAType == Boss003BeatUpPhaseCtrl.eBoss003Phase03TIA.FRANTIC)
             {
                 return;
             }

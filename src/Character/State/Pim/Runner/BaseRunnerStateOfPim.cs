@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ellerel.Parameter.CustomStructure;
 using Ellerel.Utility.CustomStructure;
 using Lean;

@@ -1,0 +1,17 @@
+namespace Ellerel.Manager.CustomStructure
+{
+    /// <summary>
+    /// What happened during one runner stage, shown on its result panel: seeds collected, lost
+    /// and passed (the seeds that reached the player), crashes into obstacles, things destroyed,
+    /// and the whole seconds spent.
+    /// </summary>
+    public class RunnerResultRecord
+    {
+        public int SeedsCollected;
+        public int SeedLost;
+        public int SeedPassed;
+        public int Crashed;
+        public int ThingsDestroyed;
+        public int TimeSpent;
+    }
+}
