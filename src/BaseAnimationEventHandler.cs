@@ -82,6 +82,41 @@ public class BaseAnimationEventHandler : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Shakes the camera; stringParameter is the JSON {"intensity", "decay", "degree"}.
+	/// </summary>
+	protected virtual void CameraShakeEventHandler(AnimationEvent e)
+	{
+		if (string.IsNullOrEmpty(e.stringParameter))
+		{
+			return;
+		}
+		JsonData json = JsonMapper.ToObject(e.stringParameter);
+		CameraShakeEffect.Shake((float)json["intensity"], (float)json["decay"], (int)json["degree"]);
+	}
+
+	/// <summary>
+	/// Plays a particle once: the HitEffectEventData given as the event's object on this
+	/// character's rig, else the effect named in stringParameter at this character's position.
+	/// </summary>
+	protected virtual void PlayOnceEffect(AnimationEvent e)
+	{
+		HitEffectEventData data = e.objectReferenceParameter as HitEffectEventData;
+		if (data != null)
+		{
+			RigDictionary rigs = _animator != null ? _animator.GetComponent<RigDictionary>() : GetComponent<RigDictionary>();
+			if (rigs != null)
+			{
+				HamsterdamEffects.Get().EnableOnceParticle(data, rigs);
+			}
+			return;
+		}
+		if (!string.IsNullOrEmpty(e.stringParameter))
+		{
+			HamsterdamEffects.Get().EnableOnceParticle(e.stringParameter, transform.position);
+		}
+	}
+
+	/// <summary>
 	/// Plays a hit particle on this character's own rig: the HitEffectEventData given as the
 	/// event's object (with its sound), else the JSON {"effectName", "rigName", "rotation"}.
 	/// </summary>

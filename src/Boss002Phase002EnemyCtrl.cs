@@ -1,3 +1,4 @@
+using FMODUnity;
 using Ellerel.Utility.CustomStructure;
 using Manager.State;
 using UnityEngine;

@@ -177,7 +177,7 @@ public class CrowdEnemyManager : MonoBehaviour {
 		EnemyData data = EnemyDataMgr.Instance.dic_EnemyData[choosed.EnemyID];
 		// Only unarmed enemies whose data has a weapon may arm; with EnemyLessWeapon half of them
 		// skip the check.
-		if (choosed.ArmedState == 0 && data.Weapon != eBlock.NONE) {
+		if (choosed.ArmedState == 0 && data.Weapon != eWeaponType.NONE) {
 			if (PlayerCtrlPhase4.Instance.EnemyLessWeapon) {
 				float rand = Random.Range(0f, 1f);
 				if (rand >= 0.5) {

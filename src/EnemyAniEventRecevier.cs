@@ -4,7 +4,6 @@ using UnityEngine;
 using Ellerel.CustomCamera;
 
 using Ellerel.Utility.CustomStructure;
-using HutongGames.PlayMaker.Actions;
 using LitJson;
 
 #region animator event 備註說明
@@ -393,8 +392,8 @@ public class EnemyAniEventRecevier : BaseAnimationEventHandler
 
     private void TryAddDebuffOnPlayer(AnimationEvent e)
     {
-        // eDebuff.NONE applies nothing to the player.
-        if (EnemyDataMgr.Instance.dic_EnemyData[_EC.EnemyID].DebuffType != eDebuff.NONE)
+        // eDebuffType.NONE applies nothing to the player.
+        if (EnemyDataMgr.Instance.dic_EnemyData[_EC.EnemyID].DebuffType != eDebuffType.NONE)
         {
             EnemyData enemyData = EnemyDataMgr.Instance.dic_EnemyData[_EC.EnemyID];
             PlayerCtrlPhase4.Instance.GetPoison(
@@ -731,7 +730,7 @@ public class EnemyAniEventRecevier : BaseAnimationEventHandler
 
         // A dummy is pulled from the pool only for an armed enemy that has a current hand weapon.
         // It is placed at the POSITION_A locator with zero local offset and rotation.
-        if (_EC.ArmedState == eArmedState.ARMED)
+        if (_EC.ArmedState > 0)
         {
             GameObject currentWeapon = _EC.GetEquipments().HandWeapons.GetCurrentEquipment();
             if (currentWeapon != null)

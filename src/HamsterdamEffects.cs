@@ -2,9 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Animancer;
-using Animancer.Evaluation;
-using Animancer.FSM;
 using DG.Tweening;
 using Ellerel.Animation.CustomStructure;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Animancer;
 using DG.Tweening;
 using UnityEngine;
 using Ellerel.Animation.CustomStructure;

@@ -1250,7 +1250,12 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 
 	private void JumpComplete(AnimationEvent evt)
 	{
-		PlayerCtrl_Runner.Instance.JumpComplete();
+		// The runner's jump ends with its fall; the runner extension on the player announces it.
+		PlayerCtrlRunnerExt runnerExt = PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlRunnerExt>();
+		if (runnerExt != null)
+		{
+			runnerExt.EndJumpFallAnim();
+		}
 	}
 
 	private void PlayEnemyTIAEndAnimation(AnimationEvent e)

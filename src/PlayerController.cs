@@ -1,45 +1,46 @@
 using UnityEngine;
 
 /// <summary>
-/// The player's control in battle mode of the round-world prototype (BattleModeSwitcher enables it
-/// in battle and the round-world walk outside): arrow keys and space become screen gestures for
-/// PlayerCtrl, one gesture per frame.
+/// Moves the player of the core mechanic prototype between encounters: while AutoMove is on, the
+/// player runs forward at _runSpeed. Entering a battle area stops the run and attaches the player
+/// to the area (the battle happens there); leaving it after the battle ends the battle state.
+/// BattleModeSwitcher enables it in battle mode and the round-world walk outside.
 /// </summary>
 public class PlayerController : MonoBehaviour
 {
+    public bool AutoMove;
+
+    [SerializeField]
+    private float _runSpeed = 5f;
+
+    private Transform _battleArea;
+
+    public bool IsInBattleArea
+    {
+        get { return _battleArea != null; }
+    }
+
     private void Update()
     {
-        PlayerCtrl player = PlayerCtrl.Instance;
-        if (player == null)
+        if (!AutoMove)
         {
             return;
         }
+        transform.position += transform.forward * (_runSpeed * Time.deltaTime);
+    }
 
-        ScreenGestures gesture = ScreenGestures.None;
-        if (Input.GetKeyDown(KeyCode.Space))
+    public void EnterBattleAreaProcess(Collider battleArea)
+    {
+        AutoMove = false;
+        _battleArea = battleArea != null ? battleArea.transform : null;
+        if (_battleArea != null)
         {
-            gesture = ScreenGestures.Tap;
+            transform.SetParent(_battleArea, true);
         }
-        else if (Input.GetKeyDown(KeyCode.UpArrow))
-        {
-            gesture = ScreenGestures.SwipeUp;
-        }
-        else if (Input.GetKeyDown(KeyCode.DownArrow))
-        {
-            gesture = ScreenGestures.SwipeDown;
-        }
-        else if (Input.GetKeyDown(KeyCode.LeftArrow))
-        {
-            gesture = ScreenGestures.SwipeLeft;
-        }
-        else if (Input.GetKeyDown(KeyCode.RightArrow))
-        {
-            gesture = ScreenGestures.SwipeRight;
-        }
+    }
 
-        if (gesture != ScreenGestures.None)
-        {
-            player.HandlePlayerInput(gesture);
-        }
+    public void ExitBattleAreaProcess()
+    {
+        _battleArea = null;
     }
 }

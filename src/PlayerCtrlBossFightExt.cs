@@ -1,5 +1,6 @@
 using System;
 using DG.Tweening;
+using Character.State.Pim.BossFight;
 using Ellerel.Character.CustomStructure;
 using UnityEngine;
 using Random = UnityEngine.Random;

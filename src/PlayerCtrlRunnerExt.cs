@@ -1,4 +1,4 @@
-using DG.Tweening;using Ellerel.Character.CustomStructure;using Ellerel.Parameter.CustomStructure;using Lean;using UnityEngine;using UnityEngine.SceneManagement;using UIKControl;using Character.State;using Character.State.Pim;using Character.State.Pim.Runner;using System;using System.Collections;using System.Collections.Generic;
+using DG.Tweening;using Ellerel.Character.CustomStructure;using Ellerel.Parameter.CustomStructure;using Lean;using UnityEngine;using UnityEngine.SceneManagement;using Character.State;using Character.State.Pim;using Character.State.Pim.Runner;using System;using System.Collections;using System.Collections.Generic;
 
 
 

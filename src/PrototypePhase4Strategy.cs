@@ -872,7 +872,7 @@ public class PrototypePhase4Strategy : BaseStrategy
         // is skipped, so the chosen enemy may still be busy.
         _curEnemyIndex = (_curEnemyIndex >= protoMgr.LstEnemySet.Count) ? 0 : _curEnemyIndex;
 
-        if (protoMgr.LstEnemySet[_curEnemyIndex].NowLocatorState != eLocatorState.IDLE)
+        if (protoMgr.LstEnemySet[_curEnemyIndex].NowLocatorState != eEnemyLocatorStatePh4.Outer)
         {
             _curEnemyIndex = (_curEnemyIndex + 1 >= protoMgr.LstEnemySet.Count) ? 0 : _curEnemyIndex + 1;
         }
@@ -1008,7 +1008,7 @@ public class PrototypePhase4Strategy : BaseStrategy
                 {
                     enemy.SpecialAttackWindup();
                 }
-                else if (EnemyDataMgr.Instance.dic_EnemyData[enemy.EnemyID].Weapon != eEnemyWeaponType.NONE
+                else if (EnemyDataMgr.Instance.dic_EnemyData[enemy.EnemyID].Weapon != eWeaponType.NONE
                 && enemy.ArmedState > 0
                 && enemy.CurrentLevel > 0)
                 {

@@ -14,7 +14,7 @@ public class RunnerBossFightStrategy : TestRunnerStrategy
 
 	#region 【StateMachineによるBoss実装】
 	private CharacterStateMachine _statemachine;
-    public static Type EnterState = typeof( Ellerel.Manager.State.RunnerBoss_Phase1);
+    public static Type EnterState = typeof( Manager.State.RunnerBoss_Phase1);
 	#endregion
 
 	// ***************************************************
@@ -88,13 +88,13 @@ public class RunnerBossFightStrategy : TestRunnerStrategy
 
         // When the fight starts at a later phase, the health bar starts part-drained: 85 of 100
         // for phase 2 and 60 of 100 for phase 3.
-        if (EnterState == typeof(Ellerel.Manager.State.RunnerBoss_Phase2))
+        if (EnterState == typeof(Manager.State.RunnerBoss_Phase2))
         {
             UIBossHP.Instance.Init(100);
             UIBossHP.Instance.SetHP(85);
         }
 
-        if (EnterState == typeof(Ellerel.Manager.State.RunnerBoss_Phase3))
+        if (EnterState == typeof(Manager.State.RunnerBoss_Phase3))
         {
             UIBossHP.Instance.Init(100);
             UIBossHP.Instance.SetHP(60);
@@ -118,7 +118,7 @@ public class RunnerBossFightStrategy : TestRunnerStrategy
 
 		if (Input.GetKeyDown (KeyCode.Space)) 
 		{
-            var states = new Type[] { typeof(Ellerel.Manager.State.RunnerBoss_Phase1), typeof(Ellerel.Manager.State.RunnerBoss_Phase2), typeof(Ellerel.Manager.State.RunnerBoss_Phase3) };
+            var states = new Type[] { typeof(Manager.State.RunnerBoss_Phase1), typeof(Manager.State.RunnerBoss_Phase2), typeof(Manager.State.RunnerBoss_Phase3) };
             int index = Array.IndexOf(states, _statemachine.GetCurrentState().GetType());
             // Cycles phase 1 → 2 → 3 → 1. A state that is not in the list gives index -1, which
             // steps to 0.

@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Runs alongside a runner stage: between Activate and Deactivate it keeps the stage's result
-/// record (the seeds the counter gains and loses are recorded here by UICollectedSeed; crashes,
-/// destroyed things and seconds by the scripts that see them), and it passes on the request to
+/// record (the seeds the counter gains and loses are recorded here by UICollectedSeed; passed
+/// seeds, crashes, destroyed things and seconds by the scripts that see them), and it passes on the request to
 /// restart the stage's countdown when the player crosses the start line.
 /// </summary>
 public class RunnerExtendManager : MonoBehaviour
@@ -94,7 +94,6 @@ public class RunnerExtendManager : MonoBehaviour
             return;
         }
         _resultRecord.SeedsCollected += amount;
-        _resultRecord.SeedPassed += amount;
     }
 
     /// <summary>
@@ -107,6 +106,5 @@ public class RunnerExtendManager : MonoBehaviour
             return;
         }
         _resultRecord.SeedLost += amount;
-        _resultRecord.SeedPassed += amount;
     }
 }

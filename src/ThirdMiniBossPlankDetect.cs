@@ -18,7 +18,7 @@ public class ThirdMiniBossPlankDetect : MonoBehaviour
             {
                 BossFightCageCtrl c = obj.transform.parent.GetComponent<BossFightCageCtrl>();
                 // Touching any plank that has a type clears the break-all-planks flag.
-                if (c.Type != eBuildingPlankType.NONE)
+                if (c.Type != Ellerel.Character.CustomStructure.eBossFightCage.EMPTY)
                     PrototypePhase4Manager.Instance.BreakAllWoodPlanks = false;
             }
         }

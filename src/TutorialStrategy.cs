@@ -1,4 +1,3 @@
-using CurvedWorld;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -49,4 +49,41 @@ public static class MuseExtensions
         }
         return path.ToString();
     }
+
+    /// <summary>
+    /// The array seen as a list (IndexOf, Contains), without copying it.
+    /// </summary>
+    public static IList<T> AsIList<T>(this T[] array)
+    {
+        return array;
+    }
+
+    /// <summary>
+    /// True for a vector too short to give a direction.
+    /// </summary>
+    public static bool IsZero(this Vector3 vector)
+    {
+        return vector.sqrMagnitude < Vector3.kEpsilon * Vector3.kEpsilon;
+    }
+
+    /// <summary>
+    /// The first component of type T on the parents of the component's object, going up; null
+    /// when none has one.
+    /// </summary>
+    public static T FindFirstAncestorComponent<T>(this Component component) where T : Component
+    {
+        if (component == null)
+        {
+            return null;
+        }
+        for (Transform ancestor = component.transform.parent; ancestor != null; ancestor = ancestor.parent)
+        {
+            T found = ancestor.GetComponent<T>();
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Animator: keeps its parameters, layer weights and the state last played on
 // each layer (with its normalized time running on the frame clock). No state machine or clips are evaluated.
-using System;
 using System.Collections.Generic;
 using System.Text;
 

@@ -36,7 +36,7 @@ namespace UnityEngine
         }
 
         /// <summary>Gives null serialized fields what the deserializer would: empty strings, arrays and lists,
-        /// constructed [Serializable] classes, and blank placeholder objects for engine components and GameObjects.</summary>
+        /// constructed [Serializable] classes, and blank placeholders for engine components, GameObjects and assets.</summary>
         internal static void Fill(Component c) { Fill(c, c.gameObject, 0); }
 
         static void Fill(object target, GameObject owner, int depth)
@@ -64,7 +64,15 @@ namespace UnityEngine
                 Fill(so, owner, depth + 1);
                 return so;
             }
-            if (typeof(Object).IsAssignableFrom(t) || t.IsValueType || t.IsAbstract) return null;
+            if (typeof(Object).IsAssignableFrom(t))
+            {
+                // An engine asset (a clip, sprite, material, controller...): a blank placeholder (missing art).
+                if (!IsEngineType(t) || t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null) return null;
+                var asset = (Object)Activator.CreateInstance(t);
+                asset.name = name;
+                return asset;
+            }
+            if (t.IsValueType || t.IsAbstract) return null;
             if (!t.IsSerializable && !IsEngineType(t)) return null;
             if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
             var v = Activator.CreateInstance(t, true);

@@ -1,5 +1,4 @@
 using Ellerel.CustomCamera;
-using PlayMaker;
 using UnityEngine;
 
 

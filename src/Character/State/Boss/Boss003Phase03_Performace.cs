@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PlayMaker;
 using UnityStandardAssets.ImageEffects;
 using Ellerel.CustomCamera;
 using Ellerel.Parameter.CustomStructure;

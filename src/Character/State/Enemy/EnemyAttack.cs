@@ -1,5 +1,4 @@
 using UnityEngine;
-using PlayMaker;
 using Ellerel.CustomCamera;
 
 namespace Character.State.Enemy

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PlayMaker;
 
 namespace Character.State.Enemy
 {

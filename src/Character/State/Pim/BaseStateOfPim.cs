@@ -691,7 +691,7 @@ namespace Character.State.Pim
             _controller.DisableChargingParticle();
 
             //double checking for some unintentional triggering
-            Character.MotionChargeController.Get().DisableDetecting();
+            MotionChargeController.Get().DisableDetecting();
         }
 
         protected virtual void MotionTriggerChargeAttack()  //充能解開
@@ -707,7 +707,7 @@ namespace Character.State.Pim
             PlayerCtrlPhase4.Instance.IsCharging = true;
             OnPressUp(null);
             TryDoAttackInChargingEndCase();
-            Character.MotionChargeController.Get().DisableDetecting();
+            MotionChargeController.Get().DisableDetecting();
         }
 
         protected virtual void MotionChargingProgressHandler(float progress)

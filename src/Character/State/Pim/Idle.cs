@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using SimpleInfoManager;
 using Lean;
 
 namespace Character.State.Pim

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleInfoManager;
 using Ellerel.Utility;
 
 namespace Character.State.Pim

@@ -2,8 +2,8 @@ namespace Ellerel.Manager.CustomStructure
 {
     /// <summary>
     /// What happened during one runner stage, shown on its result panel: seeds collected, lost
-    /// and passed (the seeds that reached the player), crashes into obstacles, things destroyed,
-    /// and the whole seconds spent.
+    /// and passed (every seed that reached the player's line, taken or not), crashes into
+    /// obstacles, things destroyed, and the whole seconds spent.
     /// </summary>
     public class RunnerResultRecord
     {

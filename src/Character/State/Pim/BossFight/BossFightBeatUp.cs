@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Character.State.Boss;
 
 namespace Character.State.Pim.BossFight
 {
