@@ -1,31 +1,56 @@
-// The scenes of the game as the engine's player would load them: each builder creates that scene's root objects (the
-// scripts that the code finds through FindObjectOfType or their Instance), with the values their serialized fields get.
+// The scenes of the game as the engine's player would load them. Each builder (a method marked [Scene], one partial
+// file per part of the game) creates that scene's root objects: the scripts that the code finds through
+// FindObjectOfType or their Instance, with the values their serialized fields get from the scene.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+public sealed class SceneAttribute : Attribute
 {
-    static readonly Dictionary<string, string[]> roots = new Dictionary<string, string[]>
+    public readonly string Name;
+    public SceneAttribute(string name) { Name = name; }
+}
+
+public static partial class Scenes
+{
+    static Dictionary<string, Action> builders;
+
+    static Dictionary<string, Action> Builders
     {
-        { "MenuScene", new[] { "GlobalManager" } },
-    };
+        get
+        {
+            if (builders != null) return builders;
+            builders = new Dictionary<string, Action>();
+            foreach (var m in typeof(Scenes).GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                foreach (SceneAttribute a in m.GetCustomAttributes(typeof(SceneAttribute), false))
+                    builders[a.Name] = (Action)Delegate.CreateDelegate(typeof(Action), m);
+            return builders;
+        }
+    }
 
     public static void Register()
     {
-        foreach (var scene in roots) Engine.RegisterScene(scene.Key, () => Build(scene.Value));
+        foreach (var scene in Builders) Engine.RegisterScene(scene.Key, scene.Value);
     }
 
-    public static bool Known(string name) { return roots.ContainsKey(name); }
+    public static bool Known(string name) { return Builders.ContainsKey(name); }
 
-    // One root object per script of the scene, named after it.
-    static void Build(string[] scripts)
+    /// <summary>A root object of the scene holding one script, named after it.</summary>
+    public static T Root<T>() where T : Component { return Root<T>(typeof(T).Name); }
+    public static T Root<T>(string name) where T : Component { return Engine.CreateSceneObject<T>(name); }
+
+    /// <summary>A further script on a scene object.</summary>
+    public static T Add<T>(GameObject go) where T : Component { return Engine.AddSceneComponent<T>(go); }
+
+    // Every scene has the boot object; a later copy destroys itself (GlobalManager.Awake).
+    static void Boot() { Root<GlobalManager>(); }
+
+    [Scene("MenuScene")]
+    static void Menu()
     {
-        foreach (var name in scripts)
-        {
-            var type = typeof(Scenes).Assembly.GetType(name) ?? Type.GetType(name + ", Game");
-            if (type == null) Debug.LogError("[Player] script not in the build: " + name);
-            else Engine.AddSceneComponent(new GameObject(name), type);
-        }
+        Boot();
+        Root<UIMenu_Stable>();
     }
 }

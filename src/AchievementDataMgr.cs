@@ -178,7 +178,7 @@ public class AchievementDataMgr
     /// Adds to the stored value rather than replacing it, then writes the result to save storage
     /// and saves on every call.
     /// </summary>
-    public void SetAchievementDataValue(string ID, int addValue)
+    public void SetAchievementDataValue(string ID, int addValue = 1)
     {
         if (dic_AchievementData.ContainsKey(ID) == false)
         {
@@ -234,7 +234,7 @@ public class AchievementDataMgr
     /// <summary>
     /// Writes the result to save storage and saves on every call.
     /// </summary>
-    public void SetStatsDataValue(string ID, int addValue)
+    public void SetStatsDataValue(string ID, int addValue = 1)
     {
         if (dic_StatsData.ContainsKey(ID) == false)
         {

@@ -7,7 +7,7 @@ using UnityEngine;
 /// then reports through its events: OnStartRunningEvents when it starts, OnProgressSuccessfulEvents
 /// for each part done, and OnSuccessfulEvents or OnFailEvents at the end. Each widget raises its
 /// events itself in its overrides; the base methods are the common hooks and only Activate and
-/// Deactivate (showing or hiding the widget) do work here.
+/// Deactivate (showing or hiding the widget, and taking input or not) do work here.
 /// With DEBUG_AUTO_COMPLETE set, widgets turn every failure into a success.
 /// </summary>
 public class BaseIAWidget : MonoBehaviour
@@ -18,6 +18,9 @@ public class BaseIAWidget : MonoBehaviour
 	public Action OnFailEvents;
 	public Action<BaseIAWidget> OnProgressSuccessfulEvents;
 	public Action<BaseIAWidget> OnStartRunningEvents;
+
+	// Set while the widget is deactivated: its input handlers ignore taps and swipes.
+	protected bool _isDisable;
 
 	public virtual void Initial()
 	{
@@ -41,11 +44,13 @@ public class BaseIAWidget : MonoBehaviour
 
 	public virtual void Activate()
 	{
+		_isDisable = false;
 		gameObject.SetActive(true);
 	}
 
 	public virtual void Deactivate()
 	{
+		_isDisable = true;
 		gameObject.SetActive(false);
 	}
 

@@ -133,7 +133,7 @@ public class BlackBlockerEffect : MonoBehaviour
         .OnComplete( ()=> this.SetAlpha( targetAipha ) );
     }
 
-    public void FadeOut( float duration )
+    public void FadeOut( float duration = 0.2f )
     {
         if( _root == null ){ return; }
 

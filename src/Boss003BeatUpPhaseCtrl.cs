@@ -520,6 +520,7 @@ using Ellerel.Parameter.CustomStructure;
             INITIAL,
             SWIPE,
             FRANTIC,
-            TIMED_TAP
+            TIMED_TAP,
+            NONE
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -1372,7 +1373,7 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
     /// Transitions always end after 1.4s through TransitionEndProcess, which clears the flag and
     /// runs the callback once.
     /// </summary>
-    public void DoTransition(System.Action completeCallback, int transitionType = 0)
+    public void DoTransition(System.Action completeCallback = null, int transitionType = 0)
     {
         this._transitionEndCallback = completeCallback;
         this._isTransiting = true;
@@ -1417,6 +1418,16 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
         this.enemyIdleType = type;
         this._animator.SetInteger(HashIDs.EnemyIdleType, (int)type);
         this._animator.SetFloat(HashIDs.EnemyFloatIdleType, (float)type);
+    }
+
+    /// <summary>
+    /// Undoes what a parry by Pimm set on this enemy: the parry flag clears and the animator
+    /// resumes.
+    /// </summary>
+    public void CancelPimmParryMe()
+    {
+        this.IsPimmParryMe = false;
+        this._animator.SetBool(HashIDs.Resume, true);
     }
 
     /// <summary>
@@ -1990,10 +2001,10 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
         else
         {
             // Picks a seed burst locator from Idx.
-            eLocatorType tmpLocType = this.Idx == 0 ? eLocatorType.POSITION_B1 : eLocatorType.POSITION_B2;
+            eLocatorType tmpLocType = this.Idx == 0 ? eLocatorType.B_1 : eLocatorType.B_2;
             if (tmpLocType != eLocatorType.B_1)
             {
-                tmpLocType = this.Idx == 1 ? eLocatorType.POSITION_B2 : eLocatorType.POSITION_B3;
+                tmpLocType = this.Idx == 1 ? eLocatorType.B_2 : eLocatorType.B_3;
             }
             PrototypePhase4Manager.Instance.CreateSeedExplosion(tmpLocType);
         }

@@ -39,6 +39,8 @@ public enum eRunnerEnemyType
     JAILER,
     BOSS_HAMSTERBALL,
     BOSS_CAR,
+    NORMAL = REGULAR,
+    NONE = REGULAR,
 }
 
 public enum eMoveDirection

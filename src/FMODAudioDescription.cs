@@ -47,6 +47,9 @@ public class FMODAudioDescription : ScriptableObject
 	private ThirdBossFightFMODParams _thirdBossFightParams = 
 		new ThirdBossFightFMODParams();
 	[SerializeField]
+	private ChallengeBoardFMODParams _challengeBoardFMODParams = 
+		new ChallengeBoardFMODParams();
+	[SerializeField]
 	private CustomBackgroundDescStringPair[] _sceneAmbiancePairs = 
 		new CustomBackgroundDescStringPair[0];
 
@@ -173,6 +176,13 @@ public class FMODAudioDescription : ScriptableObject
 	{
 		get { return this._thirdBossFightParams; }
 		set { this._thirdBossFightParams = value; }
+	}
+
+
+	public ChallengeBoardFMODParams ChallengeBoardFMODParams
+	{
+		get { return this._challengeBoardFMODParams; }
+		set { this._challengeBoardFMODParams = value; }
 	}
 
 

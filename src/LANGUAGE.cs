@@ -13,5 +13,6 @@ public enum LANGUAGE : int {
     RUSSIAN,
     SPANISH,
     JAPANESE,
-    KOREAN
+    KOREAN,
+    ENGLISH = ENG
 }

@@ -338,7 +338,7 @@ public class LegacyProjectilePhase4Strategy : BaseStrategy
         // The target enemy's parry state is cancelled and the target is cleared, so the next
         // attack is not held back by IsPimmParryMe.
         PrototypePhase4Manager.Instance.CurrentTargetEnemy.CancelPimmParryMe();
-        PrototypePhase4Manager.Instance.CurrentTargetEnemy = null;
+        PrototypePhase4Manager.Instance.ClearCurrentTargetEnemy();
     }
 
     /// <summary>
@@ -457,7 +457,7 @@ public class LegacyProjectilePhase4Strategy : BaseStrategy
         // The index is wrapped to 0 if it has run past the list. If that enemy is not at B_0, the
         // next one is taken instead, also wrapping. Only one step is tried.
         _curEnemyIndex = (_curEnemyIndex >= stageManager.LstEnemySet.Count) ? 0 : _curEnemyIndex;
-        if (stageManager.LstEnemySet[_curEnemyIndex].NowLocatorState != eLocatorType.B_0)
+        if (stageManager.LstEnemySet[_curEnemyIndex].NowLocatorState != eEnemyLocatorStatePh4.Outer)
         {
             _curEnemyIndex = ((_curEnemyIndex + 1) >= stageManager.LstEnemySet.Count) ? 0 : _curEnemyIndex + 1;
         }

@@ -91,6 +91,23 @@ public partial class MapCreditsCtrl : MonoBehaviour
 
     }
 
+	/// <summary>
+	/// Hides the credits. With a controller, B stops closing them and the settings menu that
+	/// opened them gets back the buttons it dropped in ClickCredits, as after its controller map.
+	/// </summary>
+	void ClickClose(GameObject btn)
+	{
+		win_End_Credits.SetActive(false);
+
+		if(GlobalManager.Instance.IsConnectXBoxController())
+		{
+			GamepadController.OnPressButtonB -= ClickClose;
+			GamepadController.OnPressButtonB += UISettingMenu.Instance.ClickClose;
+			GamepadController.OnPressButtonY += UISettingMenu.Instance.ClickCredits;
+			GamepadController.OnPressButtonX += UISettingMenu.Instance.ClickControllerMap;
+		}
+	}
+
 
     // Update is called once per frame
     void Update()

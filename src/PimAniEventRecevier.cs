@@ -412,7 +412,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		// drawn from the enemy's data range.
 		currentEnemyInA.Invoke("OpenDizzyStar", 1f);
 		float b = UnityEngine.Random.Range(EnemyDataMgr.Instance.dic_EnemyData[currentEnemyInA.EnemyID].DizzyTime_Min, EnemyDataMgr.Instance.dic_EnemyData[currentEnemyInA.EnemyID].DizzyTime_Max);
-		currentEnemyInA.ExitDizzyState(openStar: false, 1f + b);
+		currentEnemyInA.ExitDizzyState(false, 1f + b);
 		if (PlayerCtrlPhase4.Instance.FlourishRegenHPBuff > 0f)
 		{
 			HPCtrl pimmHPCtrl = PlayerCtrlPhase4.Instance.PimmHPCtrl;
@@ -570,7 +570,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 				currentEnemyInA.OpenDizzyStar();
 				// Unlike DoEnemyInADizzyProcess, this dizzy uses the fixed DizzyTimer from the
 				// parameters.
-				currentEnemyInA.ExitDizzyState(fixedTime: true, usingParam.DizzyTimer);
+				currentEnemyInA.ExitDizzyState(true, usingParam.DizzyTimer);
 			}
 			return;
 		}

@@ -444,7 +444,7 @@ public class PlayerCtrlPhase4 : BaseCharacterCtrl
         }
     }
 
-    public void Execution(EnemyCtrlPhase4 enemy, GameObject ExecutionIcon)
+    public void Execution(EnemyCtrlPhase4 enemy, GameObject ExecutionIcon = null)
     {
         StopPlayerIdleTimer();
         if (ExecutionEvent != null)
@@ -469,7 +469,7 @@ public class PlayerCtrlPhase4 : BaseCharacterCtrl
         }
     }
 
-    public void TimedInputProgressSuccess(BaseIAWidget widget)
+    public void TimedInputProgressSuccess(BaseIAWidget widget = null)
     {
         if (TimedInputProgressSuccessEvent != null)
         {

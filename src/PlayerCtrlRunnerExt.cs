@@ -398,7 +398,7 @@ public class PlayerCtrlRunnerExt : BaseCharacterCtrl
 		_isInvincible = false;
 	}
 
-	public void UpdateStayTimeInHurtObstacle(float stayDuration)
+	public void UpdateStayTimeInHurtObstacle(float stayDuration = 0.1f)
 	{
 		this._isStayingInHurtObstacle = true;
 		// Repeated calls push the reset back. The flag clears stayDuration seconds after the last

@@ -496,7 +496,7 @@ public class PrototypePhase4Manager : MonoBehaviour
 			if(enemy.IsDead){
 				continue;
 			}
-			if(enemy.NowLocatorState != eLocatorType.B_1){
+			if(enemy.NowLocatorState != eEnemyLocatorStatePh4.Outer){
 				continue;
 			}
 			enemies.Add(enemy);
@@ -1323,7 +1323,7 @@ public class PrototypePhase4Manager : MonoBehaviour
 		}
 	}
 
-	public void HideAllEnemiesMesh(EnemyCtrlPhase4[] excludeEnemies = null)
+	public void HideAllEnemiesMesh(params EnemyCtrlPhase4[] excludeEnemies)
 	{
 		//Fighter
 		foreach(EnemyCtrlPhase4 enemyCtrl in LstEnemySet) {

@@ -38,7 +38,7 @@ public class RunnerBossProjectileObject : MonoBehaviour
 
 	public GameObject GoCitizenStarEffect { get { return _goCitizenStarEffect; } }
 
-	public void Initial( ColorTwoValueAtttribute citizenColorPreset )
+	public void Initial( ColorTwoValueAtttribute citizenColorPreset = null )
 	{
 		// A null preset leaves the existing materials untouched.
 		if ( citizenColorPreset == null ) return;

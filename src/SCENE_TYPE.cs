@@ -9,6 +9,7 @@ public enum SCENE_TYPE {
     Combat_TapToThrow,
 	Combat_RunWorld,
 	Combat_TwoSide,
-	Combat_TwoSideInput
+	Combat_TwoSideInput,
+	Character
 	
 }

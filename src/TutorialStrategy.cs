@@ -67,7 +67,7 @@ public class TutorialStrategy : BaseStrategy
 
 		// A non-Ready enemy costs one extra step, so from that case the index advances by two in
 		// total.
-		if (gameManager.LstEnemySet[_curEnemyIndex].NowLocatorState != eEnemyState.Ready)
+		if (gameManager.LstEnemySet[_curEnemyIndex].NowLocatorState != eEnemyLocatorStatePh4.Outer)
 		{
 			_curEnemyIndex = (_curEnemyIndex + 1) >= gameManager.LstEnemySet.Count ? 0 : (_curEnemyIndex + 1);
 		}
@@ -86,7 +86,7 @@ public class TutorialStrategy : BaseStrategy
 			_curEnemyIndex = 0;
 		}
 
-		if (gameManager.LstEnemySet[_curEnemyIndex].NowLocatorState != eEnemyState.Ready)
+		if (gameManager.LstEnemySet[_curEnemyIndex].NowLocatorState != eEnemyLocatorStatePh4.Outer)
 		{
 			_curEnemyIndex = (_curEnemyIndex + 1) >= gameManager.LstEnemySet.Count ? 0 : (_curEnemyIndex + 1);
 		}

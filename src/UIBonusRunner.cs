@@ -84,6 +84,16 @@ public class UIBonusRunner : MonoBehaviour
 		return s1 + " - " + StringDataMgr.Instance.GetString("Str_StageInfo_06") + " " + s2;
 	}
 
+    /// <summary>
+    /// Opens the bonus-runner result: the stage name and the seeds collected on the run.
+    /// </summary>
+    public void Active()
+    {
+        txt_stageListing.text = GetStageListing();
+        txt_SeedsCount.text = UICollectedSeed.Get().CurrentCollected.ToString();
+        win_BonusRunnerResult.SetActive(true);
+    }
+
     private void ClickWorldMap()
     {
         // Loop sounds are stopped and released before the loading page starts its own music.

@@ -825,6 +825,37 @@ public partial class UIFighterResult : MonoBehaviour
     }
 
     /// <summary>
+    /// Entry point for a lost fight. Like StageClearUIOpen it stops the timer and hides the
+    /// in-fight HUD, then shows the failure page with the current tip; the gamepad shoulder
+    /// buttons page through the tips until GoToScene removes them again.
+    /// </summary>
+    public void StageFailUIOpen()
+    {
+        if (GlobalManager.Instance.IsConnectXBoxController())
+            GamepadController.OnPressButtonStart -= UIPauseMenu.Instance.OpenPauseMenu;
+
+        Timer.SetStopTimer();
+
+        GamepadController.OnPressL1 += this.ClickPreTip;
+        GamepadController.OnPressR1 += this.ClickNextTip;
+
+        UILifeMeter.Instance.GetUIRoot().SetActive(false);
+        UIChaincount.Instance.GetUIRoot().SetActive(false);
+        UICollectedSeed.Get().transform.parent.gameObject.SetActive(false);
+
+        UIOptionsPanel.Instance.SetActivePanel(false);
+
+        UITutorial.Instance.EnableTutorialUI(false);
+
+        win_Result.SetActive(true);
+
+        grp_Success.SetActive(false);
+        grp_Failure.SetActive(true);
+
+        this.SetTip(currentTipsIdx);
+    }
+
+    /// <summary>
     /// Fills the stage title, goal text, thresholds and earned stars. It does nothing when no stage
     /// is being played.
     /// </summary>

@@ -41,6 +41,14 @@ public class UILanguageSetting : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// Opens the language picker; choosing a language closes it again (ClickLanguage).
+    /// </summary>
+    public void UIOpen()
+    {
+        win_LanguageSetting.SetActive(true);
+    }
+
     void ClickLanguage(GameObject btn)
     {
         // Button names must be "btn_Language" followed by an integer that is a LANGUAGE value; any

@@ -167,6 +167,23 @@ public class UIMoveList : MonoBehaviour
         videoRawImage.gameObject.SetActive(true);
     }
 
+    /// <summary>
+    /// Opens the window with fresh labels; with a controller, B closes it again (ClickClose drops
+    /// the handler).
+    /// </summary>
+    public void UIOpen()
+    {
+        UpdateTextLanguage();
+        UIAnimator.SetBool("ToOut", false);
+        win_MoveList.SetActive(true);
+
+        if (GlobalManager.Instance.IsConnectXBoxController() == true)
+        {
+            GamepadController.OnPressButtonB += ClickClose;
+            Controller_Button.SetActive(true);
+        }
+    }
+
     public void ClickClose()
     {
         ClickClose(null);

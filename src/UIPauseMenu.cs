@@ -389,7 +389,7 @@ public class UIPauseMenu : MonoBehaviour
 
     }
 
-    public void ClickRestart(GameObject btn)
+    public void ClickRestart(GameObject btn = null)
     {
         if (UILoadingPage.Instance.win_LoadingPage.activeSelf)
         {

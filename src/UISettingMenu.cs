@@ -413,6 +413,28 @@ public partial class UISettingMenu : MonoBehaviour
         grp_UnlockFail.SetActive(false);
     }
 
+    /// <summary>
+    /// Opens the menu showing the current language; with a controller, B closes it, Y opens the
+    /// credits, X the controller map and the left stick changes language (ClickClose removes them).
+    /// </summary>
+    public void OpenSettingMenu()
+    {
+        win_SettingMenu.SetActive(true);
+
+        currentLanguageIdx = (int)StringDataMgr.Instance.CurrentLanguage;
+        lab_CurrentLanguage.text = strLanguage[currentLanguageIdx];
+        UpdateTextLanguage();
+
+        if (GlobalManager.Instance.IsConnectXBoxController())
+        {
+            GamepadController.OnPressButtonB += ClickClose;
+            GamepadController.OnPressButtonY += ClickCredits;
+            GamepadController.OnPressButtonX += ClickControllerMap;
+            GamepadController.OnLeftStickLeftEvent += ClickLeft;
+            GamepadController.OnLeftStickRightEvent += ClickRight;
+        }
+    }
+
     public void ClickClose()
     {
         ClickClose(null);

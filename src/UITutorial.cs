@@ -206,6 +206,18 @@ public partial class UITutorial : MonoBehaviour
         lab_Msg_back.text = msg;
     }
 
+    /// <summary>
+    /// Shows the message dialog with its continue button; confirming it (ClickBtnMsg) closes it
+    /// and CloseBtnMsg picks the next step from this text.
+    /// </summary>
+    public void BtnMsg(string msg)
+    {
+        win_Tutorial.SetActive(true);
+        grp_Msg.SetActive(true);
+        lab_BtnMsg.text = msg;
+        lab_BtnMsg_back.text = msg;
+    }
+
     public void PauseBtnMsg(string msg)
     {
         // The time scale is set to 0 only after a 0.05s delay. Until DoPause runs, ClickBtnMsg

@@ -5,5 +5,7 @@ public enum eDistrict
 {
 	CANAL		= 100,
     RED_LIGHT	= 200,
-    MARLO		= 300
+    MARLO		= 300,
+    WASTELAND	= 400,
+    FOUNDARY	= 500
 }

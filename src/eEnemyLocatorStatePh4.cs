@@ -4,5 +4,6 @@
 public enum eEnemyLocatorStatePh4
 {
     Outer,
-    Inner
+    Inner,
+    Def = Outer
 }

@@ -7,5 +7,6 @@ public enum eEnemyState
     BLOCK,
     DODGE,
     CORE_DAMAGE,
-    BE_EXECU
+    BE_EXECU,
+    Death
 }

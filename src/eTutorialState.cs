@@ -22,4 +22,6 @@ public enum eTutorialState
     SUPER_COUNTER_SML,
     SUPER_COUNTER_LRG,
     RUNNER_TEMP_2,
+    ONE_HOP,
+    NORMAL = NONE,
 }

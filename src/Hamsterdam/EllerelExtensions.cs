@@ -35,6 +35,11 @@ public static class EllerelExtensions
 		return HamsterdamExtensions.ParseEnum<T>(value);
 	}
 
+	public static T ParseEnum<T>(int value) where T : struct
+	{
+		return HamsterdamExtensions.ParseEnum<T>(value);
+	}
+
 	public static bool HasParameter(Animator animator, int nameHash)
 	{
 		return HamsterdamExtensions.HasParameter(animator, nameHash);

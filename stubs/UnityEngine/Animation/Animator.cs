@@ -155,6 +155,13 @@ namespace UnityEngine
             layerWeights[layerIndex] = weight;
         }
 
+        // Back to the controller's defaults: no state played, parameters unset.
+        public void Rebind()
+        {
+            layerStates.Clear();
+            parameterValues.Clear();
+        }
+
         // States.
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {

@@ -229,10 +229,8 @@ namespace UnityEngine
             t.owner = go;
             go.components[0] = t;
             t.localPosition = old.localPosition; t.localRotation = old.localRotation; t.localScale = old.localScale;
-            var p = old.parent;
             foreach (Transform child in old.children.ToArray()) child.SetParentRaw(t);
-            old.SetParentRaw(null);
-            if (p != null) t.SetParentRaw(p);
+            old.ReplaceInParent(t);
             old.destroyed = true;
         }
 

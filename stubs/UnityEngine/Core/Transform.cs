@@ -49,6 +49,13 @@ namespace UnityEngine
             parentTransform = p;
             if (p != null) p.children.Add(this);
         }
+        // Puts t where this transform stands among its parent's children (a RectTransform taking over).
+        internal void ReplaceInParent(Transform t)
+        {
+            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(this)] = t;
+            t.parentTransform = parentTransform;
+            parentTransform = null;
+        }
         static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
         public Transform root { get { var t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }

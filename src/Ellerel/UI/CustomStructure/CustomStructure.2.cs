@@ -31,6 +31,9 @@ namespace Ellerel.UI.CustomStructure
         SWIPE_UP = 1, 
         SWIPE_LEFT = 2,
         SWIPE_DOWN = 3,
+        SWIPE_HORIZONTAL = 4,
+        BIG = 5,
+        NONE = 6,
     }
 
     /// <summary>

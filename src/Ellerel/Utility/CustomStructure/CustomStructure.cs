@@ -66,6 +66,9 @@ namespace Ellerel.Utility.CustomStructure
         LRG_BLOCKING_DUMMY_WEAPONS = 2015,
         SML_BLOCKING_DUMMY_WEAPONS = 2016,
 
+        MED_PROP_DUMMY_ANIM_PREFAB = 2017,
+        LRG_PROP_DUMMY_ANIM_PREFAB = 2018,
+
         // misc
 
         BOSS_FIGHT_PROJECTILE = 4000,
@@ -92,6 +95,10 @@ namespace Ellerel.Utility.CustomStructure
         SECOND_MINI_BOSS_MEDIUM,
         SECOND_MINI_BOSS_HIGH,
         GROUND,
+        DOUBLE_JUMP_FOR_ATHLETIC_CITIZEN,
+        BASIC,
+        BASIC_JUMP2,
+        DOUBLE_JUMP,
     }
 
     /// <summary>

@@ -142,7 +142,7 @@ namespace Ellerel.Utility.CustomStructure
         {
             for (int i = currentIndex - 3; i >= 0; i -= 3)
             {
-                if (BossFightManager.Get().PlaneDatas[i].CurrentStatus == eBossFightPlaneStatus.NORMAL)
+                if (BossFightManager.Get().PlaneDatas[i].CurrentStatus == eBossFightPlaneStatus.DEFAULT)
                     return i;
             }
             return -1;
