@@ -362,6 +362,9 @@ namespace UnityEngine
                 {
                     var p = one.GetParameters()[0].ParameterType;
                     object arg = value;
+                    // An animation event sent by name carries its argument in an AnimationEvent.
+                    if (p == typeof(AnimationEvent) && !(arg is AnimationEvent))
+                        arg = new AnimationEvent { functionName = methodName, stringParameter = arg as string ?? "" };
                     if (arg == null) arg = p.IsValueType ? Activator.CreateInstance(p) : null;
                     else if (!p.IsInstanceOfType(arg))
                     {
