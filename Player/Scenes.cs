@@ -44,8 +44,13 @@ public static partial class Scenes
     /// <summary>A further script on a scene object.</summary>
     public static T Add<T>(GameObject go) where T : Component { return Engine.AddSceneComponent<T>(go); }
 
-    // Every scene has the boot object; a later copy destroys itself (GlobalManager.Awake).
-    static void Boot() { Root<GlobalManager>(); }
+    // Every scene has the boot object (a later copy destroys itself, GlobalManager.Awake) and the scene-wide timer
+    // that the delay calls run on.
+    static void Boot()
+    {
+        Root<GlobalManager>();
+        Root<Timer>();
+    }
 
     [Scene("MenuScene")]
     static void Menu()

@@ -37,3 +37,64 @@ public class BootTests
         }
     }
 }
+
+public class BootRuleTests
+{
+    [Fact]
+    public void WithoutASavedLanguageTheGameIsInEnglish()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("MenuScene");
+            Assert.Equal(LANGUAGE.ENG, StringDataMgr.Instance.CurrentLanguage);
+            Assert.Equal("Play", StringDataMgr.Instance.GetString("Str_Map_01"));
+        }
+    }
+
+    [Fact]
+    public void GlobalManagerStaysTheOnlyOneAcrossSceneLoads()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("MenuScene");
+            var first = GlobalManager.Instance;
+            int enemies = EnemyDataMgr.Instance.dic_EnemyData.Count;
+            game.Load("MenuScene");
+            Assert.Same(first, GlobalManager.Instance);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<GlobalManager>());
+            Assert.Equal(enemies, EnemyDataMgr.Instance.dic_EnemyData.Count);
+        }
+    }
+
+    [Fact]
+    public void AMissingTableThrows()
+    {
+        using (var game = new GameHost())
+        {
+            Assert.Throws<NullReferenceException>(() => new XmlLoader("XML_Missing", rows => { }));
+        }
+    }
+
+    [Fact]
+    public void DelayCallsFireAfterTheirDelayUnlessRemovedOrPaused()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("MenuScene", 1);
+            int fired = 0, removed = 0;
+            Action call = () => fired++, cancelled = () => removed++;
+            this.SetDelayCall(0.5f, call);
+            this.SetDelayCall(0.5f, cancelled);
+            this.RemoveDelayCall(cancelled);
+            Engine.Step(29);
+            Assert.Equal(0, fired);
+            Time.timeScale = 0f;
+            Engine.Step(10);
+            Assert.Equal(0, fired);
+            Time.timeScale = 1f;
+            Engine.Step(2);
+            Assert.Equal(1, fired);
+            Assert.Equal(0, removed);
+        }
+    }
+}
