@@ -1,11 +1,12 @@
 // The start: does what the engine's player does at launch and no more. It registers a builder for each scene that the
 // scripts load, loads the first scene, then steps frames. Each line on standard input is the set of keys held during
-// the next frame (e.g. "Space", "Mouse0 Return", empty for none); a line "@Object Method [argument]" instead sends that
+// the next frame (e.g. "Space", "Mouse0 Return", empty for none; "960,300 Mouse0" also puts the pointer there); a line "@Object Method [argument]" instead sends that
 // message to the named active object before the next frame, as the engine sends animation events, triggers and
-// collisions. After the input, or without any, it steps the given number of frames. The game's own log lines and each
+// collisions; a line "?Object member" prints that value of the object's scripts, as the editor's inspector shows it. After the input, or without any, it steps the given number of frames. The game's own log lines and each
 // scene load are printed.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -27,6 +28,7 @@ public static class Program
             while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
             {
                 if (line.StartsWith("@")) { Send(line.Substring(1)); continue; }
+                if (line.StartsWith("?")) { Show(line.Substring(1)); continue; }
                 Input.SetKeys(Keys(line));
                 Engine.Step();
             }
@@ -47,12 +49,36 @@ public static class Program
         target.SendMessage(words[1], words.Length > 2 ? words[2] : null, SendMessageOptions.DontRequireReceiver);
     }
 
+    // "?Object member": prints a field or property of the first script on the named object that has it, as the
+    // editor's inspector would show it.
+    static void Show(string line)
+    {
+        var words = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        var target = words.Length > 1 ? GameObject.Find(words[0]) : null;
+        if (target == null) { Console.WriteLine("[Player] no active object for: ?" + line); return; }
+        const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+        foreach (var c in target.GetComponents<Component>())
+        {
+            var f = c.GetType().GetField(words[1], all);
+            var p = f == null ? c.GetType().GetProperty(words[1], all) : null;
+            if (f == null && p == null) continue;
+            Console.WriteLine("[Player] " + words[0] + "." + words[1] + " = " + (f != null ? f.GetValue(c) : p.GetValue(c)));
+            return;
+        }
+        Console.WriteLine("[Player] " + words[0] + " has no " + words[1]);
+    }
+
+    // Key names; a word "x,y" puts the mouse (the pointer) at that screen position, so "960,300 Mouse0" held over a
+    // few frames while y grows is a swipe up.
     static IEnumerable<KeyCode> Keys(string line)
     {
-        foreach (var word in line.Split(new[] { ' ', ',', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+        foreach (var word in line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
         {
             KeyCode key;
-            if (Enum.TryParse(word, true, out key)) yield return key;
+            var xy = word.Split(',');
+            float x, y;
+            if (xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y)) Input.SetMousePosition(new Vector3(x, y, 0f));
+            else if (Enum.TryParse(word, true, out key)) yield return key;
             else Console.Error.WriteLine("[Player] unknown key: " + word);
         }
     }

@@ -13,6 +13,14 @@ public sealed class SceneAttribute : Attribute
     public SceneAttribute(string name) { Name = name; }
 }
 
+/// <summary>A method building a prefab that the scripts load with Resources.Load (the asset at that path).</summary>
+[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+public sealed class PrefabAttribute : Attribute
+{
+    public readonly string Path;
+    public PrefabAttribute(string path) { Path = path; }
+}
+
 public static partial class Scenes
 {
     static Dictionary<string, Action> builders;
@@ -33,6 +41,10 @@ public static partial class Scenes
     public static void Register()
     {
         foreach (var scene in Builders) Engine.RegisterScene(scene.Key, scene.Value);
+        // The prefabs the game loads from Resources, registered before the first scene wakes anything that loads them.
+        foreach (var m in typeof(Scenes).GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+            foreach (PrefabAttribute a in m.GetCustomAttributes(typeof(PrefabAttribute), false))
+                Resources.RegisterPrefab(a.Path, (Func<GameObject>)Delegate.CreateDelegate(typeof(Func<GameObject>), m));
     }
 
     public static bool Known(string name) { return Builders.ContainsKey(name); }
@@ -44,18 +56,12 @@ public static partial class Scenes
     /// <summary>A further script on a scene object.</summary>
     public static T Add<T>(GameObject go) where T : Component { return Engine.AddSceneComponent<T>(go); }
 
-    // Every scene has the boot object (a later copy destroys itself, GlobalManager.Awake) and the scene-wide timer
-    // that the delay calls run on.
+    // Every scene has the boot object (a later copy destroys itself, GlobalManager.Awake), the scene-wide timer that
+    // the delay calls run on, and the animator ids.
     static void Boot()
     {
         Root<GlobalManager>();
         Root<Timer>();
-    }
-
-    [Scene("MenuScene")]
-    static void Menu()
-    {
-        Boot();
-        Root<UIMenu_Stable>();
+        Root<HashIDs>();   // the animator parameter ids every script reads
     }
 }

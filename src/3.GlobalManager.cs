@@ -113,10 +113,12 @@ public class GlobalManager : MonoBehaviour {
 		if(AchievementDataMgr.Instance.dic_AchievementData.Count==0)
 		{
 			new XmlLoader("XML_Achievement",new DoWithTypeConvertArray(XmlAnalyze.Instance.XML_AchievementData_Analyze));
+			AchievementDataMgr.Instance.InitEachAchievementValue();
 		}
 		if(AchievementDataMgr.Instance.dic_StatsData.Count==0)
 		{
 			new XmlLoader("XML_Stats",new DoWithTypeConvertArray(XmlAnalyze.Instance.XML_StatsData_Analyze));
+			AchievementDataMgr.Instance.InitEachStatsValue();
 		}
 		if(AchievementDataMgr.Instance.dic_MoveData.Count==0)
 		{

@@ -104,6 +104,9 @@ public class ActionInputBuffer : MonoBehaviour {
     }
 
 	protected virtual void Update() {
+		// The gap since the last input counts up to maxTimeSinceLastInput.
+		timeSinceLastInput = Mathf.Min(timeSinceLastInput + Time.deltaTime, maxTimeSinceLastInput);
+
 		// The timeout countdown only runs while useExtendTimeout is on, and Awake turns it off.
 		if (!useExtendTimeout) {
 			return;

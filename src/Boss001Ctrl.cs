@@ -270,6 +270,20 @@ public class Boss001Ctrl : BaseCharacterCtrl
   }
 
   /// <summary>
+  /// Animation events of the boss's attack clips (the hand lands, the attack ends), handed on to
+  /// the attacking state.
+  /// </summary>
+  private void Boss001_RegularAttackHitPim(AnimationEvent e)
+  {
+    RegularAttackHitPim_AnimEvent?.Invoke(e);
+  }
+
+  private void Boss001_RegularAttackEnd(AnimationEvent e)
+  {
+    RegularAttackEnd_AnimEvent?.Invoke(e);
+  }
+
+  /// <summary>
   /// Trigger by #DoCitizenProjectilCtrl#Start
   /// </summary>
   public void AddHitByBombProcess()

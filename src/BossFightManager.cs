@@ -71,10 +71,12 @@ public class BossFightManager : MonoBehaviour
     {
         ms_Instance = this;
         Initial();
+        Boss001Ctrl.OnEnterFuryMode += OnEnterFuryModeHandler;
     }
 
     private void OnDestroy()
     {
+        Boss001Ctrl.OnEnterFuryMode -= OnEnterFuryModeHandler;
         StopBoss001Attacking();
         StopBoss001ThrowingBomb();
         if (ms_Instance == this)
@@ -216,6 +218,21 @@ public class BossFightManager : MonoBehaviour
         {
             BossFightObjects.Get().ShowDangerEffect(type);
         }
+    }
+
+    /// <summary>
+    /// A fury phase opens with hand attacks only; EnableFuryThrowModeLatency seconds later the boss
+    /// turns to its throwing sequence. The boss's UnregisterTimer (on its beat-up) cancels the
+    /// pending switch.
+    /// </summary>
+    private void OnEnterFuryModeHandler()
+    {
+        Boss001Ctrl boss = Boss001Ctrl.Get();
+        if (boss == null)
+        {
+            return;
+        }
+        boss.SetDelayCall(HamsterdamParameter.Instance.UsingParam.Boss1Parameter.EnableFuryThrowModeLatency, boss.DoEnableFuryToThrowMode);
     }
 
     // ================================================================ //

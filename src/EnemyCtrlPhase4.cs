@@ -359,7 +359,7 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
     public GameObject BrickTarget = null;
     private TargetFacing _targetFacing = null;
 
-    public ProjectileCtrl _currentHoldingBrick = null;
+    public CoreCombatBombCtrl _currentHoldingBrick = null;
     public int ThrowBrickCount = 0;
 
     public int BrickBeDealCount = 0;

@@ -454,8 +454,8 @@ public class LegacyProjectilePhase4Strategy : BaseStrategy
             }
         }
 
-        // The index is wrapped to 0 if it has run past the list. If that enemy is not at B_0, the
-        // next one is taken instead, also wrapping. Only one step is tried.
+        // The index is wrapped to 0 if it has run past the list. If that enemy is not in its outer
+        // state, the next one is taken instead, also wrapping. Only one step is tried.
         _curEnemyIndex = (_curEnemyIndex >= stageManager.LstEnemySet.Count) ? 0 : _curEnemyIndex;
         if (stageManager.LstEnemySet[_curEnemyIndex].NowLocatorState != eEnemyLocatorStatePh4.Outer)
         {

@@ -5,7 +5,7 @@ using UnityEngine;
 /// The named material effects of a character (outline, fury mode, hit flash, ...), looked up by
 /// name with GetMaterialEffect. MaterialEffect is a plain class, so this component runs its
 /// lifecycle: the effects are bound to the character's costume (CostumeCtrl on this object or a
-/// parent) on Start, updated each frame while enabled, and released on destroy.
+/// parent) on Awake, updated each frame while enabled, and released on destroy.
 /// Destroy/Initial/StartMaterialEffects rebuild them by hand, e.g. after the equipment changed.
 /// </summary>
 public class MaterialEffects : MonoBehaviour
@@ -25,6 +25,8 @@ public class MaterialEffects : MonoBehaviour
     private void Awake()
     {
         ForEachEffect(effect => effect.Awake());
+        // Bound at once: the spawners reset and tween the effects before the first frame.
+        InitialMaterialEffects();
     }
 
     private void Start()

@@ -1250,12 +1250,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 
 	private void JumpComplete(AnimationEvent evt)
 	{
-		// The runner's jump ends with its fall; the runner extension on the player announces it.
-		PlayerCtrlRunnerExt runnerExt = PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlRunnerExt>();
-		if (runnerExt != null)
-		{
-			runnerExt.EndJumpFallAnim();
-		}
+		PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlRunnerExt>().EndJumpFallAnim();
 	}
 
 	private void PlayEnemyTIAEndAnimation(AnimationEvent e)

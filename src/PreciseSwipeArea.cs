@@ -428,7 +428,7 @@ public class PreciseSwipeArea : BaseIAWidget
 
     void WrongSwipe()
     {
-        WrongSwipe();
+        WrongSwipe(null);
     }
 
     void WrongSwipe(LeanFinger finger = null)
@@ -466,7 +466,7 @@ public class PreciseSwipeArea : BaseIAWidget
 
     void VerifyingTheSwipe()
     {
-        VerifyingTheSwipe();
+        VerifyingTheSwipe(null);
     }
 
     void VerifyingTheSwipe(LeanFinger finger = null)

@@ -492,7 +492,7 @@ public class PrototypePhase4Manager : MonoBehaviour
 		for(int i = 0; i < LstEnemySet.Count; i++)
 		{
 			EnemyCtrlPhase4 enemy = LstEnemySet[i];
-			// Only living enemies currently at B_1 count as outer enemies.
+			// Only living enemies currently in the outer state count as outer enemies.
 			if(enemy.IsDead){
 				continue;
 			}

@@ -65,7 +65,7 @@ public class TutorialStrategy : BaseStrategy
 			_curEnemyIndex = 0;
 		}
 
-		// A non-Ready enemy costs one extra step, so from that case the index advances by two in
+		// An enemy not in its outer state costs one extra step, so from that case the index advances by two in
 		// total.
 		if (gameManager.LstEnemySet[_curEnemyIndex].NowLocatorState != eEnemyLocatorStatePh4.Outer)
 		{

@@ -725,7 +725,7 @@ public partial class UIFighterResult : MonoBehaviour
             {
                 pic_CheckMark[i].SetActive(true);
             }
-            else if (IsChallengeGet.Count > 0 && IsChallengeGet[i])
+            else if (IsBonusGoalGet.Count > 0 && IsBonusGoalGet[i])
             {
                 pic_CheckMark[i].SetActive(true);
 
@@ -816,6 +816,15 @@ public partial class UIFighterResult : MonoBehaviour
         // Clears any shop target from an earlier visit, so the shop only opens on an item chosen
         // from this screen.
         ItemDataMgr.Instance.ShowUnlockItemInShop = string.Empty;
+
+        // The seeds collected in this fight join the player's seeds (spent in the shop), kept in
+        // the save on the map stage flow.
+        StageDataMgr.Instance.CurrentCollectSeedsCount += UICollectedSeed.Get().CurrentCollected;
+        if (SceneMenuMgr.Instance.testMap)
+        {
+            HamsterSave.SetInt("CurrentCollectSeedsCount", StageDataMgr.Instance.CurrentCollectSeedsCount);
+            HamsterSave.Save(false);
+        }
 
         // Achievement Update [Best Time]
         PrototypePhase4Manager.Instance.CompleteTime = Timer.GetTimerTime();

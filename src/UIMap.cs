@@ -6,6 +6,9 @@ using UnityEngine.UI;
 /// IintProgress locks the stages past the player's progress and shows each stage's stars and
 /// saved citizens; CheckStaticStageReward shows each reached stage's bonus stage with its seed
 /// reward, locked until all its bonus objectives are done.
+/// When the map opens it reads the player's progress from the save and marks the map; choosing an
+/// open stage's button shows its entry panel (win_StageInfo) and its Play button loads the scene of
+/// the stage's type.
 /// </summary>
 public class UIMap : MonoBehaviour
 {
@@ -13,10 +16,127 @@ public class UIMap : MonoBehaviour
 
     public GameObject win_StageInfo;
     public GameObject win_BonusStageInfo;
+    public Text lab_StageName;
+    public Text lab_StageGoals;
+    public GameObject btn_StagePlay;
+    public GameObject btn_StageClose;
+
+    private GameStage _chosenStage;
 
     private void Awake()
     {
         Instance = this;
+    }
+
+    private void Start()
+    {
+        foreach (UIStageObj stageObj in WorldMapCtrl.Instance.AllStageObjs)
+        {
+            GameStage gameStage = stageObj.data;
+            stageObj.btn_Stage.GetComponent<Button>().onClick.AddListener(() => ClickStage(gameStage));
+        }
+        btn_StagePlay.GetComponent<Button>().onClick.AddListener(ClickPlay);
+        btn_StageClose.GetComponent<Button>().onClick.AddListener(() => win_StageInfo.SetActive(false));
+
+        IintProgress();
+        // The stage opened by the last win is shown open now, so the map takes input again.
+        StageDataMgr.Instance.IsUnlockNextStage = false;
+        CheckStaticStageReward();
+        WorldMapCtrl.Instance.CheckKOCafe();
+        WorldMapCtrl.Instance.CheckCloud();
+        MapPimmRunningCtrl.Instance.InitPimmPosition();
+        MapPimmRunningCtrl.Instance.UpdatePimmEquipment();
+    }
+
+    /// <summary>
+    /// Reads back what the game saves: progress, seeds, each stage's stars and challenge codes,
+    /// the items bought and equipped, and the new-item marks.
+    /// </summary>
+    public void LoadProgress()
+    {
+        StageDataMgr stageData = StageDataMgr.Instance;
+        stageData.WorldProgression = HamsterSave.GetInt("WorldProgression");
+        stageData.CurrentCollectSeedsCount = HamsterSave.GetInt("CurrentCollectSeedsCount");
+        int stars = 0;
+        for (int i = 0; i < stageData.LstGameStage.Count; i++)
+        {
+            GameStage gameStage = stageData.LstGameStage[i];
+            gameStage.GetStar = HamsterSave.GetInt($"GameStage{i}Star");
+            gameStage.StageGoalDigitCode = HamsterSave.GetString($"GameStage{i}CLGCode", "000");
+            gameStage.BonusObjectiveDigitCode = HamsterSave.GetString($"GameStage{i}_BNOCode", "000");
+            stars += gameStage.GetStar;
+        }
+        stageData.CurrentStarCount = stars;
+
+        ItemDataMgr items = ItemDataMgr.Instance;
+        foreach (ItemData item in items.dic_ItemData.Values)
+        {
+            item.IsBuy = HamsterSave.GetInt(item.ItemID) == 1;
+            item.IsEquiped = false;
+        }
+        for (int k = 0; k < items.NowEquiped.Length; k++)
+        {
+            ItemData equipped;
+            items.dic_ItemData.TryGetValue(HamsterSave.GetString($"EquippedItem{k}"), out equipped);
+            items.NowEquiped[k] = equipped;
+            if (equipped != null)
+            {
+                equipped.IsEquiped = true;
+            }
+        }
+        items.ShowNewItemIDList = HamsterSave.GetString("ShowNewItemIDList");
+    }
+
+    /// <summary>
+    /// A locked stage does nothing; an open one becomes the current stage and shows its entry
+    /// panel with its name and goals.
+    /// </summary>
+    public void ClickStage(GameStage gameStage)
+    {
+        if (gameStage.Locked || UIProgressMenu.Instance.IsOtherUIOpen() || MapPimmRunningCtrl.Instance.IsRunning)
+        {
+            return;
+        }
+
+        _chosenStage = gameStage;
+        StageDataMgr.Instance.CurrentStageString = gameStage.Stage.StageNumber;
+        StageDataMgr.Instance.NowStageID = gameStage.Stage.StageID;
+        lab_StageName.text = gameStage.Stage.StageNumber;
+        lab_StageGoals.text = string.Join("\n", StageDataMgr.Instance.GetNowStageGoalString(1),
+            StageDataMgr.Instance.GetNowStageGoalString(2), StageDataMgr.Instance.GetNowStageGoalString(3));
+        win_StageInfo.SetActive(true);
+        Debug.Log("Stage " + gameStage.Stage.StageNumber + " (" + gameStage.Stage.StageID + ") chosen");
+    }
+
+    /// <summary>
+    /// Enters the chosen stage: it becomes the stage played and the last one played, and the scene
+    /// of its type loads.
+    /// </summary>
+    private void ClickPlay()
+    {
+        if (_chosenStage == null)
+        {
+            return;
+        }
+
+        StageDataMgr.Instance.CurrentPlayStage = _chosenStage;
+        HamsterSave.SetString("LatestPlayedStageString", _chosenStage.Stage.StageNumber);
+        HamsterSave.Save(false);
+        win_StageInfo.SetActive(false);
+        LoadSceneManager.Instance.LoadScene(SceneOfStage(_chosenStage.Stage.StageType));
+    }
+
+    public static string SceneOfStage(STAGE_TYPE type)
+    {
+        switch (type)
+        {
+            case STAGE_TYPE.RUNNER:
+                return "CoreMechanicPhase4_testRunnerStage";
+            case STAGE_TYPE.BOSS:
+                return "CoreMechanicPhase4_testFighterBoss";
+            default:
+                return "CoreMechanicPhase4";
+        }
     }
 
     private void OnDestroy()
@@ -27,13 +147,21 @@ public class UIMap : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Marks the map from the saved progress (the debug reset and unlock write the save, then call
+    /// this).
+    /// </summary>
     public void IintProgress()
     {
+        LoadProgress();
         var stages = StageDataMgr.Instance.LstGameStage;
+        string open = string.Empty, locked = string.Empty;
         for (int i = 0; i < stages.Count; i++)
         {
             GameStage gameStage = stages[i];
             gameStage.Locked = i > StageDataMgr.Instance.WorldProgression;
+            if (gameStage.Locked) locked += " " + gameStage.Stage.StageNumber;
+            else open += " " + gameStage.Stage.StageNumber;
 
             UIStageObj stageObj = WorldMapCtrl.Instance.GetUIStageObjByStageNum(gameStage.Stage.StageNumber);
             if (stageObj == null)
@@ -53,6 +181,7 @@ public class UIMap : MonoBehaviour
                 SetActive(stageObj.arrCitizen[k], !gameStage.Locked && IsDigitDone(gameStage.BonusObjectiveDigitCode, k));
             }
         }
+        Debug.Log("World progression " + StageDataMgr.Instance.WorldProgression + ": open" + open + "; locked" + locked);
     }
 
     public void CheckStaticStageReward()

@@ -200,8 +200,8 @@ public class UIMoveList : MonoBehaviour
 
         if (GlobalManager.Instance.IsConnectXBoxController() == true)
         {
-            // Stops listening for B so a second press does not start another close. Whatever
-            // subscribed this handler is not shown here.
+            // Stops listening for B so a second press does not start another close (UIOpen
+            // subscribed it).
             GamepadController.OnPressButtonB -= ClickClose;
             Controller_Button.SetActive(false);
             WorldMapCtrl.Instance.NowSelectedStageButton.Select();

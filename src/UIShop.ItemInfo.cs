@@ -36,6 +36,9 @@ public partial class UIShop
 
         btn_Equip.SetActive(!item.IsLock && item.IsBuy && !item.IsEquiped);
         grp_Equipped.SetActive(!item.IsLock && item.IsBuy && item.IsEquiped);
+        Debug.Log(string.Format("Shop: {0} {1}, price {2}, seeds {3}{4}", item.ItemID, lab_ItemCount.text, item.Price,
+            StageDataMgr.Instance.CurrentCollectSeedsCount,
+            item.IsLock ? ", locked" : item.IsEquiped ? ", equipped" : item.IsBuy ? ", bought" : canAfford ? ", for sale" : ", too few seeds"));
     }
 
     /// <summary>

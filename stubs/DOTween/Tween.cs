@@ -144,7 +144,8 @@ namespace DG.Tweening
                 return;
             }
             DOTween.Call(onUpdate);
-            if (!active || resetCount != resetBefore)
+            // As in DOTween, a tween that reached its end still calls OnComplete when OnUpdate killed it.
+            if (resetCount != resetBefore)
             {
                 return;
             }

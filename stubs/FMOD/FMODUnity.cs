@@ -32,7 +32,7 @@ namespace FMODUnity
             {
                 throw new EventNotFoundException(path);
             }
-            return EventInstance.Create();
+            return EventInstance.Create(path);
         }
 
         public static VCA GetVCA(string path)
@@ -44,7 +44,7 @@ namespace FMODUnity
             VCA vca;
             if (!vcas.TryGetValue(path, out vca))
             {
-                vca = VCA.Create();
+                vca = VCA.Create(path);
                 vcas[path] = vca;
             }
             return vca;

@@ -1,4 +1,4 @@
-// Stand-in for the FMOD Studio API (namespace FMOD.Studio): event instances and VCAs keep their state, no audio output.
+// Stand-in for the FMOD Studio API (namespace FMOD.Studio): event instances and VCAs keep their state, no audio output (an event start and a VCA volume change are printed).
 using System.Collections.Generic;
 
 namespace FMOD.Studio
@@ -23,9 +23,9 @@ namespace FMOD.Studio
     {
         private readonly EventInstanceData data;
 
-        internal static EventInstance Create()
+        internal static EventInstance Create(string path)
         {
-            return new EventInstance(new EventInstanceData());
+            return new EventInstance(new EventInstanceData { path = path });
         }
 
         private EventInstance(EventInstanceData data)
@@ -45,6 +45,8 @@ namespace FMOD.Studio
                 return RESULT.ERR_INVALID_HANDLE;
             }
             data.state = PLAYBACK_STATE.PLAYING;
+            // No audio output: the start of an event is what one hears, so it is printed.
+            UnityEngine.Debug.Log("[FMOD] start " + data.path);
             return RESULT.OK;
         }
 
@@ -133,6 +135,12 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
+        public RESULT getDescription(out EventDescription description)
+        {
+            description = new EventDescription(isValid() ? data.path : null);
+            return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+        }
+
         public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
         {
             if (!isValid())
@@ -146,6 +154,7 @@ namespace FMOD.Studio
         private sealed class EventInstanceData
         {
             public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+            public string path;
             public PLAYBACK_STATE state = PLAYBACK_STATE.STOPPED;
             public ATTRIBUTES_3D attributes;
             public bool released;
@@ -158,9 +167,9 @@ namespace FMOD.Studio
     {
         private readonly VCAData data;
 
-        internal static VCA Create()
+        internal static VCA Create(string path)
         {
-            return new VCA(new VCAData());
+            return new VCA(new VCAData { path = path });
         }
 
         private VCA(VCAData data)
@@ -180,6 +189,7 @@ namespace FMOD.Studio
                 return RESULT.ERR_INVALID_HANDLE;
             }
             data.volume = volume;
+            UnityEngine.Debug.Log("[FMOD] " + data.path + " volume " + volume);
             return RESULT.OK;
         }
 
@@ -198,7 +208,25 @@ namespace FMOD.Studio
 
         private sealed class VCAData
         {
+            public string path;
             public float volume = 1f;
+        }
+    }
+
+    // What an event instance was made from; its path names it.
+    public struct EventDescription
+    {
+        private readonly string path;
+
+        internal EventDescription(string path)
+        {
+            this.path = path;
+        }
+
+        public RESULT getPath(out string path)
+        {
+            path = this.path;
+            return this.path != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
     }
 }

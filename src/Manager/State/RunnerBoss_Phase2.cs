@@ -132,8 +132,8 @@ namespace Manager.State
             SMLObj.transform.localPosition = Vector3.zero;
             SMLObj.transform.localRotation = Quaternion.Euler(Vector3.zero);
             SMLObj.SetActive(false); // phase 最一開始需要主動把OnEnable關閉
-            SMLObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>().SetEnemyType(eEnemyType.SMALL);
-            SMLObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>().InitialFMODEvents();
+            SMLObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>(true).SetEnemyType(eEnemyType.SMALL);
+            SMLObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>(true).InitialFMODEvents();
             EnemyCarCtrl = SMLObj.GetComponent<Boss002Phase002EnemyCtrl>();
 
             MEDObj = ObjectPoolManager.Get().GetObjectForType(eObjetPoolType.MED_SECOND_BOSS_PHASE_TWO, false);
@@ -141,16 +141,16 @@ namespace Manager.State
             MEDObj.transform.localPosition = Vector3.zero;
             MEDObj.transform.localRotation = Quaternion.Euler(Vector3.zero);
             MEDObj.SetActive(false);// phase 最一開始需要主動把OnEnable關閉
-            MEDObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>().SetEnemyType(eEnemyType.LARGE);
-            MEDObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>().InitialFMODEvents();
+            MEDObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>(true).SetEnemyType(eEnemyType.LARGE);
+            MEDObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>(true).InitialFMODEvents();
 
             LRGObj = ObjectPoolManager.Get().GetObjectForType(eObjetPoolType.LRG_SECOND_BOSS_PHASE_TWO, false);
             LRGObj.transform.SetParent(PlayerCtrlPhase4.Instance.transform.Find("FollowingLocaotrs/Position_B2P2/EnemyCars"));
             LRGObj.transform.localPosition = Vector3.zero;
             LRGObj.transform.localRotation = Quaternion.Euler(Vector3.zero);
             LRGObj.SetActive(false);// phase 最一開始需要主動把OnEnable關閉
-            LRGObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>().SetEnemyType(eEnemyType.LARGE);
-            LRGObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>().InitialFMODEvents();
+            LRGObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>(true).SetEnemyType(eEnemyType.LARGE);
+            LRGObj.GetComponentInChildren<Boss002Phase002EnemyCtrl>(true).InitialFMODEvents();
 
             // pim 執行梅卡爾攻擊必須要的路道們，因為是pool，因此需要每個phase再加入這些資訊
             SceneObjectManager.Get().RunnerBossTracks_Left.Clear();

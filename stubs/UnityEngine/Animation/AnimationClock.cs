@@ -20,7 +20,11 @@ namespace UnityEngine
         {
             if (instance == null)
             {
+                // The clock is a scene object even when the first thing it ticks is met while an asset is built.
+                bool asset = Engine.CreatingAsset;
+                Engine.CreatingAsset = false;
                 var go = new GameObject("AnimationClock");
+                Engine.CreatingAsset = asset;
                 go.hideFlags = HideFlags.HideAndDontSave;
                 DontDestroyOnLoad(go);
                 instance = go.AddComponent<AnimationClock>();

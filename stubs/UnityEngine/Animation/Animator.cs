@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Animator: keeps its parameters, layer weights and the state last played on
-// each layer (with its normalized time running on the frame clock). No state machine or clips are evaluated.
+// each layer (with its normalized time running on the frame clock). No clips are evaluated; a controller that is an
+// AnimatorStateGraph (the state graph of the asset, built by the host) is followed with its state behaviours.
 using System.Collections.Generic;
 using System.Text;
 
@@ -38,6 +39,8 @@ namespace UnityEngine
                 parameterValues.Clear();
                 parameterTypes.Clear();
                 layerWeights.Clear();
+                // A controller with a state graph runs it from its default state on the next frames.
+                if (value is AnimatorStateGraph && !gameObject.isAsset) AnimationClock.Register(this);
             }
         }
         public bool isInitialized { get { return runtimeAnimatorController != null && isActiveAndEnabled; } }
@@ -80,17 +83,22 @@ namespace UnityEngine
             }
         }
 
-        // Parameters: the ones set so far, by name hash; a bool or trigger is 1 or 0, an int is stored as a float.
+        // Parameters: the ones set so far, by name hash (else the controller's default); a bool or trigger is 1 or 0,
+        // an int is stored as a float.
         float Get(int id)
         {
             float v;
-            return parameterValues.TryGetValue(id, out v) ? v : 0f;
+            if (parameterValues.TryGetValue(id, out v)) return v;
+            var graph = runtimeAnimatorController as AnimatorStateGraph;
+            return graph != null && graph.TryGetDefault(id, out v) ? v : 0f;
         }
 
         void Set(int id, float value, AnimatorControllerParameterType type)
         {
             parameterValues[id] = value;
             parameterTypes[id] = type;
+            // A copy made by Instantiate starts following its state graph once it is driven.
+            if (controller is AnimatorStateGraph && !gameObject.isAsset) AnimationClock.Register(this);
         }
 
         public AnimatorControllerParameter[] parameters
@@ -135,8 +143,13 @@ namespace UnityEngine
         public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { Set(id, 0f, AnimatorControllerParameterType.Trigger); }
 
-        // Layers: only the base layer is known without the controller's data.
-        public int GetLayerIndex(string layerName) { return layerName == "Base Layer" ? 0 : -1; }
+        // Layers: only the base layer is known without the controller's data (a state graph lists its layers).
+        public int GetLayerIndex(string layerName)
+        {
+            var graph = runtimeAnimatorController as AnimatorStateGraph;
+            if (graph != null) return graph.LayerIndex(layerName);
+            return layerName == "Base Layer" ? 0 : -1;
+        }
 
         public float GetLayerWeight(int layerIndex)
         {
@@ -179,6 +192,14 @@ namespace UnityEngine
             LayerState state;
             layerStates.TryGetValue(layer, out state);
             bool same = state != null && (state.fullPathHash == hash || state.shortNameHash == hash);
+            var graph = layer == 0 ? runtimeAnimatorController as AnimatorStateGraph : null;
+            if (!same && graph != null && state != null)
+            {
+                // The behaviours of the state left, then of the state entered (below), as the engine calls them.
+                var left = graph.Find(state.name);
+                if (left != null)
+                    foreach (var b in left.behaviours) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
+            }
             if (!same)
             {
                 state = new LayerState();
@@ -208,6 +229,25 @@ namespace UnityEngine
                 state.seconds = 0f;
             }
             AnimationClock.Register(this);
+            var entered = !same && graph != null ? graph.Find(state.name) : null;
+            if (entered != null)
+                foreach (var b in entered.behaviours) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
+        }
+
+        // The base layer's state for the state graph: its name (null before any), its time, and whether a
+        // parameter is a trigger.
+        internal string CurrentStateName
+        {
+            get { LayerState s; return layerStates.TryGetValue(0, out s) ? s.name : null; }
+        }
+        internal float CurrentStateSeconds
+        {
+            get { LayerState s; return layerStates.TryGetValue(0, out s) ? s.seconds : 0f; }
+        }
+        internal bool IsTrigger(int id)
+        {
+            AnimatorControllerParameterType type;
+            return parameterTypes.TryGetValue(id, out type) && type == AnimatorControllerParameterType.Trigger;
         }
 
         AnimationClip StateClip(LayerState state)
@@ -251,24 +291,53 @@ namespace UnityEngine
 
         public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
 
-        // State machine behaviours live in the controller's states, which are not loaded here.
-        public T GetBehaviour<T>() where T : StateMachineBehaviour { return null; }
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour { return new T[0]; }
+        // State machine behaviours live in the controller's states: those of a state graph the host built.
+        public T GetBehaviour<T>() where T : StateMachineBehaviour
+        {
+            var all = GetBehaviours<T>();
+            return all.Length > 0 ? all[0] : null;
+        }
+        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
+        {
+            var graph = runtimeAnimatorController as AnimatorStateGraph;
+            return graph == null ? new T[0] : System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<T>(graph.Behaviours()));
+        }
 
         bool IAnimationTicked.Tick(float deltaTime)
         {
             if (isActiveAndEnabled)
             {
                 Advance(deltaTime);
+                var graph = runtimeAnimatorController as AnimatorStateGraph;
+                if (graph != null) graph.Step(this);
             }
             return true;
         }
 
         void Advance(float deltaTime)
         {
-            foreach (var state in layerStates.Values)
+            foreach (var state in new List<LayerState>(layerStates.Values))
             {
+                float before = state.seconds;
                 state.seconds += deltaTime * speed;
+                FireEvents(state, before);
+            }
+        }
+
+        // The events of the state's clip whose time was passed this frame, sent to this object's scripts as the
+        // engine sends them (a clip plays once; an event at 0 fires on the state's first frame).
+        void FireEvents(LayerState state, float before)
+        {
+            var clip = StateClip(state);
+            if (clip == null) return;
+            foreach (var evt in clip.events)
+            {
+                bool passed = (evt.time > before || (evt.time == 0f && before == 0f)) && evt.time <= state.seconds;
+                if (!passed) continue;
+                evt.animatorStateInfo = GetCurrentAnimatorStateInfo(0);
+                gameObject.SendMessage(evt.functionName, evt, evt.messageOptions);
+                LayerState now;
+                if (!layerStates.TryGetValue(0, out now) || now != state) return;
             }
         }
     }

@@ -12,6 +12,20 @@ namespace UnityEngine
     {
         // Unity reads the length from the clip's curves; with no curves here the host sets it.
         public float length { get; set; }
+
+        // The clip's animation events, sent to the animated object as its time passes them.
+        AnimationEvent[] clipEvents = new AnimationEvent[0];
+        public AnimationEvent[] events
+        {
+            get { return (AnimationEvent[])clipEvents.Clone(); }
+            set { clipEvents = value ?? new AnimationEvent[0]; }
+        }
+        public void AddEvent(AnimationEvent evt)
+        {
+            var list = new List<AnimationEvent>(clipEvents) { evt };
+            list.Sort((x, y) => x.time.CompareTo(y.time));
+            clipEvents = list.ToArray();
+        }
     }
 
     public class RuntimeAnimatorController : Object

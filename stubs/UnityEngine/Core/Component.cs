@@ -11,6 +11,8 @@ namespace UnityEngine
         internal GameObject owner;
 
         public GameObject gameObject { get { return owner; } }
+        // A component is named after its GameObject, as in Unity.
+        public override string name { get { return owner != null ? owner.name : base.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
         public Transform transform { get { return owner == null ? null : owner.transform; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public bool CompareTag(string tag) { return owner.CompareTag(tag); }

@@ -72,7 +72,9 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears timers, queues and time (a fresh start, for tests).</summary>
         public static void Reset()
         {
-            foreach (var go in objects.ToArray()) if (go && go.transform.parent == null) DestroyGameObject(go);
+            // Objects made while the others are torn down (a handler that adds its raiser) go in a further pass.
+            for (int pass = 0; pass < 3; pass++)
+                foreach (var go in objects.ToArray()) if (go && go.transform.parent == null) DestroyGameObject(go);
             objects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); operations.Clear();
             pendingScene = null; ActiveScene = ""; QuitRequested = false; fixedAccumulator = 0f;
             Time.Reset();
@@ -365,6 +367,13 @@ namespace UnityEngine
                     // An animation event sent by name carries its argument in an AnimationEvent.
                     if (p == typeof(AnimationEvent) && !(arg is AnimationEvent))
                         arg = new AnimationEvent { functionName = methodName, stringParameter = arg as string ?? "" };
+                    // A clip's event calling a function of another parameter type passes its value of that type.
+                    else if (arg is AnimationEvent evt && p != typeof(AnimationEvent))
+                        arg = typeof(Object).IsAssignableFrom(p) ? (p.IsInstanceOfType(evt.objectReferenceParameter) ? evt.objectReferenceParameter : null)
+                            : p == typeof(string) ? evt.stringParameter : p == typeof(float) ? (object)evt.floatParameter : p == typeof(int) ? (object)evt.intParameter : arg;
+                    // A trigger or collision sent by name names the other object: its GameObject or its component.
+                    if (arg is string other && (p == typeof(GameObject) || typeof(Component).IsAssignableFrom(p)) && Find(other) is GameObject og)
+                        arg = p == typeof(GameObject) ? (object)og : og.GetComponentInChildren(p);
                     if (arg == null) arg = p.IsValueType ? Activator.CreateInstance(p) : null;
                     else if (!p.IsInstanceOfType(arg))
                     {

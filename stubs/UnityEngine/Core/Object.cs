@@ -13,7 +13,7 @@ namespace UnityEngine
         string objName;
         internal bool destroyed;
 
-        public string name { get { return objName ?? ""; } set { objName = value; } }
+        public virtual string name { get { return objName ?? ""; } set { objName = value; } }
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return instanceId; }

@@ -19,7 +19,8 @@ namespace UnityEngine
             "High", "Medium", "Low", "Desktop", "AndroidMid", "iPhoneA5X", "iPhoneA5", "iPhoneA4", "iPhoneA3"
         };
 
-        private static int s_Level;
+        // The standalone player keeps the level last set in its prefs and starts with it.
+        private const string s_PrefsKey = "UnityGraphicsQuality";
 
         public static string[] names
         {
@@ -28,7 +29,7 @@ namespace UnityEngine
 
         public static int GetQualityLevel()
         {
-            return s_Level;
+            return PlayerPrefs.GetInt(s_PrefsKey, 0);
         }
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
@@ -38,7 +39,7 @@ namespace UnityEngine
                 Debug.LogError("SetQualityLevel: index " + index + " is out of range (0.." + (s_Names.Length - 1) + ")");
                 return;
             }
-            s_Level = index;
+            PlayerPrefs.SetInt(s_PrefsKey, index);
         }
 
         public static float shadowDistance = 150f;

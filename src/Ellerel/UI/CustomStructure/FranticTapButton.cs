@@ -142,6 +142,9 @@ public class FranticTapButton : BaseIAWidget
     {
         base.StartRunning();
         _startTime = Time.time;
+        _button.onClick.AddListener(ClickHandler);
+        _innerCircle.Start();
+        _outerCircle.Start();
         // Repeats every Latency seconds with -1 repeat count, until unregistered on success, fail
         // or destroy.
         if (_tugOfWarParams.Enable) Timer.Register(_tugOfWarParams, _tugOfWarParams.Latency, TugOfWarCallback, -1);

@@ -66,6 +66,10 @@ public class RhythmButton : BaseIAWidget
     public override void StartRunning()
     {
         base.StartRunning();
+        _startTime = Time.time;
+        _button.onClick.AddListener(ClickHandler);
+        _innerCircle.Start();
+        _outerCircle.Start();
     }
     private void DebugRun()
     {

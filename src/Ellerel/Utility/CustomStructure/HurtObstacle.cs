@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class HurtObstacle : MonoBehaviour
 {
-    public System.Action PlayerCrashEvents;
+    public Action PlayerCrashEvents;
 
     [Tooltip("Pim can slide to avoid the damage")]
     [SerializeField]

@@ -1,0 +1,45 @@
+// The fighter result screen as a fight scene holds it: its buttons carry their Button, its star, key, check and label
+// slots are filled (the stars and marks hidden), its tips are the shipped Descriptions/GameTipsDescription. The fight
+// scenes' builders call it.
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static UIFighterResult ResultScreen()
+    {
+        var go = new GameObject("UIFighterResult");
+        go.SetActive(false);
+        go.AddComponent<RectTransform>();
+        var result = Add<UIFighterResult>(go);
+        foreach (var f in typeof(UIFighterResult).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+        {
+            var value = f.GetValue(result);
+            if (f.FieldType == typeof(GameObject) && f.Name.StartsWith("btn_"))
+                ((GameObject)value).AddComponent<Button>();
+            else if (value is GameObject[] objects)
+                for (int i = 0; i < objects.Length; i++)
+                {
+                    // The stars, keys, marks and check marks are hidden until the screen shows them.
+                    objects[i] = ResultSlot(go, f.Name + i, null).gameObject;
+                    objects[i].SetActive(false);
+                }
+            else if (value is Component[] slots)
+                for (int i = 0; i < slots.Length; i++) slots[i] = ResultSlot(go, f.Name + i, f.FieldType.GetElementType());
+        }
+        ResultTipsField.SetValue(result, Resources.Load<GameTipsDescription>("Descriptions/GameTipsDescription"));
+        result.win_ResultUIObj.SetActive(false);   // the window shows when a stage ends
+        go.SetActive(true);
+        return result;
+    }
+
+    static readonly FieldInfo ResultTipsField = typeof(UIFighterResult).GetField("_tipsData", BindingFlags.Instance | BindingFlags.NonPublic);
+
+    static Component ResultSlot(GameObject screen, string name, System.Type component)
+    {
+        var slot = new GameObject(name);
+        slot.transform.SetParent(screen.transform, false);
+        return component == null ? slot.transform : slot.AddComponent(component);
+    }
+}

@@ -1,0 +1,27 @@
+// The tutorial lessons (stages StageTut*) are played in the fighter stage CoreMechanicPhase4: TutorialMgr drives them
+// on the fight's events and UITutorial's dialogues. What such a stage holds beside the fight (the fighter builder
+// calls this when the stage being played is a tutorial stage; the tutorial UI itself is in every fight, Scenes.Stage.cs):
+// the tutorial hand that shows each demo step, the event system, and the result pages hidden as the scene holds them.
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static void TutorialObjects()
+    {
+        // The event system: the tutorial UI keeps its dialogue's button selected (for the controller's submit).
+        if (Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>() == null) Root<UnityEngine.EventSystems.EventSystem>();
+        // The result screen's pages stay hidden until the stage ends (a hint shows only while neither is up).
+        UIFighterResult.Instance.grp_SuccessUIObj.SetActive(false);
+        UIFighterResult.Instance.grp_FailUIObj.SetActive(false);
+        // The hand: its group (a UI object it places by anchored position) holding the hand ("Tutorial Hand", which
+        // the KO icon follows in the drag demo) and the animators of the touch, Joy-Con and controller hints.
+        StageRoot<UITutorialHand>(true, hand =>
+        {
+            hand.win_HandGRP.AddComponent<RectTransform>();
+            StageChild(hand.win_HandGRP.transform, "Tutorial Hand");
+            hand.win_HandGRP.SetActive(false);
+            var controller = StageGet<Animator>(hand, "_controllerAnimator");
+            StageChild(controller.transform, "TextMeshPro Text").gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+        });
+    }
+}

@@ -1,0 +1,219 @@
+// Jobs 9, 11, 12 (boss1, boss3, miniboss): the boss fights as the Player builds them.
+using System;
+using Character.State.Boss;
+using Character.State.Pim.BossFight;
+using Ellerel.Character.CustomStructure;
+using Ellerel.Utility.CustomStructure;
+using UnityEngine;
+using Xunit;
+
+public class BossTests
+{
+    const string FirstBoss = "CoreMechanicPhase4_testFighterBoss";
+
+    static Boss001Ctrl Boss { get { return Boss001Ctrl.Get(); } }
+
+    // The first boss's scene, its throws and attacks drawn from a fixed sequence.
+    static void LoadFirstBoss(GameHost game)
+    {
+        UnityEngine.Random.InitState(7);
+        game.Load(FirstBoss, 10);
+    }
+
+    // A tap of the screen, in its middle: pressed one frame, released the next.
+    static void Tap()
+    {
+        Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+        Input.SetKeys(new[] { KeyCode.Mouse0 });
+        Engine.Step();
+        Input.SetKeys(new KeyCode[0]);
+        Engine.Step();
+    }
+
+    // The boss throws a citizen at the lane Pimm stands on, Pimm catches it and it flies back at the boss.
+    static void CatchCitizen()
+    {
+        BossFightManager.Get().DoThrowProjectileFull(1, eBossProjectileType.CITIZEN);
+        Engine.Step(150);
+    }
+
+    // Frames until the condition holds (at most max); false if it never did.
+    static bool StepUntil(Func<bool> condition, int max)
+    {
+        for (int i = 0; i < max && !condition(); i++) Engine.Step();
+        return condition();
+    }
+
+    // A swipe across the screen: down, moved 60 pixels sideways, up.
+    static void Swipe(float dx)
+    {
+        Input.SetMousePosition(new Vector3(400f, 300f, 0f));
+        Input.SetKeys(new[] { KeyCode.Mouse0 });
+        Engine.Step();
+        Input.SetMousePosition(new Vector3(400f + dx, 300f, 0f));
+        Engine.Step();
+        Input.SetKeys(new KeyCode[0]);
+        Engine.Step(3);
+    }
+
+    static int Lane { get { return PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlBossFightExt>().CurrentLocIndex; } }
+
+    // The boss laid down by three caught citizens, waiting for Pimm's hits.
+    static void LayTheBossDown()
+    {
+        for (int i = 0; i < 3; i++) CatchCitizen();
+        Assert.True(StepUntil(() => Boss.IsInState<Boss001_BeatUp>(), 200));
+    }
+
+    [Fact]
+    public void FirstBoss_CaughtCitizensLayTheBossDownAndPimmsHitsBeatIt()
+    {
+        using (var game = new GameHost())
+        {
+            bool cleared = false;
+            Action onClear = () => cleared = true;
+            BossFightManager.OnGameClearEvent += onClear;
+            try
+            {
+                LoadFirstBoss(game);
+                SceneMenuMgr.Instance.ProgressPrototype = true;   // entered from the map
+                Assert.True(Boss.IsInState<Boss001_Idle>());
+                Assert.True(PlayerCtrlPhase4.Instance.IsInState<BossFightIdle>());
+                float maxHP = Boss.HpCtrl.MaxHP;
+
+                LayTheBossDown();
+                Assert.True(PlayerCtrlPhase4.Instance.IsInState<BossFightAttacking>());
+
+                Tap();
+                Engine.Step(20);
+                Assert.Equal(maxHP - PlayerCtrlPhase4.Instance.PimmAttackDamage, Boss.HpCtrl.NowHP);
+
+                // The last stand (what the keyboard test key does): one hit left.
+                SceneMenuMgr.ENABLE_KEYBOARD_TEST_FUNCTION = true;
+                try
+                {
+                    Input.SetKeys(new[] { KeyCode.Space });
+                    Engine.Step();
+                    Input.SetKeys(new KeyCode[0]);
+                }
+                finally { SceneMenuMgr.ENABLE_KEYBOARD_TEST_FUNCTION = false; }
+                Assert.True(StepUntil(() => Boss.IsInState<Boss001_BeatUp>(), 200));
+                Tap();
+                Assert.True(StepUntil(() => cleared, 400));
+                Assert.True(UIFighterResult.Instance.win_ResultUIObj.activeSelf);
+                Assert.Equal(0f, Boss.HpCtrl.NowHP);
+                Assert.True(Boss.IsDead);
+                Assert.True(PrototypePhase4Manager.Instance.IsGameEnd);
+            }
+            finally { BossFightManager.OnGameClearEvent -= onClear; }
+        }
+    }
+
+    // A hit that would take the beaten-up boss past a fury gate stops at the gate and revives the boss in that mode;
+    // once in super fury every hit goes through.
+    [Theory]
+    [InlineData(0.52f, false, 0.5f, true, false)]
+    [InlineData(0.12f, true, 0.1f, true, true)]
+    [InlineData(0.8f, false, -1f, false, false)]
+    public void FirstBoss_AHitPastAFuryGateStopsThereAndRevivesTheBossInFury(float ratio, bool inFury, float hpAfter, bool fury, bool superFury)
+    {
+        using (var game = new GameHost())
+        {
+            LoadFirstBoss(game);
+            LayTheBossDown();
+            if (inFury) Boss.EnableFuryMode();
+            Boss.SetHPRatio(ratio);
+            float before = Boss.HpCtrl.NowHP;
+            Tap();
+            Engine.Step(20);
+
+            float expected = hpAfter < 0f ? before - PlayerCtrlPhase4.Instance.PimmAttackDamage : hpAfter * Boss.HpCtrl.MaxHP;
+            Assert.Equal(expected, Boss.HpCtrl.NowHP, 3);
+            Assert.Equal(fury, Boss.IsInFuryMode);
+            Assert.Equal(superFury, Boss.IsInSuperFuryMode);
+            Assert.Equal(hpAfter >= 0f, Boss.IsInState<Boss001_Idle>());
+        }
+    }
+
+    // Pimm swipes from lane to lane; a lane holding the boss's hand or a broken platform can't be entered.
+    [Theory]
+    [InlineData(eBossFightPlaneStatus.DEFAULT, 2)]
+    [InlineData(eBossFightPlaneStatus.HAS_BOSS_HAND, 1)]
+    [InlineData(eBossFightPlaneStatus.PLATFORM_BREAK, 1)]
+    public void FirstBoss_PimmSwipesIntoALaneUnlessTheBossHandOrABreakHoldsIt(eBossFightPlaneStatus status, int lane)
+    {
+        using (var game = new GameHost())
+        {
+            LoadFirstBoss(game);
+            Assert.Equal(1, Lane);
+            BossFightManager.Get().PlaneDatas[2].SetStatus(status);
+            Swipe(60f);
+            Assert.Equal(lane, Lane);
+            Swipe(-60f);
+            Swipe(-60f);
+            Assert.Equal(0, Lane);
+        }
+    }
+
+    // A fury phase opens with hand attacks; after EnableFuryThrowModeLatency the throwers start their sequence.
+    [Fact]
+    public void FirstBoss_TheFuryPhaseTurnsToThrowingAfterItsLatency()
+    {
+        using (var game = new GameHost())
+        {
+            LoadFirstBoss(game);
+            LayTheBossDown();
+            Boss.SetHPRatio(0.52f);
+            Tap();
+            Engine.Step(20);
+            Assert.True(Boss.IsInFuryMode);
+            var arena = UnityEngine.Object.FindObjectOfType<BossFightObjects>();
+            var throwers = UnityEngine.Object.FindObjectsOfType<Boss001ProjectileThrowerCtrl>();
+            float latency = HamsterdamParameter.Instance.UsingParam.Boss1Parameter.EnableFuryThrowModeLatency;
+            Engine.Step((int)(latency * 60f) - 60);
+            Assert.DoesNotContain(throwers, t => t.IsInThrowingAnimation);
+            Assert.True(StepUntil(() => Array.Exists(throwers, t => t.IsInThrowingAnimation), 200));
+        }
+    }
+
+    // The first mini boss: Pimm dismisses its opening message and stays in the middle lane, catching the citizen of
+    // each final throw; the third one knocks the mini boss out, Pimm celebrates and the stage is cleared.
+    [Fact]
+    public void FirstMiniBoss_ThreeCaughtCitizensKnockItOutAndClearTheStage()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("CoreMechanicPhase4_MiniBoss_1", 40);
+            Assert.True(UITutorial.Instance.grp_Msg.activeSelf);
+            Assert.Equal(0f, Time.timeScale);
+            GameObject.Find("btn_Msg").SendMessage("OnSubmit", null, SendMessageOptions.DontRequireReceiver);
+            Engine.Step();
+            Assert.Equal(1f, Time.timeScale);
+
+            var result = UIFighterResult.Instance.win_ResultUIObj;
+            Assert.False(result.activeSelf);
+            Assert.True(StepUntil(() => result.activeSelf, 2400));
+            Assert.Equal(1, Lane);
+            Assert.Equal(PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
+        }
+    }
+
+    // Off the citizen's lane Pimm misses it: it bounces away, the mini boss is not hurt, the bomb of his lane hits
+    // him and the stage goes on.
+    [Fact]
+    public void FirstMiniBoss_ACitizenMissedBouncesAwayAndTheStageGoesOn()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("CoreMechanicPhase4_MiniBoss_1", 40);
+            GameObject.Find("btn_Msg").SendMessage("OnSubmit", null, SendMessageOptions.DontRequireReceiver);
+            Engine.Step();
+            Swipe(-60f);
+            Assert.Equal(0, Lane);
+
+            Engine.Step(2400);
+            Assert.False(UIFighterResult.Instance.win_ResultUIObj.activeSelf);
+            Assert.True(PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP < PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP);
+        }
+    }
+}

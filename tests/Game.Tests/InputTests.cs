@@ -1,0 +1,192 @@
+// Job 20 (input): a tap, a swipe and a gamepad button become Pimm's actions in the fight (the Pim states' LeanTouch and
+// GamepadController handlers), and the battle ring's keyboard becomes its player's attacks, dodge and buffered combos.
+using System;
+using UnityEngine;
+using Xunit;
+
+public class InputTests
+{
+    // A gamepad as the platform driver reports it: the flags held for the frames they are set.
+    class Pad : MonoBehaviour, ControllerInputDriver
+    {
+        public bool Attack, Start;
+        public bool PressButtonA { get { return false; } }
+        public bool PressButtonB { get { return false; } }
+        public bool PressButtonX { get { return false; } }
+        public bool PressButtonY { get { return false; } }
+        public bool PressButtonStart { get { return Start; } }
+        public bool PressButtonOption { get { return false; } }
+        public bool PressL1 { get { return false; } }
+        public bool PressR1 { get { return false; } }
+        public bool RegularAttack { get { return Attack; } }
+        public bool CounterEnemyA { get { return false; } }
+        public bool CounterEnemyB1 { get { return false; } }
+        public bool CounterEnemyB2 { get { return false; } }
+        public bool CounterEnemyB3 { get { return false; } }
+        public bool ChargingStart { get { return false; } }
+        public bool HoldingChargeButton { get { return false; } }
+        public bool ChargingEnd { get { return false; } }
+        public bool RepostitionLeftJoyConPose { get { return false; } }
+        public bool RepostitionRightJoyConPose { get { return false; } }
+        public bool ResetLeftJoyConPose { get { return false; } }
+        public bool ResetRightJoyConPose { get { return false; } }
+        public bool LeftJoyConMotionEnableMove { get { return false; } }
+        public bool RightJoyConMotionEnableMove { get { return false; } }
+        public bool MotionChargingStart { get { return false; } }
+        public bool MotionCharging { get { return false; } }
+        public bool MotionChargingEnd { get { return false; } }
+        public bool TIA_FranticTap { get { return false; } }
+        public bool TIA_TimedTap { get { return false; } }
+        public bool TIA_SwipeUp { get { return false; } }
+        public bool TIA_SwipeDown { get { return false; } }
+        public bool TIA_SwipeLeft { get { return false; } }
+        public bool TIA_SwipeRight { get { return false; } }
+        public bool GetGoodieBag { get { return false; } }
+        public bool SelectKOIcon { get { return false; } }
+        public bool HoldingKOIcon { get { return false; } }
+        public Vector3 KOIconStickVector { get { return Vector3.zero; } }
+        public bool TriggerKO { get { return false; } }
+        public bool LeftStickUp { get { return false; } }
+        public bool LeftStickDown { get { return false; } }
+        public bool LeftStickLeft { get { return false; } }
+        public bool LeftStickRight { get { return false; } }
+        public bool RightStickUp { get { return false; } }
+        public bool RightStickDown { get { return false; } }
+        public bool RightStickLeft { get { return false; } }
+        public bool RightStickRight { get { return false; } }
+        public bool DoRunnerJump { get { return false; } }
+        public bool DoRunnerSlide { get { return false; } }
+        public Vector2 VirtualMouseScreenPosition { get { return Vector2.zero; } }
+        public bool ToggleVirtualMouseEvent { get { return false; } }
+        public bool TriggerVirtualMouseLeftClickEvent { get { return false; } }
+        public eControllerType ControllerEnumId { get { return eControllerType.NONE; } }
+    }
+
+    // The gamepad plugged in: the game's GamepadController on an object whose driver is the pad.
+    static Pad PlugPad()
+    {
+        var old = UnityEngine.Object.FindObjectOfType<GamepadController>();
+        if (old != null) UnityEngine.Object.DestroyImmediate(old);
+        var go = new GameObject("Gamepad");
+        var pad = go.AddComponent<Pad>();
+        go.AddComponent<GamepadController>();
+        return pad;
+    }
+
+    // One finger over frames: down at the first point, moved through the rest, lifted at the last.
+    static void Finger(params Vector2[] points)
+    {
+        for (int i = 0; i < points.Length; i++)
+        {
+            var phase = i == 0 ? TouchPhase.Began : i == points.Length - 1 ? TouchPhase.Ended : TouchPhase.Moved;
+            Input.SetTouches(new Touch { fingerId = 0, position = points[i], phase = phase });
+            Engine.Step();
+        }
+        Input.SetTouches();
+        Engine.Step();
+    }
+
+    static string PimmState { get { return PlayerCtrlPhase4.Instance.GetComponent<CharacterStateMachine>().GetCurrentState().GetType().Name; } }
+
+    [Theory]
+    [InlineData("tap", "PimRegularAttack", false)]
+    [InlineData("button", "PimRegularAttack", false)]
+    [InlineData("locked button", "Idle", false)]     // the controller lock (cutscenes) raises no event
+    [InlineData("swipe", "Idle", true)]              // a right swipe dodges the brick in flight
+    [InlineData("swipe without brick", "Idle", false)]
+    public void TapSwipeAndButtonBecomePimmsActions(string input, string state, bool dodge)
+    {
+        using (Stage.Fighter())
+        {
+            Assert.Equal("Idle", PimmState);
+            if (input == "tap") Finger(new Vector2(300, 300), new Vector2(300, 300));
+            if (input.EndsWith("button"))
+            {
+                var pad = PlugPad();
+                GamepadController.Get().ControllerInputLock = input.StartsWith("locked");
+                pad.Attack = true;
+                Engine.Step();
+                pad.Attack = false;
+                Engine.Step();
+            }
+            if (input.StartsWith("swipe"))
+            {
+                if (input == "swipe")
+                {
+                    PrototypePhase4Manager.Instance.DoProjectileAttack();
+                    for (int i = 0; i < 300 && !PlayerCtrlPhase4.Instance.IsAbleToDodgeProjectile; i++) Engine.Step();
+                }
+                Finger(new Vector2(100, 300), new Vector2(250, 300), new Vector2(400, 300));
+            }
+            Assert.Equal(state, PimmState);
+            Assert.Equal(dodge, PlayerCtrlPhase4.Instance.AM.GetBool(HashIDs.DoDodge));
+        }
+    }
+
+    // The battle ring, with the arrows pressed on the given frames (one frame each) and then stepped on.
+    static void Ring(string presses, int framesAfter, Action<PlayerActionController> watch = null)
+    {
+        var frames = Array.ConvertAll(presses.Split(' '), p => p.Split('@'));
+        var control = UnityEngine.Object.FindObjectOfType<PlayerActionController_br>();
+        if (watch != null) watch(control);
+        for (int f = 0, last = int.Parse(frames[frames.Length - 1][1]); f <= last + framesAfter; f++)
+        {
+            var pressed = Array.Find(frames, p => int.Parse(p[1]) == f);
+            Input.SetKeys(pressed == null ? new KeyCode[0] : new[] { (KeyCode)Enum.Parse(typeof(KeyCode), pressed[0]) });
+            Engine.Step();
+        }
+    }
+
+    static Animator RingAnimator { get { return UnityEngine.Object.FindObjectOfType<PlayerManager>().Animator; } }
+
+    [Theory]
+    [InlineData("LeftArrow", true, false, false)]   // a tap: light attack
+    [InlineData("RightArrow", true, true, false)]   // a swipe right: heavy attack
+    [InlineData("UpArrow", false, false, true)]     // a swipe up: dodge
+    public void RingArrowsBecomeTheirGestureActions(string key, bool attack, bool heavy, bool dodge)
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("BattleRing", 30);
+            int dodges = 0;
+            Ring(key + "@0", 2, c => c.onDodgeKeyInput += () => dodges++);
+            Assert.Equal(attack, RingAnimator.GetBool(HashIDs.AttackTrigger));
+            Assert.Equal(heavy, RingAnimator.GetBool(HashIDs.AttackHeavy));
+            Assert.Equal(dodge, RingAnimator.GetBool(HashIDs.IsDodging));
+            Ring("None@0", 30);   // the dodge acts once its lockout is over
+            Assert.Equal(dodge ? 1 : 0, dodges);
+        }
+    }
+
+    [Theory]
+    [InlineData("LeftArrow@0 LeftArrow@30", 2)]                 // 0.5 s apart: both attack
+    [InlineData("LeftArrow@0 LeftArrow@10", 1)]                 // too soon after the first: refused
+    [InlineData("LeftArrow@0 LeftArrow@10 LeftArrow@40", 1)]    // a refused press sets the mash penalty
+    public void RingRefusesPressesMashedDuringAnAttack(string presses, int attacks)
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("BattleRing", 30);
+            int started = 0;
+            Ring(presses, 5, c => c.onStartAttacking += () => started++);
+            Assert.Equal(attacks, started);
+        }
+    }
+
+    // The parser buffers the arrows: presses within 0.25 s of each other make a combo, all its hits chained at its end;
+    // a press later than that but before the single attack ends is dropped with the buffer.
+    [Theory]
+    [InlineData("LeftArrow@0 RightArrow@10", 2)]
+    [InlineData("LeftArrow@0 RightArrow@16", 1)]
+    [InlineData("LeftArrow@0 RightArrow@30", 2)]
+    public void ParserChainsCombosOfQuickPresses(string presses, int hits)
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("BattleRing", 30);
+            Ring(presses, 60);
+            var chain = GameObject.Find("ActionInputParser").transform.Find("Chain Buffer").GetComponent<ActionInputBuffer>();
+            Assert.Equal(hits, chain.Queue.Count);
+        }
+    }
+}

@@ -1,0 +1,152 @@
+// Jobs 3 (worldmap) and 14 (shop): the world map opens the stages of the saved progress and enters the chosen one; the
+// map's shop sells items for seeds, equips them on Pimm, and an equipped item changes its fight value.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public abstract class MapTestBase : System.IDisposable
+{
+    // The menu's switches and Pimm's outfit are kept across scenes (and tests): back to a plain start.
+    public void Dispose()
+    {
+        SceneMenuMgr.Instance.testMap = false;
+        System.Array.Clear(ItemDataMgr.Instance.NowEquiped, 0, ItemDataMgr.Instance.NowEquiped.Length);
+    }
+
+    // A click as the event system sends it to the object at that path.
+    protected static void Click(string path)
+    {
+        GameObject.Find(path).SendMessage("OnPointerClick");
+        Engine.Step();
+    }
+
+    protected static void Save(int progression, int seeds)
+    {
+        HamsterSave.SetInt("WorldProgression", progression);
+        HamsterSave.SetInt("CurrentCollectSeedsCount", seeds);
+        HamsterSave.Save();
+    }
+}
+
+public class MapWorldTests : MapTestBase
+{
+    static string[] Open() { return StageDataMgr.Instance.LstGameStage.Where(s => !s.Locked).Select(s => s.Stage.StageNumber).ToArray(); }
+
+    [Fact]
+    public void SavedProgressOpensTheNextStageAndEnteringItLoadsItsScene()
+    {
+        using (var game = new GameHost())
+        {
+            Engine.RegisterScene("CoreMechanicPhase4", () => { });   // the stage itself is the fighter job's
+            Save(1, 0);                                  // stage 1 (1-1) cleared
+            game.Load("CoreMechanicPhase4_3DWorldMap");
+            Assert.Equal(new[] { "1-1", "1-2" }, Open());   // stage 2 open, stage 3 locked
+
+            Click("1-3");
+            Assert.False(UIMap.Instance.win_StageInfo.activeSelf);
+            Click("1-2");
+            Assert.True(UIMap.Instance.win_StageInfo.activeSelf);
+            Click("btn_StagePlay");
+            Engine.Step(2);
+
+            Assert.Equal("CoreMechanicPhase4", SceneManager.GetActiveScene().name);
+            Assert.Equal("StageF004", StageDataMgr.Instance.NowStageID);
+            Assert.Equal("1-2", HamsterSave.GetString("LatestPlayedStageString"));
+        }
+    }
+
+    [Theory]
+    [InlineData(true, "btn_UnlockAllProgression", 9)]   // every stage open
+    [InlineData(true, "btn_ResetProgression", 1)]       // back to the first stage
+    [InlineData(false, "btn_UnlockAllProgression", 3)]  // outside the menu's test map the debug actions do nothing
+    [InlineData(false, "btn_ResetProgression", 3)]
+    public void DebugResetAndUnlockChangeWhatIsOpen(bool testMap, string button, int open)
+    {
+        using (var game = new GameHost())
+        {
+            Save(2, 0);
+            SceneMenuMgr.Instance.testMap = testMap;
+            game.Load("CoreMechanicPhase4_3DWorldMap");
+            Click(button);
+            if (testMap) Click("UIHeader/btn_OK");
+
+            Assert.Equal(open, Open().Length);
+        }
+    }
+}
+
+public class MapShopTests : MapTestBase
+{
+    static void OpenShop(int progression, int seeds)
+    {
+        Save(progression, seeds);
+        SceneMenuMgr.Instance.testMap = true;            // entered from the menu's Play
+        SceneMenuMgr.Instance.ProgressPrototype = true;
+        SceneManager.LoadScene("CoreMechanicPhase4_3DWorldMap");
+        Engine.Step(3);
+        Click("btn_Store");
+    }
+
+    [Fact]
+    public void BuyingTakesSeedsAndEquipsTooFewSeedsIsRefused()
+    {
+        using (var game = new GameHost())
+        {
+            OpenShop(2, 100);
+            Click("btn_Right");            // HAT_001, 30 seeds
+            Click("btn_Buy");
+            Assert.Equal(70, StageDataMgr.Instance.CurrentCollectSeedsCount);
+            Assert.True(ItemDataMgr.Instance.dic_ItemData["HAT_001"].IsBuy);
+            Assert.Equal("HAT_001", ItemDataMgr.Instance.NowEquiped[0].ItemID);
+
+            Click("btn_Right");            // HAT_007, 120 seeds
+            Click("btn_Buy");
+            Assert.Equal(70, StageDataMgr.Instance.CurrentCollectSeedsCount);
+            Assert.False(ItemDataMgr.Instance.dic_ItemData["HAT_007"].IsBuy);
+
+            Click("UIShop/btn_Back");      // the map's Pimm wears the hat; the save keeps it all
+            var head = GameObject.Find("ModelRoot/Player_ph4/PlayerGraphics/Head").transform;
+            Assert.True(head.Find("hat_001").gameObject.activeSelf);
+            Assert.Equal("HAT_001", HamsterSave.GetString("EquippedItem0"));
+            Assert.Equal(70, HamsterSave.GetInt("CurrentCollectSeedsCount"));
+            Assert.Equal(1, HamsterSave.GetInt("HAT_001"));
+        }
+    }
+
+    [Theory]
+    [InlineData(2, 29, false)]   // one seed short
+    [InlineData(2, 30, true)]    // exactly the price: bought, none left
+    [InlineData(0, 100, false)]  // not unlocked yet (its stage 1-1 not cleared)
+    public void AnItemIsSoldOnlyWhenUnlockedAndAffordable(int progression, int seeds, bool bought)
+    {
+        using (var game = new GameHost())
+        {
+            OpenShop(progression, seeds);
+            Click("btn_Right");            // HAT_001, 30 seeds, unlocked by clearing 1-1
+            if (GameObject.Find("btn_Buy") != null) Click("btn_Buy");
+
+            Assert.Equal(bought, ItemDataMgr.Instance.dic_ItemData["HAT_001"].IsBuy);
+            Assert.Equal(bought ? 0 : seeds, StageDataMgr.Instance.CurrentCollectSeedsCount);
+        }
+    }
+
+    [Fact]
+    public void TheEquippedBigHatDoublesPimmsHealthInTheFight()
+    {
+        using (var game = new GameHost())
+        {
+            OpenShop(2, 200);
+            Click("btn_Right");
+            Click("btn_Right");            // HAT_007 Big Hat: more maximum health
+            Click("btn_Buy");
+            Click("UIShop/btn_Back");
+            Click("1-1");
+            Click("btn_StagePlay");
+            Engine.Step(10);
+
+            Assert.Equal("CoreMechanicPhase4", SceneManager.GetActiveScene().name);
+            Assert.Equal(2f * HamsterdamParameter.Instance.UsingParam.PimmHP, PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP);
+        }
+    }
+}

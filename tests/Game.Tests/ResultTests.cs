@@ -1,0 +1,111 @@
+// Job 7 (result): the fighter result screen at the end of a stage played from the map: its stars from the goals met,
+// the seeds of the fight added to the player's, the progress kept in the save; the fail page and its tips.
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ResultTests : IDisposable
+{
+    // The menu's and the map's choices are static: the next test starts as the Player does, straight into a scene.
+    public void Dispose()
+    {
+        SceneMenuMgr.Instance.testMap = false;
+        SceneMenuMgr.Instance.ProgressPrototype = false;
+        StageDataMgr.Instance.CurrentPlayStage = null;
+        StageDataMgr.Instance.NowStageID = "Stage000";
+        StageDataMgr.Instance.WorldProgression = 0;
+        StageDataMgr.Instance.CurrentCollectSeedsCount = 0;
+    }
+
+    // A fighter stage entered from the map as the menu and the map set it: the map flow, the saved progress at that
+    // stage, its saved goal code.
+    static GameStage EnterFromMap(GameHost game, int stageIdx, string savedCode)
+    {
+        game.Load("MenuScene");
+        SceneMenuMgr.Instance.testMap = true;
+        SceneMenuMgr.Instance.ProgressPrototype = true;
+        var stage = StageDataMgr.Instance.LstGameStage[stageIdx];
+        StageDataMgr.Instance.WorldProgression = stageIdx;
+        stage.StageGoalDigitCode = savedCode;
+        stage.GetStar = savedCode.Count(c => c == '1');
+        StageDataMgr.Instance.NowStageID = stage.Stage.StageID;
+        StageDataMgr.Instance.CurrentStageString = stage.Stage.StageNumber;
+        StageDataMgr.Instance.CurrentPlayStage = stage;
+        game.Load("CoreMechanicPhase4", 2);
+        return stage;
+    }
+
+    // Stage 1-2 (goals: HP at least 50 %, done within 180 s, a combo of 10) won with full HP, quickly and no combo: the
+    // last enemy beaten runs the fight manager's end (PrototypePhase4Manager.CheckBackendEnemy: goals, progress, then
+    // the result screen).
+    [Fact]
+    public void AWonStageWithTwoGoalsMetGivesTwoStarsAddsTheSeedsAndOpensTheNextStageInTheSave()
+    {
+        using (var game = new GameHost())
+        {
+            var stage = EnterFromMap(game, 1, "000");
+            int seeds = StageDataMgr.Instance.CurrentCollectSeedsCount;
+            UICollectedSeed.Get().Plus(12);   // the seeds picked up in the fight
+            Engine.Step(60);
+            PrototypePhase4Manager.Instance.CheckChallengeRewardCitizens();
+            StageDataMgr.Instance.CheckWorldProgression();
+            UIFighterResult.Instance.StageClearUIOpen();
+            Engine.Step(150);
+
+            Assert.True(UIFighterResult.Instance.win_ResultUIObj.activeSelf);
+            Assert.Equal(2, StarsShown());
+            Assert.Equal(2, stage.GetStar);
+            Assert.Equal("110", HamsterSave.GetString("GameStage1CLGCode", "000"));
+            Assert.Equal(2, HamsterSave.GetInt("GameStage1Star"));
+            Assert.Equal(2, HamsterSave.GetInt("WorldProgression"));
+            Assert.Equal(seeds + 12, StageDataMgr.Instance.CurrentCollectSeedsCount);
+            Assert.Equal(seeds + 12, HamsterSave.GetInt("CurrentCollectSeedsCount"));
+        }
+    }
+
+    static int StarsShown()
+    {
+        return Enumerable.Range(0, 3).Count(i => GameObject.Find("pic_GoalStar" + i) != null);
+    }
+
+    // The goals met in this run merge with the saved code: a star is new only for a goal met now and not before.
+    [Theory]
+    [InlineData("000", true, true, false, "110", 2)]
+    [InlineData("100", false, true, false, "110", 2)]
+    [InlineData("110", false, false, false, "110", 2)]
+    [InlineData("000", false, false, false, "000", 0)]
+    public void GoalsMetMergeWithTheSavedCodeIntoStars(string saved, bool first, bool second, bool third, string code, int stars)
+    {
+        using (var game = new GameHost())
+        {
+            var stage = EnterFromMap(game, 1, saved);
+            UIFighterResult.Instance.IsChallengeGet.Clear();
+            UIFighterResult.Instance.IsChallengeGet.AddRange(new[] { first, second, third });
+            UIFighterResult.Instance.StageClearUIOpen();
+            Engine.Step(150);
+
+            Assert.Equal(code, HamsterSave.GetString("GameStage1CLGCode", "000"));
+            Assert.Equal(code, stage.StageGoalDigitCode);
+            Assert.Equal(stars, StarsShown());
+        }
+    }
+
+    // A lost fight shows the fail page with the first tip; the next-tip button goes through the tips and wraps round.
+    [Fact]
+    public void FailPageShowsTheTipsInTurn()
+    {
+        using (var game = new GameHost())
+        {
+            EnterFromMap(game, 1, "000");
+            UIFighterResult.Instance.StageFailUIOpen();
+            var tip = GameObject.Find("lab_Tip").GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.True(UIFighterResult.Instance.grp_FailUIObj.activeSelf);
+            Assert.Equal(StringDataMgr.Instance.GetString("Str_Tip_01"), tip.text);
+            GameObject.Find("btn_NextTip").SendMessage("OnPointerClick");
+            Assert.Equal(StringDataMgr.Instance.GetString("Str_Tip_02"), tip.text);
+            GameObject.Find("btn_NextTip").SendMessage("OnPointerClick");
+            Assert.Equal(StringDataMgr.Instance.GetString("Str_Tip_01"), tip.text);
+        }
+    }
+}

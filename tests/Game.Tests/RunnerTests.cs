@@ -1,0 +1,148 @@
+// Job 8 (runner): the runner stage (strategy TEST_RUNNER): the count-down, Pimm running on the chunk track, jumping on
+// a swipe, collecting seeds, caught by runner cars, hurt by obstacles; the time runs out, the final chunk comes and its
+// end point shows the result.
+using Character.State.Pim.Runner;
+using UnityEngine;
+using Xunit;
+
+public class RunnerTests : System.IDisposable
+{
+    // The stage choice and test-mode flag live in singletons: they go back to the menu's values after each test.
+    public void Dispose()
+    {
+        StageDataMgr.Instance.NowStageID = "Stage000";
+        StageDataMgr.Instance.CurrentStageString = string.Empty;
+        SceneMenuMgr.Instance.testNewRunner = true;
+    }
+
+    static PlayerCtrlRunnerExt Pimm { get { return PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlRunnerExt>(); } }
+    static Collider Body { get { return Pimm.GetAnimator().GetComponent<CapsuleCollider>(); } }
+    static Ellerel.Manager.CustomStructure.RunnerResultRecord Record { get { return RunnerExtendManager.Get().ResultRecord; } }
+
+    // The stage as the map's choice leaves it: the runner stage 1-3 (StageR001, runner data Runner001).
+    static void LoadRunnerStage(GameHost game, bool testMode = true)
+    {
+        StageDataMgr.Instance.NowStageID = "StageR001";
+        StageDataMgr.Instance.CurrentStageString = "1-3";
+        SceneMenuMgr.Instance.testNewRunner = testMode;
+        game.Load("CoreMechanicPhase4_testRunnerStage", 2);
+    }
+
+    // A finger swiping up the screen, as Lean Touch reads it.
+    static void SwipeUp()
+    {
+        foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
+        {
+            Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = new Vector2(100, phase == TouchPhase.Began ? 100 : 300) });
+            Engine.Step();
+        }
+        Input.SetTouches();
+    }
+
+    static void CollectSeeds(int count)
+    {
+        var seeds = Object.FindObjectsOfType<CollectibleSeed>();
+        for (int i = 0; i < count; i++) seeds[i].SendMessage("OnTriggerEnter", Body);
+        Engine.Step(30);
+    }
+
+    [Fact]
+    public void PimmRunsJumpsCollectsSeedsIsCaughtAndTheRunEndsAtTheGoalWhenTimeIsOut()
+    {
+        using (var game = new GameHost())
+        {
+            LoadRunnerStage(game);
+            Assert.True(Pimm.CharStateMachine.IsInState<RunnerIdle>());
+            float z = Pimm.transform.position.z;
+            Engine.Step(10);
+            Assert.True(Pimm.transform.position.z > z);
+
+            SwipeUp();
+            Assert.True(Pimm.CharStateMachine.IsInState<RunnerJumpUp>());
+
+            CollectSeeds(2);
+            Assert.Equal(2, UICollectedSeed.Get().CurrentCollected);
+
+            Engine.Step(150);   // the first car comes 1.6 s after the start and drives 0.8 s later
+            PrototypePhase4Manager.Instance.RegularEnemiesInRunner[0].SendMessage("OnBodyTriggerEnter", Body);
+            Assert.True(Pimm.CharStateMachine.IsInState<RunnerGetHurt>());
+            Assert.Equal(0, UICollectedSeed.Get().CurrentCollected);
+            Assert.Equal(2, Record.SeedsCollected);
+            Assert.Equal(2, Record.SeedLost);
+
+            Engine.Step(60 * 58);   // 60 s of run time in all
+            Assert.Equal(60, Record.TimeSpent);
+            Assert.True(SceneObjectManager.Get().AlreadyFinalChunk);
+            var result = (GameObject)typeof(UIBonusRunner).GetField("win_BonusRunnerResult",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UIBonusRunner.Instance);
+            Assert.False(result.activeSelf);
+
+            Pimm.OnBodyTriggerEnter(GameObject.Find("EndPointCollider").GetComponent<Collider>());
+            Assert.True(Pimm.IsControlLock);
+            Engine.Step(60 * 3 + 2);
+            Assert.True(result.activeSelf);
+        }
+    }
+
+    // A car catching Pimm: a regular one hurts Pimm and takes up to 5 seeds; a jailer is caught for a star and goes.
+    [Theory]
+    [InlineData(eRunnerEnemyType.REGULAR, true, 0, 0)]
+    [InlineData(eRunnerEnemyType.JAILER, false, 2, 1)]
+    public void ACaughtCarHurtsPimmOrGivesAStar(eRunnerEnemyType type, bool hurt, int seedsLeft, int stars)
+    {
+        using (var game = new GameHost())
+        {
+            LoadRunnerStage(game);
+            CollectSeeds(2);
+            SceneMenuMgr.Instance.testNewRunner_CatchLRGCarCount = 0;
+            var car = PrototypePhase4Manager.Instance.CreateRunnerEnemy(type);
+            Engine.Step(60);
+            car.SendMessage("OnBodyTriggerEnter", Body);
+            car.SendMessage("OnBodyTriggerEnter", Body);   // a second touch of the same car counts no more
+            Engine.Step();
+
+            Assert.Equal(hurt, Pimm.CharStateMachine.IsInState<RunnerGetHurt>());
+            Assert.Equal(seedsLeft, UICollectedSeed.Get().CurrentCollected);
+            Assert.Equal(stars, UIRunnerStarCounter.Get().CurrentStarCount);
+            Assert.Equal(!hurt, car == null);
+        }
+    }
+
+    // An obstacle hurts Pimm (HP, a seed, a crash) once; a second one during the 0.5 s invincibility after a hit does
+    // nothing.
+    [Fact]
+    public void AnObstacleHurtsOnceThenPimmIsInvincibleForAMoment()
+    {
+        using (var game = new GameHost())
+        {
+            LoadRunnerStage(game);
+            CollectSeeds(2);
+            int hp = (int)PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP;
+            var obstacle = GameObject.Find("Obstacle");
+            obstacle.SendMessage("OnTriggerEnter", Body);
+            obstacle.SendMessage("OnTriggerEnter", Body);
+
+            Assert.Equal(hp - 10, (int)PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
+            Assert.Equal(1, UICollectedSeed.Get().CurrentCollected);
+            Assert.Equal(1, Record.Crashed);
+            Assert.True(Pimm.IsStayingInHurtObstacle);
+        }
+    }
+
+    // When the time is out: in the test mode the final chunk is called and the result waits for the end point;
+    // otherwise the result shows at once.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TimeOutCallsTheFinalChunkOrShowsTheResult(bool testMode)
+    {
+        using (var game = new GameHost())
+        {
+            LoadRunnerStage(game, testMode);
+            Engine.Step(60 * 61);
+
+            Assert.Equal(testMode, SceneObjectManager.Get().CallFinalChunk);
+            Assert.Equal(!testMode, Pimm.IsControlLock);
+        }
+    }
+}

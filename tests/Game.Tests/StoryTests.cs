@@ -1,0 +1,184 @@
+// Jobs 13, 18, 19 (tutorial, transition, audio) of the "story" part.
+using System.Collections.Generic;
+using System.Reflection;
+using FMOD.Studio;
+using FMODUnity;
+using UnityEngine;
+using Xunit;
+
+public class StoryAudioTests
+{
+    static float Volume(string vca)
+    {
+        float v, final;
+        RuntimeManager.GetVCA(vca).getVolume(out v, out final);
+        return v;
+    }
+
+    // The manager's playing loop sounds: event name -> FMOD path.
+    static Dictionary<string, string> PlayingLoops()
+    {
+        var map = (IDictionary<string, EventInstance>)typeof(FMODAudioManager)
+            .GetField("_loopSoundEventMap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(FMODAudioManager.Get());
+        var playing = new Dictionary<string, string>();
+        foreach (var pair in map)
+        {
+            PLAYBACK_STATE state; EventDescription desc; string path;
+            pair.Value.getPlaybackState(out state);
+            pair.Value.getDescription(out desc);
+            desc.getPath(out path);
+            if (state == PLAYBACK_STATE.PLAYING) playing[pair.Key] = path;
+        }
+        return playing;
+    }
+
+    [Fact]
+    public void AVolumeChangeReachesTheVcaIsKeptAndAStageStartsItsMusic()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("CoreMechanicPhase4_3DWorldMap");
+            var settings = GameObject.Find("UISettingMenu");
+            settings.SendMessage("MusicChanged", 0.4f);               // the settings window's music slider
+            Assert.Equal(0.4f, Volume("vca:/MUSIC"));
+            Assert.Equal(0.4f, HamsterSave.GetFloat("MusicSettingValue"));
+
+            // The game starts again (FMOD back at full volume): the settings window applies the kept setting.
+            Engine.Reset();
+            RuntimeManager.GetVCA("vca:/MUSIC").setVolume(1f);
+            game.Load("CoreMechanicPhase4_3DWorldMap");
+            Assert.Equal(0.4f, Volume("vca:/MUSIC"));
+
+            game.Load("CoreMechanicPhase4_testRunnerStage");
+            Assert.Equal("event:/Music/Runner", PlayingLoops()["music.runner"]);
+        }
+    }
+
+    // First start: no setting yet -> 1 and the flag is set; later the saved value; an explicit value wins and is saved.
+    [Theory]
+    [InlineData(false, 0f, null, 1f)]
+    [InlineData(true, 0.25f, null, 0.25f)]
+    [InlineData(true, 0.25f, 0.75f, 0.75f)]
+    public void SfxVolumeComesFromTheSavedSetting(bool hasSetting, float saved, float? given, float expected)
+    {
+        using (new GameHost())
+        {
+            if (hasSetting) { HamsterSave.SetInt("HasDefaultSfxVolum", 1); HamsterSave.SetFloat("SfxSettingValue", saved); }
+            FMODAudioManager.Get().SetSfxVolume(given);
+            Assert.Equal(expected, Volume("vca:/SFX"));
+            Assert.Equal(expected, HamsterSave.GetFloat("SfxSettingValue"));
+            Assert.Equal(1, HamsterSave.GetInt("HasDefaultSfxVolum"));
+        }
+    }
+
+    [Fact]
+    public void LoopSoundsStartOnceRestartAfterStopAndUnknownOneShotsPlayNothing()
+    {
+        using (new GameHost())
+        {
+            var audio = FMODAudioManager.Get();
+            audio.PlayLoopSound("music.fight.canal");
+            audio.SetParameter("music.fight.canal", "Intensity", 3f);
+            audio.PlayLoopSound("music.fight.canal");                 // already playing: the same instance goes on
+            audio.SetMainCoreFightMusic("music.fight.canal");
+            Assert.Equal(3f, audio.GetParameterOnMainCoreFightMusic("Intensity"));
+
+            audio.StopLoopSound("music.fight.canal");
+            Assert.DoesNotContain("music.fight.canal", PlayingLoops().Keys);
+            audio.PlayLoopSound("music.fight.canal");                 // stopped: a fresh instance starts
+            Assert.Equal("event:/Music/Fight/Canal", PlayingLoops()["music.fight.canal"]);
+            Assert.Equal(0f, audio.GetParameterOnMainCoreFightMusic("Intensity"));
+
+            Assert.Null(audio.PlayOneShot("no.such.event"));
+            Assert.True(audio.PlayOneShot("ui.button_click").Value.isValid());
+        }
+    }
+
+    [Fact]
+    public void AudioManagerPlaysARandomHitSoundOnItsSoundSource()
+    {
+        using (new GameHost())
+        {
+            var go = new GameObject("AudioManager");
+            go.SetActive(false);
+            var audio = go.AddComponent<AudioManager>();
+            var source = go.AddComponent<AudioSource>();
+            var clip = new AudioClip();
+            typeof(AudioManager).GetField("_soundSource", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(audio, source);
+            typeof(AudioManager).GetField("_hitSounds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(audio, new[] { clip });
+            go.SetActive(true);
+
+            AudioManager.Get().PlayRndHitSound();
+            Assert.Same(clip, source.clip);
+            Assert.True(source.isPlaying);
+            AudioManager.Get().PlaySound("no_such_sfx");              // no sfx description: nothing changes
+            Assert.Same(clip, source.clip);
+        }
+    }
+}
+
+public class StoryTransitionTests
+{
+    static eStrategy Strategy() { return GameplayStrategy.Get().GetCurrentStrategy().StrategyEnumId; }
+
+    [Fact]
+    public void TheTransitionRidesFromTheFightIntoTheRunnerAndTheEndCreditsReturnToTheMenu()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("CoreMechanicPhase4_testTransition");
+            Assert.Equal(eStrategy.TRANSITION, Strategy());
+            var ext = PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlTransitionExt>();
+            Assert.True(ext.Animator.GetBool(HashIDs.DoCombatSuccess));
+            Assert.NotNull(ext.Scooter);
+            var toRunner = GameObject.Find("TriggerSwitchToRunner(Clone)");
+
+            toRunner.SendMessage("EnterTrigger_SwitchToRunner", (Collider)null);   // Pimm rides into the trigger
+            Engine.Step(2);
+            Assert.Equal(eStrategy.TEST_RUNNER, Strategy());
+            Assert.True(toRunner == null);                                          // the street is cleared
+
+            game.Load("EndCredits");
+            GameObject.Find("UIEndCreditsCtrl").SendMessage("UI_EndCreditsScrollComplete");
+            Engine.Step(2);
+            Assert.Equal("MenuScene", Engine.ActiveScene);
+        }
+    }
+
+    // A fight lost (Pimm's HP ran out) enters the transition on the fail branch.
+    [Fact]
+    public void ATransitionAfterALostFightTakesTheFailBranch()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("CoreMechanicPhase4_testTransition");
+            var ext = PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlTransitionExt>();
+            PlayerCtrlPhase4.Instance.GetComponent<HPCtrl>().ReduceHP(1000f);
+            GameplayStrategy.Get().SwitchToTransition();
+            Assert.True(ext.Animator.GetBool(HashIDs.DoCombatFail));
+        }
+    }
+
+    // The cutscene's trigger plays it: its story-board sound fires at its time (2 s); at its end (6 s) or on a tap the
+    // next scene loads.
+    [Theory]
+    [InlineData(false, 60, "", "03_aftertutorial")]
+    [InlineData(false, 150, "story.door_slam", "03_aftertutorial")]
+    [InlineData(false, 400, null, "CoreMechanicPhase4_3DWorldMap")]
+    [InlineData(true, 5, null, "CoreMechanicPhase4_3DWorldMap")]
+    public void ACutscenePlaysItsSoundsAndLoadsTheNextSceneWhenDoneOrTapped(bool tap, int frames, string sound, string scene)
+    {
+        using (var game = new GameHost())
+        {
+            CinemaDirectorObject.LoadSceneOnComplete = "CoreMechanicPhase4_3DWorldMap";
+            game.Load("03_aftertutorial", 2);
+            var pimm = GameObject.Find("Pimm").GetComponent<FMODStoryBoardOneShot>();
+            Input.SetKeys(tap ? new[] { KeyCode.Mouse0 } : new KeyCode[0]);
+            Engine.Step(frames);
+            Input.SetKeys(new KeyCode[0]);
+            Assert.Equal(scene, Engine.ActiveScene);
+            if (sound != null) Assert.Equal(sound, pimm.FMODOneShot);
+            CinemaDirectorObject.LoadSceneOnComplete = "MenuScene";
+        }
+    }
+}
