@@ -88,6 +88,7 @@ public class FranticTapButton : BaseIAWidget
         base.Initial();
         _innerCircle.Initial(this);
         _outerCircle.Initial(this);
+        _button.onClick.AddListener(ClickHandler);
 
 
         // Gamepad tap and all four right Joy-Con snaps count as a tap; OnDestroy removes the same
@@ -142,7 +143,6 @@ public class FranticTapButton : BaseIAWidget
     {
         base.StartRunning();
         _startTime = Time.time;
-        _button.onClick.AddListener(ClickHandler);
         _innerCircle.Start();
         _outerCircle.Start();
         // Repeats every Latency seconds with -1 repeat count, until unregistered on success, fail
