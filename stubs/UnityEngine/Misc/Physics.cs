@@ -1,10 +1,10 @@
-// Stand-in for UnityEngine.Physics and RaycastHit: there is no physics world here, so every
-// query finds nothing (false, or an empty array); the settings are plain stored values.
+// Stand-in for UnityEngine.Physics and RaycastHit: there is no physics world here; RaycastAll meets the colliders'
+// bounding boxes, the other queries find nothing (false, or an empty array); the settings are plain stored values.
 namespace UnityEngine
 {
     public struct RaycastHit
     {
-        private Collider m_Collider;
+        internal Collider m_Collider;
         private Vector3 m_Point;
         private Vector3 m_Normal;
         private float m_Distance;
@@ -47,14 +47,48 @@ namespace UnityEngine
             return false;
         }
 
+        // RaycastAll meets the box around each active, enabled collider of the scene on the mask's layers (the
+        // shapes as their bounds), nearest first.
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            return new RaycastHit[0];
+            Vector3 dir = direction.normalized;
+            var hits = new System.Collections.Generic.List<RaycastHit>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                float distance;
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !RayMeetsBox(origin, dir, c.bounds, out distance) || distance > maxDistance)
+                    continue;
+                var hit = new RaycastHit { point = origin + dir * distance, distance = distance };
+                hit.m_Collider = c;
+                hits.Add(hit);
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits.ToArray();
         }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            return new RaycastHit[0];
+            return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
+        }
+
+        // The slab test: the distance along the ray where it enters the box (0 when it starts inside).
+        static bool RayMeetsBox(Vector3 origin, Vector3 dir, Bounds box, out float distance)
+        {
+            float near = 0f, far = float.PositiveInfinity;
+            Vector3 min = box.min, max = box.max;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (Mathf.Abs(dir[axis]) < 1e-6f)
+                {
+                    if (origin[axis] < min[axis] || origin[axis] > max[axis]) { distance = 0f; return false; }
+                    continue;
+                }
+                float t1 = (min[axis] - origin[axis]) / dir[axis], t2 = (max[axis] - origin[axis]) / dir[axis];
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+            }
+            distance = near;
+            return near <= far;
         }
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = AllLayers)
