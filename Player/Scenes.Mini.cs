@@ -1,0 +1,206 @@
+// The second and third mini boss scenes. The second (CoreMechanicPhase4_MiniBoss_2) is the runner scene with the
+// second mini boss strategy: its track is laid from the scene's mini boss chunks, one set per phase; a phase trigger
+// on the track moves the fight on, the last phase's chunk ends the track; the mini boss drives ahead in its car. The
+// third (CoreMechanicPhase4_MiniBoss_3) is the cage tower that Pimm climbs while the two mini bosses drop bombs.
+using Ellerel.Manager.CustomStructure;
+using Ellerel.Utility;
+using Ellerel.Utility.CustomStructure;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static readonly eSecondMiniBossPhase[] MiniBoss2Phases =
+    {
+        eSecondMiniBossPhase.A_1, eSecondMiniBossPhase.B_1, eSecondMiniBossPhase.B_2,
+        eSecondMiniBossPhase.C_1, eSecondMiniBossPhase.D_1, eSecondMiniBossPhase.E_1,
+    };
+
+    [Scene("CoreMechanicPhase4_MiniBoss_2")]
+    static void SecondMiniBossFight()
+    {
+        RunnerScene(eStrategy.SECOND_MINI_BOSS_FIGHT);
+        MiniBoss2Chunks();
+        var chunks = new SecondMiniBossChunkStructure();
+        RunnerSet(chunks, "_firstChunk", Resources.Load<GameObject>("Runner/Chunks/MiniBoss2_Start"));
+        var phases = new SecondMiniBossPhase2ChunkStructure[MiniBoss2Phases.Length];
+        for (int i = 0; i < phases.Length; i++)
+        {
+            phases[i] = new SecondMiniBossPhase2ChunkStructure();
+            RunnerSet(phases[i], "_phase", MiniBoss2Phases[i]);
+            RunnerSet(phases[i], "_runnTimeChunk", new[] { Resources.Load<GameObject>("Runner/Chunks/MiniBoss2_" + MiniBoss2Phases[i]) });
+        }
+        RunnerSet(chunks, "_phaseChunkSetting", phases);
+        RunnerSet(Object.FindObjectOfType<SceneObjectManager>(), "_secondMiniBossChunks", chunks);
+
+        // The mini boss in its car: its animator's caught clip (DoNext) lights the ending particles.
+        var boss = new GameObject("MiniBoss002");
+        boss.SetActive(false);
+        var animator = Add<Animator>(boss);
+        animator.runtimeAnimatorController = new AnimatorStateGraph()
+            .AddState("Drive", 0f)
+            .AddState("Caught", 2f)
+            .AddEvent("Caught", 1f, "EnableEndingParticleEffect")
+            .AddTransition("Drive", "Caught", "DoNext");
+        FighterRig(boss);
+        var car = BossChild(boss.transform, "Car").gameObject;
+        var carAnimator = Add<Animator>(car);
+        carAnimator.runtimeAnimatorController = new AnimatorStateGraph()
+            .AddState("Drive", 0f)
+            .AddState("Crash", 0f)
+            .AddTransition("Drive", "Crash", "DoNext");
+        var engine = BossChild(car.transform, "Engine").gameObject;
+        var ctrl = Add<MiniBoss002Ctrl>(boss);
+        RunnerSet(ctrl, "_animator", animator);
+        RunnerSet(ctrl, "_carAnimator", carAnimator);
+        RunnerSet(ctrl, "_positionConstraint", Add<PositionConstraint>(boss));
+        RunnerSet(ctrl, "_whiteTrailSmokeEffect", BossChild(boss.transform, "WhiteTrailSmoke").gameObject);
+        var ending = BossChild(boss.transform, "EndingParticle").gameObject;
+        ending.SetActive(false);
+        RunnerSet(ctrl, "_endingParticleEffect", ending);
+        RunnerSet(ctrl, "_engineVisibleCollider", engine.AddComponent<BoxCollider>());
+        boss.SetActive(true);
+    }
+
+    // The mini boss track: the start, then one chunk per phase; each holds a phase trigger (the trigger messenger
+    // sends EnterTrigger_SecondMiniBossGoToNextPhase) but the last, which holds the end point.
+    static void MiniBoss2Chunks()
+    {
+        Resources.RegisterPrefab("Runner/Chunks/MiniBoss2_Start", () => MiniBoss2Chunk("MiniBoss2_Start", false));
+        foreach (var phase in MiniBoss2Phases)
+        {
+            string name = "MiniBoss2_" + phase;
+            bool last = phase == eSecondMiniBossPhase.E_1;
+            Resources.RegisterPrefab("Runner/Chunks/" + name, () => MiniBoss2Chunk(name, last));
+        }
+    }
+
+    static GameObject MiniBoss2Chunk(string name, bool last)
+    {
+        var go = new GameObject(name);
+        var trigger = BossChild(go.transform, last ? "EndPointCollider" : "NextPhase").gameObject;
+        trigger.AddComponent<BoxCollider>().isTrigger = true;
+        if (!last)
+        {
+            Add<TriggerMessenger>(trigger);
+            Add<DisposableObject>(trigger);
+        }
+        return go;
+    }
+
+    // The third mini boss: Pimm climbs the cage tower as the stage camera scrolls up over it; the two mini bosses
+    // drop bombs from the top. Near the end they take their last bags (DoNext), whose clip vanishes the bombs
+    // (DoVanishBomb on the manager, as the clip's event sends it) and Pimm climbs out to the elevator.
+    [Scene("CoreMechanicPhase4_MiniBoss_3")]
+    static void ThirdMiniBossFight()
+    {
+        Boot();
+        var strategyObject = new GameObject("GameplayStrategy");
+        strategyObject.SetActive(false);
+        FighterPrefabs();
+        RunnerPrefabs();
+        BossFightCommon();
+        FighterUI<UICageKeyCount>();
+        MiniBoss3Objects();
+        BossFightArena();
+        RunnerRoot<ObjectPoolManager>("ObjectPoolManager", pool => RunnerSet(pool, "_entries", new[]
+        {
+            new ObjectPoolManager.PoolEntry { Type = eObjetPoolType.THIRD_MINI_BOSS_PROJECTILE, Prefab = Engine.CreateAsset(MiniBoss3Bomb) },
+            new ObjectPoolManager.PoolEntry { Type = eObjetPoolType.SPRITE_ANIM_FINGER_TAP, Prefab = Engine.CreateAsset(() =>
+            {
+                var go = new GameObject("FingerTap");
+                go.AddComponent<SpriteRenderer>();
+                Add<CustomSpriteRendererAnimation>(go);
+                return go;
+            }) },
+        }));
+        BossFightManagerRoot(BossStateNames(
+            "Character.State.Pim.BossFight.ThirdBossFightIdle",
+            "Character.State.Pim.BossFight.ThirdBossFightGetHit"));
+        // The countdown: its clip shows "fight" and completes.
+        var panel = MapEntryPanel();
+        var countDown = (Animator)RunnerGet(panel, "_countDownAnimator");
+        countDown.runtimeAnimatorController = new AnimatorStateGraph()
+            .AddState("CountDown", 3f)
+            .AddEvent("CountDown", 2.5f, "UI_FighterEntry_ShowFight")
+            .AddEvent("CountDown", 2.9f, "UI_FighterEntry_Complete");
+        Add<MiscAniEventReceiver>(countDown.gameObject);
+        Root<UILowScreenCautionBar>();
+        Root<UIJailerOutOfScreenAlarm>();
+        // Pimm with the third boss fight's extension; the ending hands him to the boss fight extension's dummy state.
+        var pimm = Boss3Pimm();
+        pimm.gameObject.SetActive(false);
+        FighterSet(Add<PlayerCtrlBossFightExt>(pimm.gameObject), "_defaultAnimatorController", pimm.AM.runtimeAnimatorController);
+        pimm.gameObject.SetActive(true);
+        RunnerRoot<Ellerel.CustomCamera.CameraCtrlRunnerExt>("CameraCtrlRunnerExt", c => RunnerSet(c, "_runnerExtCtrl", pimm.GetComponent<PlayerCtrlRunnerExt>()));
+
+        // The stage camera (the fight camera gives way to it) and the manager with the two mini bosses above.
+        var stage = new GameObject("StageCamera");
+        stage.tag = "MainCamera";
+        var camera = stage.AddComponent<Camera>();
+        var manager = new GameObject("ThirdMiniBossFightManager");
+        manager.SetActive(false);
+        var ctrl = Add<ThirdMiniBossFightManager>(manager);
+        RunnerSet(ctrl, "_stageCamera", camera);
+        var bosses = new Animator[2];
+        var bags = new GameObject[2];
+        for (int i = 0; i < bosses.Length; i++)
+        {
+            var boss = BossChild(manager.transform, "MiniBoss003_" + i).gameObject;
+            bosses[i] = Add<Animator>(boss);
+            bosses[i].runtimeAnimatorController = new AnimatorStateGraph()
+                .AddState("Throwing", 0f)
+                .AddState("LastBag", 2f)
+                .AddTransition("Throwing", "LastBag", "DoNext");
+            bags[i] = BossChild(boss.transform, "BombBag").gameObject;
+        }
+        RunnerSet(ctrl, "_miniBossAnimators", bosses);
+        RunnerSet(ctrl, "_bombBags", bags);
+        RunnerSet(ctrl, "_highCenterPoint", BossChild(manager.transform, "HighCenterPoint"));
+        RunnerSet(ctrl, "_elevatorGoal", BossChild(manager.transform, "ElevatorGoal"));
+        manager.SetActive(true);
+
+        FighterSet(Add<GameplayStrategy>(strategyObject), "_currentStrategyId", eStrategy.THIRD_MINI_BOSS_FIGHT);
+        strategyObject.SetActive(true);
+    }
+
+    // The tower of cages (three a floor), loaded by the strategy; each mini boss cage holds its planks, which the
+    // plank detector watches.
+    static void MiniBoss3Objects()
+    {
+        Resources.RegisterPrefab("Prefab/3rdBossFightObjects", () =>
+        {
+            var go = new GameObject("3rdBossFightObjects");
+            var objects = Add<ThirdBossFightObjects>(go);
+            FighterSet(objects, "_offset", new Vector2(15f, 10f));
+            FighterSet(objects, "_miniBossCagePrefab", Engine.CreateAsset(() =>
+            {
+                var cage = new GameObject("MiniBossCage");
+                var ctrl = Add<BossFightCageCtrl>(cage);
+                FighterRig(cage);
+                FighterSet(ctrl, "_onBlockedCageTapEffect", null);
+                FighterSet(ctrl, "_onBlockedCageTapDestructionEffect", null);
+                ((GameObject)RunnerGet(ctrl, "_goCitizen")).AddComponent<Animator>();
+                var model = ((Animator)RunnerGet(ctrl, "_animator")).transform;
+                BossChild(model, "Cage_base").gameObject.AddComponent<MeshRenderer>();
+                var plank = BossChild(cage.transform, "Collider").gameObject;
+                plank.AddComponent<BoxCollider>().isTrigger = true;
+                return cage;
+            }));
+            var cubes = new HintCube[9];
+            for (int i = 0; i < 9; i++)
+            {
+                cubes[i] = new HintCube();
+                FighterSet(cubes[i], "_dangerCube", BossChild(go.transform, "DangerCube" + i).gameObject);
+            }
+            FighterSet(objects, "_hintCubes", cubes);
+            return go;
+        });
+    }
+
+    static GameObject MiniBoss3Bomb()
+    {
+        var go = new GameObject("ThirdMiniBossBomb");
+        Add<RunnerBossProjectileObject>(go);
+        return go;
+    }
+}
