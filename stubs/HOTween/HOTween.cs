@@ -223,16 +223,17 @@ namespace Holoville.HOTween
             }
         }
 
+        // The same curves as DOTween's eases of the same names.
         float Ease(float t)
         {
             switch (easeType)
             {
-                case EaseType.EaseInSine: return 1f - (float)Math.Cos(t * Math.PI / 2.0);
-                case EaseType.EaseOutSine: return (float)Math.Sin(t * Math.PI / 2.0);
-                case EaseType.EaseInOutSine: return (float)(-(Math.Cos(Math.PI * t) - 1.0) / 2.0);
-                case EaseType.EaseInQuad: return t * t;
-                case EaseType.EaseOutQuad: return 1f - (1f - t) * (1f - t);
-                case EaseType.EaseInOutQuad: return t < 0.5f ? 2f * t * t : 1f - (2f - 2f * t) * (2f - 2f * t) / 2f;
+                case EaseType.EaseInSine: return DG.Tweening.EaseManager.Evaluate(DG.Tweening.Ease.InSine, null, t);
+                case EaseType.EaseOutSine: return DG.Tweening.EaseManager.Evaluate(DG.Tweening.Ease.OutSine, null, t);
+                case EaseType.EaseInOutSine: return DG.Tweening.EaseManager.Evaluate(DG.Tweening.Ease.InOutSine, null, t);
+                case EaseType.EaseInQuad: return DG.Tweening.EaseManager.Evaluate(DG.Tweening.Ease.InQuad, null, t);
+                case EaseType.EaseOutQuad: return DG.Tweening.EaseManager.Evaluate(DG.Tweening.Ease.OutQuad, null, t);
+                case EaseType.EaseInOutQuad: return DG.Tweening.EaseManager.Evaluate(DG.Tweening.Ease.InOutQuad, null, t);
                 default: return t;
             }
         }
