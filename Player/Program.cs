@@ -16,6 +16,8 @@ public static class Program
     {
         string scene = args.Length > 0 ? args[0] : "MenuScene";
         int frames = args.Length > 1 ? int.Parse(args[1]) : 120;
+        // A third argument seeds the engine's random numbers, so a run with the same input repeats itself.
+        if (args.Length > 2) UnityEngine.Random.InitState(int.Parse(args[2]));
 
         Scenes.Register();
         SceneManager.sceneLoaded += (s, mode) => Console.WriteLine("[Player] scene loaded: " + s.name);

@@ -1,5 +1,5 @@
-// The boss fight scenes: the first boss (CoreMechanicPhase4_testFighterBoss) and the first mini boss
-// (CoreMechanicPhase4_MiniBoss_1). Each builder creates the scene's root objects; the animator graphs stand for the
+// The boss fight scenes: the first boss (CoreMechanicPhase4_testFighterBoss; the first mini boss's scene is in
+// Scenes.Mini.cs). Each builder creates the scene's root objects; the animator graphs stand for the
 // controller assets (their states put the characters in their logic states, their clips' events are sent on time).
 using UnityEngine;
 
@@ -111,6 +111,7 @@ public static partial class Scenes
             .AddState("Idle", 0f, FighterLogic("BossFightIdle"))
             .AddState("AttackIdle", 0f, FighterLogic("BossFightAttacking"))
             .AddState("RegularAttack", 0.4f, FighterBools("ToRegularAttack=false"))
+            .AddEvent("RegularAttack", 0.15f, "HitInnerEnemy", "{\"intensity\":0,\"organ\":0}")
             .AddEvent("RegularAttack", 0.2f, "ReduceEnemyHP")
             .AddState("Move", 0.1f)
             .AddEvent("Move", 0.05f, "TransitionEnd")
@@ -174,7 +175,8 @@ public static partial class Scenes
         return go.transform;
     }
 
-    // A projectile thrower: its model's throw clip shows the projectile in hand, then throws it.
+    // A projectile thrower: its model's throw clip shows the projectile in hand, then throws it; a reset (the thrower
+    // disabled) sends it back to idle from any state, idle included.
     static GameObject BossThrowerPrefab()
     {
         var go = new GameObject("Boss001ProjectileThrower");
@@ -186,7 +188,8 @@ public static partial class Scenes
             .AddEvent("Throw", 0.3f, "Boss001_ShowProjectileInHand")
             .AddEvent("Throw", 0.6f, "Boss001_DoThrowProjectile")
             .AddTransition("Idle", "Throw", "DoThrow")
-            .AddTransition("Throw", "Idle", "DoReset")
+            .AddTransition(null, "Idle", "DoReset")
+            .AddTransition("Idle", "Idle", "DoReset")
             .AddTransition("Throw", "Idle", "exit");
         Add<EnemyAniEventRecevier>(model);
         FighterSet(Add<Boss001ProjectileThrowerCtrl>(go), "_animator", animator);
@@ -242,8 +245,9 @@ public static partial class Scenes
 
         var boss = new GameObject("Boss001");
         boss.SetActive(false);
-        // The boss's animator graph: each state puts the boss in its logic state; a wind-up attacks, a light hit
-        // hurts, the heavy one lays it down into the beat-up, from which it revives or is knocked out.
+        // The boss's animator graph: each state puts the boss in its logic state; a wind-up attacks (the next one may
+        // start once the hand has landed, IsAbleToRegularWindUp), a light hit hurts, the heavy one lays it down into
+        // the beat-up, where Pimm's hits shake it (type 2) and from which it revives or is knocked out.
         Add<Animator>(boss).runtimeAnimatorController = new AnimatorStateGraph()
             .AddState("Idle", 0f, FighterLogic("Boss001_Idle"))
             .AddState("Attacking", 2f, FighterLogic("Boss001_Attacking"))
@@ -252,8 +256,10 @@ public static partial class Scenes
             .AddState("GetHurt", 1f, FighterLogic("Boss001_GetHurt"))
             .AddState("PreBeatUp", 1.5f, FighterLogic("Boss001_PreBeatUp"))
             .AddState("BeatUp", 0f, FighterLogic("Boss001_BeatUp"))
+            .AddState("BeatUpHit", 0.3f)
             .AddState("KO", 0f)
             .AddTransition("Idle", "Attacking", "DoRegularWindUp")
+            .AddTransition("Attacking", "Attacking", "DoRegularWindUp")
             .AddTransition("Idle", "GetHurt", "DoGetHitNow", "GenericType=0")
             .AddTransition("Attacking", "GetHurt", "DoGetHitNow", "GenericType=0")
             .AddTransition("Idle", "PreBeatUp", "DoGetHitNow", "GenericType=1")
@@ -263,7 +269,11 @@ public static partial class Scenes
             .AddTransition("GetHurt", "Idle", "exit")
             .AddTransition("PreBeatUp", "BeatUp", "exit")
             .AddTransition("BeatUp", "KO", "DoBeKO")
-            .AddTransition("BeatUp", "Idle", "Resume");
+            .AddTransition("BeatUp", "Idle", "Resume")
+            .AddTransition("BeatUp", "BeatUpHit", "DoGetHitNow", "GenericType=2")
+            .AddTransition("BeatUpHit", "KO", "DoBeKO")
+            .AddTransition("BeatUpHit", "Idle", "Resume")
+            .AddTransition("BeatUpHit", "BeatUp", "exit");
         FighterSet(Add<CharacterStateMachine>(boss), "_initialState", "Boss001_Idle");
         var citizens = new BossFightCitizen[3];
         for (int i = 0; i < citizens.Length; i++)
@@ -272,6 +282,17 @@ public static partial class Scenes
             citizen.transform.SetParent(boss.transform, false);
             citizens[i] = Add<BossFightCitizen>(citizen);
             FighterSet(citizens[i], "_onAttachHitEffect", null);
+            // The citizen's animator: held on the boss until a reset; let go when the boss is laid down (DoNext),
+            // its clip then hides the attached citizens.
+            var citizenAnimator = Add<Animator>(citizen);
+            citizenAnimator.runtimeAnimatorController = new AnimatorStateGraph()
+                .AddState("Attached", 0f)
+                .AddState("Released", 1f)
+                .AddEvent("Released", 0.5f, "Boss001_ResetAttachedCitizens")
+                .AddTransition(null, "Released", "DoNext")
+                .AddTransition(null, "Attached", "Reset")
+                .AddTransition("Attached", "Attached", "Reset");
+            FighterSet(citizens[i], "_animator", citizenAnimator);
         }
         Add<CharacterAnimationStateInfo>(boss);
         FighterCostume(Add<CostumeCtrl>(boss), boss.transform);
@@ -281,51 +302,5 @@ public static partial class Scenes
         boss.SetActive(true);
 
         FighterRoot<GameplayStrategy>(s => FighterSet(s, "_currentStrategyId", eStrategy.BOSS_FIGHT));
-    }
-
-    // The first mini boss: a thrower itself, on its platform above the arena. Its throw clip shows the projectile
-    // in hand, then throws the set; a caught citizen hurts it; the last one knocks it out and Pimm celebrates.
-    [Scene("CoreMechanicPhase4_MiniBoss_1")]
-    static void FirstMiniBossFight()
-    {
-        Boot();
-        FighterPrefabs();
-        BossFightCommon();
-        var manager = BossFightManagerRoot(BossStateNames(
-            "Character.State.Pim.BossFight.BossFightIdle",
-            "Character.State.Pim.BossFight.BossFightAttacking",
-            "Character.State.Pim.BossFight.BossFightBeatUp"));
-        manager.UIHPBarPrefab_NEW = Engine.CreateAsset(FighterHPBar);
-        Root<BossFightManager>();
-        BossFightArena();
-        BossProjectilePrefabs();
-        FighterUI<UICageKeyCount>();
-        BossFightPimm();
-
-        var boss = new GameObject("MiniBoss001");
-        boss.SetActive(false);
-        var model = BossChild(boss.transform, "MiniBossGraphics").gameObject;
-        var animator = Add<Animator>(model);
-        animator.runtimeAnimatorController = new AnimatorStateGraph()
-            .AddState("Idle", 0f)
-            .AddState("Throw", 1f)
-            .AddEvent("Throw", 0.3f, "Boss001_ShowProjectileInHand")
-            .AddEvent("Throw", 0.6f, "Boss001_DoThrowProjectile")
-            .AddState("GetHit", 1f)
-            .AddState("LastHit", 2f)
-            .AddEvent("LastHit", 0.5f, "MiniBoss001_DoPimCelebrating")
-            .AddEvent("LastHit", 1f, "MiniBoss001_EnableEndingParticle")
-            .AddTransition("Idle", "Throw", "DoThrow")
-            .AddTransition(null, "LastHit", "DoLastHit")
-            .AddTransition(null, "GetHit", "DoGetHitNow")
-            .AddTransition(null, "Idle", "DoReset")
-            .AddTransition("Throw", "Idle", "exit")
-            .AddTransition("GetHit", "Idle", "exit");
-        FighterRig(model);
-        Add<EnemyAniEventRecevier>(model);
-        FighterSet(Add<MiniBoss001Ctrl>(boss), "_animator", animator);
-        boss.SetActive(true);
-
-        FighterRoot<GameplayStrategy>(s => FighterSet(s, "_currentStrategyId", eStrategy.FIRST_MINI_BOSS_FIGHT));
     }
 }

@@ -1,7 +1,8 @@
-// The second and third mini boss scenes. The second (CoreMechanicPhase4_MiniBoss_2) is the runner scene with the
-// second mini boss strategy: its track is laid from the scene's mini boss chunks, one set per phase; a phase trigger
-// on the track moves the fight on, the last phase's chunk ends the track; the mini boss drives ahead in its car. The
-// third (CoreMechanicPhase4_MiniBoss_3) is the cage tower that Pimm climbs while the two mini bosses drop bombs.
+// The mini boss scenes. The first (CoreMechanicPhase4_MiniBoss_1) is a boss fight: the mini boss throws citizens and
+// bombs at Pimm. The second (CoreMechanicPhase4_MiniBoss_2) is the runner scene with the second mini boss strategy:
+// its track is laid from the scene's mini boss chunks, one set per phase; a phase trigger on the track moves the
+// fight on, the last phase's chunk ends the track; the mini boss drives ahead in its car. The third
+// (CoreMechanicPhase4_MiniBoss_3) is the cage tower that Pimm climbs while the two mini bosses drop bombs.
 using Ellerel.Manager.CustomStructure;
 using Ellerel.Utility;
 using Ellerel.Utility.CustomStructure;
@@ -9,6 +10,65 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+    // Started straight into a mini boss scene (not from the map): the stage is set as the menu and the map's stage and
+    // play buttons would set it. The stage tables hold no mini boss stage, so a stage of its district stands for it.
+    static void MiniBossStage(string stageId)
+    {
+        var stages = StageDataMgr.Instance;
+        if (stages.CurrentPlayStage != null) return;
+        SceneMenuMgr.Instance.ProgressPrototype = true;
+        stages.CurrentPlayStage = stages.LstGameStage.Find(s => s.Stage.StageID == stageId);
+        stages.NowStageID = stageId;
+        stages.CurrentStageString = stages.CurrentPlayStage.Stage.StageNumber;
+    }
+
+    // The first mini boss: a thrower itself, on its platform above the arena. Its throw clip shows the projectile
+    // in hand, then throws the set; a caught citizen hurts it; the last one knocks it out and Pimm celebrates.
+    [Scene("CoreMechanicPhase4_MiniBoss_1")]
+    static void FirstMiniBossFight()
+    {
+        Boot();
+        MiniBossStage("StageB001");
+        FighterPrefabs();
+        BossFightCommon();
+        var manager = BossFightManagerRoot(BossStateNames(
+            "Character.State.Pim.BossFight.BossFightIdle",
+            "Character.State.Pim.BossFight.BossFightAttacking",
+            "Character.State.Pim.BossFight.BossFightBeatUp"));
+        manager.UIHPBarPrefab_NEW = Engine.CreateAsset(FighterHPBar);
+        Root<BossFightManager>();
+        BossFightArena();
+        BossProjectilePrefabs();
+        FighterUI<UICageKeyCount>();
+        BossFightPimm();
+
+        var boss = new GameObject("MiniBoss001");
+        boss.SetActive(false);
+        var model = BossChild(boss.transform, "MiniBossGraphics").gameObject;
+        var animator = Add<Animator>(model);
+        animator.runtimeAnimatorController = new AnimatorStateGraph()
+            .AddState("Idle", 0f)
+            .AddState("Throw", 1f)
+            .AddEvent("Throw", 0.3f, "Boss001_ShowProjectileInHand")
+            .AddEvent("Throw", 0.6f, "Boss001_DoThrowProjectile")
+            .AddState("GetHit", 1f)
+            .AddState("LastHit", 2f)
+            .AddEvent("LastHit", 0.5f, "MiniBoss001_DoPimCelebrating")
+            .AddEvent("LastHit", 1f, "MiniBoss001_EnableEndingParticle")
+            .AddTransition("Idle", "Throw", "DoThrow")
+            .AddTransition(null, "LastHit", "DoLastHit")
+            .AddTransition(null, "GetHit", "DoGetHitNow")
+            .AddTransition(null, "Idle", "DoReset")
+            .AddTransition("Throw", "Idle", "exit")
+            .AddTransition("GetHit", "Idle", "exit");
+        FighterRig(model);
+        Add<EnemyAniEventRecevier>(model);
+        FighterSet(Add<MiniBoss001Ctrl>(boss), "_animator", animator);
+        boss.SetActive(true);
+
+        FighterRoot<GameplayStrategy>(s => FighterSet(s, "_currentStrategyId", eStrategy.FIRST_MINI_BOSS_FIGHT));
+    }
+
     static readonly eSecondMiniBossPhase[] MiniBoss2Phases =
     {
         eSecondMiniBossPhase.A_1, eSecondMiniBossPhase.B_1, eSecondMiniBossPhase.B_2,
@@ -19,6 +79,7 @@ public static partial class Scenes
     static void SecondMiniBossFight()
     {
         RunnerScene(eStrategy.SECOND_MINI_BOSS_FIGHT);
+        MiniBossStage("StageF012");
         MiniBoss2Chunks();
         var chunks = new SecondMiniBossChunkStructure();
         RunnerSet(chunks, "_firstChunk", Resources.Load<GameObject>("Runner/Chunks/MiniBoss2_Start"));
@@ -94,6 +155,7 @@ public static partial class Scenes
     static void ThirdMiniBossFight()
     {
         Boot();
+        MiniBossStage("StageB003");
         var strategyObject = new GameObject("GameplayStrategy");
         strategyObject.SetActive(false);
         FighterPrefabs();
@@ -109,7 +171,10 @@ public static partial class Scenes
             {
                 var go = new GameObject("FingerTap");
                 go.AddComponent<SpriteRenderer>();
-                Add<CustomSpriteRendererAnimation>(go);
+                // The finger's frames (blank sprites): it flips through them while the hint shows.
+                var frames = new Sprite[2];
+                for (int i = 0; i < frames.Length; i++) frames[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+                FighterSet(Add<CustomSpriteRendererAnimation>(go), "_sprites", frames);
                 return go;
             }) },
         }));
@@ -137,6 +202,11 @@ public static partial class Scenes
         var stage = new GameObject("StageCamera");
         stage.tag = "MainCamera";
         var camera = stage.AddComponent<Camera>();
+        // The plank detector rides with the stage camera: a cage passing through it with its planks (or its citizen)
+        // still there fails the break-all-planks challenge.
+        var planks = BossChild(stage.transform, "PlankDetect").gameObject;
+        planks.AddComponent<BoxCollider>().isTrigger = true;
+        Add<ThirdMiniBossPlankDetect>(planks);
         var manager = new GameObject("ThirdMiniBossFightManager");
         manager.SetActive(false);
         var ctrl = Add<ThirdMiniBossFightManager>(manager);

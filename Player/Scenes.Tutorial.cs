@@ -6,6 +6,21 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+    // The older tutorial scene: the fight's objects with the tutorial strategy (TutorialStrategy: no enemy attacks of
+    // its own), the tutorial state machine (TutorialStateMachine, whose start state is always NoneToturial) and the
+    // step tracker of the guided tutorial (NewTutorialMgr). The fight manager spawns no stage enemies in this scene
+    // (PrototypePhase4Manager.StartSpawningEnemy / SpawnNextEnemyByID return for it); its enemy sets would come from
+    // TutorialStateMachine.CreateEnemySet, which no state of the game calls.
+    [Scene("NewTutorialScene")]
+    static void NewTutorialScene()
+    {
+        Fighter();
+        FighterSet(GameplayStrategy.Get(), "_currentStrategyId", eStrategy.TUTORIAL);
+        FighterRoot<TutorialStateMachine>(sm => FighterSet(sm, "_initialState", "NoneToturial"));
+        Root<NewTutorialMgr>();
+        if (Object.FindObjectOfType<UITutorialHand>() == null) TutorialObjects();   // (the fighter's builder adds them for a lesson's stage)
+    }
+
     static void TutorialObjects()
     {
         // The event system: the tutorial UI keeps its dialogue's button selected (for the controller's submit).

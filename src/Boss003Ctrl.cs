@@ -307,6 +307,15 @@ using UnityEngine;
             }
         }
 
+        /// <summary>
+        /// Animation event of the cage fight's attack clips (the wind-up, then the hit): the next step of the
+        /// manager's action queue (the very-danger hint, then the attack landing on the cages).
+        /// </summary>
+        private void Boss003_DequeueAttackAction(AnimationEvent e)
+        {
+            ThirdBossFightManager.Get().DequeueActionQueue();
+        }
+
         public static Boss003Ctrl Get()
         {
             if (Boss003Ctrl.ms_Instance == null)

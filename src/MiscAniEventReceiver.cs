@@ -28,6 +28,23 @@ public class MiscAniEventReceiver : BaseAnimationEventHandler
     {
         RotateSceneManager.Get().BreakAllObjects(false);
     }
+
+    /// <summary>
+    /// The detached scaffold lands on the boss: one more fall counted; the second one ends the runner phase.
+    /// </summary>
+    void Boss003_02_ScaffoldFalling(AnimationEvent e)
+    {
+        RotateSceneManager.Get().ScaffoldFallingTimes++;
+        RotateSceneManager.Get().UpdateScaffolfFalling();
+    }
+
+    /// <summary>
+    /// The boss's reset (no citizens or too few crates left on the ring) drops a new set of crates and citizens.
+    /// </summary>
+    void Boss003_02_BreakAndRespawnAllCrates(AnimationEvent e)
+    {
+        RotateSceneManager.Get().BreakAndRespawnAllCrates();
+    }
     
     void CitizenMoveToRope(AnimationEvent e)
     {

@@ -112,6 +112,15 @@ public class TestRunnerStrategy : BaseStrategy
             var goalObject = new GameObject();
             goalObject.name = "PlayerChasingGoal";
             goalObject.transform.position = goalPosition;
+
+            // The distance bar's player icon moves from the start icon to the goal icon as Pimm nears the goal.
+            var distanceBar = UIRunnerDistanceBar.Get();
+            distanceBar.Activate();
+            var playerIcon = distanceBar.GetPlayerIcon();
+            playerIcon.SetOwner(player.gameObject);
+            playerIcon.SetIconRectTransforms(distanceBar.RtStartPoint, distanceBar.RtEndPoint);
+            playerIcon.SetWorldTransformsMode(player.transform, goalObject.transform);
+            playerIcon.EnableUpdate();
         }
 
         if(GlobalManager.Instance.IsConnectXBoxController())

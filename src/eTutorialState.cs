@@ -14,6 +14,7 @@ public enum eTutorialState
     RUNNER_TEMP,
     SHOP,
     CLICK_PLAY_Round2,
+    ONE_HOP,
     BUILD_COMBO,
     DRAG_ICON,
     EXECUTION,
@@ -22,6 +23,5 @@ public enum eTutorialState
     SUPER_COUNTER_SML,
     SUPER_COUNTER_LRG,
     RUNNER_TEMP_2,
-    ONE_HOP,
     NORMAL = NONE,
 }

@@ -1,4 +1,4 @@
-// Stand-in for PlayMaker (HutongGames.PlayMaker): an FSM keeps its variables, states and the last event; the graph itself is authored in scenes, so states and transitions are only those added here.
+// Stand-in for PlayMaker (HutongGames.PlayMaker): an FSM keeps its variables, states and the last event; the graph itself is authored in scenes, so states and transitions are only those added here. Entering a state runs its actions (FsmStateAction.cs); when they have all finished, the FSM gets FINISHED.
 using System.Collections.Generic;
 
 namespace HutongGames.PlayMaker
@@ -17,6 +17,7 @@ namespace HutongGames.PlayMaker
 
         public string Name { get; set; }
         public string StartState { get; set; }
+        public UnityEngine.GameObject GameObject { get; set; }
         public FsmVariables Variables { get; set; }
         public FsmEvent LastEvent { get; private set; }
 
@@ -52,17 +53,55 @@ namespace HutongGames.PlayMaker
         {
             if (activeState == null)
             {
-                activeState = GetState(StartState);
+                Enter(GetState(StartState));
             }
+        }
+
+        // Leaves the active state (its actions' OnExit) and enters the next: its actions start, and once all have
+        // finished the FSM gets FINISHED.
+        private void Enter(FsmState state)
+        {
+            if (state == null) return;
+            if (activeState != null)
+                foreach (FsmStateAction action in activeState.Actions) action.OnExit();
+            activeState = state;
+            foreach (FsmStateAction action in state.Actions)
+            {
+                action.Fsm = this;
+                action.Finished = false;
+            }
+            foreach (FsmStateAction action in state.Actions)
+            {
+                if (activeState != state) return;
+                action.OnEnter();
+            }
+            CheckFinished(state);
+        }
+
+        // One frame of the active state's actions that have not finished yet.
+        public void Update()
+        {
+            FsmState state = activeState;
+            if (state == null || System.Array.TrueForAll(state.Actions, a => a.Finished)) return;   // FINISHED was sent
+            foreach (FsmStateAction action in state.Actions)
+            {
+                if (activeState != state) return;
+                if (!action.Finished) action.OnUpdate();
+            }
+            CheckFinished(state);
+        }
+
+        private void CheckFinished(FsmState state)
+        {
+            if (activeState != state) return;
+            foreach (FsmStateAction action in state.Actions)
+                if (!action.Finished) return;
+            Event("FINISHED");
         }
 
         public void SetState(string stateName)
         {
-            FsmState state = GetState(stateName);
-            if (state != null)
-            {
-                activeState = state;
-            }
+            Enter(GetState(stateName));
         }
 
         public void Event(string eventName)
@@ -85,11 +124,7 @@ namespace HutongGames.PlayMaker
             {
                 if (transition.EventName == fsmEvent.Name)
                 {
-                    FsmState next = GetState(transition.ToState);
-                    if (next != null)
-                    {
-                        activeState = next;
-                    }
+                    Enter(GetState(transition.ToState));
                     return;
                 }
             }
@@ -106,8 +141,21 @@ namespace HutongGames.PlayMaker
             Name = string.Empty;
         }
 
-        public Fsm Fsm { get; private set; }
+        // A copy of an FSM (Instantiate) gets its own states and actions.
+        private FsmState()
+        {
+        }
+
+        public Fsm Fsm { get; }
         public string Name { get; set; }
+
+        private FsmStateAction[] actions = new FsmStateAction[0];
+
+        public FsmStateAction[] Actions
+        {
+            get { return actions; }
+            set { actions = value ?? new FsmStateAction[0]; }
+        }
 
         public FsmTransition[] Transitions
         {

@@ -30,7 +30,14 @@ public class PlayMakerFSM : MonoBehaviour
 
     private void Start()
     {
+        fsm.GameObject = gameObject;
         fsm.Start();
+    }
+
+    // The active state's actions run each frame while the FSM is enabled.
+    private void Update()
+    {
+        fsm.Update();
     }
 
     public void SendEvent(string eventName)

@@ -38,10 +38,33 @@ namespace UnityEngine.Events
             m_Listeners.Clear();
         }
 
+        // The listeners wired in the inspector (persistent calls): kept as their target object and method, serialized
+        // with the event, so a clone made by Instantiate calls the clone's target. Called before the runtime ones.
+        [Serializable]
+        sealed class PersistentCall
+        {
+            public Object target;
+            public System.Reflection.MethodInfo method;
+            public Type delegateType;
+        }
+
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        /// <summary>The host's side (what the scene or prefab file holds): a listener wired in the inspector; its
+        /// target must be a scene object.</summary>
+        public void AddPersistentListener(Delegate call)
+        {
+            m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, method = call.Method, delegateType = call.GetType() });
+        }
+
         // A copy, so listeners may add or remove listeners while being called.
         protected Delegate[] Snapshot()
         {
-            return m_Listeners.ToArray();
+            var calls = new List<Delegate>();
+            foreach (var p in m_PersistentCalls)
+                if (p.target) calls.Add(Delegate.CreateDelegate(p.delegateType, p.target, p.method));
+            calls.AddRange(m_Listeners);
+            return calls.ToArray();
         }
     }
 

@@ -1,4 +1,4 @@
-// Jobs 9, 11, 12 (boss1, boss3, miniboss): the boss fights as the Player builds them.
+// Jobs 9, 11 (boss1, boss3): the boss fights as the Player builds them (the mini bosses' are in MiniBossTests).
 using System;
 using Character.State.Boss;
 using Character.State.Pim.BossFight;
@@ -87,6 +87,7 @@ public class BossTests
                 Tap();
                 Engine.Step(20);
                 Assert.Equal(maxHP - PlayerCtrlPhase4.Instance.PimmAttackDamage, Boss.HpCtrl.NowHP);
+                Assert.Equal(1, PrototypePhase4Manager.Instance.HitEnemyCounter);   // the clip's hit event
 
                 // The last stand (what the keyboard test key does): one hit left.
                 SceneMenuMgr.ENABLE_KEYBOARD_TEST_FUNCTION = true;
@@ -106,6 +107,76 @@ public class BossTests
                 Assert.True(PrototypePhase4Manager.Instance.IsGameEnd);
             }
             finally { BossFightManager.OnGameClearEvent -= onClear; }
+        }
+    }
+
+    // The boss's hand attack: its clip's hit event lands the hand on the lanes of the attack type; Pimm loses the
+    // attack's damage when he stands under it and is not invincible.
+    [Theory]
+    [InlineData(eBoss001AttackType.RIGHT_HAND_A_0, false, false)]
+    [InlineData(eBoss001AttackType.LEFT_HAND_A_1, false, true)]
+    [InlineData(eBoss001AttackType.DOUBLE_HAND_A_12, false, true)]
+    [InlineData(eBoss001AttackType.LEFT_HAND_A_1, true, false)]
+    public void FirstBoss_TheHandHitsPimmOnlyOnTheAttackedLane(eBoss001AttackType type, bool invincible, bool hit)
+    {
+        using (var game = new GameHost())
+        {
+            LoadFirstBoss(game);
+            var pimmHP = PlayerCtrlPhase4.Instance.PimmHPCtrl;
+            if (invincible) PlayerCtrlPhase4.Instance.EnableInvincible(5f);
+            // The wind-up as the boss's attack loop starts it (Pimm stands in the middle lane).
+            Boss.Animator.SetInteger(HashIDs.GenericType, (int)type);
+            Boss.Animator.SetTrigger(HashIDs.DoRegularWindUp);
+            Engine.Step(80);
+            Assert.True(Boss.IsInState<Boss001_Attacking>());
+            float damage = HamsterdamParameter.Instance.UsingParam.Boss1Parameter.AttackDamage;
+            Assert.Equal(pimmHP.MaxHP - (hit ? damage : 0f), pimmHP.NowHP);
+        }
+    }
+
+    // Projectiles on Pimm's lane: a bomb hits him (he is beaten up, then back to idle), a shaped object is dodged back
+    // at the boss and hurts it.
+    [Theory]
+    [InlineData(eBossProjectileType.BOMB, 10f, 0)]
+    [InlineData(eBossProjectileType.T_SHAPE_OBJECT, 0f, 1)]
+    public void FirstBoss_ABombOnPimmsLaneHitsHimAShapeIsSentBackAtTheBoss(eBossProjectileType type, float pimmDamage, int bossHits)
+    {
+        using (var game = new GameHost())
+        {
+            LoadFirstBoss(game);
+            BossFightManager.Get().DoThrowProjectileFull(1, type);
+            Assert.True(StepUntil(() => PlayerCtrlPhase4.Instance.IsInState<BossFightBeatUp>(), 90) == (pimmDamage > 0f));
+            Engine.Step(60);
+            Assert.True(PlayerCtrlPhase4.Instance.IsInState<BossFightIdle>());
+            var pimmHP = PlayerCtrlPhase4.Instance.PimmHPCtrl;
+            Assert.Equal(pimmHP.MaxHP - pimmDamage, pimmHP.NowHP);
+            Assert.Equal(bossHits, Boss.GetHitByBomb);
+        }
+    }
+
+    // Each caught citizen hurts the boss and stays on it; the third lays it down, letting the citizens go. Left alone
+    // in the beat-up, the boss revives after ReviveLatencyInBeatUpState in its regular mode.
+    [Theory]
+    [InlineData(2, false)]
+    [InlineData(3, false)]
+    [InlineData(3, true)]
+    public void FirstBoss_CaughtCitizensHurtTheBossTheThirdLaysItDownUntilItRevives(int catches, bool waitForRevive)
+    {
+        using (var game = new GameHost())
+        {
+            LoadFirstBoss(game);
+            for (int i = 0; i < catches; i++) CatchCitizen();
+            Assert.True(StepUntil(() => catches < 3 ? !Boss.IsInState<Boss001_GetHurt>() : Boss.IsInState<Boss001_BeatUp>(), 200));
+            Engine.Step(60);   // the let-go citizens' clip hides them
+            if (waitForRevive)
+                Engine.Step((int)(HamsterdamParameter.Instance.UsingParam.Boss1Parameter.ReviveLatencyInBeatUpState * 60f) + 10);
+            bool down = catches >= 3 && !waitForRevive;
+            Assert.Equal(down, Boss.IsInState<Boss001_BeatUp>());
+            Assert.Equal(!down, Boss.IsInState<Boss001_Idle>() || Boss.IsInState<Boss001_Attacking>());
+            Assert.Equal(catches < 3 ? catches : 0, Array.FindAll(Boss.GetComponentsInChildren<BossFightCitizen>(true), c => c.gameObject.activeSelf).Length);
+            Assert.Equal(down, PlayerCtrlPhase4.Instance.IsInState<BossFightAttacking>());
+            Assert.Equal(Boss.HpCtrl.MaxHP, Boss.HpCtrl.NowHP);
+            Assert.False(Boss.IsInFuryMode);
         }
     }
 
@@ -173,47 +244,6 @@ public class BossTests
             Engine.Step((int)(latency * 60f) - 60);
             Assert.DoesNotContain(throwers, t => t.IsInThrowingAnimation);
             Assert.True(StepUntil(() => Array.Exists(throwers, t => t.IsInThrowingAnimation), 200));
-        }
-    }
-
-    // The first mini boss: Pimm dismisses its opening message and stays in the middle lane, catching the citizen of
-    // each final throw; the third one knocks the mini boss out, Pimm celebrates and the stage is cleared.
-    [Fact]
-    public void FirstMiniBoss_ThreeCaughtCitizensKnockItOutAndClearTheStage()
-    {
-        using (var game = new GameHost())
-        {
-            game.Load("CoreMechanicPhase4_MiniBoss_1", 40);
-            Assert.True(UITutorial.Instance.grp_Msg.activeSelf);
-            Assert.Equal(0f, Time.timeScale);
-            GameObject.Find("btn_Msg").SendMessage("OnSubmit", null, SendMessageOptions.DontRequireReceiver);
-            Engine.Step();
-            Assert.Equal(1f, Time.timeScale);
-
-            var result = UIFighterResult.Instance.win_ResultUIObj;
-            Assert.False(result.activeSelf);
-            Assert.True(StepUntil(() => result.activeSelf, 2400));
-            Assert.Equal(1, Lane);
-            Assert.Equal(PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
-        }
-    }
-
-    // Off the citizen's lane Pimm misses it: it bounces away, the mini boss is not hurt, the bomb of his lane hits
-    // him and the stage goes on.
-    [Fact]
-    public void FirstMiniBoss_ACitizenMissedBouncesAwayAndTheStageGoesOn()
-    {
-        using (var game = new GameHost())
-        {
-            game.Load("CoreMechanicPhase4_MiniBoss_1", 40);
-            GameObject.Find("btn_Msg").SendMessage("OnSubmit", null, SendMessageOptions.DontRequireReceiver);
-            Engine.Step();
-            Swipe(-60f);
-            Assert.Equal(0, Lane);
-
-            Engine.Step(2400);
-            Assert.False(UIFighterResult.Instance.win_ResultUIObj.activeSelf);
-            Assert.True(PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP < PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP);
         }
     }
 }

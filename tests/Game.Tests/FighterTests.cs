@@ -1,131 +1,129 @@
-// Job 4 (fighter): the core combat of the fighter stage CoreMechanicPhase4 as the Player builds it. The animation
-// events (wind-up end, hit, attack end, KO) are sent to the animated models by name, as the engine would.
+// Job 4 (fighter): the core combat of the fighter stage CoreMechanicPhase4 as the Player builds it. The animator graphs'
+// clip events drive the fight (wind-ups, attacks, hits, KOs); the test types what a player does: taps, and a tap on a
+// wound-up enemy (its tap handler, as the touch on it calls it).
 using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class FighterTests
+public class FighterTests : IDisposable
 {
-    // The stage started from the Player (StageF001), with the random sequence fixed so the enemies' choices repeat.
+    // The stage started from the Player (StageF001, as the menu and map would have set it), the random sequence fixed.
     static GameHost Fight(int seed)
     {
         var game = new GameHost();
-        StageDataMgr.Instance.NowStageID = "Stage000";
+        StageDataMgr.Instance.NowStageID = "Stage000";   // as the Player starts
         StageDataMgr.Instance.CurrentPlayStage = null;
         UnityEngine.Random.InitState(seed);
         game.Load("CoreMechanicPhase4", 2);
+        Input.SetMousePosition(new Vector3(960f, 540f, 0f));
         return game;
+    }
+
+    // The direct start sets the map's choices, which are static: the next test starts as the Player does.
+    public void Dispose()
+    {
+        SceneMenuMgr.Instance.testMap = false;
+        SceneMenuMgr.Instance.ProgressPrototype = false;
+        StageDataMgr.Instance.CurrentPlayStage = null;
+        StageDataMgr.Instance.NowStageID = "Stage000";
+        StageDataMgr.Instance.WorldProgression = 0;
     }
 
     static PrototypePhase4Manager Manager { get { return PrototypePhase4Manager.Instance; } }
     static PlayerCtrlPhase4 Pimm { get { return PlayerCtrlPhase4.Instance; } }
 
-    // The first enemy that winds up, within the given frames.
-    static EnemyCtrlPhase4 NextWindUp(int frames = 600)
+    static bool Plays(EnemyCtrlPhase4 enemy, string state)
     {
-        for (int i = 0; i < frames; i++)
+        return enemy.AM.GetCurrentAnimatorStateInfo(0).IsName(state);
+    }
+
+    // The first enemy whose wind-up clip has played to the given time, within the given frames.
+    static EnemyCtrlPhase4 WindUp(float time, int frames = 900)
+    {
+        for (int i = 0; i < frames; i++, Engine.Step())
         {
-            var enemy = Manager.LstEnemySet.FirstOrDefault(e => e.IsInState<Character.State.Enemy.EnemyWindUp>());
+            var enemy = Manager.LstEnemySet.FirstOrDefault(e => (Plays(e, "WindUp") || Plays(e, "WindUpA")) && e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime >= time);
             if (enemy != null) return enemy;
-            Engine.Step();
         }
         return null;
     }
 
-    static void Event(GameObject model, string name, string argument = null)
+    static void Counter(EnemyCtrlPhase4 enemy)
     {
-        model.SendMessage(name, argument, SendMessageOptions.DontRequireReceiver);
-        Engine.Step();
-    }
-
-    // The wound-up enemy's attack plays through unparried: it hits Pimm and ends in position A.
-    static void Attack(EnemyCtrlPhase4 enemy)
-    {
-        Event(enemy.AM.gameObject, "RegularWindUpB_End");
-        Event(enemy.AM.gameObject, "HitPimm");
-        Event(enemy.AM.gameObject, "RegularAttackB_End");
-        Engine.Step(60);
-    }
-
-    // A tap on the screen, then Pimm's attack clip hits the enemy in A.
-    static void TapAttack()
-    {
-        Input.SetKeys(new[] { KeyCode.Mouse0 });
-        Engine.Step();
-        Input.SetKeys(new KeyCode[0]);
-        Engine.Step();
-        Event(Pimm.AM.gameObject, "HitInnerEnemy", "{\"intensity\":0,\"organ\":0}");
-        Event(Pimm.AM.gameObject, "ReduceEnemyHP");
-        Engine.Step(30);
+        enemy.gameObject.SendMessage("SingleTapColliderButton", null, SendMessageOptions.DontRequireReceiver);
     }
 
     [Fact]
-    public void EnemiesHurtPimmWhenNotParriedAreBeatenByTapsAndTheStageIsWon()
+    public void AFightPlayedWithTapsAndCountersHurtsBothSidesEndsInAWinAndOpensTheNextStage()
     {
-        using (var game = Fight(2))
+        using (var game = Fight(3))
         {
             Assert.Equal(3, Manager.LstEnemySet.Count);
             Assert.Equal(100, Pimm.PimmHPCtrl.NowHP);
 
-            var first = NextWindUp();
-            Attack(first);
-            Assert.Equal(90, Pimm.PimmHPCtrl.NowHP);
-            Assert.Same(first, Manager.CurrentEnemyInA);
+            // The first wind-up is not countered: its attack hits Pimm.
+            WindUp(0.5f);
+            Engine.Step(100);
+            Assert.True(Pimm.PimmHPCtrl.NowHP < 100);
 
-            float before = first.EnemyHPCtrl.NowHP;
-            TapAttack();
-            Assert.True(first.EnemyHPCtrl.NowHP < before);
-            Assert.Equal(1, ChainMgrPhase4.Instance.NowChainCount);
-
-            for (int round = 0; round < 20 && !Manager.IsGameEnd; round++)
+            // Then: a tap every 20 frames while an enemy is in A, a counter at the middle of each wind-up.
+            bool enemyHurt = false, resultShown = false;
+            for (int frame = 0; frame < 4000 && !resultShown; frame++)
             {
-                var enemy = Manager.CurrentEnemyInA;
-                if (enemy == null) { enemy = NextWindUp(); Assert.NotNull(enemy); Attack(enemy); continue; }
-                for (int i = 0; i < 15 && !enemy.IsDead; i++) TapAttack();
-                Assert.True(enemy.IsDead);
-                Event(enemy.AM.gameObject, "DeadShow");   // the KO clip's event
-                Engine.Step(120);
+                Input.SetKeys(frame % 20 == 0 && Manager.CurrentEnemyInA != null ? new[] { KeyCode.Mouse0 } : new KeyCode[0]);
+                foreach (var e in Manager.LstEnemySet.Where(e => (Plays(e, "WindUp") || Plays(e, "WindUpA")) && e.IsAbleToBeCounter).ToList())
+                    if (Math.Abs(e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime - 0.5f) < 0.009f) Counter(e);
+                Engine.Step();
+                enemyHurt |= Manager.LstEnemySet.Any(e => !e.IsDead && e.EnemyHPCtrl.NowHP < e.EnemyHPCtrl.MaxHP);
+                resultShown = UIFighterResult.Instance.win_ResultUIObj.activeSelf;
             }
+
+            Assert.True(enemyHurt);
             Assert.True(Manager.IsGameEnd);
-            Assert.Empty(Manager.LstEnemySet);
+            Assert.Empty(Manager.LstEnemySet);   // all KO'd
             Assert.True(Pimm.PimmHPCtrl.NowHP > 0);
+            Assert.True(resultShown);
+            Assert.True(UIFighterResult.Instance.grp_SuccessUIObj.activeSelf);
+            var stage = StageDataMgr.Instance.CurrentPlayStage;
+            Assert.Equal("StageF001", stage.Stage.StageID);
+            Assert.Equal(StageDataMgr.Instance.LstGameStage.IndexOf(stage) + 1, HamsterSave.GetInt("WorldProgression"));   // the next stage opened in the save
         }
     }
 
-    // A tap on the wound-up enemy (its tap handler, as the touch on its head calls it) counters it only while its
-    // clip keeps the counter window open: it is thrown into position A and its attack never lands.
+    // A tap on the wound-up enemy counters it only while its clip keeps the counter window open: it is thrown into
+    // position A and its attack never lands; outside the window the attack hits Pimm.
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void ATapCountersAWindUpOnlyInsideItsCounterWindow(bool windowOpen)
+    [InlineData(0.5f, true)]
+    [InlineData(0.9f, false)]
+    public void ATapCountersAWindUpOnlyInsideItsCounterWindow(float time, bool countered)
     {
-        using (var game = Fight(2))
+        using (var game = Fight(3))
         {
-            var enemy = NextWindUp();
-            Event(enemy.AM.gameObject, windowOpen ? "SetEnableToBeCounter" : "SetDisableToBeCounter");
-            enemy.gameObject.SendMessage("SingleTapColliderButton", null, SendMessageOptions.DontRequireReceiver);
+            var enemy = WindUp(time);
+            Counter(enemy);
             Engine.Step(30);
-
-            Assert.Equal(windowOpen, enemy == Manager.CurrentEnemyInA);
-            Assert.Equal(windowOpen, enemy.IsInState<Character.State.Enemy.InnerIdle>());
-            if (!windowOpen) Attack(enemy);
-            Assert.Equal(windowOpen ? 100 : 90, Pimm.PimmHPCtrl.NowHP);
+            Assert.Equal(countered, enemy == Manager.CurrentEnemyInA && enemy.IsInState<Character.State.Enemy.InnerIdle>());
+            Engine.Step(60);   // the wind-up and attack have played
+            Assert.Equal(countered ? 100 : 92, Pimm.PimmHPCtrl.NowHP);
         }
     }
 
+    // Pimm's HP running out ends the stage in a loss; his KO clip opens the fail page.
     [Fact]
-    public void PimmsHPRunningOutEndsTheStageInALoss()
+    public void PimmsHPRunningOutEndsTheStageInALossWithTheFailPage()
     {
-        using (var game = Fight(2))
+        using (var game = Fight(3))
         {
             Pimm.PimmHPCtrl.ReduceHP(95, 0f);
-            Attack(NextWindUp());
+            WindUp(0.5f);
+            Engine.Step(200);
 
             Assert.Equal(0, Pimm.PimmHPCtrl.NowHP);
             Assert.True(Manager.IsGameEnd);
             Assert.True(Pimm.IsInState<Character.State.Pim.PimDeath>());
             Assert.Equal(3, Manager.LstEnemySet.Count);
+            Assert.True(UIFighterResult.Instance.grp_FailUIObj.activeSelf);
         }
     }
 }

@@ -28,6 +28,7 @@ public sealed class GameHost : IDisposable
     public GameHost()
     {
         Engine.Reset();
+        UnityEngine.Random.InitState(1);   // the same random choices in every run
         PlayerPrefs.FilePath = SaveFile;
         Scenes.Register();
     }

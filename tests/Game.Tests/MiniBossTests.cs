@@ -1,13 +1,82 @@
-// Job 12 (miniboss): the second and third mini boss fights as the Player builds them.
+// Job 12 (miniboss): the three mini boss fights as the Player builds them.
+using Ellerel.Character.CustomStructure;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MiniBossTests : System.IDisposable
 {
-    // The stage string lives in a singleton: it goes back to the menu's value after each test.
+    // The stage a scene started directly sets lives in singletons: it goes back to the menu's values after each test.
     public void Dispose()
     {
         StageDataMgr.Instance.CurrentStageString = string.Empty;
+        StageDataMgr.Instance.CurrentPlayStage = null;
+        StageDataMgr.Instance.NowStageID = "Stage000";
+        SceneMenuMgr.Instance.ProgressPrototype = false;
+    }
+
+    // Frames until the condition holds (at most max); false if it never did.
+    static bool StepUntil(System.Func<bool> condition, int max)
+    {
+        for (int i = 0; i < max && !condition(); i++) Engine.Step();
+        return condition();
+    }
+
+    static int Lane { get { return PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlBossFightExt>().CurrentLocIndex; } }
+
+    // A swipe across the screen: down, moved sideways, up.
+    static void Swipe(float dx)
+    {
+        Input.SetMousePosition(new Vector3(400f, 300f, 0f));
+        Input.SetKeys(new[] { KeyCode.Mouse0 });
+        Engine.Step();
+        Input.SetMousePosition(new Vector3(400f + dx, 300f, 0f));
+        Engine.Step();
+        Input.SetKeys(new KeyCode[0]);
+        Engine.Step(3);
+    }
+
+    // The first mini boss: Pimm dismisses its opening message and stays in the middle lane, catching the citizen of
+    // each final throw; the third one knocks the mini boss out, Pimm celebrates and the stage is cleared.
+    [Fact]
+    public void FirstMiniBoss_ThreeCaughtCitizensKnockItOutAndClearTheStage()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("CoreMechanicPhase4_MiniBoss_1", 40);
+            Assert.True(UITutorial.Instance.grp_Msg.activeSelf);
+            Assert.Equal(0f, Time.timeScale);
+            GameObject.Find("btn_Msg").SendMessage("OnSubmit", null, SendMessageOptions.DontRequireReceiver);
+            Engine.Step();
+            Assert.Equal(1f, Time.timeScale);
+
+            var result = UIFighterResult.Instance.win_ResultUIObj;
+            Assert.False(result.activeSelf);
+            Assert.True(StepUntil(() => result.activeSelf, 2400));
+            Assert.Equal(1, Lane);
+            Assert.Equal(PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
+            // The result of the stage the direct start set goes through its challenge page and moves on.
+            Assert.True(StepUntil(() => SceneManager.GetActiveScene().name != "CoreMechanicPhase4_MiniBoss_1", 600));
+        }
+    }
+
+    // Off the citizen's lane Pimm misses it: it bounces away, the mini boss is not hurt, the bomb of his lane hits
+    // him and the stage goes on.
+    [Fact]
+    public void FirstMiniBoss_ACitizenMissedBouncesAwayAndTheStageGoesOn()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("CoreMechanicPhase4_MiniBoss_1", 40);
+            GameObject.Find("btn_Msg").SendMessage("OnSubmit", null, SendMessageOptions.DontRequireReceiver);
+            Engine.Step();
+            Swipe(-60f);
+            Assert.Equal(0, Lane);
+
+            Engine.Step(2400);
+            Assert.False(UIFighterResult.Instance.win_ResultUIObj.activeSelf);
+            Assert.True(PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP < PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP);
+        }
     }
 
     static SecondMiniBossFightStrategy SecondStrategy { get { return (SecondMiniBossFightStrategy)GameplayStrategy.Get().GetCurrentStrategy(); } }
@@ -19,7 +88,7 @@ public class MiniBossTests : System.IDisposable
         Engine.Step(20);
     }
 
-    // The second mini boss, entered from the map (stage 2-5): Pimm runs through the five phase triggers to the last
+    // The second mini boss, started directly: Pimm runs through the five phase triggers to the last
     // phase, whose chunk ends the track; the mini boss is caught (its ending plays, the achievement counts) and the
     // end point shows the run's result.
     [Fact]
@@ -27,7 +96,6 @@ public class MiniBossTests : System.IDisposable
     {
         using (var game = new GameHost())
         {
-            StageDataMgr.Instance.CurrentStageString = "2-5";
             game.Load("CoreMechanicPhase4_MiniBoss_2", 30);
             Assert.Equal(eSecondMiniBossPhase.A_1, SecondStrategy.GetCurrentPhase());
             for (int i = 0; i < 5; i++) PassPhaseTrigger();
@@ -75,13 +143,12 @@ public class MiniBossTests : System.IDisposable
 
     // The third mini boss: the countdown starts the scroll; Pimm rides up the cage tower with the camera to its top,
     // where his input locks and the mini bosses take their last bags; their clip vanishes the bombs, the seeds are
-    // paid out, Pimm climbs out to the elevator and the stage is cleared.
+    // paid out, Pimm climbs out to the elevator and the stage is cleared; its result screen moves on.
     [Fact]
     public void ThirdMiniBoss_PimmRidesUpTheTowerToTheTopAndTheVanishedBombsClearTheStage()
     {
         using (var game = new GameHost())
         {
-            SceneMenuMgr.Instance.ProgressPrototype = false;   // started directly, not from the map
             game.Load("CoreMechanicPhase4_MiniBoss_3", 10);
             var manager = ThirdMiniBossFightManager.Get();
             float y = PlayerCtrlPhase4.Instance.transform.position.y;
@@ -105,8 +172,32 @@ public class MiniBossTests : System.IDisposable
                 Assert.True(counter.CurrentCollected > seeds);   // the reward seeds are paid out
                 Assert.False(GameObject.Find("BombBag") != null);
                 Assert.True(result.activeSelf);
+                Engine.Step(120);   // the challenge page, then on to the menu (or the map)
+                Assert.NotEqual("CoreMechanicPhase4_MiniBoss_3", SceneManager.GetActiveScene().name);
             }
             finally { Time.timeScale = 1f; }
+        }
+    }
+
+    // The plank detector on the third mini boss's stage camera: a cage passing it boarded up or with its citizen
+    // fails the break-all-planks challenge, an emptied one does not; only a cage's own collider counts.
+    [Theory]
+    [InlineData(eBossFightCage.EMPTY, "Collider", true)]
+    [InlineData(eBossFightCage.BLOCK, "Collider", false)]
+    [InlineData(eBossFightCage.HAS_CITIZEN, "Collider", false)]
+    [InlineData(eBossFightCage.BLOCK, "Cage", true)]
+    public void ThirdMiniBoss_ACagePassingThePlankDetectorUnbrokenFailsTheChallenge(eBossFightCage type, string part, bool allBroken)
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("CoreMechanicPhase4_MiniBoss_3", 10);
+            var cage = Object.FindObjectOfType<BossFightCageCtrl>();
+            cage.SetType(type);
+            var collider = part == "Collider" ? cage.transform.Find("Collider").gameObject : cage.gameObject;
+            if (collider.GetComponent<Collider>() == null) collider.AddComponent<BoxCollider>();
+            Assert.True(PrototypePhase4Manager.Instance.BreakAllWoodPlanks);
+            GameObject.Find("PlankDetect").SendMessage("OnTriggerEnter", collider.GetComponent<Collider>());
+            Assert.Equal(allBroken, PrototypePhase4Manager.Instance.BreakAllWoodPlanks);
         }
     }
 }

@@ -20,11 +20,12 @@ public class ResultTests : IDisposable
 
     // A fighter stage entered from the map as the menu and the map set it: the map flow, the saved progress at that
     // stage, its saved goal code.
-    static GameStage EnterFromMap(GameHost game, int stageIdx, string savedCode)
+    static GameStage EnterFromMap(GameHost game, string stageId, string savedCode)
     {
         game.Load("MenuScene");
         SceneMenuMgr.Instance.testMap = true;
         SceneMenuMgr.Instance.ProgressPrototype = true;
+        int stageIdx = StageDataMgr.Instance.LstGameStage.FindIndex(s => s.Stage.StageID == stageId);
         var stage = StageDataMgr.Instance.LstGameStage[stageIdx];
         StageDataMgr.Instance.WorldProgression = stageIdx;
         stage.StageGoalDigitCode = savedCode;
@@ -36,29 +37,32 @@ public class ResultTests : IDisposable
         return stage;
     }
 
-    // Stage 1-2 (goals: HP at least 50 %, done within 180 s, a combo of 10) won with full HP, quickly and no combo: the
-    // last enemy beaten runs the fight manager's end (PrototypePhase4Manager.CheckBackendEnemy: goals, progress, then
-    // the result screen).
+    // Stage 1-2 (goals: HP at least 50 %, done within 180 s, a combo of 10) won with full HP, quickly and no combo: each
+    // enemy beaten plays its KO clip, whose end hands on to the fight manager (PrototypePhase4Manager.CheckBackendEnemy:
+    // the next enemy, and after the last the goals, the progress, then the result screen).
     [Fact]
     public void AWonStageWithTwoGoalsMetGivesTwoStarsAddsTheSeedsAndOpensTheNextStageInTheSave()
     {
         using (var game = new GameHost())
         {
-            var stage = EnterFromMap(game, 1, "000");
+            var stage = EnterFromMap(game, "StageF004", "000");
             int seeds = StageDataMgr.Instance.CurrentCollectSeedsCount;
             UICollectedSeed.Get().Plus(12);   // the seeds picked up in the fight
-            Engine.Step(60);
-            PrototypePhase4Manager.Instance.CheckChallengeRewardCitizens();
-            StageDataMgr.Instance.CheckWorldProgression();
-            UIFighterResult.Instance.StageClearUIOpen();
+            for (int i = 0; i < 900 && !UIFighterResult.Instance.win_ResultUIObj.activeSelf; i++)
+            {
+                foreach (var enemy in PrototypePhase4Manager.Instance.LstEnemySet.Where(e => !e.IsDead).ToList())
+                    enemy.EnemyHPCtrl.ReduceHP(enemy.EnemyHPCtrl.NowHP);   // beaten
+                Engine.Step();
+            }
             Engine.Step(150);
 
             Assert.True(UIFighterResult.Instance.win_ResultUIObj.activeSelf);
             Assert.Equal(2, StarsShown());
             Assert.Equal(2, stage.GetStar);
-            Assert.Equal("110", HamsterSave.GetString("GameStage1CLGCode", "000"));
-            Assert.Equal(2, HamsterSave.GetInt("GameStage1Star"));
-            Assert.Equal(2, HamsterSave.GetInt("WorldProgression"));
+            int index = StageDataMgr.Instance.LstGameStage.IndexOf(stage);
+            Assert.Equal("110", HamsterSave.GetString("GameStage" + index + "CLGCode", "000"));
+            Assert.Equal(2, HamsterSave.GetInt("GameStage" + index + "Star"));
+            Assert.Equal(index + 1, HamsterSave.GetInt("WorldProgression"));
             Assert.Equal(seeds + 12, StageDataMgr.Instance.CurrentCollectSeedsCount);
             Assert.Equal(seeds + 12, HamsterSave.GetInt("CurrentCollectSeedsCount"));
         }
@@ -79,13 +83,13 @@ public class ResultTests : IDisposable
     {
         using (var game = new GameHost())
         {
-            var stage = EnterFromMap(game, 1, saved);
+            var stage = EnterFromMap(game, "StageF004", saved);
             UIFighterResult.Instance.IsChallengeGet.Clear();
             UIFighterResult.Instance.IsChallengeGet.AddRange(new[] { first, second, third });
             UIFighterResult.Instance.StageClearUIOpen();
             Engine.Step(150);
 
-            Assert.Equal(code, HamsterSave.GetString("GameStage1CLGCode", "000"));
+            Assert.Equal(code, HamsterSave.GetString("GameStage" + StageDataMgr.Instance.LstGameStage.IndexOf(stage) + "CLGCode", "000"));
             Assert.Equal(code, stage.StageGoalDigitCode);
             Assert.Equal(stars, StarsShown());
         }
@@ -97,7 +101,7 @@ public class ResultTests : IDisposable
     {
         using (var game = new GameHost())
         {
-            EnterFromMap(game, 1, "000");
+            EnterFromMap(game, "StageF004", "000");
             UIFighterResult.Instance.StageFailUIOpen();
             var tip = GameObject.Find("lab_Tip").GetComponent<TMPro.TextMeshProUGUI>();
             Assert.True(UIFighterResult.Instance.grp_FailUIObj.activeSelf);

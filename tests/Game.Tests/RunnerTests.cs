@@ -1,6 +1,6 @@
-// Job 8 (runner): the runner stage (strategy TEST_RUNNER): the count-down, Pimm running on the chunk track, jumping on
-// a swipe, collecting seeds, caught by runner cars, hurt by obstacles; the time runs out, the final chunk comes and its
-// end point shows the result.
+// Job 8 (runner): the runner stage (strategy TEST_RUNNER): the count-down, Pimm running on the chunk track with the
+// distance bar following, jumping on a swipe, collecting seeds, beating a waiting enemy with a tap in its wind-up,
+// caught by runner cars, hurt by obstacles; the time runs out, the final chunk comes and its end point shows the result.
 using Character.State.Pim.Runner;
 using UnityEngine;
 using Xunit;
@@ -46,31 +46,51 @@ public class RunnerTests : System.IDisposable
         Engine.Step(30);
     }
 
+    static void Tap()
+    {
+        Input.SetKeys(new[] { KeyCode.Mouse0 });
+        Engine.Step();
+        Input.SetKeys(new KeyCode[0]);
+        Engine.Step();
+    }
+
+    // The waiting enemy's animator has played its hit and stays beaten.
+    static bool EnemyBeaten
+    {
+        get { return GameObject.Find("RunnerWaitingEnemy").GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Beaten"); }
+    }
+
+    // The scene started directly, as the Player starts it: the stage 1-3 is played as the map would set it.
     [Fact]
-    public void PimmRunsJumpsCollectsSeedsIsCaughtAndTheRunEndsAtTheGoalWhenTimeIsOut()
+    public void PimmJumpsCollectsASeedBeatsAnEnemyAndTheRunEndsAtTheGoalWhenTimeIsOut()
     {
         using (var game = new GameHost())
         {
-            LoadRunnerStage(game);
+            StageDataMgr.Instance.NowStageID = "Stage000";
+            game.Load("CoreMechanicPhase4_testRunnerStage", 2);
             Assert.True(Pimm.CharStateMachine.IsInState<RunnerIdle>());
-            float z = Pimm.transform.position.z;
+            var icon = UIRunnerDistanceBar.Get().GetPlayerIcon().transform;
+            float z = Pimm.transform.position.z, iconX = icon.position.x;
             Engine.Step(10);
             Assert.True(Pimm.transform.position.z > z);
+            Assert.True(icon.position.x > iconX);   // the distance bar follows Pimm
 
             SwipeUp();
             Assert.True(Pimm.CharStateMachine.IsInState<RunnerJumpUp>());
-
             CollectSeeds(2);
             Assert.Equal(2, UICollectedSeed.Get().CurrentCollected);
 
-            Engine.Step(150);   // the first car comes 1.6 s after the start and drives 0.8 s later
-            PrototypePhase4Manager.Instance.RegularEnemiesInRunner[0].SendMessage("OnBodyTriggerEnter", Body);
-            Assert.True(Pimm.CharStateMachine.IsInState<RunnerGetHurt>());
-            Assert.Equal(0, UICollectedSeed.Get().CurrentCollected);
-            Assert.Equal(2, Record.SeedsCollected);
-            Assert.Equal(2, Record.SeedLost);
+            // Pimm rides into a waiting enemy's wind-up: a tap attacks and beats it, and its attack no longer comes.
+            GameObject.Find("WindUpTrigger").SendMessage("OnTriggerEnter", Body);
+            Tap();
+            Assert.True(Pimm.CharStateMachine.IsInState<RunnerAttack>());
+            GameObject.Find("AttackTrigger").SendMessage("OnTriggerEnter", Body);
+            Engine.Step(60);
+            Assert.True(EnemyBeaten);
+            Assert.True(Pimm.CharStateMachine.IsInState<RunnerIdle>());
+            Assert.Equal(2, UICollectedSeed.Get().CurrentCollected);
 
-            Engine.Step(60 * 58);   // 60 s of run time in all
+            Engine.Step(60 * 60);   // 60 s of run time in all
             Assert.Equal(60, Record.TimeSpent);
             Assert.True(SceneObjectManager.Get().AlreadyFinalChunk);
             var result = (GameObject)typeof(UIBonusRunner).GetField("win_BonusRunnerResult",
@@ -81,6 +101,30 @@ public class RunnerTests : System.IDisposable
             Assert.True(Pimm.IsControlLock);
             Engine.Step(60 * 3 + 2);
             Assert.True(result.activeSelf);
+        }
+    }
+
+    // A waiting enemy: a tap in its wind-up beats it; without the tap its attack hurts Pimm and takes his seeds; a tap
+    // with no enemy winding up is no attack.
+    [Theory]
+    [InlineData(true, true, true, false)]
+    [InlineData(true, false, false, true)]
+    [InlineData(false, true, false, false)]
+    public void ATapInAWindUpBeatsTheEnemyElseItsAttackHurts(bool windUp, bool tap, bool beaten, bool hurt)
+    {
+        using (var game = new GameHost())
+        {
+            LoadRunnerStage(game);
+            CollectSeeds(2);
+            if (windUp) GameObject.Find("WindUpTrigger").SendMessage("OnTriggerEnter", Body);
+            if (tap) Tap();
+            Assert.Equal(beaten, Pimm.CharStateMachine.IsInState<RunnerAttack>());
+            GameObject.Find("AttackTrigger").SendMessage("OnTriggerEnter", Body);
+            Engine.Step(30);
+
+            Assert.Equal(beaten, EnemyBeaten);
+            Assert.Equal(hurt, Pimm.CharStateMachine.IsInState<RunnerGetHurt>());
+            Assert.Equal(hurt ? 0 : 2, UICollectedSeed.Get().CurrentCollected);
         }
     }
 

@@ -1,5 +1,6 @@
-// Job 5 (widgets): the timed-input widgets of a fight, opened as the game opens them (UIIAPatterns.AddPattern on the TIA
-// canvas from the pattern description, Initial, StartRunning) and answered by clicks on their buttons.
+// Job 5 (widgets): the timed-input widgets of a fight, opened by the enemies' timed-input attacks (or as the game opens
+// them: UIIAPatterns.AddPattern on the TIA canvas from the pattern description, Initial, StartRunning) and answered by
+// clicks on their buttons or pointer swipes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,35 +37,83 @@ public class WidgetsTests
         return result;
     }
 
-    // A small enemy's push-and-counter animation opens its timed tap (the animation event, as the Player sends it); a
-    // click inside the window counts (the TIA counter and the small-enemy TIA stat); a click before it fails and
-    // the enemy attacks at once. Either way the enemy stays at A.
+    // The fight as the Player starts it with seed 25: an armed small enemy's timed-input attack winds up, its clip opens
+    // the timed tap (the enemy's own flow). A click inside the window counts (TIA counter, small-enemy TIA stat) and
+    // Pimm's counter hurts the enemy; a click before it fails and the enemy's attack hurts Pimm.
     [Theory]
     [InlineData(70, true)]
     [InlineData(20, false)]
-    public void EnemyOpensTimedTapAndTheClickCountsOnlyInItsWindow(int clickFrame, bool inWindow)
+    public void AnEnemysWindUpOpensTheTimedTapAndTheClickCountsOnlyInItsWindow(int clickFrame, bool inWindow)
     {
         using (var game = new GameHost())
         {
-            LoadFight(game, 60);
-            var enemy = PrototypePhase4Manager.Instance.arrEnemy.First(e => e != null && e.EnemyType == eEnemyType.SMALL);
-            enemy.AM.SendMessage("OpenPushAndCounterIAPattern", "{}");
-            Assert.True(UIIAPatterns.Get().HasPatternRunning());
+            UnityEngine.Random.InitState(25);
+            LoadFight(game, 2);
+            for (int i = 0; i < 600 && !UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
+            var enemy = PrototypePhase4Manager.Instance.CurrentTargetEnemy;
+            Assert.NotNull(GameObject.Find("Sml_TimedTapPattern_1(Clone)"));
+            Assert.Equal(eEnemyAttackType.TIMED_INPUT_ATTACK, enemy.CurrentAttackType);
 
             var smallTIAs = AchievementDataMgr.Instance.dic_StatsData["STATS12"];
             int before = smallTIAs.CurrentValue;
+            float enemyHP = enemy.EnemyHPCtrl.NowHP, pimmHP = PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP;
             Engine.Step(clickFrame);
             GameObject.Find("TimedTapButton").SendMessage("OnPointerClick");
-            bool enemyAttacks = enemy.AM.GetBool(HashIDs.ToRegularAttack);
-            Engine.Step(30);
+            Engine.Step(90);
 
             Assert.False(UIIAPatterns.Get().HasPatternRunning());
-            Assert.Null(GameObject.Find("Sml_TimedTapPattern_1(Clone)"));
             Assert.Equal(inWindow ? 1 : 0, PrototypePhase4Manager.Instance.NumberOfTIACounter);
             Assert.Equal(inWindow ? 1 : 0, smallTIAs.CurrentValue - before);
-            Assert.Equal(!inWindow, enemyAttacks);
-            Assert.Same(enemy, PrototypePhase4Manager.Instance.CurrentEnemyInA);
+            Assert.Equal(inWindow, enemy.EnemyHPCtrl.NowHP < enemyHP);
+            Assert.Equal(!inWindow, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP < pimmHP);
         }
+    }
+
+    // Stage 1-2 with seed 23: an armed large enemy's timed-input attack holds in A and opens its swipes (left, down, up).
+    // Swiped in time, each counts and Pimm's counters hurt the enemy; not swiped, the first countdown fails the pattern
+    // and the enemy's attack hurts Pimm.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ALargeEnemysWindUpOpensItsSwipesAndOnlySwipesInTimeCount(bool swipe)
+    {
+        using (var game = new GameHost())
+        {
+            StageDataMgr.Instance.NowStageID = "StageF004";
+            StageDataMgr.Instance.CurrentPlayStage = null;
+            StageDataMgr.Instance.AlreadyTeachSwipePattern = true;
+            UnityEngine.Random.InitState(23);
+            game.Load("CoreMechanicPhase4", 2);
+            for (int i = 0; i < 900 && !UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
+            var enemy = PrototypePhase4Manager.Instance.CurrentTargetEnemy;
+            Assert.Equal(eEnemyType.LARGE, enemy.EnemyType);
+            Assert.NotNull(GameObject.Find("Lrg_SwipePattern_1(Clone)"));
+
+            float enemyHP = enemy.EnemyHPCtrl.NowHP, pimmHP = PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP;
+            foreach (var direction in swipe ? new[] { Vector2.left, Vector2.down, Vector2.up } : new Vector2[0])
+            {
+                Engine.Step(30);
+                Drag(direction);
+            }
+            for (int i = 0; i < 300 && UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
+            Engine.Step(60);
+
+            Assert.Equal(swipe ? 3 : 0, PrototypePhase4Manager.Instance.NumberOfTIACounter);
+            Assert.Equal(swipe, enemy.EnemyHPCtrl.NowHP < enemyHP);
+            Assert.Equal(!swipe, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP < pimmHP);
+        }
+    }
+
+    // The pointer held down while it moves 300 px that way, then let go.
+    static void Drag(Vector2 direction)
+    {
+        for (int i = 0; i < 4; i++)
+        {
+            Input.SetMousePosition(new Vector3(960f, 540f, 0f) + (Vector3)(direction * 100f * i));
+            Input.SetKeys(new[] { KeyCode.Mouse0 });
+            Engine.Step();
+        }
+        Input.SetKeys(new KeyCode[0]);
     }
 
     // The timed tap opens 1 s after it starts, is perfect from 1.3 s and closes at 1.7 s.
@@ -111,6 +160,39 @@ public class WidgetsTests
             StageDataMgr.Instance.AlreadyTeachTrailPattern = false;
             float points;
             Assert.Equal(expected, Run("Med_RailRoadPattern_1", "TrainButton", out points, first, second));
+        }
+    }
+
+    // A large enemy's swipes (left, down, up; L D U R), each made that many frames after its widget starts: a swipe in
+    // its direction within its 1.5 s passes it ("nice": half a point); a late one or one in another direction (ignored)
+    // lets the countdown fail it. While the swipe is untaught its time is 1.8 times longer, until one has passed.
+    [Theory]
+    [InlineData("LDU", 20, true, "success", 1.5f)]
+    [InlineData("LDU", 100, true, "fail", 0f)]
+    [InlineData("R", 20, true, "fail", 0f)]
+    [InlineData("LDU", 100, false, "fail", 0.5f)]
+    public void SwipesPassOnlyInTheirDirectionBeforeTheirCountdownEnds(string swipes, int delay, bool taught, string expected, float expectedPoints)
+    {
+        using (var game = new GameHost())
+        {
+            LoadFight(game, 30);
+            StageDataMgr.Instance.AlreadyTeachSwipePattern = taught;
+            string result = "none";
+            var widget = UIIAPatterns.Get().AddPattern("Lrg_SwipePattern_1", HamsterdamUGUIManager.Get().ScreenSpaceCanvas);
+            widget.OnSuccessfulEvents += () => result = "success";
+            widget.OnFailEvents += () => result = "fail";
+            TimedInputAttackManager.Get().ResetTIADegreePoint();
+            widget.Initial();
+            widget.StartRunning();
+            foreach (char swipe in swipes)
+            {
+                for (int i = 0; i < delay && result == "none"; i++) Engine.Step();
+                if (result != "none") break;   // the fight takes the pattern away at its result
+                Drag(swipe == 'L' ? Vector2.left : swipe == 'D' ? Vector2.down : swipe == 'U' ? Vector2.up : Vector2.right);
+            }
+            for (int i = 0; i < 600 && result == "none"; i++) Engine.Step();
+            Assert.Equal(expected, result);
+            Assert.Equal(expectedPoints, TimedInputAttackManager.Get().TIADegreePoint);
         }
     }
 

@@ -198,7 +198,7 @@ namespace UnityEngine
                 // The behaviours of the state left, then of the state entered (below), as the engine calls them.
                 var left = graph.Find(state.name);
                 if (left != null)
-                    foreach (var b in left.behaviours) b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
+                    foreach (var b in graph.BehavioursOf(left)) Own(b).OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
             }
             if (!same)
             {
@@ -231,7 +231,7 @@ namespace UnityEngine
             AnimationClock.Register(this);
             var entered = !same && graph != null ? graph.Find(state.name) : null;
             if (entered != null)
-                foreach (var b in entered.behaviours) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
+                foreach (var b in graph.BehavioursOf(entered)) Own(b).OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
         }
 
         // The base layer's state for the state graph: its name (null before any), its time, and whether a
@@ -300,7 +300,22 @@ namespace UnityEngine
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour
         {
             var graph = runtimeAnimatorController as AnimatorStateGraph;
-            return graph == null ? new T[0] : System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<T>(graph.Behaviours()));
+            return graph == null ? new T[0] : System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<T>(System.Linq.Enumerable.Select(graph.Behaviours(), Own)));
+        }
+
+        // As in the engine, each animator has its own copy of its controller's state behaviours (their fields hold
+        // per-animator state), made on first use with the asset's serialized field values.
+        readonly Dictionary<StateMachineBehaviour, StateMachineBehaviour> ownBehaviours = new Dictionary<StateMachineBehaviour, StateMachineBehaviour>();
+        StateMachineBehaviour Own(StateMachineBehaviour shared)
+        {
+            StateMachineBehaviour own;
+            if (ownBehaviours.TryGetValue(shared, out own)) return own;
+            own = (StateMachineBehaviour)ScriptableObject.CreateInstance(shared.GetType());
+            for (var t = shared.GetType(); t != typeof(StateMachineBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    f.SetValue(own, f.GetValue(shared));
+            ownBehaviours[shared] = own;
+            return own;
         }
 
         bool IAnimationTicked.Tick(float deltaTime)

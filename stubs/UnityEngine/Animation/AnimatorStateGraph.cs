@@ -119,8 +119,25 @@ namespace UnityEngine
             return states.Find(s => s.name == name);
         }
 
+        readonly List<StateMachineBehaviour> layerBehaviours = new List<StateMachineBehaviour>();
+
+        /// <summary>A behaviour on the base layer's state machine itself: the engine calls it for each of its states.</summary>
+        public AnimatorStateGraph AddLayerBehaviour(StateMachineBehaviour behaviour)
+        {
+            layerBehaviours.Add(behaviour);
+            return this;
+        }
+
+        // A state's own behaviours, then those of its state machine.
+        internal IEnumerable<StateMachineBehaviour> BehavioursOf(State state)
+        {
+            foreach (var b in state.behaviours) yield return b;
+            foreach (var b in layerBehaviours) yield return b;
+        }
+
         internal IEnumerable<StateMachineBehaviour> Behaviours()
         {
+            foreach (var b in layerBehaviours) yield return b;
             foreach (var s in states)
                 foreach (var b in s.behaviours)
                     yield return b;

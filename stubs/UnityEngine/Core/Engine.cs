@@ -179,8 +179,21 @@ namespace UnityEngine
                 if (!go || !go.activeInHierarchy || go.name != parts[0]) continue;
                 if (rootOnly && go.transform.parent != null) continue;
                 if (parts.Length == 1) return go;
-                var t = go.transform.Find(parts[1]);
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                var t = FindActive(go.transform, parts[1]);
+                if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        // A path below an object through active children only (an inactive child of the same name is passed over).
+        static Transform FindActive(Transform parent, string path)
+        {
+            var parts = path.Split(new[] { '/' }, 2);
+            foreach (Transform child in parent)
+            {
+                if (child.name != parts[0] || !child.gameObject.activeInHierarchy) continue;
+                var t = parts.Length == 1 ? child : FindActive(child, parts[1]);
+                if (t != null) return t;
             }
             return null;
         }

@@ -241,8 +241,14 @@ namespace Character.State.Pim.Runner
 
         }
 
+        /// <summary>
+        /// A tap attacks the runner enemy whose wind-up made it Pimm's target.
+        /// </summary>
         protected override void TryDoAttack(LeanFinger finger) {
-
+            if (_runnerExtCtrl.IsControlLock || _runnerExtCtrl.CurrentTargetEnemy == null) {
+                return;
+            }
+            SetState(typeof(RunnerAttack));
         }
 
 
