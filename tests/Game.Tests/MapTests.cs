@@ -39,9 +39,9 @@ public class MapWorldTests : MapTestBase
         using (var game = new GameHost())
         {
             Engine.RegisterScene("CoreMechanicPhase4", () => { });   // the stage itself is the fighter job's
-            Save(1, 0);                                  // stage 1 (1-1) cleared
+            Save(2, 0);                                  // the tutorial (Tut1-1) and 1-1 cleared
             game.Load("CoreMechanicPhase4_3DWorldMap");
-            Assert.Equal(new[] { "1-1", "1-2" }, Open());   // stage 2 open, stage 3 locked
+            Assert.Equal(new[] { "Tut1-1", "1-1", "1-2" }, Open());   // 1-2 open, 1-3 locked
 
             Click("1-3");
             Assert.False(UIMap.Instance.win_StageInfo.activeSelf);
@@ -57,8 +57,8 @@ public class MapWorldTests : MapTestBase
     }
 
     [Theory]
-    [InlineData(true, "btn_UnlockAllProgression", 9)]   // every stage open
-    [InlineData(true, "btn_ResetProgression", 1)]       // back to the first stage
+    [InlineData(true, "btn_UnlockAllProgression", 10)]  // every stage open
+    [InlineData(true, "btn_ResetProgression", 1)]       // back to the first stage (the tutorial)
     [InlineData(false, "btn_UnlockAllProgression", 3)]  // outside the menu's test map the debug actions do nothing
     [InlineData(false, "btn_ResetProgression", 3)]
     public void DebugResetAndUnlockChangeWhatIsOpen(bool testMap, string button, int open)
@@ -93,7 +93,7 @@ public class MapShopTests : MapTestBase
     {
         using (var game = new GameHost())
         {
-            OpenShop(2, 100);
+            OpenShop(3, 100);
             Click("btn_Right");            // HAT_001, 30 seeds
             Click("btn_Buy");
             Assert.Equal(70, StageDataMgr.Instance.CurrentCollectSeedsCount);
@@ -117,7 +117,7 @@ public class MapShopTests : MapTestBase
     [Theory]
     [InlineData(2, 29, false)]   // one seed short
     [InlineData(2, 30, true)]    // exactly the price: bought, none left
-    [InlineData(0, 100, false)]  // not unlocked yet (its stage 1-1 not cleared)
+    [InlineData(1, 100, false)]  // not unlocked yet (only the tutorial cleared, not its stage 1-1)
     public void AnItemIsSoldOnlyWhenUnlockedAndAffordable(int progression, int seeds, bool bought)
     {
         using (var game = new GameHost())
@@ -136,7 +136,7 @@ public class MapShopTests : MapTestBase
     {
         using (var game = new GameHost())
         {
-            OpenShop(2, 200);
+            OpenShop(3, 200);
             Click("btn_Right");
             Click("btn_Right");            // HAT_007 Big Hat: more maximum health
             Click("btn_Buy");

@@ -68,6 +68,43 @@ public class ResultTests : IDisposable
         }
     }
 
+    // Stage 1-2's large enemy is armed and can block: in A its guard goes up and taps only wear it down (the fight runs
+    // through the enemy's and Pimm's animator graphs); held-and-released presses (charge attacks) break it, then taps hurt.
+    [Fact]
+    public void ALargeEnemysGuardTakesNoDamageUntilChargeAttacksBreakIt()
+    {
+        using (var game = new GameHost())
+        {
+            UnityEngine.Random.InitState(13);   // the large enemy among the first three
+            EnterFromMap(game, "StageF004", "000");
+            Input.SetMousePosition(new Vector3(960f, 540f, 0f));
+            var large = PrototypePhase4Manager.Instance.LstEnemySet.First(e => e.EnemyType == eEnemyType.LARGE);
+            for (int i = 0; i < 3000 && !large.AM.GetCurrentAnimatorStateInfo(0).IsName("Blocking"); i++) Engine.Step();
+            Assert.True(large.AM.GetCurrentAnimatorStateInfo(0).IsName("Blocking"));
+            float hp = large.EnemyHPCtrl.NowHP;
+
+            Press(1, 3);   // taps
+            Assert.Equal(hp, large.EnemyHPCtrl.NowHP);
+            Assert.True(large.AM.GetBool(HashIDs.ToBlockingState));
+            for (int i = 0; i < 4 && large.AM.GetBool(HashIDs.ToBlockingState); i++) Press(70, 1);   // charge attacks
+            Assert.False(large.AM.GetBool(HashIDs.ToBlockingState));
+            Press(1, 3);
+            Assert.True(large.EnemyHPCtrl.NowHP < hp);
+        }
+    }
+
+    // The pointer held down for the given frames, then let go (and the attack's clip played out), that many times.
+    static void Press(int frames, int times)
+    {
+        for (int t = 0; t < times; t++)
+        {
+            Input.SetKeys(new[] { KeyCode.Mouse0 });
+            Engine.Step(frames);
+            Input.SetKeys(new KeyCode[0]);
+            Engine.Step(40);
+        }
+    }
+
     static int StarsShown()
     {
         return Enumerable.Range(0, 3).Count(i => GameObject.Find("pic_GoalStar" + i) != null);

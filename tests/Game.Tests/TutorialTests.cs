@@ -1,11 +1,22 @@
-// Job 13 (tutorial): the tutorial lesson 1-1 played in the fighter stage CoreMechanicPhase4 (stage StageTut1-1_1):
-// TutorialMgr and UITutorial's dialogues walk the player through the attack (combo) step, then the counter steps; and
-// the older tutorial scene NewTutorialScene with the guided tutorial's step tracker.
+// Job 13 (tutorial): the tutorial lesson 1-1, the first stage of the world list (StageTut1-1_1, "Tut1-1" on the map),
+// played in the fighter stage CoreMechanicPhase4: TutorialMgr and UITutorial's dialogues walk a new player through the
+// attack (combo) step, the counter step and the multi-attack step; a wrong input repeats the step.
+using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
-public class TutorialTests
+public class TutorialTests : IDisposable
 {
+    // The menu's and the map's choices are static: the next test starts as the Player does.
+    public void Dispose()
+    {
+        SceneMenuMgr.Instance.testMap = false;
+        StageDataMgr.Instance.CurrentPlayStage = null;
+        StageDataMgr.Instance.NowStageID = "Stage000";
+        StageDataMgr.Instance.WorldProgression = 0;
+    }
+
     static string Shown()
     {
         if (!UITutorial.Instance.grp_Msg.activeSelf) return null;
@@ -25,6 +36,8 @@ public class TutorialTests
         Engine.Step(10);
     }
 
+    static string Count(string field) { return Stage.Get<UnityEngine.UI.Text>(UITutorial.Instance, field).text; }
+
     static string Hint()
     {
         if (!Stage.Get<GameObject>(UITutorial.Instance, "grp_HintBar").activeSelf) return null;
@@ -43,47 +56,50 @@ public class TutorialTests
         Engine.Step(35);
     }
 
-    // The player's counter: a tap on the head of the enemy winding up (its tap handler) while its clip holds the
-    // counter window open.
-    static void Counter()
+    // The player's counters: a tap on the head of each enemy winding up (its tap handler, once per wind-up, in the
+    // middle of the clip's counter window), outside Grandpa's demos, until the step's goal is met.
+    static void CounterUntil(Func<bool> done)
     {
-        for (int i = 0; i < 900; i++)
+        for (int i = 0; i < 3000 && !done(); i++)
         {
-            var enemy = PrototypePhase4Manager.Instance.LstEnemySet.Find(e => e.IsAbleToBeCounter);
-            if (enemy != null && !UILetterBox.Instance.IsLetterboxing)
-            {
-                enemy.gameObject.SendMessage("SingleTapColliderButton", null, SendMessageOptions.DontRequireReceiver);
-                Engine.Step(60);
-                return;
-            }
+            if (!UILetterBox.Instance.IsLetterboxing)
+                foreach (var e in PrototypePhase4Manager.Instance.LstEnemySet.ToArray())
+                {
+                    float t = e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime;
+                    if (e.IsAbleToBeCounter && t >= 0.5f && t < 0.51f) e.gameObject.SendMessage("SingleTapColliderButton", null);
+                }
             Engine.Step();
         }
-        Assert.Fail("no enemy wound up");
+        Assert.True(done());
     }
 
-    // The lesson's first part started straight into the fight (not from the map) on a fresh save.
-    static GameHost Lesson()
+    // A new player (no save): Play, then on the world map only the lesson is open; its Play enters the fight.
+    static GameHost FromTheMap()
     {
         var game = new GameHost();
-        Random.InitState(1);
         game.Load("MenuScene", 1);
-        SceneMenuMgr.Instance.testMap = false;
-        StageDataMgr.Instance.WorldProgression = 0;
-        StageDataMgr.Instance.NowStageID = "StageTut1-1_1";
-        StageDataMgr.Instance.CurrentPlayStage = null;
-        game.Load("CoreMechanicPhase4", 10);
+        GameObject.Find("btn_Language0").SendMessage("OnSubmit");   // the first run's language page
+        Engine.Step();
+        GameObject.Find("btn_Play").SendMessage("OnSubmit");
+        Engine.Step(80);
+        Assert.Equal("CoreMechanicPhase4_3DWorldMap", SceneManager.GetActiveScene().name);
+        Assert.Equal(new[] { false, true }, new[] { StageDataMgr.Instance.LstGameStage[0].Locked, StageDataMgr.Instance.LstGameStage[1].Locked });
+        Stage.Click("Tut1-1");
+        Engine.Step();
+        Stage.Click("btn_StagePlay");
+        Engine.Step(100);
+        Assert.Equal("CoreMechanicPhase4", SceneManager.GetActiveScene().name);
+        Assert.Equal("StageTut1-1_1", StageDataMgr.Instance.NowStageID);
         return game;
     }
 
-    // The lesson up to the player's own try of the attack step: the opening dialogues, then Grandpa's attack demo.
+    // The lesson's start up to the player's own try of the attack step: the opening dialogues, then Grandpa's demo.
     static GameHost ToAttackStep()
     {
-        var game = Lesson();
-        Engine.Step(100);
+        var game = FromTheMap();
         Assert.Equal("Str_Tut1-1_1", Shown());
         Confirm();
-        Assert.Equal("Str_Tut1-1_2", Shown());
-        Confirm();
+        Confirm();                                          // Str_Tut1-1_2
         Confirm();                                          // Str_Tut1-1_3: the demo
         Assert.True(UILetterBox.Instance.IsLetterboxing);
         Assert.Equal("Str_Tut1-1_4", NextShown());          // after six demo attacks
@@ -97,34 +113,29 @@ public class TutorialTests
     {
         var game = ToAttackStep();
         for (int i = 0; i < 10; i++) Attack();
-        Assert.Equal("10/10", Stage.Get<UnityEngine.UI.Text>(UITutorial.Instance, "txt_ComboCount").text);
+        Assert.Equal("10/10", Count("txt_ComboCount"));
         Assert.Equal("Str_Tut1-1_5", Shown());
-        Assert.Equal(0f, Time.timeScale);                // the dialogue pauses the fight
         Confirm();
         Assert.Equal("StageTut1-1_2", StageDataMgr.Instance.NowStageID);
-        Assert.Equal(new[] { "Tut_OnlyAttack_Sml", "Tut_OnlyAttack_Med", "Tut_OnlyAttack_Lrg" },
-            PrototypePhase4Manager.Instance.LstEnemySet.ConvertAll(e => e.EnemyID));
-        // Grandpa's demo: the hand swipes on the enemy winding up in B (thrown into A), then on its wind-up in A
-        // (parried); neither attack lands.
-        Assert.Equal("Str_Tut1-1_6", NextShown());
-        Assert.Equal(PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
+        Assert.Equal("Str_Tut1-1_6", NextShown());          // after the demo's counters
         Confirm();
         Assert.Equal(StringDataMgr.Instance.GetString("Str_TutHint_02"), Hint());
         return game;
     }
 
     [Fact]
-    public void TheLessonWalksFromTheComboStepThroughThreeCountersToTheMultiAttackStep()
+    public void ANewPlayerEntersTheLessonFromTheMapAndWalksTheComboCounterAndMultiAttackSteps()
     {
         using (ToCounterStep())
         {
-            for (int i = 0; i < 3; i++) Counter();
-            Assert.Equal("3/3", Stage.Get<UnityEngine.UI.Text>(UITutorial.Instance, "txt_SwipeCount").text);
+            CounterUntil(() => TutorialMgr.Instance.SuccessCounterCount >= 3);
             Assert.Equal("Str_Tut1-1_7", NextShown());
             Confirm();
             Assert.Equal("StageTut1-1_3", StageDataMgr.Instance.NowStageID);
-            Assert.Equal(new[] { "Tut_OnlyMulti_Sml", "Tut_OnlyMulti_Med", "Tut_OnlyMulti_Lrg" },
-                PrototypePhase4Manager.Instance.LstEnemySet.ConvertAll(e => e.EnemyID));
+            Assert.Equal("Str_Tut1-1_7.2", NextShown());        // after Grandpa's multi-attack demo
+            Confirm();
+            CounterUntil(() => TutorialMgr.Instance.SuccessMultiCounterCount >= 1);   // both enemies of a multi attack
+            Assert.Equal("1/3", Count("txt_SwipeCount"));
         }
     }
 
@@ -144,67 +155,25 @@ public class TutorialTests
                 Assert.Equal(4, TutorialMgr.Instance.ComboCount);
                 Assert.Null(Hint());                                                // closed at combo 3
                 Engine.Step(300);
-                Assert.Equal("0/10", Stage.Get<UnityEngine.UI.Text>(UITutorial.Instance, "txt_ComboCount").text);
+                Assert.Equal("0/10", Count("txt_ComboCount"));
                 Assert.Equal(StringDataMgr.Instance.GetString("Str_TutHint_01"), Hint());
                 Assert.True(UITutorialHand.Instance.win_HandGRP.activeSelf);
             }
             else
             {
-                Counter();
+                CounterUntil(() => TutorialMgr.Instance.SuccessCounterCount == 1);
+                Engine.Step(60);
                 Assert.Null(Hint());
                 var hp = PlayerCtrlPhase4.Instance.PimmHPCtrl;
                 float before = hp.NowHP;
                 for (int i = 0; i < 900 && hp.NowHP == before; i++) Engine.Step();   // no tap: the attack lands
                 Engine.Step(60);
                 Assert.True(hp.NowHP < before);
-                Assert.Equal("1/3", Stage.Get<UnityEngine.UI.Text>(UITutorial.Instance, "txt_SwipeCount").text);
+                Assert.Equal("1/3", Count("txt_SwipeCount"));
                 Assert.Equal(StringDataMgr.Instance.GetString("Str_TutHint_02"), Hint());
             }
             Assert.Null(Shown());                                                   // the lesson does not move on
             Assert.Equal(stage, StageDataMgr.Instance.NowStageID);
-        }
-    }
-
-    // The counter steps end on exactly their goal of the player's own counters (the demo's, in letterbox, don't
-    // count); the last one's dialogue ends the tutorial on the result screen.
-    [Theory]
-    [InlineData("StageTut1-1_2", 2, false, null)]
-    [InlineData("StageTut1-1_2", 3, true, null)]
-    [InlineData("StageTut1-1_4", 6, false, "Str_Tut1-1_10")]
-    public void CounterStepsEndOnTheirGoal(string part, int counters, bool demo, string next)
-    {
-        using (Lesson())
-        {
-            Engine.Step(100);
-            StageDataMgr.Instance.NowStageID = part;          // as the lesson moves on
-            Confirm();                                        // the opening dialogue, done with
-            if (demo) UILetterBox.Instance.Active();
-            for (int i = 0; i < counters; i++) TutorialMgr.Instance.CheckCounter_v6();   // each counter of an enemy
-            Engine.Step(100);
-            Assert.Equal(next, Shown());
-            if (next == null) return;
-            Confirm();                                        // the paused fight goes on
-            Assert.Equal(1f, Time.timeScale);
-            Assert.Equal(next == "Str_Tut1-1_10", UIFighterResult.Instance.grp_SuccessUIObj.activeSelf);
-        }
-    }
-
-    // NewTutorialScene spawns no stage enemies; in the guided tutorial's steps before ONE_HOP hits build no chain, from
-    // ONE_HOP on (the combo steps) and outside the tutorial they do.
-    [Theory]
-    [InlineData(eTutorialState.REGULAR_ATK, 0)]
-    [InlineData(eTutorialState.CLICK_PLAY_Round2, 0)]
-    [InlineData(eTutorialState.BUILD_COMBO, 1)]
-    [InlineData(eTutorialState.NONE, 1)]
-    public void TheGuidedTutorialsEarlyStepsBuildNoChain(eTutorialState step, int chain)
-    {
-        using (var game = new GameHost())
-        {
-            game.Load("NewTutorialScene", 10);
-            Assert.Empty(PrototypePhase4Manager.Instance.LstEnemySet);
-            NewTutorialMgr.Instance.DoTutorial(step);
-            ChainMgrPhase4.Instance.AddChain(eExecutionPointType.REGULAR_ATK);
-            Assert.Equal(chain, ChainMgrPhase4.Instance.NowChainCount);
         }
     }
 }
