@@ -38,14 +38,14 @@ public class BossTests
     }
 
     // Frames until the condition holds (at most max); false if it never did.
-    static bool StepUntil(Func<bool> condition, int max)
+    internal static bool StepUntil(Func<bool> condition, int max)
     {
         for (int i = 0; i < max && !condition(); i++) Engine.Step();
         return condition();
     }
 
-    // A swipe across the screen: down, moved 60 pixels sideways, up.
-    static void Swipe(float dx)
+    // A swipe across the screen: down, moved sideways (60 pixels: a lane), up.
+    internal static void Swipe(float dx)
     {
         Input.SetMousePosition(new Vector3(400f, 300f, 0f));
         Input.SetKeys(new[] { KeyCode.Mouse0 });
@@ -56,7 +56,7 @@ public class BossTests
         Engine.Step(3);
     }
 
-    static int Lane { get { return PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlBossFightExt>().CurrentLocIndex; } }
+    internal static int Lane { get { return PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlBossFightExt>().CurrentLocIndex; } }
 
     // The boss laid down by three caught citizens, waiting for Pimm's hits.
     static void LayTheBossDown()

@@ -21,7 +21,9 @@ public class FighterTests : IDisposable
     }
 
     // The direct start sets the map's choices, which are static: the next test starts as the Player does.
-    public void Dispose()
+    public void Dispose() { ResetMapChoices(); }
+
+    internal static void ResetMapChoices()
     {
         SceneMenuMgr.Instance.testMap = false;
         SceneMenuMgr.Instance.ProgressPrototype = false;

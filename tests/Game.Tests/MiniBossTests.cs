@@ -15,27 +15,6 @@ public class MiniBossTests : System.IDisposable
         SceneMenuMgr.Instance.ProgressPrototype = false;
     }
 
-    // Frames until the condition holds (at most max); false if it never did.
-    static bool StepUntil(System.Func<bool> condition, int max)
-    {
-        for (int i = 0; i < max && !condition(); i++) Engine.Step();
-        return condition();
-    }
-
-    static int Lane { get { return PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlBossFightExt>().CurrentLocIndex; } }
-
-    // A swipe across the screen: down, moved sideways, up.
-    static void Swipe(float dx)
-    {
-        Input.SetMousePosition(new Vector3(400f, 300f, 0f));
-        Input.SetKeys(new[] { KeyCode.Mouse0 });
-        Engine.Step();
-        Input.SetMousePosition(new Vector3(400f + dx, 300f, 0f));
-        Engine.Step();
-        Input.SetKeys(new KeyCode[0]);
-        Engine.Step(3);
-    }
-
     // The first mini boss: Pimm dismisses its opening message and stays in the middle lane, catching the citizen of
     // each final throw; the third one knocks the mini boss out, Pimm celebrates and the stage is cleared.
     [Fact]
@@ -52,11 +31,11 @@ public class MiniBossTests : System.IDisposable
 
             var result = UIFighterResult.Instance.win_ResultUIObj;
             Assert.False(result.activeSelf);
-            Assert.True(StepUntil(() => result.activeSelf, 2400));
-            Assert.Equal(1, Lane);
+            Assert.True(BossTests.StepUntil(() => result.activeSelf, 2400));
+            Assert.Equal(1, BossTests.Lane);
             Assert.Equal(PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
             // The result of the stage the direct start set goes through its challenge page and moves on.
-            Assert.True(StepUntil(() => SceneManager.GetActiveScene().name != "CoreMechanicPhase4_MiniBoss_1", 600));
+            Assert.True(BossTests.StepUntil(() => SceneManager.GetActiveScene().name != "CoreMechanicPhase4_MiniBoss_1", 600));
         }
     }
 
@@ -70,8 +49,8 @@ public class MiniBossTests : System.IDisposable
             game.Load("CoreMechanicPhase4_MiniBoss_1", 40);
             GameObject.Find("btn_Msg").SendMessage("OnSubmit", null, SendMessageOptions.DontRequireReceiver);
             Engine.Step();
-            Swipe(-60f);
-            Assert.Equal(0, Lane);
+            BossTests.Swipe(-60f);
+            Assert.Equal(0, BossTests.Lane);
 
             Engine.Step(2400);
             Assert.False(UIFighterResult.Instance.win_ResultUIObj.activeSelf);

@@ -10,11 +10,7 @@ public class ResultTests : IDisposable
     // The menu's and the map's choices are static: the next test starts as the Player does, straight into a scene.
     public void Dispose()
     {
-        SceneMenuMgr.Instance.testMap = false;
-        SceneMenuMgr.Instance.ProgressPrototype = false;
-        StageDataMgr.Instance.CurrentPlayStage = null;
-        StageDataMgr.Instance.NowStageID = "Stage000";
-        StageDataMgr.Instance.WorldProgression = 0;
+        FighterTests.ResetMapChoices();
         StageDataMgr.Instance.CurrentCollectSeedsCount = 0;
     }
 
