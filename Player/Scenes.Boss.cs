@@ -226,6 +226,7 @@ public static partial class Scenes
     static void FirstBossFight()
     {
         Boot();
+        MiniBossStage("StageB001");   // started directly: the boss's stage, as the map would set it (Scenes.Mini.cs)
         FighterPrefabs();
         BossFightCommon();
         BossFightManagerRoot(BossStateNames(

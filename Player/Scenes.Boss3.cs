@@ -317,6 +317,7 @@ public static partial class Scenes
     static void ThirdBossFightScene(eStrategy strategy)
     {
         Boot();
+        MiniBossStage("StageB003");   // started directly: the boss's stage, as the map would set it (Scenes.Mini.cs)
         // The strategy object comes first in the scene (so it is torn down, leaving its phase, while the camera
         // and the managers still stand); it wakes last, once the scene is built.
         var strategyObject = new GameObject("GameplayStrategy");
