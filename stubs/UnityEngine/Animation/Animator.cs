@@ -304,17 +304,12 @@ namespace UnityEngine
         }
 
         // As in the engine, each animator has its own copy of its controller's state behaviours (their fields hold
-        // per-animator state), made on first use with the asset's serialized field values.
+        // per-animator state), instantiated on first use from the asset's serialized field values.
         readonly Dictionary<StateMachineBehaviour, StateMachineBehaviour> ownBehaviours = new Dictionary<StateMachineBehaviour, StateMachineBehaviour>();
         StateMachineBehaviour Own(StateMachineBehaviour shared)
         {
             StateMachineBehaviour own;
-            if (ownBehaviours.TryGetValue(shared, out own)) return own;
-            own = (StateMachineBehaviour)ScriptableObject.CreateInstance(shared.GetType());
-            for (var t = shared.GetType(); t != typeof(StateMachineBehaviour); t = t.BaseType)
-                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-                    f.SetValue(own, f.GetValue(shared));
-            ownBehaviours[shared] = own;
+            if (!ownBehaviours.TryGetValue(shared, out own)) ownBehaviours[shared] = own = Instantiate(shared);
             return own;
         }
 
