@@ -1,6 +1,7 @@
 // Job 13 (tutorial): the tutorial lesson 1-1, the first stage of the world list (StageTut1-1_1, "Tut1-1" on the map),
 // played in the fighter stage CoreMechanicPhase4: TutorialMgr and UITutorial's dialogues walk a new player through the
-// attack (combo) step, the counter step and the multi-attack step; a wrong input repeats the step.
+// attack (combo) step, the counter step, the multi-attack step and the try of attack and counter together to the
+// lesson's end (the cutscene after it, the next stage opened); a wrong input repeats the step.
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -124,7 +125,7 @@ public class TutorialTests : IDisposable
     }
 
     [Fact]
-    public void ANewPlayerEntersTheLessonFromTheMapAndWalksTheComboCounterAndMultiAttackSteps()
+    public void ANewPlayerEntersTheLessonFromTheMapAndWalksItsStepsToTheEnd()
     {
         using (ToCounterStep())
         {
@@ -136,6 +137,18 @@ public class TutorialTests : IDisposable
             Confirm();
             CounterUntil(() => TutorialMgr.Instance.SuccessMultiCounterCount >= 1);   // both enemies of a multi attack
             Assert.Equal("1/3", Count("txt_SwipeCount"));
+            CounterUntil(() => TutorialMgr.Instance.SuccessMultiCounterCount >= 3);
+            Assert.Equal("Str_Tut1-1_8", NextShown());
+            Confirm();
+            Assert.Equal("Str_Tut1-1_9", NextShown(3000));
+            Confirm();
+            Assert.Equal("StageTut1-1_4", StageDataMgr.Instance.NowStageID);
+            CounterUntil(() => TutorialMgr.Instance.SuccessTogetherCounterCount >= 6);
+            Assert.Equal("Str_Tut1-1_10", NextShown());
+            Confirm();
+            Engine.Step(600);
+            Assert.Equal("03_aftertutorial", SceneManager.GetActiveScene().name);   // the lesson done: the cutscene after it
+            Assert.Equal(1, HamsterSave.GetInt("WorldProgression"));
         }
     }
 

@@ -186,7 +186,22 @@ namespace UnityEngine
             PlayState(NameOf(stateNameHash), stateNameHash, layer, normalizedTime);
         }
 
+        // As in the engine, a state played from a script is entered at the animator's next update (the state graph's
+        // own transitions enter at once, within that update); the last play before the update wins.
+        System.Action pendingPlay;
+
         void PlayState(string stateName, int hash, int layer, float normalizedTime)
+        {
+            if (isActiveAndEnabled && runtimeAnimatorController is AnimatorStateGraph)
+            {
+                pendingPlay = () => Enter(stateName, hash, layer, normalizedTime);
+                AnimationClock.Register(this);
+                return;
+            }
+            Enter(stateName, hash, layer, normalizedTime);
+        }
+
+        internal void Enter(string stateName, int hash, int layer, float normalizedTime)
         {
             if (layer < 0) layer = 0;
             LayerState state;
@@ -317,6 +332,9 @@ namespace UnityEngine
         {
             if (isActiveAndEnabled)
             {
+                var play = pendingPlay;
+                pendingPlay = null;
+                if (play != null) play();
                 Advance(deltaTime);
                 var graph = runtimeAnimatorController as AnimatorStateGraph;
                 if (graph != null) graph.Step(this);

@@ -149,7 +149,7 @@ namespace UnityEngine
             string current = animator.CurrentStateName;
             if (current == null)
             {
-                if (DefaultState != null) animator.Play(DefaultState, 0);
+                if (DefaultState != null) animator.Enter(DefaultState, Animator.StringToHash(DefaultState), 0, float.NegativeInfinity);
                 return;
             }
             foreach (var anyState in new[] { true, false })
@@ -163,7 +163,7 @@ namespace UnityEngine
                     if (!Holds(animator, t)) continue;
                     foreach (var c in t.conditions)
                         if (c.op == "" && animator.IsTrigger(c.hash)) animator.ResetTrigger(c.hash);
-                    animator.Play(t.to, 0, 0f);
+                    animator.Enter(t.to, Animator.StringToHash(t.to), 0, 0f);
                     return;
                 }
             }
