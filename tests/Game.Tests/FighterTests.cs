@@ -111,6 +111,29 @@ public class FighterTests : IDisposable
         }
     }
 
+    // A special attack opens its frantic tap: passed (clicks until it closes), Pimm's break attack strikes the enemy
+    // into position A and its attack never lands; failed (no click), the attack hurts Pimm.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void APassedSpecialAttackEndsInPimmsBreakAttackAndAFailedOneHurtsPimm(bool passed)
+    {
+        using (var game = Fight(1))
+        {
+            Engine.Step(200);
+            var enemy = Manager.GetOuterEnemies().First();
+            Manager.SetSpecialAttackEnemy(enemy);   // as the strategy chooses it
+            enemy.SpecialAttackWindup();
+            for (int i = 0; i < 200 && !enemy.IsAbleToBeCounter; i++) Engine.Step();
+            for (int i = 0; passed && i < 20 && GameObject.Find("FranticTapButton") != null; i++, Engine.Step(4))
+                GameObject.Find("FranticTapButton").SendMessage("OnPointerClick");
+            Engine.Step(60);
+            Assert.Equal(passed ? 1 : 0, enemy.SpecialGetHitCount);
+            Engine.Step(150);
+            Assert.Equal(passed, Pimm.PimmHPCtrl.NowHP == 100);
+        }
+    }
+
     // Pimm's HP running out ends the stage in a loss; his KO clip opens the fail page.
     [Fact]
     public void PimmsHPRunningOutEndsTheStageInALossWithTheFailPage()

@@ -103,9 +103,9 @@ namespace UnityEngine
         }
 
         /// <summary>An animation event on a state's clip: the function called on the animated object at that time.</summary>
-        public AnimatorStateGraph AddEvent(string state, float time, string function, string stringParameter = "")
+        public AnimatorStateGraph AddEvent(string state, float time, string function, string stringParameter = "", int intParameter = 0)
         {
-            Find(state).clip.AddEvent(new AnimationEvent { time = time, functionName = function, stringParameter = stringParameter ?? "" });
+            Find(state).clip.AddEvent(new AnimationEvent { time = time, functionName = function, stringParameter = stringParameter ?? "", intParameter = intParameter });
             return this;
         }
 
