@@ -1,0 +1,71 @@
+// Job 22 (debug), the legacy core-mechanic prototype (ProgressionPrototype): the player's trigger entering the battle
+// area calls the encounter's enemy to attack; its attack clip hurts Pimm, and Pimm's attack of the kind that beats the
+// enemy's guard (a light one on a dodging enemy, a heavy one on a blocking enemy) hurts the enemy.
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class LegacyTests
+{
+    static int Field(object target, string name)
+    {
+        return (int)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    // The scene loaded, the battle area entered and the enemy's attack clip played: wind-up, attack, the hit on Pimm,
+    // back in A with its guard up.
+    static EnemyCtrl EnemyAttacked()
+    {
+        GameObject.Find("PlayerTrigger").SendMessage("OnTriggerEnter", GameObject.Find("BattleArea").GetComponent<Collider>());
+        Engine.Step(70);   // the first attack is called a second after the battle starts
+        var enemy = GameObject.Find("Armature").GetComponent<EnemyCtrl>();
+        Assert.Same(enemy, PrototypeCoreMechanicMgr.Instance.CurrentAttackEnemy);
+        foreach (var clipEvent in new[] { "EnemySlowMotion", "EnemyPrepareComplete", "PimmGetHitEffect", "EnemyAttackComplete" })
+        {
+            enemy.SendMessage(clipEvent, "");
+            Engine.Step();
+        }
+        return enemy;
+    }
+
+    // Pimm's attack on a key, then its clip's hit.
+    static void Attack(KeyCode key)
+    {
+        Input.SetKeys(new[] { key });
+        Engine.Step();
+        Input.SetKeys(new KeyCode[0]);
+        PlayerCtrl.Instance.SendMessage("HitEffect", "{\"RigName\":\"Hand\",\"IsMajor\":true}");
+    }
+
+    [Fact]
+    public void PrototypeEnemyAttackHurtsPimmAndPimmsAttackHurtsTheEnemy()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("ProgressionPrototype");
+            var enemy = EnemyAttacked();
+            Assert.Equal(80, PlayerCtrl.Instance.HP);
+            Assert.Same(enemy, PrototypeCoreMechanicMgr.Instance.CurrentEnemyInA);
+
+            bool dodging = enemy.NowState == eEnemyState.DODGE;
+            Attack(dodging ? KeyCode.LeftArrow : KeyCode.RightArrow);
+            Assert.Equal(65, Field(enemy, dodging ? "DodgeHP" : "BlockHP"));
+        }
+    }
+
+    // The wrong kind of attack for the guard (heavy on a dodging enemy, light on a blocking one) takes nothing off it.
+    [Theory]
+    [InlineData(eEnemyState.DODGE, KeyCode.RightArrow, "DodgeHP")]
+    [InlineData(eEnemyState.BLOCK, KeyCode.LeftArrow, "BlockHP")]
+    public void TheGuardStopsTheOtherKindOfAttack(eEnemyState guard, KeyCode key, string hp)
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("ProgressionPrototype");
+            var enemy = EnemyAttacked();
+            enemy.ChangeState(guard);
+            Attack(key);
+            Assert.Equal(100, Field(enemy, hp));
+        }
+    }
+}
