@@ -87,4 +87,34 @@ public static partial class Scenes
         Add<EnemyCtrl>(model).EnemyType = eEnemyType.SMALL;
         return go;
     }
+
+    // The legacy projectile fighter (scene "CoreMechanicPhase_POSD": projectiles from position D): the fighter stage's
+    // objects with the legacy strategy (LegacyProjectilePhase4Strategy). Nothing in the game loads it: it plays 2-1,
+    // whose battle throws projectiles, so the strategy puts the large thrower ("ProjectileThrower") at D_1. Beside the
+    // fighter's objects: the spot the bricks fly at (Pim_locator, where Pimm stands), the brick pool and the throw's aim
+    // arrow. The enemy graph has no throw-from-D clip: its events (CreateProjectile, ThrowGarbageCan) are typed, and
+    // the brick's flight clip is not simulated, so it reaches Pimm (at D_1's place here) the frame after the throw.
+    [Scene("CoreMechanicPhase_POSD")]
+    static void LegacyProjectileStage()
+    {
+        Fighter();
+        var stages = StageDataMgr.Instance;
+        stages.CurrentPlayStage = stages.LstGameStage.Find(s => s.Stage.StageID == "StageF011");
+        stages.NowStageID = "StageF011";
+        stages.CurrentStageString = stages.CurrentPlayStage.Stage.StageNumber;
+        FighterSet(GameplayStrategy.Get(), "_currentStrategyId", eStrategy.LEGACY_PROJECTILE_PHASE_4);
+        new GameObject("Pim_locator");
+        FighterRoot<ObjPoolPhase4>(pool => FighterSet(pool, "_simpleBrick", Engine.CreateAsset(() =>
+        {
+            // The brick: its spin animator, trail and distance label.
+            var brick = new GameObject("SimpleBrick");
+            Add<Animator>(brick);
+            StageChild(brick.transform, "Trail").gameObject.AddComponent<TrailRenderer>();
+            Add<ProjectileCtrl>(brick).txt_Distance = StageChild(brick.transform, "txt_Distance").gameObject.AddComponent<TextMesh>();
+            return brick;
+        })));
+        var arrow = StageChild(UIThrowBtn.Instance.transform, "win_Arrow");
+        StageChild(arrow, "pic_Arrow").gameObject.AddComponent<RectTransform>();
+        arrow.gameObject.SetActive(false);
+    }
 }

@@ -1,6 +1,7 @@
 // Job 22 (debug), the legacy core-mechanic prototype (ProgressionPrototype): the player's trigger entering the battle
 // area calls the encounter's enemy to attack; its attack clip hurts Pimm, and Pimm's attack of the kind that beats the
 // enemy's guard (a light one on a dodging enemy, a heavy one on a blocking enemy) hurts the enemy.
+// The legacy projectile mode (CoreMechanicPhase_POSD): the thrower at D_1 throws a brick at Pimm.
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -66,6 +67,35 @@ public class LegacyTests
             enemy.ChangeState(guard);
             Attack(key);
             Assert.Equal(100, Field(enemy, hp));
+        }
+    }
+
+    // The legacy projectile mode (CoreMechanicPhase_POSD): the strategy puts the thrower at D_1; countered enemies come
+    // into A, and with one there an attack call may be the thrower's projectile: its throw clip's events make and throw
+    // the brick, which hits Pimm.
+    [Fact]
+    public void ProjectileModeThrowerThrowsABrickThatHitsPimm()
+    {
+        using (var game = new GameHost())
+        {
+            Random.InitState(9);
+            game.Load("CoreMechanicPhase_POSD");
+            var thrower = GameObject.Find("D_1/ProjectileThrower/EnemyGraphics");
+            for (int f = 0; f < 3000 && !BrickDetect.Instance.IsThrowBrickNow; f++)
+            {
+                foreach (var e in Object.FindObjectsOfType<EnemyCtrlPhase4>())
+                    if (e.IsAbleToBeCounter) e.gameObject.SendMessage("SingleTapColliderButton", null);   // Pimm counters each wind-up
+                Engine.Step();
+            }
+            Assert.True(BrickDetect.Instance.IsThrowBrickNow);
+            Assert.NotNull(PrototypePhase4Manager.Instance.CurrentEnemyInA);
+            float hp = PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP;
+            thrower.SendMessage("CreateProjectile", "");
+            Engine.Step();
+            thrower.SendMessage("ThrowGarbageCan", "");
+            Engine.Step(2);
+            Assert.Equal(hp - 15, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
+            Assert.False(BrickDetect.Instance.IsThrowBrickNow);
         }
     }
 }

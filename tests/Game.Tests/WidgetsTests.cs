@@ -69,6 +69,38 @@ public class WidgetsTests
         }
     }
 
+    // The fight with seed 30: the medium enemy's timed-input attack opens its rail road (first time: the train at half
+    // speed). A click at each station passes it and Pimm's counter on the last one hurts the enemy; none fails it and
+    // the enemy's attack hurts Pimm.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AMediumEnemysRailRoadPassedEndsInPimmsCounter(bool click)
+    {
+        using (var game = new GameHost())
+        {
+            UnityEngine.Random.InitState(30);
+            LoadFight(game, 2);
+            StageDataMgr.Instance.AlreadyTeachTrailPattern = false;
+            for (int i = 0; i < 600 && !UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
+            var enemy = PrototypePhase4Manager.Instance.CurrentTargetEnemy;
+            Assert.Equal(eEnemyType.MEDIUM, enemy.EnemyType);
+            Assert.NotNull(GameObject.Find("Med_RailRoadPattern_1(Clone)"));
+
+            float enemyHP = enemy.EnemyHPCtrl.NowHP, pimmHP = PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP;
+            foreach (int wait in new[] { 190, 180 })
+            {
+                Engine.Step(wait);
+                if (click) GameObject.Find("TrainButton").SendMessage("OnPointerClick");
+            }
+            Engine.Step(40);
+
+            Assert.False(UIIAPatterns.Get().HasPatternRunning());
+            Assert.Equal(click, enemy.EnemyHPCtrl.NowHP < enemyHP);
+            Assert.Equal(!click, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP < pimmHP);
+        }
+    }
+
     // Stage 1-2 with seed 23: an armed large enemy's timed-input attack holds in A and opens its swipes (left, down, up).
     // Swiped in time, each counts and Pimm's counters hurt the enemy; not swiped, the first countdown fails the pattern
     // and the enemy's attack hurts Pimm.
