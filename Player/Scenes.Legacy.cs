@@ -92,8 +92,8 @@ public static partial class Scenes
     // objects with the legacy strategy (LegacyProjectilePhase4Strategy). Nothing in the game loads it: it plays 2-1,
     // whose battle throws projectiles, so the strategy puts the large thrower ("ProjectileThrower") at D_1. Beside the
     // fighter's objects: the spot the bricks fly at (Pim_locator, where Pimm stands), the brick pool and the throw's aim
-    // arrow. The enemy graph has no throw-from-D clip: its events (CreateProjectile, ThrowGarbageCan) are typed, and
-    // the brick's flight clip is not simulated, so it reaches Pimm (at D_1's place here) the frame after the throw.
+    // arrow. The thrower's throw clip (the fighter's enemy graph) makes and throws the brick; the brick's flight clip is
+    // not simulated, so it reaches Pimm (at D_1's place here) the frame after the throw.
     [Scene("CoreMechanicPhase_POSD")]
     static void LegacyProjectileStage()
     {

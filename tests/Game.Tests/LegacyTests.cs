@@ -71,8 +71,8 @@ public class LegacyTests
     }
 
     // The legacy projectile mode (CoreMechanicPhase_POSD): the strategy puts the thrower at D_1; countered enemies come
-    // into A, and with one there an attack call may be the thrower's projectile: its throw clip's events make and throw
-    // the brick, which hits Pimm.
+    // into A, and with one there an attack call may be the thrower's projectile: its throw clip makes and throws the
+    // brick, which hits Pimm.
     [Fact]
     public void ProjectileModeThrowerThrowsABrickThatHitsPimm()
     {
@@ -80,7 +80,6 @@ public class LegacyTests
         {
             Random.InitState(9);
             game.Load("CoreMechanicPhase_POSD");
-            var thrower = GameObject.Find("D_1/ProjectileThrower/EnemyGraphics");
             for (int f = 0; f < 3000 && !BrickDetect.Instance.IsThrowBrickNow; f++)
             {
                 foreach (var e in Object.FindObjectsOfType<EnemyCtrlPhase4>())
@@ -90,10 +89,7 @@ public class LegacyTests
             Assert.True(BrickDetect.Instance.IsThrowBrickNow);
             Assert.NotNull(PrototypePhase4Manager.Instance.CurrentEnemyInA);
             float hp = PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP;
-            thrower.SendMessage("CreateProjectile", "");
-            Engine.Step();
-            thrower.SendMessage("ThrowGarbageCan", "");
-            Engine.Step(2);
+            for (int f = 0; f < 120 && BrickDetect.Instance.IsThrowBrickNow; f++) Engine.Step();   // the throw clip
             Assert.Equal(hp - 15, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
             Assert.False(BrickDetect.Instance.IsThrowBrickNow);
         }
