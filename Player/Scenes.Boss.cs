@@ -41,12 +41,7 @@ public static partial class Scenes
         go.SetActive(false);
         var model = new GameObject("PimmModel");
         model.transform.SetParent(go.transform, false);
-        Add<Animator>(model);
-        FighterRig(model);
-        Add<CharacterAnimationStateInfo>(model);
-        FighterMaterialEffects(model);
-        Add<TargetFacing>(model);
-        Add<PimAniEventRecevier>(model);
+        FighterPimmModel(model);
         var graph = BossFightPimmAnimator();
         model.GetComponent<Animator>().runtimeAnimatorController = graph;
         FighterSet(Add<CharacterStateMachine>(go), "_initialState", "BossFightIdle");

@@ -18,12 +18,7 @@ public static partial class Scenes
         model.transform.SetParent(go.transform, false);
         model.AddComponent<CapsuleCollider>();
         new GameObject("Pim_WorldJoint").transform.SetParent(model.transform, false);
-        Add<Animator>(model);
-        FighterRig(model);
-        Add<CharacterAnimationStateInfo>(model);
-        FighterMaterialEffects(model);
-        Add<TargetFacing>(model);
-        Add<PimAniEventRecevier>(model);
+        FighterPimmModel(model);
         var graph = new AnimatorStateGraph()
             .AddState("Idle", 0f, FighterLogic("ThirdBossFightIdle"))
             .AddState("GetHit", 0.5f, FighterLogic("ThirdBossFightGetHit"))
