@@ -53,6 +53,9 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
 
         ClearControllerEvent();
         HamsterdamExtensions.RemoveDelayCall(this, DeactiveDamageLabel);
+        // An Invoke still fires on an inactive object: an enemy hidden and dropped from the fight
+        // (a tutorial step's change) must not swap homes with the new enemy at B2 later.
+        CancelInvoke("CheckB2EnemyHopping");
     }
 
     protected override void Awake()

@@ -3,6 +3,7 @@
 // attack (combo) step, the counter step, the multi-attack step and the try of attack and counter together to the
 // lesson's end (the cutscene after it, the next stage opened); a wrong input repeats the step.
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -57,9 +58,10 @@ public class TutorialTests : IDisposable
         Engine.Step(35);
     }
 
-    // The player's counters: a tap on the head of each enemy winding up (its tap handler, once per wind-up, in the
-    // middle of the clip's counter window), outside Grandpa's demos, until the step's goal is met.
-    static void CounterUntil(Func<bool> done)
+    // The player's counters: a tap on the head of each enemy winding up (its tap handler, once per wind-up, at that
+    // point of its clip, by default in the middle of the counter window), outside Grandpa's demos, until the step's
+    // goal is met.
+    static void CounterUntil(Func<bool> done, float at = 0.5f)
     {
         for (int i = 0; i < 3000 && !done(); i++)
         {
@@ -67,7 +69,7 @@ public class TutorialTests : IDisposable
                 foreach (var e in PrototypePhase4Manager.Instance.LstEnemySet.ToArray())
                 {
                     float t = e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime;
-                    if (e.IsAbleToBeCounter && t >= 0.5f && t < 0.51f) e.gameObject.SendMessage("SingleTapColliderButton", null);
+                    if (e.IsAbleToBeCounter && t >= at && t < at + 0.01f) e.gameObject.SendMessage("SingleTapColliderButton", null);
                 }
             Engine.Step();
         }
@@ -103,6 +105,7 @@ public class TutorialTests : IDisposable
         Confirm();                                          // Str_Tut1-1_2
         Confirm();                                          // Str_Tut1-1_3: the demo
         Assert.True(UILetterBox.Instance.IsLetterboxing);
+        Assert.Null(GameObject.Find("btn_Msg"));            // the hidden dialogue's button is not there to click
         Assert.Equal("Str_Tut1-1_4", NextShown());          // after six demo attacks
         Confirm();
         Assert.True(UITutorialHand.Instance.win_HandGRP.activeSelf);   // the tapping hand
@@ -149,6 +152,29 @@ public class TutorialTests : IDisposable
             Engine.Step(600);
             Assert.Equal("03_aftertutorial", SceneManager.GetActiveScene().name);   // the lesson done: the cutscene after it
             Assert.Equal(1, HamsterSave.GetInt("WorldProgression"));
+        }
+    }
+
+    // The multi-attack step's second enemy: a counter made in the counter step's last moments (after its third, before
+    // its closing dialogue) throws its enemy into A, and the swap with the enemy at B_2 that the throw sets going comes
+    // after the step's change has hidden it. The new enemies keep one each at B_1, B_2 and B_3, and each multi attack's
+    // enemies all wind up and are countered to the step's end.
+    [Fact]
+    public void AMultiAttacksSecondEnemyWindsUpAfterALateCounter()
+    {
+        using (ToCounterStep())
+        {
+            CounterUntil(() => TutorialMgr.Instance.SuccessCounterCount >= 3, 0.4f);
+            CounterUntil(() => Shown() != null, 0.2f);           // the enemies winding up before the closing dialogue
+            Assert.True(TutorialMgr.Instance.SuccessCounterCount > 3);
+            Assert.Equal("Str_Tut1-1_7", NextShown());
+            Confirm();
+            Assert.Equal("Str_Tut1-1_7.2", NextShown());
+            Confirm();
+            var manager = PrototypePhase4Manager.Instance;
+            Assert.Equal(new[] { "B_1", "B_2", "B_3" }, manager.LstEnemySet.Select(e => e.OriginTransform.name).OrderBy(n => n));
+            CounterUntil(() => TutorialMgr.Instance.SuccessMultiCounterCount >= 3);
+            Assert.Equal("Str_Tut1-1_8", NextShown());
         }
     }
 
