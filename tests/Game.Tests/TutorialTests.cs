@@ -178,6 +178,62 @@ public class TutorialTests : IDisposable
         }
     }
 
+    // Lessons 1-3 (perfect attacks, then the KO) and 2-1 (blocking enemies and the charge attack), entered from the map
+    // where the world list places them and played as a player would (taps in rhythm, counters, the KO icon dropped on
+    // the enemy in A, charge attacks on a raised guard): each of Pimm's lines comes in turn and the stage is cleared.
+    [Theory]
+    [InlineData("Tut1-3", 4, 6)]
+    [InlineData("Tut2-1", 6, 5)]
+    public void TheOtherLessonsArePlayedFromTheMapToTheirEnds(string lesson, int progression, int lines)
+    {
+        using (var game = new GameHost())
+        {
+            System.IO.File.WriteAllText(game.SaveFile, "i\tWorldProgression\t" + progression + "\ni\tLanguage\t0\n");
+            game.Load("MenuScene", 1);
+            GameObject.Find("btn_Play").SendMessage("OnSubmit");
+            Engine.Step(80);
+            Stage.Click(lesson);
+            Engine.Step();
+            Stage.Click("btn_StagePlay");
+            Engine.Step(100);
+            var shown = new System.Collections.Generic.List<string>();
+            string last = null;
+            int shownAt = 0;
+            bool window = false;
+            var manager = PrototypePhase4Manager.Instance;
+            for (int f = 0; f < 12000 && !UIFighterResult.Instance.grp_SuccessUIObj.activeSelf; f++)
+            {
+                var s = Shown();
+                if (s != last && (last = s) != null) { shownAt = f; shown.Add(s); }
+                if (s != null && f - shownAt == 20) Stage.Click("btn_Msg");
+                bool press = false;
+                if (s == null && !UILetterBox.Instance.IsLetterboxing)
+                {
+                    foreach (var e in manager.LstEnemySet.ToArray())
+                    {
+                        float t = e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime;
+                        if (e.IsAbleToBeCounter && t >= 0.5f && t < 0.51f) e.gameObject.SendMessage("SingleTapColliderButton", null);
+                    }
+                    var inA = manager.CurrentEnemyInA;
+                    var ko = GameObject.Find("btn_Execu");
+                    if (ko != null && manager.CanExecution && inA != null && f % 30 == 0 && !PlayerCtrlPhase4.Instance.IsInState<Character.State.Pim.PimExecution>())
+                        foreach (var drag in new[] { "OnBeginDrag", "OnDrag", "OnEndDrag" }) ko.SendMessage(drag, null);
+                    bool perfect = PlayerCtrlPhase4.Instance.IsPerfectAttackTiming;
+                    if (lesson == "Tut1-3") press = (perfect && !window) || f % 40 == 0;
+                    else press = inA != null && (inA.AM.GetBool("ToBlockingState") ? f % 90 < 75 : f % 30 == 0);
+                    window = perfect;
+                }
+                Input.SetMousePosition(new Vector3(300, 300, 0));
+                Input.SetKeys(press ? new[] { KeyCode.Mouse0 } : new KeyCode[0]);
+                Engine.Step();
+            }
+            Input.SetKeys(new KeyCode[0]);
+            Assert.Equal(Enumerable.Range(1, lines).Select(i => "Str_" + lesson + "_" + i), shown);
+            Assert.True(UIFighterResult.Instance.grp_SuccessUIObj.activeSelf);
+            Assert.Equal(progression + 1, HamsterSave.GetInt("WorldProgression"));   // the next stage opened
+        }
+    }
+
     // A wrong input starts the step over or leaves its goal where it was, with the hint shown again: a combo broken
     // off (the chain times out) counts back to 0; an enemy's attack let through adds no counter.
     [Theory]
