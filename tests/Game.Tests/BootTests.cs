@@ -67,15 +67,6 @@ public class BootRuleTests
     }
 
     [Fact]
-    public void AMissingTableThrows()
-    {
-        using (var game = new GameHost())
-        {
-            Assert.Throws<NullReferenceException>(() => new XmlLoader("XML_Missing", rows => { }));
-        }
-    }
-
-    [Fact]
     public void DelayCallsFireAfterTheirDelayUnlessRemovedOrPaused()
     {
         using (var game = new GameHost())

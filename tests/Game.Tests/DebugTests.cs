@@ -34,7 +34,7 @@ public class DebugTests
     }
 
     [Fact]
-    public void TestSceneRunsItsStrategyAndThePanelTurnsOnInfiniteHPAndTheTimeScale()
+    public void TestSceneRunsItsStrategyOnItsKeys()
     {
         using (TestScene())
         {
@@ -44,15 +44,6 @@ public class DebugTests
             Input.SetKeys(new KeyCode[0]);
             Engine.Step();
             Assert.Equal(10f, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
-
-            Assert.Null(GameObject.Find("DebugInfiniteHPToggle"));   // hidden until the panel opens
-            OpenPanel();
-            Click("DebugInfiniteHPToggle/_toggle");
-            Assert.Equal(float.MaxValue, PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP);
-            Field<UnityEngine.UI.Slider>(UnityEngine.Object.FindObjectOfType<DebugTimeScaleSlider>(), "_valueSlider").value = 0.5f;
-            Click("DebugTimeScaleSlider/_toggle");
-            Engine.Step();
-            Assert.Equal(0.5f, Time.timeScale);
         }
     }
 

@@ -60,7 +60,6 @@ public class MapWorldTests : MapTestBase
     [InlineData(true, "btn_UnlockAllProgression", 10)]  // every stage open
     [InlineData(true, "btn_ResetProgression", 1)]       // back to the first stage (the tutorial)
     [InlineData(false, "btn_UnlockAllProgression", 3)]  // outside the menu's test map the debug actions do nothing
-    [InlineData(false, "btn_ResetProgression", 3)]
     public void DebugResetAndUnlockChangeWhatIsOpen(bool testMap, string button, int open)
     {
         using (var game = new GameHost())

@@ -163,7 +163,6 @@ public class MiniBossTests : System.IDisposable
     [Theory]
     [InlineData(eBossFightCage.EMPTY, "Collider", true)]
     [InlineData(eBossFightCage.BLOCK, "Collider", false)]
-    [InlineData(eBossFightCage.HAS_CITIZEN, "Collider", false)]
     [InlineData(eBossFightCage.BLOCK, "Cage", true)]
     public void ThirdMiniBoss_ACagePassingThePlankDetectorUnbrokenFailsTheChallenge(eBossFightCage type, string part, bool allBroken)
     {

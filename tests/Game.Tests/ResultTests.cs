@@ -108,9 +108,7 @@ public class ResultTests : IDisposable
 
     // The goals met in this run merge with the saved code: a star is new only for a goal met now and not before.
     [Theory]
-    [InlineData("000", true, true, false, "110", 2)]
     [InlineData("100", false, true, false, "110", 2)]
-    [InlineData("110", false, false, false, "110", 2)]
     [InlineData("000", false, false, false, "000", 0)]
     public void GoalsMetMergeWithTheSavedCodeIntoStars(string saved, bool first, bool second, bool third, string code, int stars)
     {

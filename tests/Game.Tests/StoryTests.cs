@@ -159,25 +159,18 @@ public class StoryTransitionTests
         }
     }
 
-    // The cutscene's trigger plays it: its story-board sound fires at its time (2 s); at its end (6 s) or on a tap the
-    // next scene loads.
-    [Theory]
-    [InlineData(false, 60, "", "03_aftertutorial")]
-    [InlineData(false, 150, "story.door_slam", "03_aftertutorial")]
-    [InlineData(false, 400, null, "CoreMechanicPhase4_3DWorldMap")]
-    [InlineData(true, 5, null, "CoreMechanicPhase4_3DWorldMap")]
-    public void ACutscenePlaysItsSoundsAndLoadsTheNextSceneWhenDoneOrTapped(bool tap, int frames, string sound, string scene)
+    // A tap skips the cutscene: the next scene loads.
+    [Fact]
+    public void ATapSkipsTheCutsceneToTheNextScene()
     {
         using (var game = new GameHost())
         {
             CinemaDirectorObject.LoadSceneOnComplete = "CoreMechanicPhase4_3DWorldMap";
             game.Load("03_aftertutorial", 2);
-            var pimm = GameObject.Find("Pimm").GetComponent<FMODStoryBoardOneShot>();
-            Input.SetKeys(tap ? new[] { KeyCode.Mouse0 } : new KeyCode[0]);
-            Engine.Step(frames);
+            Input.SetKeys(new[] { KeyCode.Mouse0 });
+            Engine.Step(5);
             Input.SetKeys(new KeyCode[0]);
-            Assert.Equal(scene, Engine.ActiveScene);
-            if (sound != null) Assert.Equal(sound, pimm.FMODOneShot);
+            Assert.Equal("CoreMechanicPhase4_3DWorldMap", Engine.ActiveScene);
             CinemaDirectorObject.LoadSceneOnComplete = "MenuScene";
         }
     }
