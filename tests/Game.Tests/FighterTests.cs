@@ -93,6 +93,30 @@ public class FighterTests : IDisposable
         }
     }
 
+    // A stage of each district, played as the map sets it, starts its fight: its music and its background's ambiance
+    // play, and its enemies spawn.
+    [Theory]
+    [InlineData("StageF001", "event:/Music/Fight/Canal", "event:/Ambience/Canal")]
+    [InlineData("StageF011", "event:/Music/Fight/RedLight", "event:/Ambience/RedLight")]
+    [InlineData("StageF021", "event:/Music/Fight/MarloEarly", "event:/Ambience/Marlo")]
+    public void AStageOfEachDistrictStartsItsFight(string stageId, string music, string ambiance)
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("MenuScene");
+            var stage = StageDataMgr.Instance.LstGameStage.First(s => s.Stage.StageID == stageId);
+            StageDataMgr.Instance.NowStageID = stageId;
+            StageDataMgr.Instance.CurrentStageString = stage.Stage.StageNumber;
+            StageDataMgr.Instance.CurrentPlayStage = stage;
+            game.Load("CoreMechanicPhase4", 200);
+
+            var loops = StoryAudioTests.PlayingLoops().Values;
+            Assert.Contains(music, loops);
+            Assert.Contains(ambiance, loops);
+            Assert.NotEmpty(Manager.LstEnemySet);
+        }
+    }
+
     // A tap on the wound-up enemy counters it only while its clip keeps the counter window open: it is thrown into
     // position A and its attack never lands; outside the window the attack hits Pimm.
     [Theory]

@@ -16,7 +16,7 @@ public class StoryAudioTests
     }
 
     // The manager's playing loop sounds: event name -> FMOD path.
-    static Dictionary<string, string> PlayingLoops()
+    internal static Dictionary<string, string> PlayingLoops()
     {
         var map = (IDictionary<string, EventInstance>)typeof(FMODAudioManager)
             .GetField("_loopSoundEventMap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(FMODAudioManager.Get());
