@@ -85,10 +85,35 @@ public class UIBonusRunner : MonoBehaviour
 	}
 
     /// <summary>
-    /// Opens the bonus-runner result: the stage name and the seeds collected on the run.
+    /// Opens the bonus-runner result: the stage name and the seeds collected on the run. The
+    /// cleared stage is recorded as a cleared fight records it: its goals' stars and the progress
+    /// on the game's stage flow, and the run's seeds join the player's seeds (kept in the save on
+    /// the map flow).
     /// </summary>
     public void Active()
     {
+        if (SceneMenuMgr.Instance.ProgressPrototype)
+        {
+            PrototypePhase4Manager.Instance.CheckChallengeRewardCitizens();
+            StageDataMgr.Instance.CheckWorldProgression();
+            if (SceneMenuMgr.Instance.testMap)
+            {
+                // The goals met now join those met before (as the fighter result keeps them), so
+                // a replay gives no star twice.
+                GameStage stage = StageDataMgr.Instance.CurrentPlayStage;
+                string code = string.Empty;
+                for (int i = 0; i < UIFighterResult.Instance.IsChallengeGet.Count; i++)
+                    code += stage.StageGoalDigitCode[i] != '0' || UIFighterResult.Instance.IsChallengeGet[i] ? "1" : "0";
+                stage.StageGoalDigitCode = code;
+                HamsterSave.SetString("GameStage" + StageDataMgr.Instance.LstGameStage.IndexOf(stage) + "CLGCode", code);
+            }
+        }
+        StageDataMgr.Instance.CurrentCollectSeedsCount += UICollectedSeed.Get().CurrentCollected;
+        if (SceneMenuMgr.Instance.testMap)
+        {
+            HamsterSave.SetInt("CurrentCollectSeedsCount", StageDataMgr.Instance.CurrentCollectSeedsCount);
+            HamsterSave.Save(false);
+        }
         txt_stageListing.text = GetStageListing();
         txt_SeedsCount.text = UICollectedSeed.Get().CurrentCollected.ToString();
         win_BonusRunnerResult.SetActive(true);

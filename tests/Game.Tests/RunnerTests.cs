@@ -13,6 +13,8 @@ public class RunnerTests : System.IDisposable
         StageDataMgr.Instance.NowStageID = "Stage000";
         StageDataMgr.Instance.CurrentStageString = string.Empty;
         SceneMenuMgr.Instance.testNewRunner = true;
+        FighterTests.ResetMapChoices();
+        StageDataMgr.Instance.CurrentCollectSeedsCount = 0;
     }
 
     static PlayerCtrlRunnerExt Pimm { get { return PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlRunnerExt>(); } }
@@ -101,6 +103,76 @@ public class RunnerTests : System.IDisposable
             Assert.True(Pimm.IsControlLock);
             Engine.Step(60 * 3 + 2);
             Assert.True(result.activeSelf);
+        }
+    }
+
+    // A jump rises, then Pimm's graph hands him to RunnerFall, which brings him down; he lands, rides on and jumps
+    // again. An obstacle hurts him and he rides on after the hurt clip.
+    [Fact]
+    public void PimmLandsAfterAJumpJumpsAgainAndRidesOnAfterAHurt()
+    {
+        using (var game = new GameHost())
+        {
+            LoadRunnerStage(game);
+            SwipeUp();
+            Engine.Step(20);
+            Assert.True(Pimm.JumpLocator.localPosition.y > 10f);
+            Engine.Step(10);
+            Assert.True(Pimm.CharStateMachine.IsInState<RunnerFall>());
+            Engine.Step(40);
+            Assert.True(Pimm.CharStateMachine.IsInState<RunnerIdle>());
+            Assert.Equal(0f, Pimm.JumpLocator.localPosition.y);
+
+            SwipeUp();
+            Assert.True(Pimm.CharStateMachine.IsInState<RunnerJumpUp>());
+            Engine.Step(70);
+            GameObject.Find("Obstacle").SendMessage("OnTriggerEnter", Body);
+            Assert.True(Pimm.CharStateMachine.IsInState<RunnerGetHurt>());
+            Engine.Step(60);
+            Assert.True(Pimm.CharStateMachine.IsInState<RunnerIdle>());
+        }
+    }
+
+    // 1-3 entered from the map at the progress of 1-3: the run's end records the stage (its goals met: HP and no
+    // hamster dropped, not the 30 seeds; the progress that opens 1-10; the run's seeds added to the player's). A run
+    // whose obstacles take all of Pimm's HP opens the fail page and records nothing.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TheRunsEndRecordsTheStageAndALostRunOpensTheFailPage(bool won)
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("MenuScene");
+            SceneMenuMgr.Instance.testMap = true;
+            SceneMenuMgr.Instance.ProgressPrototype = true;
+            int index = StageDataMgr.Instance.LstGameStage.FindIndex(s => s.Stage.StageID == "StageR001");
+            var stage = StageDataMgr.Instance.LstGameStage[index];
+            StageDataMgr.Instance.WorldProgression = index;
+            stage.StageGoalDigitCode = "000";
+            stage.GetStar = 0;
+            StageDataMgr.Instance.CurrentPlayStage = stage;
+            LoadRunnerStage(game);
+            CollectSeeds(2);
+            if (won)
+            {
+                Engine.Step(60 * 62);   // the run time, then the final chunk comes
+                Pimm.OnBodyTriggerEnter(GameObject.Find("EndPointCollider").GetComponent<Collider>());
+            }
+            else
+                for (int i = 0; i < 1200 && PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP > 0; i++)
+                {
+                    var obstacle = Object.FindObjectOfType<HurtObstacle>();   // the next one laid on the track
+                    if (obstacle != null) obstacle.SendMessage("OnTriggerEnter", Body);
+                    Engine.Step();
+                }
+            Engine.Step(60 * 3 + 2);
+
+            Assert.Equal(!won, UIFighterResult.Instance.win_ResultUIObj.activeSelf);
+            Assert.Equal(won ? index + 1 : 0, HamsterSave.GetInt("WorldProgression"));
+            Assert.Equal(won ? 2 : 0, HamsterSave.GetInt("GameStage" + index + "Star"));
+            Assert.Equal(won ? "011" : "000", HamsterSave.GetString("GameStage" + index + "CLGCode", "000"));
+            Assert.Equal(won ? 2 : 0, HamsterSave.GetInt("CurrentCollectSeedsCount"));
         }
     }
 
