@@ -33,6 +33,23 @@ public class Boss002Phase003Ctrl : BaseCharacterCtrl
     }
 
     #region Events
+    /// <summary>
+    /// The end of the intro clip: the throwers come in (phase 3 waits for this to start their
+    /// attacks).
+    /// </summary>
+    public void ThrowersIntro()
+    {
+        Manager.State.RunnerBoss_Phase3.DoThrowersIntrosEvent.TryInvoke();
+    }
+
+    /// <summary>
+    /// The end of the get-hit clip: the boss calls the next thrower's attack.
+    /// </summary>
+    public void StartProjectileAttack()
+    {
+        StartProjectileAttackEvents.TryInvoke();
+    }
+
     public void HamsterBallExplode()
     {
         FMODAudioManager.Get().PlayOneShot(FMODAudioManager.GetDefaultDesc().SecondBossFightParams.MarloHamsterBallExplodeEvent);

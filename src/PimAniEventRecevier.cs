@@ -1459,6 +1459,13 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 
 	private void B2P3_EndingComplete(AnimationEvent evt)
 	{
+		// The fight is recorded as the first boss's ending records it: the goals' stars and the
+		// progress, on the game's stage flow.
+		if (SceneMenuMgr.Instance.ProgressPrototype)
+		{
+			PrototypePhase4Manager.Instance.CheckChallengeRewardCitizens();
+			StageDataMgr.Instance.CheckWorldProgression();
+		}
 		// The clear UI and music open 0.8 s after the ending animation event.
 		HamsterdamExtensions.SetDelayCall(this, 0.8f, B2P3EndingUI);
 	}

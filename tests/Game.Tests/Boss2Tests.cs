@@ -1,13 +1,21 @@
 // Job 10 (boss2): the runner boss fight (strategy RUNNER_BOSS_FIGHT): phase 1 (the hamster ball chase to the bridge),
 // phase 2 (the lanes: the boss's attacks, then its cars, then the timed last stretch to the second bridge) and phase 3
-// (the throwers, ending with the hamster ball broken and Pimm celebrating). Animation events and triggers are sent by
-// name as the engine would.
+// (the throwers, ending with the hamster ball broken, Pimm celebrating and the result). The characters' clips send their
+// events from their animator graphs; triggers are sent by name as the engine would.
 using Manager.State;
 using UnityEngine;
 using Xunit;
 
-public class Boss2Tests
+public class Boss2Tests : System.IDisposable
 {
+    // The map's choices and the phase a retry starts in are static: they go back to a first start's values.
+    public void Dispose()
+    {
+        FighterTests.ResetMapChoices();
+        StageDataMgr.Instance.CurrentCollectSeedsCount = 0;
+        RunnerBossFightStrategy.EnterState = typeof(RunnerBoss_Phase1);
+    }
+
     static CharacterStateMachine Fight { get { return PrototypePhase4Manager.Instance.GetComponent<CharacterStateMachine>(); } }
     static PlayerCtrlRunnerExt Pimm { get { return PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlRunnerExt>(); } }
 
@@ -61,32 +69,110 @@ public class Boss2Tests
         }
     }
 
+    static Collider Body { get { return Pimm.GetAnimator().GetComponent<CapsuleCollider>(); } }
+
+    // A finger dragged sideways across the screen: a lane change in phase 2.
+    static void SwipeSideways(float dx)
+    {
+        foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
+        {
+            Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = new Vector2(phase == TouchPhase.Began ? 500 : 500 + dx, 300) });
+            Engine.Step();
+        }
+        Input.SetTouches();
+        Engine.Step(15);
+    }
+
+    static int Lane(Transform t) { return t.localPosition.x > 10f ? 0 : t.localPosition.x < -10f ? 2 : 1; }
+
+    // Pimm keeps out of the lanes that the boss's and the cars' attacks aim at, once they have aimed.
+    static void DodgeAttacks()
+    {
+        var aims = new System.Collections.Generic.List<int>();
+        foreach (var a in Object.FindObjectsOfType<Animator>())
+            if ((a.GetComponent<Boss002Phase002Ctrl>() != null || a.GetComponent<Boss002Phase002EnemyCtrl>() != null)
+                && a.GetCurrentAnimatorStateInfo(0).IsName("P2Attack") && a.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.3f)
+                aims.Add(Lane(a.transform));
+        int me = Lane(Pimm.GetAnimator().transform);
+        if (!aims.Contains(me)) return;
+        int goal = aims.Contains(me == 1 ? 0 : 1) ? (me == 2 ? 0 : 2) : (me == 1 ? 0 : 1);
+        SwipeSideways(goal < me ? -200 : 200);
+    }
+
+    static bool Plays(Component c, string state) { return c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
+
+    // Phase 2 runs on the clips of the boss's and the cars' attacks: the first one lands on Pimm (the boss's damage),
+    // he dodges the others; after the statuses' attacks and the last stretch's timer the second bridge is laid, the
+    // fourth attack there gives the boss its ball, which breaks the bridge, and its end point starts phase 3.
     [Fact]
-    public void EachPhaseHandsOnToTheNextAndTheLastEndsTheFight()
+    public void Phase2AttacksHurtByTheirDamageAndEndByTheirClipsThenTheSecondBridgeHandsOn()
     {
         using (var game = new GameHost())
         {
             ToPhase2(game);
-
-            // Each status ends after its attacks (2 each here); the fourth runs on a 10 s timer to the next bridge.
             var boss = Boss002Phase002Ctrl.Get();
-            for (int i = 0; i < 6; i++) { Engine.Step(60 * 3); boss.SendMessage("DoAttackComplete"); }
-            Assert.False(SceneObjectManager.Get().CallFinalChunk);
-            Engine.Step(60 * 11);
+            for (int i = 0; i < 600 && !Plays(boss, "P2Attack"); i++) Engine.Step();
+            Engine.Step(150);
+            Assert.Equal(80, (int)PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
+            Assert.True(Pimm.CharStateMachine.IsInState<Character.State.Pim.Runner.RunnerIdle>());
+
+            for (int i = 0; i < 60 * 80 && boss.GetComponent<HamsterBallCollider>() == null; i++) { DodgeAttacks(); Engine.Step(); }
             Assert.True(SceneObjectManager.Get().CallFinalChunk);
-            for (int i = 0; i < 5; i++) { Engine.Step(60 * 3); boss.SendMessage("DoAttackComplete"); }
             Assert.NotNull(boss.GetComponent<HamsterBallCollider>());   // the fourth attack on the last stretch
+            Assert.Equal(80, (int)PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
             BreakTheBridgeAndPassIt(boss.gameObject);
             Assert.True(Fight.IsInState<RunnerBoss_Phase3>());
+        }
+    }
 
-            // The end of the fight: the boss's hamster ball breaks, the seeds are paid out and Pimm celebrates.
-            var last = Boss002Phase003Ctrl.Get();
-            int seeds = UICollectedSeed.Get().CurrentCollected;
-            last.SendMessage("HamsterBallExplode");
-            last.SendMessage("EndingShow");
-            Engine.Step(60 * 3);
-            Assert.Equal(seeds + 100, UICollectedSeed.Get().CurrentCollected);
+    // Phase 3 entered from the map (its retry starts it again there): Marlo's intro brings the throwers; each throws
+    // bombs and a citizen, which Pimm touches so that it flies back; the thrower's car crashes into Marlo, whose hit
+    // calls the next thrower; the third hit breaks his ball (100 seeds), Pimm celebrates and the result opens, the
+    // stage recorded in the save.
+    [Fact]
+    public void Phase3ThrowersHitsHandOnToTheEndAndTheResultIsSaved()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("MenuScene");
+            SceneMenuMgr.Instance.testMap = true;
+            SceneMenuMgr.Instance.ProgressPrototype = true;
+            int index = StageDataMgr.Instance.LstGameStage.FindIndex(s => s.Stage.StageID == "StageF012");
+            var stage = StageDataMgr.Instance.LstGameStage[index];
+            StageDataMgr.Instance.WorldProgression = index;
+            stage.StageGoalDigitCode = "000";
+            stage.GetStar = 0;
+            StageDataMgr.Instance.CurrentPlayStage = stage;
+            StageDataMgr.Instance.NowStageID = stage.Stage.StageID;
+            StageDataMgr.Instance.CurrentStageString = stage.Stage.StageNumber;
+            RunnerBossFightStrategy.EnterState = typeof(RunnerBoss_Phase3);
+            game.Load("CoreMechanicPhase4_testRunnerBoss", 70);
+            Assert.True(Fight.IsInState<RunnerBoss_Phase3>());
+
+            int thrown = 0, touched = 0;
+            RunnerBossProjectileObject flying = null;
+            int flyingSince = 0;
+            for (int f = 0; f < 60 * 90 && !UIFighterResult.Instance.win_ResultUIObj.activeSelf; f++)
+            {
+                var projectile = Object.FindObjectOfType<RunnerBossProjectileObject>();
+                if (projectile != flying) { flying = projectile; flyingSince = f; if (projectile != null) thrown++; }
+                if (flying != null && flying.ObjectType == Ellerel.Utility.CustomStructure.eBossProjectileType.CITIZEN && f == flyingSince + 24)
+                {
+                    flying.OnBodyTriggerEnter(Body);   // a citizen reaching Pimm
+                    touched++;
+                }
+                Engine.Step();
+            }
+
+            Assert.True(UIFighterResult.Instance.win_ResultUIObj.activeSelf);
+            Assert.Equal(3, touched);
+            Assert.True(thrown > touched);   // the bombs flew by
+            Assert.Equal(3, RunnerBossProjectileSpawner.Get().DebugBossGotHitCount);
             Assert.True(Pimm.IsControlLock);
+            Assert.Equal(index + 1, HamsterSave.GetInt("WorldProgression"));
+            Assert.Equal(2, HamsterSave.GetInt("GameStage" + index + "Star"));
+            Assert.Equal("110", HamsterSave.GetString("GameStage" + index + "CLGCode", "000"));
+            Assert.Equal(100, HamsterSave.GetInt("CurrentCollectSeedsCount"));
         }
     }
 }

@@ -88,7 +88,7 @@ namespace Manager.State
         public void DoCountDownProcess()
         {
             _amountOfTime = EllerelParameter.Instance.UsingParam.Phase1_TimeToBridge;
-            this.SetDelayCall(1.0f, UpdateAmountOfTime);
+            this.SetDelayCall(1.0f, UpdateAmountOfTime, -1, true);
         }
 
         private void UpdateAmountOfTime()
