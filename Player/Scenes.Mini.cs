@@ -17,9 +17,7 @@ public static partial class Scenes
         var stages = StageDataMgr.Instance;
         if (stages.CurrentPlayStage != null) return;
         SceneMenuMgr.Instance.ProgressPrototype = true;
-        stages.CurrentPlayStage = stages.LstGameStage.Find(s => s.Stage.StageID == stageId);
-        stages.NowStageID = stageId;
-        stages.CurrentStageString = stages.CurrentPlayStage.Stage.StageNumber;
+        MapPlayedStage(stageId);   // the saved progress kept (Scenes.Map.cs)
     }
 
     // The first mini boss: a thrower itself, on its platform above the arena. Its throw clip shows the projectile
@@ -181,14 +179,7 @@ public static partial class Scenes
         BossFightManagerRoot(BossStateNames(
             "Character.State.Pim.BossFight.ThirdBossFightIdle",
             "Character.State.Pim.BossFight.ThirdBossFightGetHit"));
-        // The countdown: its clip shows "fight" and completes.
-        var panel = MapEntryPanel();
-        var countDown = (Animator)RunnerGet(panel, "_countDownAnimator");
-        countDown.runtimeAnimatorController = new AnimatorStateGraph()
-            .AddState("CountDown", 3f)
-            .AddEvent("CountDown", 2.5f, "UI_FighterEntry_ShowFight")
-            .AddEvent("CountDown", 2.9f, "UI_FighterEntry_Complete");
-        Add<MiscAniEventReceiver>(countDown.gameObject);
+        MapEntryPanel();   // the countdown
         Root<UILowScreenCautionBar>();
         Root<UIJailerOutOfScreenAlarm>();
         // Pimm with the third boss fight's extension; the ending hands him to the boss fight extension's dummy state.

@@ -8,7 +8,11 @@ using UnityEngine.UI;
 /// reward, locked until all its bonus objectives are done.
 /// When the map opens it reads the player's progress from the save and marks the map; choosing an
 /// open stage's button shows its entry panel (win_StageInfo) and its Play button loads the scene of
-/// the stage's type.
+/// the stage (a boss stage the scene of its boss). A district's first stage stays locked until the
+/// district's unlock is earned: its stars (XML_World) or the saved unlock.
+/// Pimm's walk between the stages (MapPimmRunningCtrl.MovingToStage) is not started: nothing in
+/// the code ends it (IsRunning is never cleared), so it would leave the map's buttons dead; Pimm
+/// stands on the stage last played.
 /// </summary>
 public class UIMap : MonoBehaviour
 {
@@ -52,7 +56,7 @@ public class UIMap : MonoBehaviour
     /// Reads back what the game saves: progress, seeds, each stage's stars and challenge codes,
     /// the items bought and equipped, and the new-item marks.
     /// </summary>
-    public void LoadProgress()
+    public static void LoadProgress()
     {
         StageDataMgr stageData = StageDataMgr.Instance;
         stageData.WorldProgression = HamsterSave.GetInt("WorldProgression");
@@ -110,7 +114,7 @@ public class UIMap : MonoBehaviour
 
     /// <summary>
     /// Enters the chosen stage: it becomes the stage played and the last one played, and the scene
-    /// of its type loads.
+    /// of its type loads; a fighter stage (not a tutorial lesson) opens with the fighter entry.
     /// </summary>
     private void ClickPlay()
     {
@@ -123,17 +127,20 @@ public class UIMap : MonoBehaviour
         HamsterSave.SetString("LatestPlayedStageString", _chosenStage.Stage.StageNumber);
         HamsterSave.Save(false);
         win_StageInfo.SetActive(false);
-        LoadSceneManager.Instance.LoadScene(SceneOfStage(_chosenStage.Stage.StageType));
+        GlobalManager.Instance.DoingFighterEntry = _chosenStage.Stage.StageType == STAGE_TYPE.FIGHTER
+            && !_chosenStage.Stage.StageID.StartsWith("StageTut");
+        LoadSceneManager.Instance.LoadScene(SceneOfStage(_chosenStage.Stage));
     }
 
-    public static string SceneOfStage(STAGE_TYPE type)
+    public static string SceneOfStage(StageData stage)
     {
-        switch (type)
+        switch (stage.StageType)
         {
             case STAGE_TYPE.RUNNER:
                 return "CoreMechanicPhase4_testRunnerStage";
             case STAGE_TYPE.BOSS:
-                return "CoreMechanicPhase4_testFighterBoss";
+                // The stage's UsingID names its boss: the third boss fights in its own scene.
+                return stage.UsingID == "Boss003" ? "CoreMechanicPhase4_testFighterBoss_3" : "CoreMechanicPhase4_testFighterBoss";
             default:
                 return "CoreMechanicPhase4";
         }
@@ -154,12 +161,18 @@ public class UIMap : MonoBehaviour
     public void IintProgress()
     {
         LoadProgress();
+        UIHeader.Instance.UpdateMyStars();
         var stages = StageDataMgr.Instance.LstGameStage;
         string open = string.Empty, locked = string.Empty;
         for (int i = 0; i < stages.Count; i++)
         {
             GameStage gameStage = stages[i];
-            gameStage.Locked = i > StageDataMgr.Instance.WorldProgression;
+            // The next stage, when it is a district's first, waits for the district's unlock: its
+            // stars (XML_World), or the unlock kept in the save ("UnlockWorld2" for World002).
+            DistrictData district = StageDataMgr.Instance.dic_DistrictData[gameStage.DistrictName];
+            bool districtLocked = gameStage.IsFirstStageInDistrict && StageDataMgr.Instance.CurrentStarCount < district.ConditionNumber
+                && HamsterSave.GetInt("UnlockWorld" + int.Parse(district.DistrictID.Substring(5))) != 1;
+            gameStage.Locked = i > StageDataMgr.Instance.WorldProgression || (i == StageDataMgr.Instance.WorldProgression && districtLocked);
             if (gameStage.Locked) locked += " " + gameStage.Stage.StageNumber;
             else open += " " + gameStage.Stage.StageNumber;
 

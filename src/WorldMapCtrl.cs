@@ -102,7 +102,8 @@ public class WorldMapCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// A district stays under its cloud until the player's progress reaches its first stage.
+    /// A district stays under its cloud until its first stage is open (reached by the player's
+    /// progress, and the district's unlock earned).
     /// </summary>
     public void CheckCloud()
     {
@@ -120,7 +121,7 @@ public class WorldMapCtrl : MonoBehaviour
             }
 
             int firstStageIdx = stages.FindIndex(s => s.DistrictName == district.DistrictName);
-            bool reached = firstStageIdx >= 0 && firstStageIdx <= StageDataMgr.Instance.WorldProgression;
+            bool reached = firstStageIdx >= 0 && !stages[firstStageIdx].Locked;
             district.Cloud.SetActive(!reached);
         }
     }

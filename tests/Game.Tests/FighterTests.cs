@@ -14,6 +14,7 @@ public class FighterTests : IDisposable
         var game = new GameHost();
         StageDataMgr.Instance.NowStageID = "Stage000";   // as the Player starts
         StageDataMgr.Instance.CurrentPlayStage = null;
+        HamsterSave.SetInt("WorldProgression", 1);   // the saved progress: 1-1 is the next stage
         UnityEngine.Random.InitState(seed);
         game.Load("CoreMechanicPhase4", 2);
         Input.SetMousePosition(new Vector3(960f, 540f, 0f));

@@ -1,8 +1,10 @@
-// Jobs 3 (worldmap) and 14 (shop): the world map opens the stages of the saved progress and enters the chosen one; the
-// map's shop sells items for seeds, equips them on Pimm, and an equipped item changes its fight value.
+// Jobs 3 (worldmap) and 14 (shop): the world map opens the stages of the saved progress and enters the chosen one (its
+// fight, a fighter stage with its entry); the map's shop sells items for seeds, equips them on Pimm, and an equipped item
+// changes its fight value.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public abstract class MapTestBase : System.IDisposable
@@ -10,7 +12,7 @@ public abstract class MapTestBase : System.IDisposable
     // The menu's switches and Pimm's outfit are kept across scenes (and tests): back to a plain start.
     public void Dispose()
     {
-        SceneMenuMgr.Instance.testMap = false;
+        FighterTests.ResetMapChoices();
         System.Array.Clear(ItemDataMgr.Instance.NowEquiped, 0, ItemDataMgr.Instance.NowEquiped.Length);
     }
 
@@ -56,6 +58,25 @@ public class MapWorldTests : MapTestBase
         }
     }
 
+    // With the progress at 2-1, the first stage of the Red Light District (3 stars to unlock), the header shows the
+    // saved stars.
+    [Theory]
+    [InlineData(0, 0, false)]   // neither its stars nor its unlock: locked
+    [InlineData(3, 0, true)]    // its stars
+    [InlineData(0, 1, true)]    // its unlock kept in the save (the debug unlock-all writes it)
+    public void ADistrictOpensOnlyWithItsUnlock(int stars, int unlock, bool open)
+    {
+        using (var game = new GameHost())
+        {
+            Save(5, 0);
+            HamsterSave.SetInt("GameStage2Star", stars);
+            HamsterSave.SetInt("UnlockWorld2", unlock);
+            game.Load("CoreMechanicPhase4_3DWorldMap");
+            Assert.Equal(open, Open().Contains("2-1"));
+            Assert.Equal(stars.ToString(), GameObject.Find("lab_MyStarsNow").GetComponent<Text>().text);
+        }
+    }
+
     [Theory]
     [InlineData(true, "btn_UnlockAllProgression", 10)]  // every stage open
     [InlineData(true, "btn_ResetProgression", 1)]       // back to the first stage (the tutorial)
@@ -72,6 +93,67 @@ public class MapWorldTests : MapTestBase
             if (testMap) Click("UIHeader/btn_OK");
 
             Assert.Equal(open, Open().Length);
+        }
+    }
+}
+
+public class MapStageTests : MapTestBase
+{
+    static void Play(int progression, string stage)
+    {
+        Save(progression, 0);
+        SceneMenuMgr.Instance.testMap = true;            // entered from the menu's Play
+        SceneMenuMgr.Instance.ProgressPrototype = true;
+        SceneManager.LoadScene("CoreMechanicPhase4_3DWorldMap");
+        Engine.Step(3);
+        Click(stage);
+        Click("btn_StagePlay");
+        Engine.Step(2);
+    }
+
+    // Steps until an enemy's attack has hurt Pimm; false when none did in the given frames.
+    static bool PimmIsHit(int frames)
+    {
+        for (int i = 0; i < frames; i++, Engine.Step())
+            if (PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP < 100) return true;
+        return false;
+    }
+
+    [Fact]
+    public void TheThirdBossStagePlaysTheThirdBossFight()
+    {
+        using (var game = new GameHost())
+        {
+            Play(10, "3-10");
+            Assert.Equal("CoreMechanicPhase4_testFighterBoss_3", SceneManager.GetActiveScene().name);
+            Assert.Equal("StageB003", StageDataMgr.Instance.CurrentPlayStage.Stage.StageID);
+            Assert.NotNull(Object.FindObjectOfType<Boss003Ctrl>());
+        }
+    }
+
+    // 1-2 opens with the fighter entry: its goals, Pimm riding in, no attack until a tap; the tap starts the countdown
+    // and the fight. The pause menu's restart starts the fight again (its countdown, then the attacks).
+    [Fact]
+    public void AFighterStageOpensWithItsEntryAndARestartStartsTheFightAgain()
+    {
+        using (var game = new GameHost())
+        {
+            Play(5, "1-2");
+            Assert.Equal("CoreMechanicPhase4", SceneManager.GetActiveScene().name);
+            Assert.False(PimmIsHit(600));
+            Assert.Equal("Finish with at least 50% health", GameObject.Find("Challenge0/Message").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            Input.SetMousePosition(new Vector3(960f, 540f, 0f));
+            Input.SetKeys(new[] { KeyCode.Mouse0 });
+            Engine.Step();
+            Input.SetKeys(new KeyCode[0]);
+            Assert.True(PimmIsHit(900));
+
+            Click("_pauseButton");
+            Click("btn_Restart");
+            Engine.Step(120);
+            Assert.Equal(100, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);   // the stage started again
+            Assert.True(PimmIsHit(900));
         }
     }
 }
