@@ -2,12 +2,13 @@
 // scripts load, loads the first scene, then steps frames. Each line on standard input is the set of keys held during
 // the next frame (e.g. "Space", "Mouse0 Return", empty for none; "960,300 Mouse0" also puts the pointer there); a line "@Object Method [argument]" instead sends that
 // message to the named active object before the next frame, as the engine sends animation events, triggers and
-// collisions; a line "?Object member" prints that value of the object's scripts, as the editor's inspector shows it. After the input, or without any, it steps the given number of frames. The game's own log lines and each
+// collisions (a UI event, such as OnPointerClick or OnDrag, goes as the event system delivers it); a line "?Object member" prints that value of the object's scripts, as the editor's inspector shows it. After the input, or without any, it steps the given number of frames. The game's own log lines and each
 // scene load are printed.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 public static class Program
@@ -48,7 +49,30 @@ public static class Program
         var words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
         var target = words.Length > 1 ? GameObject.Find(words[0]) : null;
         if (target == null) { Console.Error.WriteLine("[Player] no active object for: @" + line); return; }
+        if (UIEvent(target, words[1])) return;
         target.SendMessage(words[1], words.Length > 2 ? words[2] : null, SendMessageOptions.DontRequireReceiver);
+    }
+
+    // A UI event (a method of an event system handler: pointer, drag, submit...) goes, as the event system delivers it,
+    // to the object's active, enabled components that handle it (a selectable only while interactable), with the
+    // event's data at the pointer; false for a method of no handler.
+    static bool UIEvent(GameObject target, string method)
+    {
+        Type handler = Array.Find(typeof(IEventSystemHandler).Assembly.GetTypes(),
+            t => t.IsInterface && typeof(IEventSystemHandler).IsAssignableFrom(t) && t.GetMethod(method) != null);
+        if (handler == null) return false;
+        var call = handler.GetMethod(method);
+        foreach (var c in target.GetComponents<Component>())
+        {
+            if (!handler.IsInstanceOfType(c) || (c is Behaviour b && !b.isActiveAndEnabled)) continue;
+            if (c is UnityEngine.UI.Selectable s && !s.IsInteractable()) continue;
+            var data = call.GetParameters()[0].ParameterType == typeof(PointerEventData)
+                ? new PointerEventData(EventSystem.current) { position = Input.mousePosition, pressPosition = Input.mousePosition, clickCount = 1 }
+                : new BaseEventData(EventSystem.current);
+            try { call.Invoke(c, new object[] { data }); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }   // logged, as the event system does
+        }
+        return true;
     }
 
     // "?Object member": prints a field or property of the first script on the named object that has it, as the

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Physics and RaycastHit: there is no physics world here; RaycastAll meets the colliders'
-// bounding boxes, the other queries find nothing (false, or an empty array); the settings are plain stored values.
+// Stand-in for UnityEngine.Physics and RaycastHit: there is no physics world here; the rays and boxes meet the
+// colliders' bounding boxes; the settings are plain stored values.
 namespace UnityEngine
 {
     public struct RaycastHit
@@ -25,26 +25,28 @@ namespace UnityEngine
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
+        // Raycast answers the nearest collider the ray meets within the distance on the mask's layers.
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            return false;
+            RaycastHit hitInfo;
+            return Raycast(origin, direction, out hitInfo, maxDistance, layerMask);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            RaycastHit[] hits = RaycastAll(origin, direction, maxDistance, layerMask);
+            hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
+            return hits.Length > 0;
         }
 
         public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            return false;
+            return Raycast(ray.origin, ray.direction, maxDistance, layerMask);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         }
 
         // RaycastAll meets the box around each active, enabled collider of the scene on the mask's layers (the
@@ -56,9 +58,10 @@ namespace UnityEngine
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {
                 float distance;
-                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !RayMeetsBox(origin, dir, c.bounds, out distance) || distance > maxDistance)
+                Vector3 normal;
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !RayMeetsBox(origin, dir, c.bounds, out distance, out normal) || distance > maxDistance)
                     continue;
-                var hit = new RaycastHit { point = origin + dir * distance, distance = distance };
+                var hit = new RaycastHit { point = origin + dir * distance, distance = distance, normal = normal };
                 hit.m_Collider = c;
                 hits.Add(hit);
             }
@@ -71,29 +74,56 @@ namespace UnityEngine
             return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
         }
 
-        // The slab test: the distance along the ray where it enters the box (0 when it starts inside).
-        static bool RayMeetsBox(Vector3 origin, Vector3 dir, Bounds box, out float distance)
+        // The slab test: the distance along the ray where it enters the box (0 when it starts inside) and the normal of
+        // the face it enters by; a ray only leaving a face it starts on does not meet the box.
+        static bool RayMeetsBox(Vector3 origin, Vector3 dir, Bounds box, out float distance, out Vector3 normal)
         {
             float near = 0f, far = float.PositiveInfinity;
+            distance = 0f;
+            normal = Vector3.zero;
             Vector3 min = box.min, max = box.max;
             for (int axis = 0; axis < 3; axis++)
             {
                 if (Mathf.Abs(dir[axis]) < 1e-6f)
                 {
-                    if (origin[axis] < min[axis] || origin[axis] > max[axis]) { distance = 0f; return false; }
+                    if (origin[axis] < min[axis] || origin[axis] > max[axis]) return false;
                     continue;
                 }
                 float t1 = (min[axis] - origin[axis]) / dir[axis], t2 = (max[axis] - origin[axis]) / dir[axis];
-                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                if (Mathf.Min(t1, t2) > near)
+                {
+                    near = Mathf.Min(t1, t2);
+                    normal = Vector3.zero;
+                    normal[axis] = dir[axis] > 0f ? -1f : 1f;
+                }
                 far = Mathf.Min(far, Mathf.Max(t1, t2));
             }
             distance = near;
-            return near <= far;
+            return near <= far && far > 0f;
         }
 
+        static bool Meet(Bounds a, Bounds b)
+        {
+            return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y && a.min.z <= b.max.z && a.max.z >= b.min.z;
+        }
+
+        // OverlapBox finds each active, enabled collider on the mask's layers whose box meets the given box (turned by
+        // the orientation, taken as the box around it).
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = AllLayers)
         {
-            return new Collider[0];
+            var box = new Bounds(center, Vector3.zero);
+            Quaternion turn = orientation == default(Quaternion) ? Quaternion.identity : orientation;
+            for (int corner = 0; corner < 8; corner++)
+            {
+                var offset = new Vector3((corner & 1) == 0 ? -halfExtents.x : halfExtents.x, (corner & 2) == 0 ? -halfExtents.y : halfExtents.y,
+                    (corner & 4) == 0 ? -halfExtents.z : halfExtents.z);
+                box.Encapsulate(center + turn * offset);
+            }
+            var found = new System.Collections.Generic.List<Collider>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && Meet(c.bounds, box))
+                    found.Add(c);
+            return found.ToArray();
         }
 
         // Colliders never touch here, so ignoring a pair changes nothing that can be seen.
