@@ -1,6 +1,7 @@
 // The start: does what the engine's player does at launch and no more. It registers a builder for each scene that the
 // scripts load, loads the first scene, then steps frames. Each line on standard input is the set of keys held during
-// the next frame (e.g. "Space", "Mouse0 Return", empty for none; "960,300 Mouse0" also puts the pointer there); a line "@Object Method [argument]" instead sends that
+// the next frame (e.g. "Space", "Mouse0 Return", empty for none; "960,300 Mouse0" also puts the pointer there,
+// "LeftStickX=-1" holds a pad's axis); a line "@Object Method [argument]" instead sends that
 // message to the named active object before the next frame, as the engine sends animation events, triggers and
 // collisions (a UI event, such as OnPointerClick or OnDrag, goes as the event system delivers it); a line "?Object member" prints that value of the object's scripts, as the editor's inspector shows it. After the input, or without any, it steps the given number of frames. The game's own log lines and each
 // scene load are printed.
@@ -35,7 +36,7 @@ public static class Program
                 Input.SetKeys(Keys(line));
                 Engine.Step();
             }
-            Input.SetKeys(new KeyCode[0]);
+            Input.SetKeys(Keys(""));   // nothing held (keys, pointer button, axes) after the input
         }
         Engine.Step(frames);
         Application.Quit();
@@ -94,18 +95,27 @@ public static class Program
         Console.WriteLine("[Player] " + words[0] + " has no " + words[1]);
     }
 
+    // The axes a line has set (a pad's stick held that frame): back to rest on the next line unless it sets them again.
+    static readonly HashSet<string> axesSet = new HashSet<string>();
+
     // Key names; a word "x,y" puts the mouse (the pointer) at that screen position, so "960,300 Mouse0" held over a
-    // few frames while y grows is a swipe up.
+    // few frames while y grows is a swipe up; a word "axis=value" holds a pad's axis there for the frame
+    // ("LeftStickX=-1": the left stick pushed left).
     static IEnumerable<KeyCode> Keys(string line)
     {
+        var rest = new HashSet<string>(axesSet);
+        axesSet.Clear();
         foreach (var word in line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
         {
             KeyCode key;
             var xy = word.Split(',');
-            float x, y;
+            var axis = word.Split('=');
+            float x, y, value;
             if (xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y)) Input.SetMousePosition(new Vector3(x, y, 0f));
+            else if (axis.Length == 2 && float.TryParse(axis[1], out value)) { Input.SetAxis(axis[0], value); axesSet.Add(axis[0]); rest.Remove(axis[0]); }
             else if (Enum.TryParse(word, true, out key)) yield return key;
             else Console.Error.WriteLine("[Player] unknown key: " + word);
         }
+        foreach (var name in rest) Input.SetAxis(name, 0f);
     }
 }

@@ -56,11 +56,14 @@ public static partial class Scenes
     /// <summary>A further script on a scene object.</summary>
     public static T Add<T>(GameObject go) where T : Component { return Engine.AddSceneComponent<T>(go); }
 
-    // Every scene has the boot object (a later copy destroys itself, GlobalManager.Awake), the scene-wide timer that
-    // the delay calls run on, and the animator ids.
+    // Every scene has the boot object (a later copy destroys itself, GlobalManager.Awake) with the pad's controller and
+    // its driver (GamepadController takes the driver on its own object), the scene-wide timer that the delay calls run
+    // on, and the animator ids.
     static void Boot()
     {
-        Root<GlobalManager>();
+        var boot = Root<GlobalManager>();
+        Add<XBoxControllerInputDriver>(boot.gameObject);
+        Add<GamepadController>(boot.gameObject);
         Root<Timer>();
         Root<HashIDs>();   // the animator parameter ids every script reads
     }

@@ -1,78 +1,12 @@
-// Job 20 (input): a tap, a swipe and a gamepad button become Pimm's actions in the fight (the Pim states' LeanTouch and
-// GamepadController handlers), and the battle ring's keyboard becomes its player's attacks, dodge and buffered combos.
+// Job 20 (input): a tap, a swipe and a pad's button become Pimm's actions in the fight (the Pim states' LeanTouch and
+// GamepadController handlers, the pad read by its driver on the boot object), and the battle ring's keyboard becomes its
+// player's attacks, dodge and buffered combos.
 using System;
 using UnityEngine;
 using Xunit;
 
 public class InputTests
 {
-    // A gamepad as the platform driver reports it: the flags held for the frames they are set.
-    class Pad : MonoBehaviour, ControllerInputDriver
-    {
-        public bool Attack, Start;
-        public bool PressButtonA { get { return false; } }
-        public bool PressButtonB { get { return false; } }
-        public bool PressButtonX { get { return false; } }
-        public bool PressButtonY { get { return false; } }
-        public bool PressButtonStart { get { return Start; } }
-        public bool PressButtonOption { get { return false; } }
-        public bool PressL1 { get { return false; } }
-        public bool PressR1 { get { return false; } }
-        public bool RegularAttack { get { return Attack; } }
-        public bool CounterEnemyA { get { return false; } }
-        public bool CounterEnemyB1 { get { return false; } }
-        public bool CounterEnemyB2 { get { return false; } }
-        public bool CounterEnemyB3 { get { return false; } }
-        public bool ChargingStart { get { return false; } }
-        public bool HoldingChargeButton { get { return false; } }
-        public bool ChargingEnd { get { return false; } }
-        public bool RepostitionLeftJoyConPose { get { return false; } }
-        public bool RepostitionRightJoyConPose { get { return false; } }
-        public bool ResetLeftJoyConPose { get { return false; } }
-        public bool ResetRightJoyConPose { get { return false; } }
-        public bool LeftJoyConMotionEnableMove { get { return false; } }
-        public bool RightJoyConMotionEnableMove { get { return false; } }
-        public bool MotionChargingStart { get { return false; } }
-        public bool MotionCharging { get { return false; } }
-        public bool MotionChargingEnd { get { return false; } }
-        public bool TIA_FranticTap { get { return false; } }
-        public bool TIA_TimedTap { get { return false; } }
-        public bool TIA_SwipeUp { get { return false; } }
-        public bool TIA_SwipeDown { get { return false; } }
-        public bool TIA_SwipeLeft { get { return false; } }
-        public bool TIA_SwipeRight { get { return false; } }
-        public bool GetGoodieBag { get { return false; } }
-        public bool SelectKOIcon { get { return false; } }
-        public bool HoldingKOIcon { get { return false; } }
-        public Vector3 KOIconStickVector { get { return Vector3.zero; } }
-        public bool TriggerKO { get { return false; } }
-        public bool LeftStickUp { get { return false; } }
-        public bool LeftStickDown { get { return false; } }
-        public bool LeftStickLeft { get { return false; } }
-        public bool LeftStickRight { get { return false; } }
-        public bool RightStickUp { get { return false; } }
-        public bool RightStickDown { get { return false; } }
-        public bool RightStickLeft { get { return false; } }
-        public bool RightStickRight { get { return false; } }
-        public bool DoRunnerJump { get { return false; } }
-        public bool DoRunnerSlide { get { return false; } }
-        public Vector2 VirtualMouseScreenPosition { get { return Vector2.zero; } }
-        public bool ToggleVirtualMouseEvent { get { return false; } }
-        public bool TriggerVirtualMouseLeftClickEvent { get { return false; } }
-        public eControllerType ControllerEnumId { get { return eControllerType.NONE; } }
-    }
-
-    // The gamepad plugged in: the game's GamepadController on an object whose driver is the pad.
-    static Pad PlugPad()
-    {
-        var old = UnityEngine.Object.FindObjectOfType<GamepadController>();
-        if (old != null) UnityEngine.Object.DestroyImmediate(old);
-        var go = new GameObject("Gamepad");
-        var pad = go.AddComponent<Pad>();
-        go.AddComponent<GamepadController>();
-        return pad;
-    }
-
     // One finger over frames: down at the first point, moved through the rest, lifted at the last.
     static void Finger(params Vector2[] points)
     {
@@ -102,12 +36,12 @@ public class InputTests
             if (input == "tap") Finger(new Vector2(300, 300), new Vector2(300, 300));
             if (input.EndsWith("button"))
             {
-                var pad = PlugPad();
                 GamepadController.Get().ControllerInputLock = input.StartsWith("locked");
-                pad.Attack = true;
+                Input.SetKeys(new[] { KeyCode.JoystickButton2 });   // the pad's X
                 Engine.Step();
-                pad.Attack = false;
+                Input.SetKeys(new KeyCode[0]);
                 Engine.Step();
+                Assert.True(GlobalManager.Instance.IsConnectXBoxController());
             }
             if (input.StartsWith("swipe"))
             {

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input: the keys, buttons, axes, mouse and touches that the host sets for the current frame.
+// Stand-in for UnityEngine.Input: the keys, buttons, axes, mouse and touches that the host sets for the current frame;
+// an Xbox 360 pad is reported plugged in once its buttons (JoystickButton0..9) or axes are used.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +27,10 @@ namespace UnityEngine
             { "Horizontal", new[] { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.A, KeyCode.D } },
             { "Vertical", new[] { KeyCode.DownArrow, KeyCode.UpArrow, KeyCode.S, KeyCode.W } },
         };
+        // The game's own axes of the pad (its input settings): the sticks (up and right positive) and the triggers.
+        static readonly string[] padAxes = { "LeftStickX", "LeftStickY", "RightStickX", "RightStickY", "LeftTrigger", "RightTrigger" };
+        // A pad is plugged in from the first frame one of its buttons or axes is used.
+        static bool padPlugged;
 
         /// <summary>The host: the keys held during the next frame (keys down/up follow from the frame before).</summary>
         public static void SetKeys(IEnumerable<KeyCode> keys) { next = new HashSet<KeyCode>(keys); }
@@ -41,12 +46,16 @@ namespace UnityEngine
             before = held;
             held = next;
             touchList = nextTouches;
+            float v;
+            padPlugged |= held.Any(k => k >= KeyCode.JoystickButton0 && k <= KeyCode.JoystickButton9)
+                || padAxes.Any(a => axes.TryGetValue(a, out v) && v != 0f);
         }
         internal static void EndFrame() { }
         internal static void Reset()
         {
             held = new HashSet<KeyCode>(); before = new HashSet<KeyCode>(); next = new HashSet<KeyCode>();
             axes.Clear(); touchList = nextTouches = new Touch[0];
+            padPlugged = false;
         }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
@@ -93,7 +102,7 @@ namespace UnityEngine
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool simulateMouseWithTouches { get; set; } = true;
         public static Vector3 acceleration { get { return Vector3.zero; } }
-        public static string[] GetJoystickNames() { return new string[0]; }
+        public static string[] GetJoystickNames() { return padPlugged ? new[] { "Controller (XBOX 360 For Windows)" } : new string[0]; }
     }
 
     public struct Touch
