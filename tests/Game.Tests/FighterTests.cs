@@ -1,6 +1,6 @@
 // Job 4 (fighter): the core combat of the fighter stage CoreMechanicPhase4 as the Player builds it. The animator graphs'
 // clip events drive the fight (wind-ups, attacks, hits, KOs); the test types what a player does: taps, and a tap on a
-// wound-up enemy (its tap handler, as the touch on it calls it).
+// wound-up enemy where it stands on the screen.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -51,9 +51,10 @@ public class FighterTests : IDisposable
         return null;
     }
 
+    // A tap on the enemy where it stands on the screen.
     static void Counter(EnemyCtrlPhase4 enemy)
     {
-        enemy.gameObject.SendMessage("SingleTapColliderButton", null, SendMessageOptions.DontRequireReceiver);
+        GameHost.TapOn(enemy.AM.transform.position);
     }
 
     [Fact]
@@ -93,21 +94,46 @@ public class FighterTests : IDisposable
         }
     }
 
-    // A tap on the wound-up enemy counters it only while its clip keeps the counter window open: it is thrown into
-    // position A and its attack never lands; outside the window the attack hits Pimm.
+    // A tap on the wound-up enemy (where it stands on the screen) counters it only while its clip keeps the counter
+    // window open: it is thrown into position A and its attack never lands; outside the window, or tapped on another
+    // enemy, the attack hits Pimm.
     [Theory]
-    [InlineData(0.5f, true)]
-    [InlineData(0.9f, false)]
-    public void ATapCountersAWindUpOnlyInsideItsCounterWindow(float time, bool countered)
+    [InlineData(0.5f, true, true)]
+    [InlineData(0.9f, true, false)]
+    [InlineData(0.5f, false, false)]
+    public void ATapCountersAWindUpOnlyInsideItsCounterWindow(float time, bool onIt, bool countered)
     {
         using (var game = Fight(3))
         {
             var enemy = WindUp(time);
-            Counter(enemy);
+            Counter(onIt ? enemy : Manager.GetOuterEnemies().First(e => e != enemy));
             Engine.Step(30);
             Assert.Equal(countered, enemy == Manager.CurrentEnemyInA && enemy.IsInState<Character.State.Enemy.InnerIdle>());
             Engine.Step(60);   // the wind-up and attack have played
             Assert.Equal(countered ? 100 : 92, Pimm.PimmHPCtrl.NowHP);
+        }
+    }
+
+    // The pad's left stick pushed toward a winding-up enemy's place in B (left: B_1, up: B_2, right: B_3) counters it;
+    // pushed the other way, its attack hits Pimm.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ThePadsStickCountersTheWindUpItPointsAt(bool toward)
+    {
+        using (var game = Fight(3))
+        {
+            var enemy = WindUp(0.5f);
+            var way = new[] { Vector2.left, Vector2.up, Vector2.right }[Array.IndexOf(Manager.arrEnemy, enemy)] * (toward ? 1f : -1f);
+            Input.SetAxis("LeftStickX", way.x);
+            Input.SetAxis("LeftStickY", way.y);
+            Engine.Step();
+            Input.SetAxis("LeftStickX", 0f);
+            Input.SetAxis("LeftStickY", 0f);
+            Engine.Step(30);
+            Assert.Equal(toward, enemy == Manager.CurrentEnemyInA && enemy.IsInState<Character.State.Enemy.InnerIdle>());
+            Engine.Step(60);
+            Assert.Equal(toward ? 100 : 92, Pimm.PimmHPCtrl.NowHP);
         }
     }
 

@@ -39,6 +39,18 @@ public sealed class GameHost : IDisposable
         Engine.Step(frames);
     }
 
+    /// <summary>A tap on what stands at a world position, as a finger does it: down on its screen point and sliding a
+    /// few pixels over it (the counters take a slide over the enemy) for two frames, lifted on the next.</summary>
+    public static void TapOn(Vector3 world)
+    {
+        Vector2 at = Camera.main.WorldToScreenPoint(world);
+        Input.SetTouches(new Touch { fingerId = 5, position = at - new Vector2(5f, 0f), phase = TouchPhase.Began });
+        Engine.Step();
+        Input.SetTouches(new Touch { fingerId = 5, position = at + new Vector2(5f, 0f), phase = TouchPhase.Moved });
+        Engine.Step();
+        Input.SetTouches();
+    }
+
     public void Dispose()
     {
         Engine.Reset();

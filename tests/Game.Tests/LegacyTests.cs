@@ -80,10 +80,12 @@ public class LegacyTests
         {
             Random.InitState(9);
             game.Load("CoreMechanicPhase_POSD");
+            var tapped = new System.Collections.Generic.HashSet<EnemyCtrlPhase4>();
             for (int f = 0; f < 3000 && !BrickDetect.Instance.IsThrowBrickNow; f++)
             {
-                foreach (var e in Object.FindObjectsOfType<EnemyCtrlPhase4>())
-                    if (e.IsAbleToBeCounter) e.gameObject.SendMessage("SingleTapColliderButton", null);   // Pimm counters each wind-up
+                foreach (var e in Object.FindObjectsOfType<EnemyCtrlPhase4>())   // a tap on each wind-up, late in its counter window
+                    if (!e.IsAbleToBeCounter) tapped.Remove(e);
+                    else if (e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.7f && tapped.Add(e)) GameHost.TapOn(e.AM.transform.position);
                 Engine.Step();
             }
             Assert.True(BrickDetect.Instance.IsThrowBrickNow);

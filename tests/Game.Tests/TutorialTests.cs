@@ -57,17 +57,18 @@ public class TutorialTests : IDisposable
         Engine.Step(35);
     }
 
-    // The player's counters: a tap on the head of each enemy winding up (its tap handler, once per wind-up, in the
+    // The player's counters: a tap on each enemy winding up, where it stands on the screen (once per wind-up, from the
     // middle of the clip's counter window), outside Grandpa's demos, until the step's goal is met.
     static void CounterUntil(Func<bool> done)
     {
+        var tapped = new System.Collections.Generic.HashSet<EnemyCtrlPhase4>();
         for (int i = 0; i < 3000 && !done(); i++)
         {
             if (!UILetterBox.Instance.IsLetterboxing)
                 foreach (var e in PrototypePhase4Manager.Instance.LstEnemySet.ToArray())
                 {
-                    float t = e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime;
-                    if (e.IsAbleToBeCounter && t >= 0.5f && t < 0.51f) e.gameObject.SendMessage("SingleTapColliderButton", null);
+                    if (!e.IsAbleToBeCounter) tapped.Remove(e);
+                    else if (e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.5f && tapped.Add(e)) GameHost.TapOn(e.AM.transform.position);
                 }
             Engine.Step();
         }
