@@ -1,13 +1,15 @@
 // The start: does what the engine's player does at launch and no more. It registers a builder for each scene that the
 // scripts load, loads the first scene, then steps frames. Each line on standard input is the set of keys held during
-// the next frame (e.g. "Space", "Mouse0 Return", empty for none; "960,300 Mouse0" also puts the pointer there); a line "@Object Method [argument]" instead sends that
+// the next frame (e.g. "Space", "Mouse0 Return", empty for none; "960,300 Mouse0" also puts the pointer there,
+// "LeftStickX=-1" holds a pad's axis); a line "@Object Method [argument]" instead sends that
 // message to the named active object before the next frame, as the engine sends animation events, triggers and
-// collisions; a line "?Object member" prints that value of the object's scripts, as the editor's inspector shows it. After the input, or without any, it steps the given number of frames. The game's own log lines and each
+// collisions (a UI event, such as OnPointerClick or OnDrag, goes as the event system delivers it); a line "?Object member" prints that value of the object's scripts, as the editor's inspector shows it. After the input, or without any, it steps the given number of frames. The game's own log lines and each
 // scene load are printed.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 public static class Program
@@ -34,7 +36,7 @@ public static class Program
                 Input.SetKeys(Keys(line));
                 Engine.Step();
             }
-            Input.SetKeys(new KeyCode[0]);
+            Input.SetKeys(Keys(""));   // nothing held (keys, pointer button, axes) after the input
         }
         Engine.Step(frames);
         Application.Quit();
@@ -48,7 +50,30 @@ public static class Program
         var words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
         var target = words.Length > 1 ? GameObject.Find(words[0]) : null;
         if (target == null) { Console.Error.WriteLine("[Player] no active object for: @" + line); return; }
+        if (UIEvent(target, words[1])) return;
         target.SendMessage(words[1], words.Length > 2 ? words[2] : null, SendMessageOptions.DontRequireReceiver);
+    }
+
+    // A UI event (a method of an event system handler: pointer, drag, submit...) goes, as the event system delivers it,
+    // to the object's active, enabled components that handle it (a selectable only while interactable), with the
+    // event's data at the pointer; false for a method of no handler.
+    static bool UIEvent(GameObject target, string method)
+    {
+        Type handler = Array.Find(typeof(IEventSystemHandler).Assembly.GetTypes(),
+            t => t.IsInterface && typeof(IEventSystemHandler).IsAssignableFrom(t) && t.GetMethod(method) != null);
+        if (handler == null) return false;
+        var call = handler.GetMethod(method);
+        foreach (var c in target.GetComponents<Component>())
+        {
+            if (!handler.IsInstanceOfType(c) || (c is Behaviour b && !b.isActiveAndEnabled)) continue;
+            if (c is UnityEngine.UI.Selectable s && !s.IsInteractable()) continue;
+            var data = call.GetParameters()[0].ParameterType == typeof(PointerEventData)
+                ? new PointerEventData(EventSystem.current) { position = Input.mousePosition, pressPosition = Input.mousePosition, clickCount = 1 }
+                : new BaseEventData(EventSystem.current);
+            try { call.Invoke(c, new object[] { data }); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }   // logged, as the event system does
+        }
+        return true;
     }
 
     // "?Object member": prints a field or property of the first script on the named object that has it, as the
@@ -70,18 +95,27 @@ public static class Program
         Console.WriteLine("[Player] " + words[0] + " has no " + words[1]);
     }
 
+    // The axes a line has set (a pad's stick held that frame): back to rest on the next line unless it sets them again.
+    static readonly HashSet<string> axesSet = new HashSet<string>();
+
     // Key names; a word "x,y" puts the mouse (the pointer) at that screen position, so "960,300 Mouse0" held over a
-    // few frames while y grows is a swipe up.
+    // few frames while y grows is a swipe up; a word "axis=value" holds a pad's axis there for the frame
+    // ("LeftStickX=-1": the left stick pushed left).
     static IEnumerable<KeyCode> Keys(string line)
     {
+        var rest = new HashSet<string>(axesSet);
+        axesSet.Clear();
         foreach (var word in line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
         {
             KeyCode key;
             var xy = word.Split(',');
-            float x, y;
+            var axis = word.Split('=');
+            float x, y, value;
             if (xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y)) Input.SetMousePosition(new Vector3(x, y, 0f));
+            else if (axis.Length == 2 && float.TryParse(axis[1], out value)) { Input.SetAxis(axis[0], value); axesSet.Add(axis[0]); rest.Remove(axis[0]); }
             else if (Enum.TryParse(word, true, out key)) yield return key;
             else Console.Error.WriteLine("[Player] unknown key: " + word);
         }
+        foreach (var name in rest) Input.SetAxis(name, 0f);
     }
 }

@@ -321,6 +321,8 @@ public static partial class Scenes
         Boss3Prefabs();
         RunnerPrefabs();
         BossFightCommon();
+        // The beat-up's boss stands ahead of the camera (a plain layout: the scene's own place is not known).
+        LocatorManager.Get().GetLocator(eLocatorType.THIRD_BOSS_FIGHT_BEATUP_PHASE_BOSS_LOCATOR).localPosition = new Vector3(0f, 0f, 30f);
         // The camera rides on the runner phase's own locator there.
         FighterSet(Object.FindObjectOfType<CameraCtrl>(), "_thirdBossRunnerPhaseLocator", new GameObject("ThirdBossRunnerPhaseCameraLocator").transform);
         FighterSet(Object.FindObjectOfType<SceneObjectManager>(), "_thirdBossFightRunnerStageScene", Engine.CreateAsset(Boss3RunnerStageScene));
