@@ -56,10 +56,20 @@ public static partial class Scenes
         Root<DebugImageEffectsToggle>();
         Root<DebugMaterialEffectsToggle>();
         Root<DebugPlayingTime>();
-        Root<DebugReloadCurrentScene>();
+        var reload = Root<DebugReloadCurrentScene>();
+        ((UnityEngine.UI.Button)WidgetGet(reload, "_button")).onClick.AddPersistentListener((UnityEngine.Events.UnityAction)reload.ClickHandler);
         Root<DebugMemoryInfoPanel>();
-        Root<DebugDetailedControllPopUIToggle>();
-        Root<DebugDetailedControllPanel>();
+        // The detailed-control pop-up: its button (with its image, dimmed while open) opens and closes the detailed
+        // control panel's root.
+        var detailed = Root<DebugDetailedControllPanel>();
+        FighterRoot<DebugDetailedControllPopUIToggle>(popUp =>
+        {
+            var button = (UnityEngine.UI.Button)WidgetGet(popUp, "_button");
+            button.targetGraphic = button.gameObject.AddComponent<UnityEngine.UI.Image>();
+            button.onClick.AddPersistentListener((UnityEngine.Events.UnityAction)popUp.ClickHandler);
+            var root = (GameObject)WidgetGet(detailed, "_root");
+            FighterSet(popUp, "_targetRT", root.GetComponent<RectTransform>() ?? root.AddComponent<RectTransform>());
+        });
     }
 
     // A control group of the audio test panel: its dropdowns (a Dropdown with its controller) and scroll views.

@@ -3,7 +3,8 @@
 // enemies into the front slots (PrototypePhase4Manager is there for the attack position A and the slow motion, and
 // spawns nothing in ProgressionPrototype scenes); the player (PlayerController with the legacy PlayerCtrl on its
 // PlayerGraphics) runs until its front trigger enters the battle area, and one second later the first enemy is called
-// to attack. The fight runs on the clips' events (ActionEventManager on Pimm and the enemies), typed as messages.
+// to attack. The fight runs on the clips' events (ActionEventManager on Pimm and the enemies) that their animator
+// graphs hold (LegacyPimmAnimator, LegacyEnemyAnimator), as the controller assets would.
 using UnityEngine;
 
 public static partial class Scenes
@@ -30,10 +31,11 @@ public static partial class Scenes
         Add<PlayerController>(player);
         var model = new GameObject("PlayerGraphics");
         model.transform.SetParent(player.transform, false);
-        Add<Animator>(model);
+        var animator = Add<Animator>(model);
+        animator.runtimeAnimatorController = LegacyPimmAnimator();
         FighterRig(model);
         Add<TargetFacing>(model);
-        Add<ActionEventManager>(model);
+        FighterSet(Add<ActionEventManager>(model), "_animator", animator);   // the model's own animator
         Add<PlayerCtrl>(model);
         var trigger = new GameObject("PlayerTrigger");
         trigger.transform.SetParent(player.transform, false);
@@ -80,12 +82,112 @@ public static partial class Scenes
         go.tag = "EnemyNPC";
         var model = new GameObject("Armature");
         model.transform.SetParent(go.transform, false);
-        Add<Animator>(model);
+        var animator = Add<Animator>(model);
+        animator.runtimeAnimatorController = LegacyEnemyAnimator();
         FighterMaterialEffects(model);
         Add<TargetFacing>(model);
-        Add<ActionEventManager>(model);
+        FighterSet(Add<ActionEventManager>(model), "_animator", animator);
         Add<EnemyCtrl>(model).EnemyType = eEnemyType.SMALL;
         return go;
+    }
+
+    // Pimm's legacy controller: the run, the attacks (light on the left arrow or a tap, heavy on the right arrow or a
+    // swipe left), the fails when the enemy guards against them, the dodge, the throw of a winding-up enemy, the hit
+    // and the death. An attack's clip marks the action type (reset as the state is left), hits the enemy in A
+    // (HitEffect: its damage) and plays its hurt (EnemyGetHitEvent: the suffix of its GetHit_ trigger); the throw's
+    // clip makes the enemy dodge into A, whose clip then hands Pimm back (ThrowType 0).
+    static AnimatorStateGraph LegacyPimmAnimator()
+    {
+        System.Func<string, string, string> action = (type, state) =>
+            "{\"type\":\"" + type + "\",\"state\":\"" + state + "\",\"exit\":{\"foo\":\"SetPlayerActionType\",\"params\":{\"type\":\"DEFAULT\"}}}";
+        return new AnimatorStateGraph()
+            .AddState("Idle", 0f)
+            .AddState("Run", 0f)
+            .AddState("LightAttack", 0.6f)
+            .AddState("HeavyAttack", 0.8f)
+            .AddState("LightFail", 0.5f)
+            .AddState("HeavyFail", 0.5f)
+            .AddState("Dodge", 0.6f)
+            .AddState("Throw", 0.8f)
+            .AddState("GetHit", 0.5f)
+            .AddState("Dead", 0f)
+            .AddEvent("LightAttack", 0f, "SetPlayerActionType", action("ATTACK", "LightAttack"))
+            .AddEvent("LightAttack", 0.3f, "HitEffect", "{\"RigName\":\"Hand\",\"IsMajor\":false}")
+            .AddEvent("LightAttack", 0.3f, "EnemyGetHitEvent", "Low1")
+            .AddEvent("HeavyAttack", 0f, "SetPlayerActionType", action("ATTACK", "HeavyAttack"))
+            .AddEvent("HeavyAttack", 0.4f, "HitEffect", "{\"RigName\":\"Hand\",\"IsMajor\":true}")
+            .AddEvent("HeavyAttack", 0.4f, "EnemyGetHitEvent", "High1")
+            .AddEvent("Throw", 0f, "SetPlayerActionType", action("THROW", "Throw"))
+            .AddEvent("Throw", 0.3f, "PimDodgeAndCallEnemyAct")
+            .AddTransition("Idle", "Run", "IdleToRun")
+            .AddTransition("Run", "Idle", "RunToIdle")
+            .AddTransition(null, "Dead", "ToDead")
+            .AddTransition(null, "GetHit", "ToGetHit")
+            .AddTransition(null, "Throw", "ThrowType>0")
+            .AddTransition(null, "LightAttack", "DoLightAttackTrigger")
+            .AddTransition(null, "HeavyAttack", "DoHeavyAttackTrigger")
+            .AddTransition(null, "LightFail", "ToLightFail")
+            .AddTransition(null, "HeavyFail", "ToHeavyFail")
+            .AddTransition(null, "Dodge", "ToDodge")
+            .AddTransition("Throw", "Idle", "ThrowType=0")
+            .AddTransition("LightAttack", "Idle", "exit")
+            .AddTransition("HeavyAttack", "Idle", "exit")
+            .AddTransition("LightFail", "Idle", "exit")
+            .AddTransition("HeavyFail", "Idle", "exit")
+            .AddTransition("Dodge", "Idle", "exit")
+            .AddTransition("GetHit", "Idle", "exit");
+    }
+
+    // The legacy enemy's controller: called (StartFight), it winds up in B (slow motion, the throw's window) and
+    // attacks Pimm from B, then stands in A guarding (blocking or dodging, by the script's roll); left idle by Pimm for
+    // 3 s it attacks in A (a dodge window, then the hit); hurt, it goes back to its guard; thrown by Pimm in its
+    // wind-up, it dodges into A; pushed, KO'd or sent back, it plays those.
+    static AnimatorStateGraph LegacyEnemyAnimator()
+    {
+        var graph = new AnimatorStateGraph()
+            .AddState("Idle", 0f)
+            .AddState("WindUp", 1f)
+            .AddState("AttackInB", 1f)
+            .AddState("AttackInA", 1.2f)
+            .AddState("Blocking", 0f)
+            .AddState("Blocking_LV2", 0f)
+            .AddState("Blocking_LV3", 0f)
+            .AddState("Dodging", 0f)
+            .AddState("Dodge", 0.6f)
+            .AddState("GetHit", 0.6f)
+            .AddState("CoreDamage", 0f)
+            .AddState("Push", 1f)
+            .AddState("DodgeByPim", 1.2f)
+            .AddState("KO", 1.5f)
+            .AddEvent("WindUp", 0.2f, "EnemySlowMotion")
+            .AddEvent("WindUp", 1f, "EnemyPrepareComplete")
+            .AddEvent("AttackInB", 0.5f, "PimmGetHitEffect")
+            .AddEvent("AttackInB", 1f, "EnemyAttackComplete")
+            .AddEvent("AttackInA", 0.1f, "EnemyAttackInAStart")
+            .AddEvent("AttackInA", 0.5f, "SetPimDodgeLimit")
+            .AddEvent("AttackInA", 0.7f, "PimmGetHitEffect")
+            .AddEvent("AttackInA", 1.2f, "EnemyAttackInAComplete")
+            .AddEvent("GetHit", 0.6f, "BackToOriStateAfterGetHit")
+            .AddEvent("Push", 1f, "EnemyPushComplete")
+            .AddEvent("DodgeByPim", 0.3f, "PimRotateToPositionA")
+            .AddEvent("DodgeByPim", 1f, "PimDodgeComplete")
+            .AddEvent("DodgeByPim", 1.2f, "EnemyBeHitToInnerRing")
+            .AddTransition("Idle", "WindUp", "StartFight")
+            .AddTransition("WindUp", "AttackInB", "ToAttackInB")
+            .AddTransition(null, "KO", "ToKO")
+            .AddTransition(null, "Idle", "ToIdle")
+            .AddTransition(null, "DodgeByPim", "DodgeByPim")
+            .AddTransition(null, "AttackInA", "ToAttackInA")
+            .AddTransition(null, "Push", "ToPush")
+            .AddTransition(null, "Blocking", "GetBlocking")
+            .AddTransition(null, "Blocking_LV2", "GetBlocking_LV2")
+            .AddTransition(null, "Blocking_LV3", "GetBlocking_LV3")
+            .AddTransition(null, "Dodging", "GetDodging")
+            .AddTransition(null, "CoreDamage", "GetCoreDamage")
+            .AddTransition(null, "Dodge", "ToDodge")
+            .AddTransition("Dodge", "Dodging", "exit");
+        foreach (var hit in new[] { "GetHit_High1", "GetHit_High2", "GetHit_Low1", "GetHit_Low2" }) graph.AddTransition(null, "GetHit", hit);
+        return graph;
     }
 
     // The legacy projectile fighter (scene "CoreMechanicPhase_POSD": projectiles from position D): the fighter stage's

@@ -24,6 +24,9 @@ public class ToggleDebugPanelButton : MonoBehaviour
 
     private void Awake()
     {
+        // A scene's widgets start hidden (each hides itself on Awake), so the panel a loaded scene starts with is
+        // closed, whatever the scene before it had.
+        ms_IsPanelActive = false;
         if (_button == null)
         {
             _button = GetComponent<Button>();

@@ -21,11 +21,11 @@ public class DebugTests
         go.SendMessage("OnPointerClick", null);
     }
 
-    // The panel's button pressed until the panel is shown (whether it is shown is kept across scenes).
+    // The panel's button pressed once: a scene starts with the panel closed.
     static void OpenPanel()
     {
         Click("ToggleDebugPanelButton");
-        if (!ToggleDebugPanelButton.IsPanelActive) Click("ToggleDebugPanelButton");
+        Assert.True(ToggleDebugPanelButton.IsPanelActive);
     }
 
     static T Field<T>(object target, string name)
@@ -44,6 +44,12 @@ public class DebugTests
             Input.SetKeys(new KeyCode[0]);
             Engine.Step();
             Assert.Equal(10f, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
+            Input.SetKeys(new[] { KeyCode.Alpha5 });   // the enemies' treasure-goblin glow plays
+            Engine.Step();
+            Input.SetKeys(new KeyCode[0]);
+            Engine.Step(10);
+            var big = GameObject.Find("EnemyLrg_ph4(Clone)").GetComponent<EnemyCtrlPhase4>().AM.GetComponent<MaterialEffects>();
+            Assert.True(Field<float>(big.GetMaterialEffect("TreasureGoblinEffect"), "_progressValue") > 0f);
 
             Assert.Null(GameObject.Find("DebugInfiniteHPToggle"));   // hidden until the panel opens
             OpenPanel();
@@ -131,12 +137,16 @@ public class DebugTests
         }
     }
 
-    // The detailed control panel shows the target enemy; its button moves on to the next one.
+    // The panel's pop-up button opens the detailed control panel, which shows the target enemy; its button moves on to
+    // the next one.
     [Fact]
     public void DetailedPanelShowsTheTargetEnemyAndItsButtonPicksTheNext()
     {
         using (TestScene())
         {
+            OpenPanel();
+            Click("DebugDetailedControllPopUIToggle/_button");
+            Engine.Step();
             var info = GameObject.Find("DebugDetailedControllPanel/_enemyInfoText").GetComponent<UnityEngine.UI.Text>();
             Assert.StartsWith("Target: EnemySml_ph4(Clone)(E_PostionB1)", info.text);
             Click("DebugDetailedControllPanel/_chooseNextEnemyButton");
@@ -152,11 +162,13 @@ public class DebugTests
         {
             var pimm = PlayerCtrlPhase4.Instance;
             OpenPanel();
-            GameObject.Find("DebugReloadCurrentScene").SendMessage("ClickHandler");
+            Click("DebugReloadCurrentScene/_button");
             Engine.Step(200);
             Assert.True(PlayerCtrlPhase4.Instance != null && PlayerCtrlPhase4.Instance != pimm);
             Assert.Equal("CoreMechanicPhase4_testAnimation", Application.loadedLevelName);
             Assert.IsType<TestAnimationStrategy>(GameplayStrategy.Get().GetCurrentStrategy());
+            OpenPanel();   // the reloaded scene's panel opens on one press
+            Assert.NotNull(GameObject.Find("DebugInfiniteHPToggle"));
         }
     }
 

@@ -13,29 +13,25 @@ public class LegacyTests
         return (int)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
 
-    // The scene loaded, the battle area entered and the enemy's attack clip played: wind-up, attack, the hit on Pimm,
-    // back in A with its guard up.
+    // The scene loaded, the battle area entered and the enemy's attack played by its clips: wind-up, attack, the hit
+    // on Pimm, back in A with its guard up.
     static EnemyCtrl EnemyAttacked()
     {
         GameObject.Find("PlayerTrigger").SendMessage("OnTriggerEnter", GameObject.Find("BattleArea").GetComponent<Collider>());
         Engine.Step(70);   // the first attack is called a second after the battle starts
         var enemy = GameObject.Find("Armature").GetComponent<EnemyCtrl>();
         Assert.Same(enemy, PrototypeCoreMechanicMgr.Instance.CurrentAttackEnemy);
-        foreach (var clipEvent in new[] { "EnemySlowMotion", "EnemyPrepareComplete", "PimmGetHitEffect", "EnemyAttackComplete" })
-        {
-            enemy.SendMessage(clipEvent, "");
-            Engine.Step();
-        }
+        for (int f = 0; f < 600 && PrototypeCoreMechanicMgr.Instance.CurrentEnemyInA == null; f++) Engine.Step();
         return enemy;
     }
 
-    // Pimm's attack on a key, then its clip's hit.
+    // Pimm's attack on a key; its clip plays the hit.
     static void Attack(KeyCode key)
     {
         Input.SetKeys(new[] { key });
         Engine.Step();
         Input.SetKeys(new KeyCode[0]);
-        PlayerCtrl.Instance.SendMessage("HitEffect", "{\"RigName\":\"Hand\",\"IsMajor\":true}");
+        Engine.Step(40);
     }
 
     [Fact]
