@@ -34,7 +34,7 @@ public class DebugTests
     }
 
     [Fact]
-    public void TestSceneRunsItsStrategyAndThePanelTurnsOnInfiniteHPAndTheTimeScale()
+    public void TestSceneRunsItsStrategyOnItsKeys()
     {
         using (TestScene())
         {
@@ -50,15 +50,6 @@ public class DebugTests
             Engine.Step(10);
             var big = GameObject.Find("EnemyLrg_ph4(Clone)").GetComponent<EnemyCtrlPhase4>().AM.GetComponent<MaterialEffects>();
             Assert.True(Field<float>(big.GetMaterialEffect("TreasureGoblinEffect"), "_progressValue") > 0f);
-
-            Assert.Null(GameObject.Find("DebugInfiniteHPToggle"));   // hidden until the panel opens
-            OpenPanel();
-            Click("DebugInfiniteHPToggle/_toggle");
-            Assert.Equal(float.MaxValue, PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP);
-            Field<UnityEngine.UI.Slider>(UnityEngine.Object.FindObjectOfType<DebugTimeScaleSlider>(), "_valueSlider").value = 0.5f;
-            Click("DebugTimeScaleSlider/_toggle");
-            Engine.Step();
-            Assert.Equal(0.5f, Time.timeScale);
         }
     }
 

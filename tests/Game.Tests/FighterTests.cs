@@ -14,6 +14,7 @@ public class FighterTests : IDisposable
         var game = new GameHost();
         StageDataMgr.Instance.NowStageID = "Stage000";   // as the Player starts
         StageDataMgr.Instance.CurrentPlayStage = null;
+        HamsterSave.SetInt("WorldProgression", 1);   // the saved progress: 1-1 is the next stage
         UnityEngine.Random.InitState(seed);
         game.Load("CoreMechanicPhase4", 2);
         Input.SetMousePosition(new Vector3(960f, 540f, 0f));
@@ -90,6 +91,30 @@ public class FighterTests : IDisposable
             var stage = StageDataMgr.Instance.CurrentPlayStage;
             Assert.Equal("StageF001", stage.Stage.StageID);
             Assert.Equal(StageDataMgr.Instance.LstGameStage.IndexOf(stage) + 1, HamsterSave.GetInt("WorldProgression"));   // the next stage opened in the save
+        }
+    }
+
+    // A stage of each district, played as the map sets it, starts its fight: its music and its background's ambiance
+    // play, and its enemies spawn.
+    [Theory]
+    [InlineData("StageF001", "event:/Music/Fight/Canal", "event:/Ambience/Canal")]
+    [InlineData("StageF011", "event:/Music/Fight/RedLight", "event:/Ambience/RedLight")]
+    [InlineData("StageF021", "event:/Music/Fight/MarloEarly", "event:/Ambience/Marlo")]
+    public void AStageOfEachDistrictStartsItsFight(string stageId, string music, string ambiance)
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("MenuScene");
+            var stage = StageDataMgr.Instance.LstGameStage.First(s => s.Stage.StageID == stageId);
+            StageDataMgr.Instance.NowStageID = stageId;
+            StageDataMgr.Instance.CurrentStageString = stage.Stage.StageNumber;
+            StageDataMgr.Instance.CurrentPlayStage = stage;
+            game.Load("CoreMechanicPhase4", 200);
+
+            var loops = StoryAudioTests.PlayingLoops().Values;
+            Assert.Contains(music, loops);
+            Assert.Contains(ambiance, loops);
+            Assert.NotEmpty(Manager.LstEnemySet);
         }
     }
 
