@@ -121,26 +121,28 @@ public class StoryTransitionTests
 {
     static eStrategy Strategy() { return GameplayStrategy.Get().GetCurrentStrategy().StrategyEnumId; }
 
+    // Pimm rides the street at the transition controller's speed; his body entering the switch trigger hands on, through
+    // the trigger's messenger, to the runner part, which lays the stage's track. The end credits scroll back to the menu.
     [Fact]
-    public void TheTransitionRidesFromTheFightIntoTheRunnerAndTheEndCreditsReturnToTheMenu()
+    public void TheSwitchTriggerHandsTheRideOnToTheRunnerPartAndTheCreditsReturnToTheMenu()
     {
         using (var game = new GameHost())
         {
             game.Load("CoreMechanicPhase4_testTransition");
             Assert.Equal(eStrategy.TRANSITION, Strategy());
-            var ext = PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlTransitionExt>();
-            Assert.True(ext.Animator.GetBool(HashIDs.DoCombatSuccess));
-            Assert.NotNull(ext.Scooter);
+            var pimm = PlayerCtrlPhase4.Instance.transform;
+            Engine.Step(60);
+            Assert.True(pimm.position.z > 30f);                                     // about 40 units a second
             var toRunner = GameObject.Find("TriggerSwitchToRunner(Clone)");
 
-            toRunner.SendMessage("EnterTrigger_SwitchToRunner", (Collider)null);   // Pimm rides into the trigger
+            toRunner.SendMessage("OnTriggerEnter", pimm.GetComponentInChildren<CapsuleCollider>());   // Pimm rides into it
             Engine.Step(2);
             Assert.Equal(eStrategy.TEST_RUNNER, Strategy());
             Assert.True(toRunner == null);                                          // the street is cleared
+            Assert.NotNull(GameObject.Find("Chunk_Canal_01(Clone)"));              // the first chunk of 1-3's track
 
             game.Load("EndCredits");
-            GameObject.Find("UIEndCreditsCtrl").SendMessage("UI_EndCreditsScrollComplete");
-            Engine.Step(2);
+            Engine.Step(1810);                                                      // the 30 s scroll
             Assert.Equal("MenuScene", Engine.ActiveScene);
         }
     }
