@@ -1,6 +1,6 @@
 // Job 4 (fighter): the core combat of the fighter stage CoreMechanicPhase4 as the Player builds it. The animator graphs'
 // clip events drive the fight (wind-ups, attacks, hits, KOs); the test types what a player does: taps, and a tap on a
-// wound-up enemy (its tap handler, as the touch on it calls it).
+// wound-up enemy where it stands on the screen.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -14,6 +14,7 @@ public class FighterTests : IDisposable
         var game = new GameHost();
         StageDataMgr.Instance.NowStageID = "Stage000";   // as the Player starts
         StageDataMgr.Instance.CurrentPlayStage = null;
+        HamsterSave.SetInt("WorldProgression", 1);   // the saved progress: 1-1 is the next stage
         UnityEngine.Random.InitState(seed);
         game.Load("CoreMechanicPhase4", 2);
         Input.SetMousePosition(new Vector3(960f, 540f, 0f));
@@ -51,9 +52,10 @@ public class FighterTests : IDisposable
         return null;
     }
 
+    // A tap on the enemy where it stands on the screen.
     static void Counter(EnemyCtrlPhase4 enemy)
     {
-        enemy.gameObject.SendMessage("SingleTapColliderButton", null, SendMessageOptions.DontRequireReceiver);
+        GameHost.TapOn(enemy.AM.transform.position);
     }
 
     [Fact]
@@ -93,21 +95,70 @@ public class FighterTests : IDisposable
         }
     }
 
-    // A tap on the wound-up enemy counters it only while its clip keeps the counter window open: it is thrown into
-    // position A and its attack never lands; outside the window the attack hits Pimm.
+    // A stage of each district, played as the map sets it, starts its fight: its music and its background's ambiance
+    // play, and its enemies spawn.
     [Theory]
-    [InlineData(0.5f, true)]
-    [InlineData(0.9f, false)]
-    public void ATapCountersAWindUpOnlyInsideItsCounterWindow(float time, bool countered)
+    [InlineData("StageF001", "event:/Music/Fight/Canal", "event:/Ambience/Canal")]
+    [InlineData("StageF011", "event:/Music/Fight/RedLight", "event:/Ambience/RedLight")]
+    [InlineData("StageF021", "event:/Music/Fight/MarloEarly", "event:/Ambience/Marlo")]
+    public void AStageOfEachDistrictStartsItsFight(string stageId, string music, string ambiance)
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("MenuScene");
+            var stage = StageDataMgr.Instance.LstGameStage.First(s => s.Stage.StageID == stageId);
+            StageDataMgr.Instance.NowStageID = stageId;
+            StageDataMgr.Instance.CurrentStageString = stage.Stage.StageNumber;
+            StageDataMgr.Instance.CurrentPlayStage = stage;
+            game.Load("CoreMechanicPhase4", 200);
+
+            var loops = StoryAudioTests.PlayingLoops().Values;
+            Assert.Contains(music, loops);
+            Assert.Contains(ambiance, loops);
+            Assert.NotEmpty(Manager.LstEnemySet);
+        }
+    }
+
+    // A tap on the wound-up enemy (where it stands on the screen) counters it only while its clip keeps the counter
+    // window open: it is thrown into position A and its attack never lands; outside the window, or tapped on another
+    // enemy, the attack hits Pimm.
+    [Theory]
+    [InlineData(0.5f, true, true)]
+    [InlineData(0.9f, true, false)]
+    [InlineData(0.5f, false, false)]
+    public void ATapCountersAWindUpOnlyInsideItsCounterWindow(float time, bool onIt, bool countered)
     {
         using (var game = Fight(3))
         {
             var enemy = WindUp(time);
-            Counter(enemy);
+            Counter(onIt ? enemy : Manager.GetOuterEnemies().First(e => e != enemy));
             Engine.Step(30);
             Assert.Equal(countered, enemy == Manager.CurrentEnemyInA && enemy.IsInState<Character.State.Enemy.InnerIdle>());
             Engine.Step(60);   // the wind-up and attack have played
             Assert.Equal(countered ? 100 : 92, Pimm.PimmHPCtrl.NowHP);
+        }
+    }
+
+    // The pad's left stick pushed toward a winding-up enemy's place in B (left: B_1, up: B_2, right: B_3) counters it;
+    // pushed the other way, its attack hits Pimm.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ThePadsStickCountersTheWindUpItPointsAt(bool toward)
+    {
+        using (var game = Fight(3))
+        {
+            var enemy = WindUp(0.5f);
+            var way = new[] { Vector2.left, Vector2.up, Vector2.right }[Array.IndexOf(Manager.arrEnemy, enemy)] * (toward ? 1f : -1f);
+            Input.SetAxis("LeftStickX", way.x);
+            Input.SetAxis("LeftStickY", way.y);
+            Engine.Step();
+            Input.SetAxis("LeftStickX", 0f);
+            Input.SetAxis("LeftStickY", 0f);
+            Engine.Step(30);
+            Assert.Equal(toward, enemy == Manager.CurrentEnemyInA && enemy.IsInState<Character.State.Enemy.InnerIdle>());
+            Engine.Step(60);
+            Assert.Equal(toward ? 100 : 92, Pimm.PimmHPCtrl.NowHP);
         }
     }
 

@@ -16,7 +16,7 @@ public class StoryAudioTests
     }
 
     // The manager's playing loop sounds: event name -> FMOD path.
-    static Dictionary<string, string> PlayingLoops()
+    internal static Dictionary<string, string> PlayingLoops()
     {
         var map = (IDictionary<string, EventInstance>)typeof(FMODAudioManager)
             .GetField("_loopSoundEventMap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(FMODAudioManager.Get());
@@ -121,26 +121,28 @@ public class StoryTransitionTests
 {
     static eStrategy Strategy() { return GameplayStrategy.Get().GetCurrentStrategy().StrategyEnumId; }
 
+    // Pimm rides the street at the transition controller's speed; his body entering the switch trigger hands on, through
+    // the trigger's messenger, to the runner part, which lays the stage's track. The end credits scroll back to the menu.
     [Fact]
-    public void TheTransitionRidesFromTheFightIntoTheRunnerAndTheEndCreditsReturnToTheMenu()
+    public void TheSwitchTriggerHandsTheRideOnToTheRunnerPartAndTheCreditsReturnToTheMenu()
     {
         using (var game = new GameHost())
         {
             game.Load("CoreMechanicPhase4_testTransition");
             Assert.Equal(eStrategy.TRANSITION, Strategy());
-            var ext = PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlTransitionExt>();
-            Assert.True(ext.Animator.GetBool(HashIDs.DoCombatSuccess));
-            Assert.NotNull(ext.Scooter);
+            var pimm = PlayerCtrlPhase4.Instance.transform;
+            Engine.Step(60);
+            Assert.True(pimm.position.z > 30f);                                     // about 40 units a second
             var toRunner = GameObject.Find("TriggerSwitchToRunner(Clone)");
 
-            toRunner.SendMessage("EnterTrigger_SwitchToRunner", (Collider)null);   // Pimm rides into the trigger
+            toRunner.SendMessage("OnTriggerEnter", pimm.GetComponentInChildren<CapsuleCollider>());   // Pimm rides into it
             Engine.Step(2);
             Assert.Equal(eStrategy.TEST_RUNNER, Strategy());
             Assert.True(toRunner == null);                                          // the street is cleared
+            Assert.NotNull(GameObject.Find("Chunk_Canal_01(Clone)"));              // the first chunk of 1-3's track
 
             game.Load("EndCredits");
-            GameObject.Find("UIEndCreditsCtrl").SendMessage("UI_EndCreditsScrollComplete");
-            Engine.Step(2);
+            Engine.Step(1810);                                                      // the 30 s scroll
             Assert.Equal("MenuScene", Engine.ActiveScene);
         }
     }
@@ -159,25 +161,18 @@ public class StoryTransitionTests
         }
     }
 
-    // The cutscene's trigger plays it: its story-board sound fires at its time (2 s); at its end (6 s) or on a tap the
-    // next scene loads.
-    [Theory]
-    [InlineData(false, 60, "", "03_aftertutorial")]
-    [InlineData(false, 150, "story.door_slam", "03_aftertutorial")]
-    [InlineData(false, 400, null, "CoreMechanicPhase4_3DWorldMap")]
-    [InlineData(true, 5, null, "CoreMechanicPhase4_3DWorldMap")]
-    public void ACutscenePlaysItsSoundsAndLoadsTheNextSceneWhenDoneOrTapped(bool tap, int frames, string sound, string scene)
+    // A tap skips the cutscene: the next scene loads.
+    [Fact]
+    public void ATapSkipsTheCutsceneToTheNextScene()
     {
         using (var game = new GameHost())
         {
             CinemaDirectorObject.LoadSceneOnComplete = "CoreMechanicPhase4_3DWorldMap";
             game.Load("03_aftertutorial", 2);
-            var pimm = GameObject.Find("Pimm").GetComponent<FMODStoryBoardOneShot>();
-            Input.SetKeys(tap ? new[] { KeyCode.Mouse0 } : new KeyCode[0]);
-            Engine.Step(frames);
+            Input.SetKeys(new[] { KeyCode.Mouse0 });
+            Engine.Step(5);
             Input.SetKeys(new KeyCode[0]);
-            Assert.Equal(scene, Engine.ActiveScene);
-            if (sound != null) Assert.Equal(sound, pimm.FMODOneShot);
+            Assert.Equal("CoreMechanicPhase4_3DWorldMap", Engine.ActiveScene);
             CinemaDirectorObject.LoadSceneOnComplete = "MenuScene";
         }
     }

@@ -58,18 +58,19 @@ public class TutorialTests : IDisposable
         Engine.Step(35);
     }
 
-    // The player's counters: a tap on the head of each enemy winding up (its tap handler, once per wind-up, at that
-    // point of its clip, by default in the middle of the counter window), outside Grandpa's demos, until the step's
-    // goal is met.
+    // The player's counters: a tap on each enemy winding up, where it stands on the screen (once per wind-up, from that
+    // point of its clip, by default the middle of the counter window), outside Grandpa's demos, until the step's goal
+    // is met.
     static void CounterUntil(Func<bool> done, float at = 0.5f)
     {
+        var tapped = new System.Collections.Generic.HashSet<EnemyCtrlPhase4>();
         for (int i = 0; i < 3000 && !done(); i++)
         {
             if (!UILetterBox.Instance.IsLetterboxing)
                 foreach (var e in PrototypePhase4Manager.Instance.LstEnemySet.ToArray())
                 {
-                    float t = e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime;
-                    if (e.IsAbleToBeCounter && t >= at && t < at + 0.01f) e.gameObject.SendMessage("SingleTapColliderButton", null);
+                    if (!e.IsAbleToBeCounter) tapped.Remove(e);
+                    else if (e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime >= at && tapped.Add(e)) GameHost.TapOn(e.AM.transform.position);
                 }
             Engine.Step();
         }
@@ -149,7 +150,7 @@ public class TutorialTests : IDisposable
             CounterUntil(() => TutorialMgr.Instance.SuccessTogetherCounterCount >= 6);
             Assert.Equal("Str_Tut1-1_10", NextShown());
             Confirm();
-            Engine.Step(600);
+            Engine.Step(1800);                                  // the result page: the challenges it ticks, 8 s each
             Assert.Equal("03_aftertutorial", SceneManager.GetActiveScene().name);   // the lesson done: the cutscene after it
             Assert.Equal(1, HamsterSave.GetInt("WorldProgression"));
         }
@@ -157,14 +158,15 @@ public class TutorialTests : IDisposable
 
     // The multi-attack step's second enemy: a counter made in the counter step's last moments (after its third, before
     // its closing dialogue) throws its enemy into A, and the swap with the enemy at B_2 that the throw sets going comes
-    // after the step's change has hidden it. The new enemies keep one each at B_1, B_2 and B_3, and each multi attack's
-    // enemies all wind up and are countered to the step's end.
+    // after the step's change has hidden it (the step's counters tapped a little before the window's middle, so the next
+    // enemy's window opens before that dialogue). The new enemies keep one each at B_1, B_2 and B_3, and each multi
+    // attack's enemies all wind up and are countered to the step's end.
     [Fact]
     public void AMultiAttacksSecondEnemyWindsUpAfterALateCounter()
     {
         using (ToCounterStep())
         {
-            CounterUntil(() => TutorialMgr.Instance.SuccessCounterCount >= 3, 0.4f);
+            CounterUntil(() => TutorialMgr.Instance.SuccessCounterCount >= 3, 0.35f);
             CounterUntil(() => Shown() != null, 0.2f);           // the enemies winding up before the closing dialogue
             Assert.True(TutorialMgr.Instance.SuccessCounterCount > 3);
             Assert.Equal("Str_Tut1-1_7", NextShown());
@@ -172,7 +174,7 @@ public class TutorialTests : IDisposable
             Assert.Equal("Str_Tut1-1_7.2", NextShown());
             Confirm();
             var manager = PrototypePhase4Manager.Instance;
-            Assert.Equal(new[] { "B_1", "B_2", "B_3" }, manager.LstEnemySet.Select(e => e.OriginTransform.name).OrderBy(n => n));
+            Assert.Equal(new[] { "E_PostionB1_locator", "E_PostionB2_locator", "E_PostionB3_locator" }, manager.LstEnemySet.Select(e => e.OriginTransform.name).OrderBy(n => n));
             CounterUntil(() => TutorialMgr.Instance.SuccessMultiCounterCount >= 3);
             Assert.Equal("Str_Tut1-1_8", NextShown());
         }
@@ -188,7 +190,8 @@ public class TutorialTests : IDisposable
     {
         using (var game = new GameHost())
         {
-            System.IO.File.WriteAllText(game.SaveFile, "i\tWorldProgression\t" + progression + "\ni\tLanguage\t0\n");
+            // The save of a player who got there: 1-2 won with its 3 stars, which unlock the Red Light district.
+            System.IO.File.WriteAllText(game.SaveFile, "i\tWorldProgression\t" + progression + "\ni\tGameStage2Star\t3\ni\tLanguage\t0\n");
             game.Load("MenuScene", 1);
             GameObject.Find("btn_Play").SendMessage("OnSubmit");
             Engine.Step(80);
@@ -198,9 +201,10 @@ public class TutorialTests : IDisposable
             Engine.Step(100);
             var shown = new System.Collections.Generic.List<string>();
             string last = null;
-            int shownAt = 0;
+            int shownAt = 0, pressedAt = 0;
             bool window = false;
             var manager = PrototypePhase4Manager.Instance;
+            var tapped = new System.Collections.Generic.HashSet<EnemyCtrlPhase4>();   // countered once per wind-up
             for (int f = 0; f < 12000 && !UIFighterResult.Instance.grp_SuccessUIObj.activeSelf; f++)
             {
                 var s = Shown();
@@ -209,21 +213,36 @@ public class TutorialTests : IDisposable
                 bool press = false;
                 if (s == null && !UILetterBox.Instance.IsLetterboxing)
                 {
-                    foreach (var e in manager.LstEnemySet.ToArray())
-                    {
-                        float t = e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime;
-                        if (e.IsAbleToBeCounter && t >= 0.5f && t < 0.51f) e.gameObject.SendMessage("SingleTapColliderButton", null);
-                    }
                     var inA = manager.CurrentEnemyInA;
-                    var ko = GameObject.Find("btn_Execu");
-                    if (ko != null && manager.CanExecution && inA != null && f % 30 == 0 && !PlayerCtrlPhase4.Instance.IsInState<Character.State.Pim.PimExecution>())
-                        foreach (var drag in new[] { "OnBeginDrag", "OnDrag", "OnEndDrag" }) ko.SendMessage(drag, null);
+                    bool charging = inA != null && inA.AM.GetBool("ToBlockingState");   // the finger held on a raised guard
+                    bool windingUp = manager.LstEnemySet.Any(e => e.IsAbleToBeCounter);
+                    var counter = manager.LstEnemySet.FirstOrDefault(e => e.IsAbleToBeCounter && e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.5f && !tapped.Contains(e));
+                    tapped.RemoveWhere(e => !e.IsAbleToBeCounter);
+                    if (counter != null && !charging)
+                    {
+                        tapped.Add(counter);
+                        Input.SetKeys(new KeyCode[0]);
+                        GameHost.TapOn(counter.AM.transform.position);
+                        continue;
+                    }
+                    var ko = UIExecution.Instance.dragExecuBtnCmp;
+                    if (ko.isActiveAndEnabled && manager.CanExecution && inA != null && !windingUp && f % 30 == 0 && !PlayerCtrlPhase4.Instance.IsInState<Character.State.Pim.PimExecution>())
+                    {
+                        Input.SetMousePosition(Camera.main.WorldToScreenPoint(inA.AM.transform.position));   // the icon dragged onto the enemy
+                        ko.OnBeginDrag(null);
+                        ko.OnDrag(null);
+                        ko.OnEndDrag(null);
+                    }
+                    // Attacks: in rhythm (else now and then) in 1-3; in 2-1 charges on a raised guard, and plain taps on
+                    // the enemy in A once the lesson goes on as a stage. None while an enemy winds up (its counter comes).
                     bool perfect = PlayerCtrlPhase4.Instance.IsPerfectAttackTiming;
-                    if (lesson == "Tut1-3") press = (perfect && !window) || f % 40 == 0;
-                    else press = inA != null && (inA.AM.GetBool("ToBlockingState") ? f % 90 < 75 : f % 30 == 0);
+                    if (lesson == "Tut1-3") press = (perfect && !window) || f - pressedAt >= 40;
+                    else press = inA != null && (charging ? f % 90 < 75 : StageDataMgr.Instance.NowStageID == "StageTut2-1_2" && f % 30 == 0);
+                    if (windingUp && !charging) press = false;
                     window = perfect;
                 }
                 Input.SetMousePosition(new Vector3(300, 300, 0));
+                if (press) pressedAt = f;
                 Input.SetKeys(press ? new[] { KeyCode.Mouse0 } : new KeyCode[0]);
                 Engine.Step();
             }
