@@ -49,7 +49,7 @@ namespace DG.Tweening
             get { return loops < 0 ? float.PositiveInfinity : duration * loops; }
         }
 
-        internal bool TargetDestroyed()
+        internal virtual bool TargetDestroyed()
         {
             UnityEngine.Object unityTarget = target as UnityEngine.Object;
             return !ReferenceEquals(unityTarget, null) && unityTarget == null;
@@ -248,6 +248,19 @@ namespace DG.Tweening.Core
             this.duration = duration;
             this.toStart = toStart;
             this.evaluate = evaluate;
+        }
+
+        // The getter and setter act on an object of the scene: once it is destroyed the engine throws in them, and
+        // DOTween's safe mode kills the tween, so a tween whose getter or setter belongs to a destroyed object stops.
+        internal override bool TargetDestroyed()
+        {
+            return base.TargetDestroyed() || Destroyed(getter) || Destroyed(setter);
+        }
+
+        static bool Destroyed(Delegate accessor)
+        {
+            UnityEngine.Object owner = accessor == null ? null : accessor.Target as UnityEngine.Object;
+            return !ReferenceEquals(owner, null) && owner == null;
         }
 
         internal override void Startup()
