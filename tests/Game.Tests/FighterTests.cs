@@ -151,4 +151,25 @@ public class FighterTests : IDisposable
             Assert.True(UIFighterResult.Instance.grp_FailUIObj.activeSelf);
         }
     }
+
+    // A small enemy's timed-input attack as the knockout: its clip's fail event (after the hit) leaves Pimm in his KO,
+    // whose clip opens the fail page; the enemies, told to go idle over him, attack no more.
+    [Fact]
+    public void AKnockoutByATimedInputAttackStaysAKOAndOpensTheFailPage()
+    {
+        using (var game = Fight(25))
+        {
+            for (int i = 0; i < 600 && !UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
+            Assert.NotNull(GameObject.Find("Sml_TimedTapPattern_1(Clone)"));
+            Pimm.PimmHPCtrl.ReduceHP(Pimm.PimmHPCtrl.NowHP - 1, 0f);
+            Engine.Step(200);   // no click: the widget fails, the enemy's attack knocks Pimm out
+
+            Assert.Equal(0, Pimm.PimmHPCtrl.NowHP);
+            Assert.True(Pimm.AM.GetCurrentAnimatorStateInfo(0).IsName("KO"));
+            Assert.True(UIFighterResult.Instance.grp_FailUIObj.activeSelf);
+            Engine.Step(600);
+            Assert.True(Pimm.AM.GetCurrentAnimatorStateInfo(0).IsName("KO"));
+            Assert.All(Manager.LstEnemySet, e => Assert.True(Plays(e, "PimDeadIdle")));
+        }
+    }
 }

@@ -39,11 +39,13 @@ public class WidgetsTests
 
     // The fight as the Player starts it with seed 25: an armed small enemy's timed-input attack winds up, its clip opens
     // the timed tap (the enemy's own flow). A click inside the window counts (TIA counter, small-enemy TIA stat) and
-    // Pimm's counter hurts the enemy; a click before it fails and the enemy's attack hurts Pimm.
+    // Pimm's counter hurts the enemy and gives its seeds, also after a tap on the fight while the widget is open (Pimm's
+    // push holds; the tap's attack waits for it); a click before it fails and the enemy's attack hurts Pimm.
     [Theory]
-    [InlineData(70, true)]
-    [InlineData(20, false)]
-    public void AnEnemysWindUpOpensTheTimedTapAndTheClickCountsOnlyInItsWindow(int clickFrame, bool inWindow)
+    [InlineData(70, true, false)]
+    [InlineData(70, true, true)]
+    [InlineData(20, false, false)]
+    public void AnEnemysWindUpOpensTheTimedTapAndTheClickCountsOnlyInItsWindow(int clickFrame, bool inWindow, bool tapOnTheFight)
     {
         using (var game = new GameHost())
         {
@@ -57,7 +59,15 @@ public class WidgetsTests
             var smallTIAs = AchievementDataMgr.Instance.dic_StatsData["STATS12"];
             int before = smallTIAs.CurrentValue;
             float enemyHP = enemy.EnemyHPCtrl.NowHP, pimmHP = PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP;
-            Engine.Step(clickFrame);
+            int seeds = UICollectedSeed.Get().CurrentCollected;
+            if (tapOnTheFight)
+            {
+                Input.SetMousePosition(new Vector3(960f, 540f, 0f));
+                Input.SetKeys(new[] { KeyCode.Mouse0 });
+                Engine.Step();
+                Input.SetKeys(new KeyCode[0]);
+            }
+            Engine.Step(clickFrame - (tapOnTheFight ? 1 : 0));
             GameObject.Find("TimedTapButton").SendMessage("OnPointerClick");
             Engine.Step(90);
 
@@ -65,11 +75,12 @@ public class WidgetsTests
             Assert.Equal(inWindow ? 1 : 0, PrototypePhase4Manager.Instance.NumberOfTIACounter);
             Assert.Equal(inWindow ? 1 : 0, smallTIAs.CurrentValue - before);
             Assert.Equal(inWindow, enemy.EnemyHPCtrl.NowHP < enemyHP);
+            Assert.Equal(inWindow, UICollectedSeed.Get().CurrentCollected > seeds);
             Assert.Equal(!inWindow, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP < pimmHP);
         }
     }
 
-    // The fight with seed 30: the medium enemy's timed-input attack opens its rail road (first time: the train at half
+    // The fight with seed 23: the medium enemy's timed-input attack opens its rail road (first time: the train at half
     // speed). A click at each station passes it and Pimm's counter on the last one hurts the enemy; none fails it and
     // the enemy's attack hurts Pimm.
     [Theory]
@@ -79,7 +90,7 @@ public class WidgetsTests
     {
         using (var game = new GameHost())
         {
-            UnityEngine.Random.InitState(30);
+            UnityEngine.Random.InitState(23);
             LoadFight(game, 2);
             StageDataMgr.Instance.AlreadyTeachTrailPattern = false;
             for (int i = 0; i < 600 && !UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
@@ -101,7 +112,7 @@ public class WidgetsTests
         }
     }
 
-    // Stage 1-2 with seed 23: an armed large enemy's timed-input attack holds in A and opens its swipes (left, down, up).
+    // Stage 1-2 with seed 13: an armed large enemy's timed-input attack holds in A and opens its swipes (left, down, up).
     // Swiped in time, each counts and Pimm's counters hurt the enemy; not swiped, the first countdown fails the pattern
     // and the enemy's attack hurts Pimm.
     [Theory]
@@ -114,7 +125,7 @@ public class WidgetsTests
             StageDataMgr.Instance.NowStageID = "StageF004";
             StageDataMgr.Instance.CurrentPlayStage = null;
             StageDataMgr.Instance.AlreadyTeachSwipePattern = true;
-            UnityEngine.Random.InitState(23);
+            UnityEngine.Random.InitState(13);
             game.Load("CoreMechanicPhase4", 2);
             for (int i = 0; i < 900 && !UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
             var enemy = PrototypePhase4Manager.Instance.CurrentTargetEnemy;

@@ -64,6 +64,8 @@ namespace Character.State.Pim
             RemoveAllEventHandler();
             UIExecution.Instance.EnableDragExecuBtn();
             UIExecution.Instance.SetActiveExecutionUIandIcon(true);
+            // The animation camera locked on entry is released with the state (as PimExecution does).
+            CameraCtrl.Get().SetNonAnimationCamera(0.3f, this);
         }
 
 
