@@ -114,7 +114,8 @@ public static partial class Scenes
             .AddState("ThrowCitizen", 0.5f)
             .AddState("LastHit", 1f, FighterBools("ToExecu=false"))
             .AddEvent("LastHit", 0.8f, "Boss001_LastHit")
-            .AddState("KO", 0f)
+            .AddState("KO", 2f)
+            .AddEvent("KO", 1.5f, "OpenGameOverUI")   // a lost fight: the fail page
             .AddState("Celebrate", 2f)
             .AddEvent("Celebrate", 1.5f, "Boss001s_EndingComplete")
             .AddTransition(null, "KO", "DoBeKO")

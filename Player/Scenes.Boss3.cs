@@ -23,7 +23,10 @@ public static partial class Scenes
             .AddState("Idle", 0f, FighterLogic("ThirdBossFightIdle"))
             .AddState("GetHit", 0.5f, FighterLogic("ThirdBossFightGetHit"))
             .AddTransition(null, "GetHit", "DoGetHitNow")
-            .AddTransition("GetHit", "Idle", "exit");
+            .AddTransition("GetHit", "Idle", "exit")
+            .AddState("KO", 2f)   // his last hit plays, then his KO, whose clip opens the fail page
+            .AddEvent("KO", 1.5f, "OpenGameOverUI")
+            .AddTransition(null, "KO", "DoBeKO");
         model.GetComponent<Animator>().runtimeAnimatorController = graph;
         FighterSet(Add<CharacterStateMachine>(go), "_initialState", "ThirdBossFightIdle");
         var hp = Add<HPCtrl>(go);
@@ -57,6 +60,9 @@ public static partial class Scenes
             .AddState("GetHit", 0.5f, FighterLogic("ThirdBossFightBeatUpPhaseGetHit"))
             .AddTransition(null, "GetHit", "DoGetHitNow")
             .AddTransition("GetHit", "Idle", "exit")
+            .AddState("KO", 2f)   // after his last hit: the KO, whose clip opens the fail page
+            .AddEvent("KO", 1.5f, "OpenGameOverUI")
+            .AddTransition(null, "KO", "DoBeKO")
             // His break attack after three passed timed attacks: its hit knocks the boss into its guard.
             .AddState("BreakTIAAttack", 1f)
             .AddEvent("BreakTIAAttack", 0.5f, "BreakBossTIAAttack")

@@ -12,7 +12,7 @@ public class Boss3Tests
 
     // The beat-up phase turns on the menu's test map and sets the stage; both outlive the scene (as does the swipe
     // lesson a test marks taught).
-    sealed class KeepMenuState : IDisposable
+    internal sealed class KeepMenuState : IDisposable
     {
         readonly bool testMap = SceneMenuMgr.Instance.testMap, blocking = SceneMenuMgr.Instance.TestBlockingState;
         readonly string stage = StageDataMgr.Instance.NowStageID;

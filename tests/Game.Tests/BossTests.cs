@@ -246,4 +246,27 @@ public class BossTests
             Assert.True(StepUntil(() => Array.Exists(throwers, t => t.IsInThrowingAnimation), 200));
         }
     }
+
+    // A lost boss fight: Pimm's last hit (a blow, a bomb) plays, then his KO, whose clip opens the fail page (the first
+    // boss; the third boss's cage fight, whose Pimm the third mini boss has too, and its beat-up).
+    [Theory]
+    [InlineData(FirstBoss)]
+    [InlineData("CoreMechanicPhase4_testFighterBoss_3")]
+    [InlineData("CoreMechanicPhase4_testFighterBoss_3_BeatupPhase")]
+    public void ALostBossFightEndsInPimmsKOAndItsFailPage(string scene)
+    {
+        using (new Boss3Tests.KeepMenuState())
+        using (var game = new GameHost())
+        {
+            game.Load(scene, 200);
+            var pimm = PlayerCtrlPhase4.Instance;
+            pimm.PimmHPCtrl.ReduceHP(pimm.PimmHPCtrl.NowHP, 0f);
+            Engine.Step(150);
+
+            Assert.True(PrototypePhase4Manager.Instance.IsGameEnd);
+            Assert.True(pimm.AM.GetCurrentAnimatorStateInfo(0).IsName("KO"));
+            Assert.True(UIFighterResult.Instance.win_ResultUIObj.activeSelf);
+            Assert.True(UIFighterResult.Instance.grp_FailUIObj.activeSelf);
+        }
+    }
 }
