@@ -259,8 +259,15 @@ namespace DG.Tweening.Core
 
         static bool Destroyed(Delegate accessor)
         {
-            UnityEngine.Object owner = accessor == null ? null : accessor.Target as UnityEngine.Object;
-            return !ReferenceEquals(owner, null) && owner == null;
+            object owner = accessor == null ? null : accessor.Target;
+            // A lambda that also captures locals lives on a closure object, which holds the instance it was written in.
+            if (owner != null && !(owner is UnityEngine.Object))
+            {
+                var outer = owner.GetType().GetField("<>4__this", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                owner = outer == null ? null : outer.GetValue(owner);
+            }
+            UnityEngine.Object unityOwner = owner as UnityEngine.Object;
+            return !ReferenceEquals(unityOwner, null) && unityOwner == null;
         }
 
         internal override void Startup()
