@@ -132,7 +132,11 @@ public static partial class Scenes
         {
             var crate = new GameObject("Crate");
             var ctrl = Add<CrateCtrl>(crate);
-            FighterSet(ctrl, "_hurtObstacle", Add<HurtObstacle>(BossChild(crate.transform, "HurtObstacle").gameObject));
+            var obstacle = BossChild(crate.transform, "HurtObstacle").gameObject;
+            obstacle.AddComponent<BoxCollider>().isTrigger = true;   // Pimm running into it
+            var hurt = Add<HurtObstacle>(obstacle);
+            FighterSet(hurt, "_decreaseHpAmount", 10);
+            FighterSet(ctrl, "_hurtObstacle", hurt);
             FighterSet(ctrl, "_onCrateDestructionEffect", null);   // the break effect is art
             return crate;
         }));
@@ -329,9 +333,10 @@ public static partial class Scenes
         RunnerRoot<ObjectPoolManager>("ObjectPoolManager", pool => RunnerSet(pool, "_entries", new[]
         {
             RunnerPoolEntry(eObjetPoolType.RUNNER_SCOOTER_OBJECT, "Runner/Scooter"),
+            RunnerPoolEntry(eObjetPoolType.MINUS_SEED_PARTICLES, "Runner/MinusSeedParticles"),   // a crate hitting Pimm costs a seed
             new ObjectPoolManager.PoolEntry { Type = eObjetPoolType.THIRD_BOSS_RUNNER_PHASE, Prefab = Engine.CreateAsset(Boss3RunnerPhaseBoss) },
             new ObjectPoolManager.PoolEntry { Type = eObjetPoolType.THIRD_BOSS_LAST_CRUSH_CITIZENS, Prefab = StagePrefab<Boss03Phase03Citizens>("Boss03Phase03Citizens") },
-            StagePoolEntry(eObjetPoolType.GOODIE_BAG_V2, StagePrefab<GoodieBagV2Ctrl>("GoodieBagV2")),
+            StagePoolEntry(eObjetPoolType.GOODIE_BAG_V2, Engine.CreateAsset(StageGoodieBagV2)),
             new ObjectPoolManager.PoolEntry { Type = eObjetPoolType.THIRD_BOSS_BEATUP_PHASE, Prefab = Engine.CreateAsset(Boss3BeatUpPhaseBoss) },
             RunnerPoolEntry(eObjetPoolType.TIA_TUTORIAL_ICON, "UI/TIA/TIATutorialIcon"),   // Scenes.Widgets.cs
         }));
@@ -354,6 +359,7 @@ public static partial class Scenes
         ((Component)RunnerGet(keys, "_text")).transform.SetParent(keys.RtRoot, false);
         var pimm = Boss3Pimm();
         RunnerRoot<Ellerel.CustomCamera.CameraCtrlRunnerExt>("CameraCtrlRunnerExt", c => RunnerSet(c, "_runnerExtCtrl", pimm.GetComponent<PlayerCtrlRunnerExt>()));
+        Root<CitizenFollowManager>();   // the runner phase's crates tell it Pimm's hurt (no citizens follow him here)
 
         // The cage fight's boss (the phases' own scenes start without it: leaving the cage fight destroys it).
         if (strategy == eStrategy.THIRD_BOSS_FIGHT)

@@ -194,8 +194,9 @@ public static partial class Scenes
     // objects with the legacy strategy (LegacyProjectilePhase4Strategy). Nothing in the game loads it: it plays 2-1,
     // whose battle throws projectiles, so the strategy puts the large thrower ("ProjectileThrower") at D_1. Beside the
     // fighter's objects: the spot the bricks fly at (Pim_locator, where Pimm stands), the brick pool and the throw's aim
-    // arrow. The thrower's throw clip (the fighter's enemy graph) makes and throws the brick; the brick's flight clip is
-    // not simulated, so it reaches Pimm (at D_1's place here) the frame after the throw.
+    // arrow, and Pimm's kick of a brick caught by a swipe. The thrower's throw clip (the fighter's enemy graph) makes the
+    // brick in its hand and throws it; the brick's clip, made for this layout, flies it from the thrower's hand (D_1)
+    // to Pim_locator in the projectile root's space (at the origin).
     [Scene("CoreMechanicPhase_POSD")]
     static void LegacyProjectileStage()
     {
@@ -205,12 +206,23 @@ public static partial class Scenes
         stages.NowStageID = "StageF011";
         stages.CurrentStageString = stages.CurrentPlayStage.Stage.StageNumber;
         FighterSet(GameplayStrategy.Get(), "_currentStrategyId", eStrategy.LEGACY_PROJECTILE_PHASE_4);
-        new GameObject("Pim_locator");
+        var target = new GameObject("Pim_locator").transform.position;
+        var hand = LocatorManager.Get().GetLocator(eLocatorType.D_1).position;
+        // Pimm's kick (the swipe's DoKickProjectile): its clip sends the caught brick back.
+        ((AnimatorStateGraph)PlayerCtrlPhase4.Instance.AM.runtimeAnimatorController)
+            .AddState("KickProjectile", 0.5f)
+            .AddEvent("KickProjectile", 0.2f, "KickBrick")
+            .AddTransition(null, "KickProjectile", "DoKickProjectile")
+            .AddTransition("KickProjectile", "Idle", "exit");
         FighterRoot<ObjPoolPhase4>(pool => FighterSet(pool, "_simpleBrick", Engine.CreateAsset(() =>
         {
-            // The brick: its spin animator, trail and distance label.
+            // The brick: its animator, trail and distance label. Its clip holds it in the hand until the throw (the
+            // thrower's clip throws 0.5 s after making it), then flies it to Pimm in 1.2 s.
             var brick = new GameObject("SimpleBrick");
-            Add<Animator>(brick);
+            var flight = new AnimatorStateGraph().AddState("Hold", 0.55f).AddState("Fly", 1.2f).AddTransition("Hold", "Fly", "exit");
+            for (int axis = 0; axis < 3; axis++)
+                flight.AddCurve("Fly", "localPosition." + "xyz"[axis], AnimationCurve.Linear(0f, hand[axis], 1.2f, target[axis]));
+            Add<Animator>(brick).runtimeAnimatorController = flight;
             StageChild(brick.transform, "Trail").gameObject.AddComponent<TrailRenderer>();
             Add<ProjectileCtrl>(brick).txt_Distance = StageChild(brick.transform, "txt_Distance").gameObject.AddComponent<TextMesh>();
             return brick;

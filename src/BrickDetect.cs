@@ -126,13 +126,19 @@ public class BrickDetect : MonoBehaviour
 			return;
 		}
 		brick.OpenRotate(false);
-		LstBrickObj.Add(brick);
 		IsThrowBrickNow = false;
 
 		if (SwipeOnEvent != null)
 		{
 			SwipeOnEvent();
 		}
+		// A brick from position D waits for the kick where KickBrick takes it (LstProjectileObj, through BeBreak).
+		if (SceneMenuMgr.Instance.ProjectileFromPosD)
+		{
+			brick.BeBreak();
+			return;
+		}
+		LstBrickObj.Add(brick);
 		if (PlayerCtrlPhase4.Instance != null)
 		{
 			PlayerCtrlPhase4.Instance.KickProjectile(brick.Enemy);

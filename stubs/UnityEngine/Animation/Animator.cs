@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Animator: keeps its parameters, layer weights and the state last played on
-// each layer (with its normalized time running on the frame clock). No clips are evaluated; a controller that is an
-// AnimatorStateGraph (the state graph of the asset, built by the host) is followed with its state behaviours.
+// each layer (with its normalized time running on the frame clock). Of the clips only their events and position curves
+// are played (no poses or root motion); a controller that is an AnimatorStateGraph (the state graph of the asset, built
+// by the host) is followed with its state behaviours.
 using System.Collections.Generic;
 using System.Text;
 
@@ -97,7 +98,13 @@ namespace UnityEngine
         {
             parameterValues[id] = value;
             parameterTypes[id] = type;
-            // A copy made by Instantiate starts following its state graph once it is driven.
+            Follow();
+        }
+
+        // A copy made by Instantiate follows its state graph from its default state, as the engine's does once the
+        // copy is enabled (the engine's Instantiate calls this), and also once it is driven.
+        internal void Follow()
+        {
             if (controller is AnimatorStateGraph && !gameObject.isAsset) AnimationClock.Register(this);
         }
 
@@ -338,8 +345,27 @@ namespace UnityEngine
                 Advance(deltaTime);
                 var graph = runtimeAnimatorController as AnimatorStateGraph;
                 if (graph != null) graph.Step(this);
+                SampleCurves();
             }
             return true;
+        }
+
+        // The base layer's clip writes its animated local positions at the state's time (held at its end).
+        void SampleCurves()
+        {
+            LayerState state;
+            var clip = layerStates.TryGetValue(0, out state) ? StateClip(state) : null;
+            if (clip == null) return;
+            float time = Mathf.Min(state.seconds, clip.length);
+            for (int axis = 0; axis < 3; axis++)
+                foreach (var curve in clip.positionCurves[axis])
+                {
+                    var t = curve.Key == "" ? transform : transform.Find(curve.Key);
+                    if (t == null) continue;
+                    var p = t.localPosition;
+                    p[axis] = curve.Value.Evaluate(time);
+                    t.localPosition = p;
+                }
         }
 
         void Advance(float deltaTime)

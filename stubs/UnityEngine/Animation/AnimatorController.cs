@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.RuntimeAnimatorController, AnimatorOverrideController, AnimationClipPair, Motion,
-// AnimationClip and StateMachineBehaviour: plain holders; clips carry a name and a length, nothing is sampled.
+// AnimationClip and StateMachineBehaviour: plain holders; clips carry a name, a length, their events and the curves of
+// the animated transform's local position (which the Animator samples), nothing else is sampled.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,6 +26,17 @@ namespace UnityEngine
             var list = new List<AnimationEvent>(clipEvents) { evt };
             list.Sort((x, y) => x.time.CompareTo(y.time));
             clipEvents = list.ToArray();
+        }
+
+        // The clip's curves of a transform's local position ("localPosition.x", .y, .z) at a path below the animated
+        // object ("" for the object itself), as SetCurve puts them on a clip; the Animator samples them.
+        internal readonly List<KeyValuePair<string, AnimationCurve>>[] positionCurves =
+            { new List<KeyValuePair<string, AnimationCurve>>(), new List<KeyValuePair<string, AnimationCurve>>(), new List<KeyValuePair<string, AnimationCurve>>() };
+        public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve)
+        {
+            int axis = System.Array.IndexOf(new[] { "localPosition.x", "localPosition.y", "localPosition.z" }, propertyName);
+            if (type == typeof(Transform) && axis >= 0)   // only positions are sampled here
+                positionCurves[axis].Add(new KeyValuePair<string, AnimationCurve>(relativePath ?? "", curve));
         }
     }
 

@@ -109,6 +109,13 @@ namespace UnityEngine
             return this;
         }
 
+        /// <summary>A curve of a state's clip on the animated object's local position axis ("localPosition.x", ...).</summary>
+        public AnimatorStateGraph AddCurve(string state, string property, AnimationCurve curve)
+        {
+            Find(state).clip.SetCurve("", typeof(Transform), property, curve);
+            return this;
+        }
+
         public override AnimationClip[] animationClips
         {
             get { return states.ConvertAll(s => s.clip).ToArray(); }

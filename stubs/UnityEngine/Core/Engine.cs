@@ -517,6 +517,7 @@ namespace UnityEngine
             }
             finally { suspended--; }
             if (root.activeInHierarchy) HierarchyActiveChanged(root, true);
+            foreach (var copy in map.Values) if (copy is Animator animator) animator.Follow();
             return map[original];
         }
 

@@ -129,9 +129,10 @@ namespace UnityEngine
                 foreach (DictionaryEntry e in dict) copy[e.Key] = CopyValue(e.Value, map, depth + 1);
                 return copy;
             }
+            if (!(v.GetType().IsSerializable || IsEngineType(v.GetType()))) return v;
+            // As the engine's deserializer, a class without a parameterless constructor is made without one.
             var ctor = v.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            if (ctor == null || !(v.GetType().IsSerializable || IsEngineType(v.GetType()))) return v;
-            var obj = ctor.Invoke(null);
+            var obj = ctor != null ? ctor.Invoke(null) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(v.GetType());
             CopyFields(v, obj, map, depth + 1);
             return obj;
         }
