@@ -94,7 +94,7 @@ public class HurtObstacle : MonoBehaviour
             return;
         }
 
-        if (_playerExtCtrl.IsInvincible)
+        if (_playerExtCtrl.IsInvincible || _playerCtrl.IsInvincible)
         {
             return;
         }
