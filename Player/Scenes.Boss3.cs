@@ -313,6 +313,9 @@ public static partial class Scenes
     {
         Boot();
         MiniBossStage("StageB003");   // started directly: the boss's stage, as the map would set it (Scenes.Mini.cs)
+        // The phases' own scenes hold the cage fight's boss too, ahead of the strategy: it starts first and makes the fight
+        // manager while the key counter the manager labels still shows (the phase's entry hides it).
+        var boss = strategy == eStrategy.THIRD_BOSS_FIGHT ? null : new GameObject("Boss003");
         // The strategy object comes first in the scene (so it is torn down, leaving its phase, while the camera
         // and the managers still stand); it wakes last, once the scene is built.
         var strategyObject = new GameObject("GameplayStrategy");
@@ -353,10 +356,9 @@ public static partial class Scenes
         var pimm = Boss3Pimm();
         RunnerRoot<Ellerel.CustomCamera.CameraCtrlRunnerExt>("CameraCtrlRunnerExt", c => RunnerSet(c, "_runnerExtCtrl", pimm.GetComponent<PlayerCtrlRunnerExt>()));
 
-        // The cage fight's boss (the phases' own scenes start without it: leaving the cage fight destroys it).
-        if (strategy == eStrategy.THIRD_BOSS_FIGHT)
+        // The cage fight's boss (leaving the cage fight destroys it).
         {
-            var boss = new GameObject("Boss003");
+            if (boss == null) boss = new GameObject("Boss003");
             boss.SetActive(false);
             Add<Animator>(boss).runtimeAnimatorController = new AnimatorStateGraph()
                 .AddState("Idle", 0f, FighterLogic("Boss003_Idle"))

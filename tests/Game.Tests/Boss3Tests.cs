@@ -29,7 +29,7 @@ public class Boss3Tests
     static PlayerCtrl3rdBossFightExt Pimm { get { return PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrl3rdBossFightExt>(); } }
 
     // A swipe across the screen: down, moved 60 pixels, up.
-    static void Swipe(float dx, float dy)
+    internal static void Swipe(float dx, float dy)
     {
         Input.SetMousePosition(new Vector3(400f, 300f, 0f));
         Input.SetKeys(new[] { KeyCode.Mouse0 });
@@ -92,6 +92,20 @@ public class Boss3Tests
             Assert.Equal(1, Ring.ScaffoldFallingTimes);
             RescueTheRingsCitizens();
             Assert.Equal(eStrategy.THIRD_BOSS_FIGHT_BEAT_UP_STAGE, Current);
+        }
+    }
+
+    // The beat-up's own scene starts with the fight manager made while the key counter still showed (the cage fight's
+    // boss, which the phases' scenes hold too, starts ahead of the strategy and makes it): its label reads 0/30.
+    [Fact]
+    public void ThirdBoss_TheBeatUpsOwnSceneStartsWithTheFightManagerMade()
+    {
+        using (var game = new GameHost())
+        using (new KeepMenuState())
+        {
+            game.Load(ThirdBoss + "_BeatupPhase", 10);
+            Assert.NotNull(ThirdBossFightManager.Get());
+            Assert.Equal("0/30", UICageKeyCount.Get().RtRoot.GetComponentInChildren<UnityEngine.UI.Text>(true).text);
         }
     }
 
