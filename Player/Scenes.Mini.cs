@@ -1,7 +1,7 @@
 // The mini boss scenes. The first (CoreMechanicPhase4_MiniBoss_1) is a boss fight: the mini boss throws citizens and
 // bombs at Pimm. The second (CoreMechanicPhase4_MiniBoss_2) is the runner scene with the second mini boss strategy:
 // its track is laid from the scene's mini boss chunks, one set per phase; a phase trigger on the track moves the
-// fight on, the last phase's chunk ends the track; the mini boss drives ahead in its car. The third
+// fight on, the last phase's end chunk ends the track; the mini boss throws from its car. The third
 // (CoreMechanicPhase4_MiniBoss_3) is the cage tower that Pimm climbs while the two mini bosses drop bombs.
 using Ellerel.Manager.CustomStructure;
 using Ellerel.Utility;
@@ -86,20 +86,30 @@ public static partial class Scenes
         {
             phases[i] = new SecondMiniBossPhase2ChunkStructure();
             RunnerSet(phases[i], "_phase", MiniBoss2Phases[i]);
-            RunnerSet(phases[i], "_runnTimeChunk", new[] { Resources.Load<GameObject>("Runner/Chunks/MiniBoss2_" + MiniBoss2Phases[i]) });
+            var chunk = Resources.Load<GameObject>("Runner/Chunks/MiniBoss2_" + MiniBoss2Phases[i]);
+            RunnerSet(phases[i], "_runnTimeChunk", MiniBoss2Phases[i] == eSecondMiniBossPhase.E_1
+                ? new[] { chunk, Resources.Load<GameObject>("Runner/Chunks/MiniBoss2_End") } : new[] { chunk });
         }
         RunnerSet(chunks, "_phaseChunkSetting", phases);
         RunnerSet(Object.FindObjectOfType<SceneObjectManager>(), "_secondMiniBossChunks", chunks);
 
-        // The mini boss in its car: its animator's caught clip (DoNext) lights the ending particles.
+        // The mini boss in its car: a throw (DoThrow) plays the clip of its height (GenericType 0 ground .. 3 high), which
+        // shows the bomb in hand and throws it at that height; its caught clip (DoNext) lights the ending particles.
         var boss = new GameObject("MiniBoss002");
         boss.SetActive(false);
         var animator = Add<Animator>(boss);
-        animator.runtimeAnimatorController = new AnimatorStateGraph()
+        var graph = new AnimatorStateGraph()
             .AddState("Drive", 0f)
             .AddState("Caught", 2f)
             .AddEvent("Caught", 1f, "EnableEndingParticleEffect")
-            .AddTransition("Drive", "Caught", "DoNext");
+            .AddTransition(null, "Caught", "DoNext");
+        for (int height = 0; height < 4; height++)
+            graph.AddState("Throw" + height, 1f)
+                .AddEvent("Throw" + height, 0.3f, "ShowProjectileOnHand")
+                .AddEvent("Throw" + height, 0.6f, "ThrowProjectile", "", height)
+                .AddTransition("Drive", "Throw" + height, "DoThrow", "GenericType=" + height)
+                .AddTransition("Throw" + height, "Drive", "exit");
+        animator.runtimeAnimatorController = graph;
         FighterRig(boss);
         var car = BossChild(boss.transform, "Car").gameObject;
         var carAnimator = Add<Animator>(car);
@@ -120,28 +130,31 @@ public static partial class Scenes
         boss.SetActive(true);
     }
 
-    // The mini boss track: the start, then one chunk per phase; each holds a phase trigger (the trigger messenger
-    // sends EnterTrigger_SecondMiniBossGoToNextPhase) but the last, which holds the end point.
+    // The mini boss track: the start, then one chunk per phase; each holds a phase trigger (its trigger messenger hands
+    // Pimm's entering on to EnterTrigger_SecondMiniBossGoToNextPhase) but the last phase's, which runs on until the
+    // track's end chunk, with the end point, is laid.
     static void MiniBoss2Chunks()
     {
-        Resources.RegisterPrefab("Runner/Chunks/MiniBoss2_Start", () => MiniBoss2Chunk("MiniBoss2_Start", false));
+        Resources.RegisterPrefab("Runner/Chunks/MiniBoss2_Start", () => MiniBoss2Chunk("MiniBoss2_Start", "NextPhase"));
         foreach (var phase in MiniBoss2Phases)
         {
             string name = "MiniBoss2_" + phase;
-            bool last = phase == eSecondMiniBossPhase.E_1;
-            Resources.RegisterPrefab("Runner/Chunks/" + name, () => MiniBoss2Chunk(name, last));
+            Resources.RegisterPrefab("Runner/Chunks/" + name, () => MiniBoss2Chunk(name, phase == eSecondMiniBossPhase.E_1 ? null : "NextPhase"));
         }
+        Resources.RegisterPrefab("Runner/Chunks/MiniBoss2_End", () => MiniBoss2Chunk("MiniBoss2_End", "EndPointCollider"));
     }
 
-    static GameObject MiniBoss2Chunk(string name, bool last)
+    static GameObject MiniBoss2Chunk(string name, string part)
     {
         var go = new GameObject(name);
-        var trigger = BossChild(go.transform, last ? "EndPointCollider" : "NextPhase").gameObject;
+        if (part == null) return go;
+        var trigger = BossChild(go.transform, part).gameObject;
         trigger.AddComponent<BoxCollider>().isTrigger = true;
-        if (!last)
+        if (part == "NextPhase")
         {
-            Add<TriggerMessenger>(trigger);
-            Add<DisposableObject>(trigger);
+            var messenger = Add<TriggerMessenger>(trigger);
+            ((UnityEngine.Events.UnityEventBase)RunnerGet(messenger, "_onTriggerEnter")).AddPersistentListener(
+                new UnityEngine.Events.UnityAction<Collider>(Add<DisposableObject>(trigger).EnterTrigger_SecondMiniBossGoToNextPhase));
         }
         return go;
     }
@@ -193,6 +206,8 @@ public static partial class Scenes
         var stage = new GameObject("StageCamera");
         stage.tag = "MainCamera";
         var camera = stage.AddComponent<Camera>();
+        // It looks at the tower from the front (its scroll moves it up from y 0), with about five floors in view.
+        stage.transform.position = new Vector3(0f, 0f, -52f);
         // The plank detector rides with the stage camera: a cage passing through it with its planks (or its citizen)
         // still there fails the break-all-planks challenge.
         var planks = BossChild(stage.transform, "PlankDetect").gameObject;
@@ -206,18 +221,26 @@ public static partial class Scenes
         var bags = new GameObject[2];
         for (int i = 0; i < bosses.Length; i++)
         {
-            var boss = BossChild(manager.transform, "MiniBoss003_" + i).gameObject;
+            // The first mini boss is the manager's own object, so its last bag's clip event (DoVanishBomb, with its
+            // animator) reaches the manager.
+            var boss = i == 0 ? manager : BossChild(manager.transform, "MiniBoss003_" + i).gameObject;
             bosses[i] = Add<Animator>(boss);
-            bosses[i].runtimeAnimatorController = new AnimatorStateGraph()
+            var graph = new AnimatorStateGraph()
                 .AddState("Throwing", 0f)
                 .AddState("LastBag", 2f)
                 .AddTransition("Throwing", "LastBag", "DoNext");
+            if (i == 0)
+                System.Array.Find(graph.animationClips, c => c.name == "LastBag").AddEvent(
+                    new AnimationEvent { time = 1.5f, functionName = "DoVanishBomb", objectReferenceParameter = bosses[i] });
+            bosses[i].runtimeAnimatorController = graph;
             bags[i] = BossChild(boss.transform, "BombBag").gameObject;
         }
         RunnerSet(ctrl, "_miniBossAnimators", bosses);
         RunnerSet(ctrl, "_bombBags", bags);
         RunnerSet(ctrl, "_highCenterPoint", BossChild(manager.transform, "HighCenterPoint"));
+        // The elevator Pimm climbs out to, right of the tower's top floors.
         RunnerSet(ctrl, "_elevatorGoal", BossChild(manager.transform, "ElevatorGoal"));
+        ((Transform)RunnerGet(ctrl, "_elevatorGoal")).position = new Vector3(26f, 351f, -8.5f);
         manager.SetActive(true);
 
         FighterSet(Add<GameplayStrategy>(strategyObject), "_currentStrategyId", eStrategy.THIRD_MINI_BOSS_FIGHT);
@@ -232,10 +255,23 @@ public static partial class Scenes
         {
             var go = new GameObject("3rdBossFightObjects");
             var objects = Add<ThirdBossFightObjects>(go);
-            FighterSet(objects, "_offset", new Vector2(15f, 10f));
+            // The columns at x -13, 0 and 13, where Pimm's moves snap; a floor every 13 (the step of his moves).
+            FighterSet(objects, "_offset", new Vector2(13f, 13f));
+            ((Transform)RunnerGet(objects, "_originReference")).position = new Vector3(-13f, 0f, 0f);
             FighterSet(objects, "_miniBossCagePrefab", Engine.CreateAsset(() =>
             {
                 var cage = new GameObject("MiniBossCage");
+                // The cage's walls, floor, roof and front (15 wide on the floors' 13, so they overlap the next cages'):
+                // Pimm's rays, from 6 above him at the cages' depth, meet the next cage's wall before his own, and his
+                // look ahead from where he stands meets the front.
+                foreach (var wall in new[] { new Bounds(new Vector3(-6.75f, 6.5f, 0f), new Vector3(1.5f, 15f, 10f)),
+                    new Bounds(new Vector3(6.75f, 6.5f, 0f), new Vector3(1.5f, 15f, 10f)), new Bounds(new Vector3(0f, -0.25f, 0f), new Vector3(15f, 1.5f, 10f)),
+                    new Bounds(new Vector3(0f, 13.25f, 0f), new Vector3(15f, 1.5f, 10f)), new Bounds(new Vector3(0f, 6.5f, -4.25f), new Vector3(15f, 15f, 1.5f)) })
+                {
+                    var box = cage.AddComponent<BoxCollider>();
+                    box.center = wall.center;
+                    box.size = wall.size;
+                }
                 var ctrl = Add<BossFightCageCtrl>(cage);
                 FighterRig(cage);
                 FighterSet(ctrl, "_onBlockedCageTapEffect", null);
@@ -243,6 +279,7 @@ public static partial class Scenes
                 ((GameObject)RunnerGet(ctrl, "_goCitizen")).AddComponent<Animator>();
                 var model = ((Animator)RunnerGet(ctrl, "_animator")).transform;
                 BossChild(model, "Cage_base").gameObject.AddComponent<MeshRenderer>();
+                ((Transform)RunnerGet(ctrl, "_climbLocator")).localPosition = new Vector3(0f, 0f, -8.5f);   // Pimm before the cage
                 var plank = BossChild(cage.transform, "Collider").gameObject;
                 plank.AddComponent<BoxCollider>().isTrigger = true;
                 return cage;

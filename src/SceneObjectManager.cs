@@ -337,11 +337,12 @@ public class SceneObjectManager : MonoBehaviour
         }
         _runtimeChunkPrefabs = _secondMiniBossChunks.GetChunks(phase) ?? new GameObject[0];
         _nextRuntimeChunk = 0;
-        // The last phase's chunk ends the track: its end point shows the result.
-        if (phase == eSecondMiniBossPhase.E_1 && _runtimeChunkPrefabs.Length > 0)
+        // The last phase's last chunk ends the track (its end point shows the result): it is laid when the fight
+        // calls for the final chunk.
+        if (phase == eSecondMiniBossPhase.E_1 && _runtimeChunkPrefabs.Length > 1)
         {
             _finalChunkPrefab = _runtimeChunkPrefabs[_runtimeChunkPrefabs.Length - 1];
-            CallFinalChunk = true;
+            Array.Resize(ref _runtimeChunkPrefabs, _runtimeChunkPrefabs.Length - 1);
         }
     }
 

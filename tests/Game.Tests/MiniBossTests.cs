@@ -1,5 +1,6 @@
-// Job 12 (miniboss): the three mini boss fights as the Player builds them.
+// Job 12 (miniboss): the three mini boss fights as the Player builds them, each won and lost from the player's input.
 using Ellerel.Character.CustomStructure;
+using Ellerel.Utility.CustomStructure;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -15,78 +16,111 @@ public class MiniBossTests : System.IDisposable
         SceneMenuMgr.Instance.ProgressPrototype = false;
     }
 
-    // The first mini boss: Pimm dismisses its opening message and stays in the middle lane, catching the citizen of
-    // each final throw; the third one knocks the mini boss out, Pimm celebrates and the stage is cleared.
+    static HPCtrl PimmHP { get { return PlayerCtrlPhase4.Instance.PimmHPCtrl; } }
+
+    static bool FailPageOpen
+    {
+        get
+        {
+            var result = UIFighterResult.Instance;
+            return result.win_ResultUIObj.activeSelf && result.grp_FailUIObj.activeSelf && !result.grp_SuccessUIObj.activeSelf;
+        }
+    }
+
+    static void LoadFirstMiniBoss(GameHost game)
+    {
+        game.Load("CoreMechanicPhase4_MiniBoss_1", 40);
+        GameObject.Find("btn_Msg").SendMessage("OnSubmit", null, SendMessageOptions.DontRequireReceiver);
+        Engine.Step();
+    }
+
+    // The first mini boss's rounds aim their bombs and citizens at the lanes: Pimm moves right (a bomb comes down the
+    // middle, then the left and the middle; the citizen comes right), then two lanes left, then back to the middle; each
+    // caught citizen flies back at the mini boss, the third knocks it out, unhurt Pimm celebrates and the stage is cleared.
     [Fact]
-    public void FirstMiniBoss_ThreeCaughtCitizensKnockItOutAndClearTheStage()
+    public void FirstMiniBoss_LaneMovesDodgeItsBombsAndCatchTheCitizensThatKnockItOut()
     {
         using (var game = new GameHost())
         {
-            game.Load("CoreMechanicPhase4_MiniBoss_1", 40);
-            Assert.True(UITutorial.Instance.grp_Msg.activeSelf);
-            Assert.Equal(0f, Time.timeScale);
-            GameObject.Find("btn_Msg").SendMessage("OnSubmit", null, SendMessageOptions.DontRequireReceiver);
-            Engine.Step();
-            Assert.Equal(1f, Time.timeScale);
-
+            LoadFirstMiniBoss(game);
             var result = UIFighterResult.Instance.win_ResultUIObj;
+            Engine.Step(250);
+            BossTests.Swipe(60f);
+            Assert.Equal(2, BossTests.Lane);
+            Engine.Step(320);
+            BossTests.Swipe(-60f);
+            BossTests.Swipe(-60f);
+            Assert.Equal(0, BossTests.Lane);
+            Engine.Step(360);
+            BossTests.Swipe(60f);
             Assert.False(result.activeSelf);
             Assert.True(BossTests.StepUntil(() => result.activeSelf, 2400));
-            Assert.Equal(1, BossTests.Lane);
-            Assert.Equal(PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
+            Assert.Equal(PimmHP.MaxHP, PimmHP.NowHP);
             // The result of the stage the direct start set goes through its challenge page and moves on.
             Assert.True(BossTests.StepUntil(() => SceneManager.GetActiveScene().name != "CoreMechanicPhase4_MiniBoss_1", 600));
         }
     }
 
-    // Off the citizen's lane Pimm misses it: it bounces away, the mini boss is not hurt, the bomb of his lane hits
-    // him and the stage goes on.
+    // Left in the middle lane Pimm misses the citizens and takes the bombs: they knock him out and the fight ends.
     [Fact]
-    public void FirstMiniBoss_ACitizenMissedBouncesAwayAndTheStageGoesOn()
+    public void FirstMiniBoss_WithoutLaneMovesItsBombsKnockPimmOut()
     {
         using (var game = new GameHost())
         {
-            game.Load("CoreMechanicPhase4_MiniBoss_1", 40);
-            GameObject.Find("btn_Msg").SendMessage("OnSubmit", null, SendMessageOptions.DontRequireReceiver);
-            Engine.Step();
-            BossTests.Swipe(-60f);
-            Assert.Equal(0, BossTests.Lane);
-
-            Engine.Step(2400);
-            Assert.False(UIFighterResult.Instance.win_ResultUIObj.activeSelf);
-            Assert.True(PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP < PlayerCtrlPhase4.Instance.PimmHPCtrl.MaxHP);
+            LoadFirstMiniBoss(game);
+            Assert.True(BossTests.StepUntil(() => PimmHP.NowHP <= 0f, 4000));
+            Assert.True(PrototypePhase4Manager.Instance.IsGameEnd);
+            Assert.Equal(1, BossTests.Lane);
         }
     }
 
     static SecondMiniBossFightStrategy SecondStrategy { get { return (SecondMiniBossFightStrategy)GameplayStrategy.Get().GetCurrentStrategy(); } }
+    static Collider RunnerBody { get { return PlayerCtrlPhase4.Instance.AM.GetComponent<Collider>(); } }
 
-    // The trigger of the phase chunk Pimm runs through, as its trigger messenger sends it.
+    // Pimm entering the phase trigger of the chunk he runs through (the physics trigger its messenger hands on).
     static void PassPhaseTrigger()
     {
-        GameObject.Find("NextPhase").SendMessage("EnterTrigger_SecondMiniBossGoToNextPhase", null, SendMessageOptions.DontRequireReceiver);
-        Engine.Step(20);
+        GameObject.Find("NextPhase").SendMessage("OnTriggerEnter", RunnerBody);
+        Engine.Step();
     }
 
-    // The second mini boss, started directly: Pimm runs through the five phase triggers to the last
-    // phase, whose chunk ends the track; the mini boss is caught (its ending plays, the achievement counts) and the
-    // end point shows the run's result.
+    // The projectile of that kind in flight, if any.
+    static RunnerBossProjectileObject Flying(eBossProjectileType type)
+    {
+        foreach (var projectile in Object.FindObjectsOfType<RunnerBossProjectileObject>())
+            if (projectile.gameObject.activeInHierarchy && projectile.ObjectType == type) return projectile;
+        return null;
+    }
+
+    // The second mini boss, started directly: a phase trigger is refused until the phase has lasted its minimum stay; in
+    // each phase the mini boss throws its bombs (its throw clip) and citizens; Pimm jumps none of them and lets none
+    // touch him. The last phase (no jumping) is survived, the mini boss is caught, and the end point shows the result.
     [Fact]
-    public void SecondMiniBoss_PimmRunsThroughThePhasesCatchesItAndTheEndPointShowsTheResult()
+    public void SecondMiniBoss_ItsPhasesThrowBombsAndCitizensAndSurvivingThemCatchesIt()
     {
         using (var game = new GameHost())
         {
             game.Load("CoreMechanicPhase4_MiniBoss_2", 30);
+            PassPhaseTrigger();
             Assert.Equal(eSecondMiniBossPhase.A_1, SecondStrategy.GetCurrentPhase());
-            for (int i = 0; i < 5; i++) PassPhaseTrigger();
-            Assert.Equal(eSecondMiniBossPhase.E_1, SecondStrategy.GetCurrentPhase());
-            Assert.True(SceneObjectManager.Get().CallFinalChunk);
+            var boss = MiniBoss002Ctrl.Get().GetComponent<Animator>();
+            Assert.True(BossTests.StepUntil(() => Flying(eBossProjectileType.BOMB) != null, 400));
+            Assert.True(boss.GetCurrentAnimatorStateInfo(0).IsName("Throw1"));   // A's low bombs
+            bool citizen = false;
+            foreach (var phase in new[] { eSecondMiniBossPhase.B_1, eSecondMiniBossPhase.B_2, eSecondMiniBossPhase.C_1, eSecondMiniBossPhase.D_1, eSecondMiniBossPhase.E_1 })
+            {
+                for (int i = 0; i < 600; i++) { Engine.Step(); citizen |= Flying(eBossProjectileType.CITIZEN) != null; }
+                PassPhaseTrigger();
+                Assert.Equal(phase, SecondStrategy.GetCurrentPhase());
+            }
+            Assert.True(citizen);
 
             int achieved = AchievementDataMgr.Instance.GetCurrentAchievementDataValue("ACHIEVE02");
-            GameObject.Find("MiniBoss002").SendMessage("DoNext");
-            Engine.Step(150);
-            Assert.Equal(achieved + 1, AchievementDataMgr.Instance.GetCurrentAchievementDataValue("ACHIEVE02"));
+            Assert.False(GameObject.Find("EndingParticle") != null);
+            Engine.Step(20 * 60 + 90);   // the survive mode
             Assert.True(GameObject.Find("EndingParticle") != null);
-            Assert.True(SceneObjectManager.Get().AlreadyFinalChunk);
+            Assert.Equal(achieved + 1, AchievementDataMgr.Instance.GetCurrentAchievementDataValue("ACHIEVE02"));
+            Assert.True(BossTests.StepUntil(() => GameObject.Find("EndPointCollider") != null, 300));
 
             var result = (GameObject)typeof(UIBonusRunner).GetField("win_BonusRunnerResult",
                 System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UIBonusRunner.Instance);
@@ -95,66 +129,98 @@ public class MiniBossTests : System.IDisposable
             pimm.OnBodyTriggerEnter(GameObject.Find("EndPointCollider").GetComponent<Collider>());
             Engine.Step(200);
             Assert.True(result.activeSelf);
+            Assert.Equal(PimmHP.MaxHP, PimmHP.NowHP);
         }
     }
 
-    // Pimm jumps on a swipe up until the last phase, where jumping is blocked; a trigger past the last phase keeps it.
-    [Theory]
-    [InlineData(4, eSecondMiniBossPhase.D_1, true)]
-    [InlineData(6, eSecondMiniBossPhase.E_1, false)]
-    public void SecondMiniBoss_PhaseTriggersMoveThePhaseOnAndTheLastOneBlocksTheJump(int triggers, eSecondMiniBossPhase phase, bool jumps)
+    // Each bomb of the mini boss that reaches Pimm (not jumped) hurts him; they knock him out and the fail page opens.
+    [Fact]
+    public void SecondMiniBoss_ItsBombsReachingPimmKnockHimOut()
     {
         using (var game = new GameHost())
         {
             game.Load("CoreMechanicPhase4_MiniBoss_2", 30);
-            for (int i = 0; i < triggers; i++) PassPhaseTrigger();
-            Assert.Equal(phase, SecondStrategy.GetCurrentPhase());
-            foreach (var touch in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
+            for (int i = 0; i < 3000 && PimmHP.NowHP > 0; i++)
             {
-                Input.SetTouches(new Touch { fingerId = 0, phase = touch, position = new Vector2(100, touch == TouchPhase.Began ? 100 : 300) });
+                var bomb = Flying(eBossProjectileType.BOMB);
+                if (bomb != null) bomb.OnBodyTriggerEnter(RunnerBody);
                 Engine.Step();
             }
-            Input.SetTouches();
-            var pimm = PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlRunnerExt>();
-            Assert.Equal(jumps, pimm.CharStateMachine.IsInState<Character.State.Pim.Runner.RunnerJumpUp>());
+            Assert.Equal(0f, PimmHP.NowHP);
+            Assert.True(BossTests.StepUntil(() => FailPageOpen, 300));
         }
     }
 
-    // The third mini boss: the countdown starts the scroll; Pimm rides up the cage tower with the camera to its top,
-    // where his input locks and the mini bosses take their last bags; their clip vanishes the bombs, the seeds are
-    // paid out, Pimm climbs out to the elevator and the stage is cleared; its result screen moves on.
+    static PlayerCtrl3rdBossFightExt CagePimm { get { return PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrl3rdBossFightExt>(); } }
+
+    // The third mini boss: the tower scrolls up and Pimm climbs with it until the boarded floor stops him; a swipe into a
+    // boarded cage beside him taps it, a swipe right moves him a column, under the boards still; his swipes up tap them
+    // (three break them) and he climbs on. At the top
+    // the mini bosses take their last bags, whose clip vanishes the bombs: the seeds are paid out, Pimm climbs out and the
+    // stage is cleared; its result screen moves on. (The climb to the boards played four times as fast, a quarter of the
+    // way to the next cage a frame, within the half unit Pimm looks ahead; the rest of the minute's scroll ten times.)
     [Fact]
-    public void ThirdMiniBoss_PimmRidesUpTheTowerToTheTopAndTheVanishedBombsClearTheStage()
+    public void ThirdMiniBoss_SwipesMovePimmThroughTheBoardsAndTheLastBagsClearTheStage()
     {
         using (var game = new GameHost())
         {
             game.Load("CoreMechanicPhase4_MiniBoss_3", 10);
-            var manager = ThirdMiniBossFightManager.Get();
-            float y = PlayerCtrlPhase4.Instance.transform.position.y;
-            // The minute of climbing and the ending, run ten times as fast.
-            Time.timeScale = 10f;
+            var pimm = CagePimm.transform;
+            var boarded = ThirdBossFightObjects.Get().GetPlatform(11);
+            Assert.Equal(eBossFightCage.BLOCK, boarded.Type);
+            Time.timeScale = 4f;
             try
             {
-                for (int i = 0; i < 600 && !manager.HasLockInputAndMoveToCenter; i++) Engine.Step();
-                Assert.True(manager.HasLockInputAndMoveToCenter);
-                Assert.True(PlayerCtrlPhase4.Instance.transform.position.y > y);
+                float stopped = 0f;
+                Assert.True(BossTests.StepUntil(() =>
+                {
+                    stopped = pimm.position.y;
+                    Engine.Step();
+                    return stopped == pimm.position.y && ThirdMiniBossFightManager.Get().CameraMove.y > 0f;
+                }, 200));
+                Assert.True(stopped > 13f);   // climbed from the floor he started on to the one under the boards
                 Engine.Step(10);
-                var boss = GameObject.Find("MiniBoss003_0").GetComponent<Animator>();
-                Assert.True(boss.GetCurrentAnimatorStateInfo(0).IsName("LastBag"));
+                Assert.Equal(stopped, pimm.position.y);
+                Time.timeScale = 1f;
+                Boss3Tests.Swipe(-60f, 0f);   // the cage on the left is boarded too: the swipe taps it
+                Assert.Equal(0f, pimm.position.x);
+                Boss3Tests.Swipe(60f, 0f);
+                Assert.Equal(13f, pimm.position.x);
+                for (int i = 0; i < 3; i++) Boss3Tests.Swipe(0f, 60f);
+                Assert.Equal(eBossFightCage.EMPTY, boarded.Type);
+                Assert.True(pimm.position.y > stopped);
 
                 var counter = UICollectedSeed.Get();
                 int seeds = counter.CurrentCollected;
                 var result = UIFighterResult.Instance.win_ResultUIObj;
+                Time.timeScale = 10f;
+                Assert.True(BossTests.StepUntil(() => ThirdMiniBossFightManager.Get().HasLockInputAndMoveToCenter, 600));
                 Assert.False(result.activeSelf);
-                manager.gameObject.SendMessage("DoVanishBomb", boss);
-                Engine.Step(130);
+                Assert.True(BossTests.StepUntil(() => result.activeSelf, 100));
                 Assert.True(counter.CurrentCollected > seeds);   // the reward seeds are paid out
                 Assert.False(GameObject.Find("BombBag") != null);
-                Assert.True(result.activeSelf);
-                Engine.Step(120);   // the challenge page, then on to the menu (or the map)
-                Assert.NotEqual("CoreMechanicPhase4_MiniBoss_3", SceneManager.GetActiveScene().name);
+                Assert.True(PimmHP.NowHP > 0f);
+                Assert.True(BossTests.StepUntil(() => SceneManager.GetActiveScene().name != "CoreMechanicPhase4_MiniBoss_3", 100));
             }
             finally { Time.timeScale = 1f; }
+        }
+    }
+
+    // Left under the boarded floor, Pimm falls behind as the tower scrolls on: off the screen's bottom the fall hurts him
+    // and puts him back on an emptied cage in view (played four times as fast).
+    [Fact]
+    public void ThirdMiniBoss_StoppedUnderTheBoardsPimmFallsOffTheScreenAndIsHurt()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("CoreMechanicPhase4_MiniBoss_3", 10);
+            Time.timeScale = 4f;
+            try { Assert.True(BossTests.StepUntil(() => PimmHP.NowHP < PimmHP.MaxHP, 300)); }
+            finally { Time.timeScale = 1f; }
+            Assert.Equal(PimmHP.MaxHP - 10f, PimmHP.NowHP);
+            var cage = ThirdBossFightObjects.Get().GetPlatform(CagePimm.StandPlatformIndex);
+            Assert.Equal(eBossFightCage.EMPTY, cage.Type);
+            Assert.True(PlayerCtrlPhase4.Instance.CostumeCtrl.GetCurrentCostume().GetMeshes(eBitCostumePart.ALL)[0].IsVisibleFrom(Camera.main));
         }
     }
 
