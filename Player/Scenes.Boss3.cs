@@ -23,7 +23,10 @@ public static partial class Scenes
             .AddState("Idle", 0f, FighterLogic("ThirdBossFightIdle"))
             .AddState("GetHit", 0.5f, FighterLogic("ThirdBossFightGetHit"))
             .AddTransition(null, "GetHit", "DoGetHitNow")
-            .AddTransition("GetHit", "Idle", "exit");
+            .AddTransition("GetHit", "Idle", "exit")
+            .AddState("KO", 2f)   // his last hit plays, then his KO, whose clip opens the fail page
+            .AddEvent("KO", 1.5f, "OpenGameOverUI")
+            .AddTransition(null, "KO", "DoBeKO");
         model.GetComponent<Animator>().runtimeAnimatorController = graph;
         FighterSet(Add<CharacterStateMachine>(go), "_initialState", "ThirdBossFightIdle");
         var hp = Add<HPCtrl>(go);
@@ -57,6 +60,9 @@ public static partial class Scenes
             .AddState("GetHit", 0.5f, FighterLogic("ThirdBossFightBeatUpPhaseGetHit"))
             .AddTransition(null, "GetHit", "DoGetHitNow")
             .AddTransition("GetHit", "Idle", "exit")
+            .AddState("KO", 2f)   // after his last hit: the KO, whose clip opens the fail page
+            .AddEvent("KO", 1.5f, "OpenGameOverUI")
+            .AddTransition(null, "KO", "DoBeKO")
             // His break attack after three passed timed attacks: its hit knocks the boss into its guard.
             .AddState("BreakTIAAttack", 1f)
             .AddEvent("BreakTIAAttack", 0.5f, "BreakBossTIAAttack")
@@ -132,7 +138,11 @@ public static partial class Scenes
         {
             var crate = new GameObject("Crate");
             var ctrl = Add<CrateCtrl>(crate);
-            FighterSet(ctrl, "_hurtObstacle", Add<HurtObstacle>(BossChild(crate.transform, "HurtObstacle").gameObject));
+            var obstacle = BossChild(crate.transform, "HurtObstacle").gameObject;
+            obstacle.AddComponent<BoxCollider>().isTrigger = true;   // Pimm running into it
+            var hurt = Add<HurtObstacle>(obstacle);
+            FighterSet(hurt, "_decreaseHpAmount", 10);
+            FighterSet(ctrl, "_hurtObstacle", hurt);
             FighterSet(ctrl, "_onCrateDestructionEffect", null);   // the break effect is art
             return crate;
         }));
@@ -313,6 +323,9 @@ public static partial class Scenes
     {
         Boot();
         MiniBossStage("StageB003");   // started directly: the boss's stage, as the map would set it (Scenes.Mini.cs)
+        // The phases' own scenes hold the cage fight's boss too, ahead of the strategy: it starts first and makes the fight
+        // manager while the key counter the manager labels still shows (the phase's entry hides it).
+        var boss = strategy == eStrategy.THIRD_BOSS_FIGHT ? null : new GameObject("Boss003");
         // The strategy object comes first in the scene (so it is torn down, leaving its phase, while the camera
         // and the managers still stand); it wakes last, once the scene is built.
         var strategyObject = new GameObject("GameplayStrategy");
@@ -329,9 +342,10 @@ public static partial class Scenes
         RunnerRoot<ObjectPoolManager>("ObjectPoolManager", pool => RunnerSet(pool, "_entries", new[]
         {
             RunnerPoolEntry(eObjetPoolType.RUNNER_SCOOTER_OBJECT, "Runner/Scooter"),
+            RunnerPoolEntry(eObjetPoolType.MINUS_SEED_PARTICLES, "Runner/MinusSeedParticles"),   // a crate hitting Pimm costs a seed
             new ObjectPoolManager.PoolEntry { Type = eObjetPoolType.THIRD_BOSS_RUNNER_PHASE, Prefab = Engine.CreateAsset(Boss3RunnerPhaseBoss) },
             new ObjectPoolManager.PoolEntry { Type = eObjetPoolType.THIRD_BOSS_LAST_CRUSH_CITIZENS, Prefab = StagePrefab<Boss03Phase03Citizens>("Boss03Phase03Citizens") },
-            StagePoolEntry(eObjetPoolType.GOODIE_BAG_V2, StagePrefab<GoodieBagV2Ctrl>("GoodieBagV2")),
+            StagePoolEntry(eObjetPoolType.GOODIE_BAG_V2, Engine.CreateAsset(StageGoodieBagV2)),
             new ObjectPoolManager.PoolEntry { Type = eObjetPoolType.THIRD_BOSS_BEATUP_PHASE, Prefab = Engine.CreateAsset(Boss3BeatUpPhaseBoss) },
             RunnerPoolEntry(eObjetPoolType.TIA_TUTORIAL_ICON, "UI/TIA/TIATutorialIcon"),   // Scenes.Widgets.cs
         }));
@@ -354,11 +368,11 @@ public static partial class Scenes
         ((Component)RunnerGet(keys, "_text")).transform.SetParent(keys.RtRoot, false);
         var pimm = Boss3Pimm();
         RunnerRoot<Ellerel.CustomCamera.CameraCtrlRunnerExt>("CameraCtrlRunnerExt", c => RunnerSet(c, "_runnerExtCtrl", pimm.GetComponent<PlayerCtrlRunnerExt>()));
+        Root<CitizenFollowManager>();   // the runner phase's crates tell it Pimm's hurt (no citizens follow him here)
 
-        // The cage fight's boss (the phases' own scenes start without it: leaving the cage fight destroys it).
-        if (strategy == eStrategy.THIRD_BOSS_FIGHT)
+        // The cage fight's boss (leaving the cage fight destroys it).
         {
-            var boss = new GameObject("Boss003");
+            if (boss == null) boss = new GameObject("Boss003");
             boss.SetActive(false);
             Add<Animator>(boss).runtimeAnimatorController = new AnimatorStateGraph()
                 .AddState("Idle", 0f, FighterLogic("Boss003_Idle"))

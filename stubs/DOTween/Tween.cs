@@ -49,7 +49,7 @@ namespace DG.Tweening
             get { return loops < 0 ? float.PositiveInfinity : duration * loops; }
         }
 
-        internal bool TargetDestroyed()
+        internal virtual bool TargetDestroyed()
         {
             UnityEngine.Object unityTarget = target as UnityEngine.Object;
             return !ReferenceEquals(unityTarget, null) && unityTarget == null;
@@ -248,6 +248,26 @@ namespace DG.Tweening.Core
             this.duration = duration;
             this.toStart = toStart;
             this.evaluate = evaluate;
+        }
+
+        // The getter and setter act on an object of the scene: once it is destroyed the engine throws in them, and
+        // DOTween's safe mode kills the tween, so a tween whose getter or setter belongs to a destroyed object stops.
+        internal override bool TargetDestroyed()
+        {
+            return base.TargetDestroyed() || Destroyed(getter) || Destroyed(setter);
+        }
+
+        static bool Destroyed(Delegate accessor)
+        {
+            object owner = accessor == null ? null : accessor.Target;
+            // A lambda that also captures locals lives on a closure object, which holds the instance it was written in.
+            if (owner != null && !(owner is UnityEngine.Object))
+            {
+                var outer = owner.GetType().GetField("<>4__this", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                owner = outer == null ? null : outer.GetValue(owner);
+            }
+            UnityEngine.Object unityOwner = owner as UnityEngine.Object;
+            return !ReferenceEquals(unityOwner, null) && unityOwner == null;
         }
 
         internal override void Startup()
