@@ -198,6 +198,8 @@ public static partial class Scenes
         // Pimm with the third boss fight's extension; the ending hands him to the boss fight extension's dummy state.
         var pimm = Boss3Pimm();
         pimm.gameObject.SetActive(false);
+        // His controller in the mini boss fight (the strategy swaps it in) holds the third boss fight's idle, hurt and KO.
+        FighterSet(pimm.GetComponent<PlayerCtrl3rdBossFightExt>(), "_3rdMiniBosstAnimatorController", pimm.AM.runtimeAnimatorController);
         FighterSet(Add<PlayerCtrlBossFightExt>(pimm.gameObject), "_defaultAnimatorController", pimm.AM.runtimeAnimatorController);
         pimm.gameObject.SetActive(true);
         RunnerRoot<Ellerel.CustomCamera.CameraCtrlRunnerExt>("CameraCtrlRunnerExt", c => RunnerSet(c, "_runnerExtCtrl", pimm.GetComponent<PlayerCtrlRunnerExt>()));

@@ -57,6 +57,23 @@ public class InputTests
         }
     }
 
+    // The pad's Start (the pad plugged in before the stage starts) opens the stage's pause menu, which hands the pad's
+    // selection to its buttons through the scene's event system.
+    [Fact]
+    public void ThePadsStartOpensThePauseMenu()
+    {
+        using (var game = new GameHost())
+        {
+            Input.SetKeys(new[] { KeyCode.JoystickButton2 });
+            game.Load("CoreMechanicPhase4", 10);
+            Input.SetKeys(new[] { KeyCode.JoystickButton7 });
+            Engine.Step();
+            Input.SetKeys(new KeyCode[0]);
+            Engine.Step(5);
+            Assert.True(UIPauseMenu.Instance.win_PauseMenu.activeSelf);
+        }
+    }
+
     // The battle ring, with the arrows pressed on the given frames (one frame each) and then stepped on.
     static void Ring(string presses, int framesAfter, Action<PlayerActionController> watch = null)
     {

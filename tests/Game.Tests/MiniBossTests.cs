@@ -224,6 +224,24 @@ public class MiniBossTests : System.IDisposable
         }
     }
 
+    // Swiped down again and again, Pimm keeps falling off the screen's bottom; the fall that takes his last HP knocks him
+    // out (his controller in this fight holds the hurt and the KO) and his KO clip opens the fail page.
+    [Fact]
+    public void ThirdMiniBoss_FallingOffTheScreenUntilHisHPIsGoneKnocksPimmOut()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("CoreMechanicPhase4_MiniBoss_3", 330);
+            for (int i = 0; i < 80 && PimmHP.NowHP > 0f; i++)
+            {
+                Boss3Tests.Swipe(0f, -60f);
+                Engine.Step(20);
+            }
+            Assert.Equal(0f, PimmHP.NowHP);
+            Assert.True(BossTests.StepUntil(() => FailPageOpen, 200));
+        }
+    }
+
     // The plank detector on the third mini boss's stage camera: a cage passing it boarded up or with its citizen
     // fails the break-all-planks challenge, an emptied one does not; only a cage's own collider counts.
     [Theory]
