@@ -172,7 +172,9 @@ public static partial class Scenes
         FighterPrefabs();
         RunnerPrefabs();
         BossFightCommon();
-        FighterUI<UICageKeyCount>();
+        // The key counter as in the cage fight: its label sits under its root.
+        var keys = FighterUI<UICageKeyCount>();
+        ((Component)RunnerGet(keys, "_text")).transform.SetParent(keys.RtRoot, false);
         MiniBoss3Objects();
         BossFightArena();
         RunnerRoot<ObjectPoolManager>("ObjectPoolManager", pool => RunnerSet(pool, "_entries", new[]
