@@ -180,6 +180,7 @@ public class FighterTests : IDisposable
                 GameObject.Find("FranticTapButton").SendMessage("OnPointerClick");
             Engine.Step(60);
             Assert.Equal(passed ? 1 : 0, enemy.SpecialGetHitCount);
+            if (passed) Assert.Same(enemy, Manager.CurrentEnemyInA);   // Pimm's taps now strike it
             Engine.Step(150);
             Assert.Equal(passed, Pimm.PimmHPCtrl.NowHP == 100);
         }
