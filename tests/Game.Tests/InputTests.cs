@@ -26,7 +26,7 @@ public class InputTests
     [InlineData("tap", "PimRegularAttack", false)]
     [InlineData("button", "PimRegularAttack", false)]
     [InlineData("locked button", "Idle", false)]     // the controller lock (cutscenes) raises no event
-    [InlineData("swipe", "Idle", true)]              // a right swipe dodges the brick in flight
+    [InlineData("swipe", "PimDodgeProjectile", false)]   // a right swipe dodges the brick in flight
     [InlineData("swipe without brick", "Idle", false)]
     public void TapSwipeAndButtonBecomePimmsActions(string input, string state, bool dodge)
     {
