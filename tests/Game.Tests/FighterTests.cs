@@ -96,7 +96,7 @@ public class FighterTests : IDisposable
     }
 
     // A stage of each district, played as the map sets it, starts its fight: its music and its background's ambiance
-    // play, and its enemies spawn.
+    // play, its enemies spawn and attack at its district's pace.
     [Theory]
     [InlineData("StageF001", "event:/Music/Fight/Canal", "event:/Ambience/Canal")]
     [InlineData("StageF011", "event:/Music/Fight/RedLight", "event:/Ambience/RedLight")]
@@ -116,6 +116,9 @@ public class FighterTests : IDisposable
             Assert.Contains(music, loops);
             Assert.Contains(ambiance, loops);
             Assert.NotEmpty(Manager.LstEnemySet);
+            var strategy = (PrototypePhase4Strategy)GameplayStrategy.Get().GetCurrentStrategy();
+            strategy.TryCallNextOuterEnemyAttack();   // an attack, and the next one after its district's pause
+            Assert.True(strategy.HasDelayCall(strategy.TryCallNextOuterEnemyAttack));
         }
     }
 
