@@ -149,13 +149,8 @@ public static partial class Scenes
         var go = new GameObject(name);
         if (part == null) return go;
         var trigger = BossChild(go.transform, part).gameObject;
-        trigger.AddComponent<BoxCollider>().isTrigger = true;
-        if (part == "NextPhase")
-        {
-            var messenger = Add<TriggerMessenger>(trigger);
-            ((UnityEngine.Events.UnityEventBase)RunnerGet(messenger, "_onTriggerEnter")).AddPersistentListener(
-                new UnityEngine.Events.UnityAction<Collider>(Add<DisposableObject>(trigger).EnterTrigger_SecondMiniBossGoToNextPhase));
-        }
+        if (part == "NextPhase") DisposableTrigger(trigger, d => d.EnterTrigger_SecondMiniBossGoToNextPhase);   // Scenes.Story.cs
+        else trigger.AddComponent<BoxCollider>().isTrigger = true;
         return go;
     }
 
