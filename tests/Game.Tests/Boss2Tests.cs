@@ -134,17 +134,8 @@ public class Boss2Tests : System.IDisposable
     {
         using (var game = new GameHost())
         {
-            game.Load("MenuScene");
-            SceneMenuMgr.Instance.testMap = true;
-            SceneMenuMgr.Instance.ProgressPrototype = true;
-            int index = StageDataMgr.Instance.LstGameStage.FindIndex(s => s.Stage.StageID == "StageF012");
-            var stage = StageDataMgr.Instance.LstGameStage[index];
-            StageDataMgr.Instance.WorldProgression = index;
-            stage.StageGoalDigitCode = "000";
-            stage.GetStar = 0;
-            StageDataMgr.Instance.CurrentPlayStage = stage;
-            StageDataMgr.Instance.NowStageID = stage.Stage.StageID;
-            StageDataMgr.Instance.CurrentStageString = stage.Stage.StageNumber;
+            var stage = game.EnterFromMap("StageF012");
+            int index = StageDataMgr.Instance.LstGameStage.IndexOf(stage);
             RunnerBossFightStrategy.EnterState = typeof(RunnerBoss_Phase3);
             game.Load("CoreMechanicPhase4_testRunnerBoss", 70);
             Assert.True(Fight.IsInState<RunnerBoss_Phase3>());

@@ -39,6 +39,24 @@ public sealed class GameHost : IDisposable
         Engine.Step(frames);
     }
 
+    /// <summary>The menu loaded, then a stage chosen as the menu's play and the map set it: the map's stage flow, the
+    /// saved progress at that stage with its saved goal code, and the stage played.</summary>
+    public GameStage EnterFromMap(string stageId, string savedCode = "000")
+    {
+        Load("MenuScene");
+        SceneMenuMgr.Instance.testMap = true;
+        SceneMenuMgr.Instance.ProgressPrototype = true;
+        int stageIdx = StageDataMgr.Instance.LstGameStage.FindIndex(s => s.Stage.StageID == stageId);
+        var stage = StageDataMgr.Instance.LstGameStage[stageIdx];
+        StageDataMgr.Instance.WorldProgression = stageIdx;
+        stage.StageGoalDigitCode = savedCode;
+        stage.GetStar = savedCode.Count(c => c == '1');
+        StageDataMgr.Instance.NowStageID = stage.Stage.StageID;
+        StageDataMgr.Instance.CurrentStageString = stage.Stage.StageNumber;
+        StageDataMgr.Instance.CurrentPlayStage = stage;
+        return stage;
+    }
+
     /// <summary>A tap on what stands at a world position, as a finger does it: down on its screen point and sliding a
     /// few pixels over it (the counters take a slide over the enemy) for two frames, lifted on the next.</summary>
     public static void TapOn(Vector3 world)

@@ -14,21 +14,10 @@ public class ResultTests : IDisposable
         StageDataMgr.Instance.CurrentCollectSeedsCount = 0;
     }
 
-    // A fighter stage entered from the map as the menu and the map set it: the map flow, the saved progress at that
-    // stage, its saved goal code.
+    // A fighter stage entered from the map as the menu and the map set it (GameHost.EnterFromMap).
     static GameStage EnterFromMap(GameHost game, string stageId, string savedCode)
     {
-        game.Load("MenuScene");
-        SceneMenuMgr.Instance.testMap = true;
-        SceneMenuMgr.Instance.ProgressPrototype = true;
-        int stageIdx = StageDataMgr.Instance.LstGameStage.FindIndex(s => s.Stage.StageID == stageId);
-        var stage = StageDataMgr.Instance.LstGameStage[stageIdx];
-        StageDataMgr.Instance.WorldProgression = stageIdx;
-        stage.StageGoalDigitCode = savedCode;
-        stage.GetStar = savedCode.Count(c => c == '1');
-        StageDataMgr.Instance.NowStageID = stage.Stage.StageID;
-        StageDataMgr.Instance.CurrentStageString = stage.Stage.StageNumber;
-        StageDataMgr.Instance.CurrentPlayStage = stage;
+        var stage = game.EnterFromMap(stageId, savedCode);
         game.Load("CoreMechanicPhase4", 2);
         return stage;
     }

@@ -143,15 +143,8 @@ public class RunnerTests : System.IDisposable
     {
         using (var game = new GameHost())
         {
-            game.Load("MenuScene");
-            SceneMenuMgr.Instance.testMap = true;
-            SceneMenuMgr.Instance.ProgressPrototype = true;
-            int index = StageDataMgr.Instance.LstGameStage.FindIndex(s => s.Stage.StageID == "StageR001");
-            var stage = StageDataMgr.Instance.LstGameStage[index];
-            StageDataMgr.Instance.WorldProgression = index;
-            stage.StageGoalDigitCode = "000";
-            stage.GetStar = 0;
-            StageDataMgr.Instance.CurrentPlayStage = stage;
+            var stage = game.EnterFromMap("StageR001");
+            int index = StageDataMgr.Instance.LstGameStage.IndexOf(stage);
             LoadRunnerStage(game);
             CollectSeeds(2);
             if (won)
