@@ -71,18 +71,6 @@ public class Boss2Tests : System.IDisposable
 
     static Collider Body { get { return Pimm.GetAnimator().GetComponent<CapsuleCollider>(); } }
 
-    // A finger dragged sideways across the screen: a lane change in phase 2.
-    static void SwipeSideways(float dx)
-    {
-        foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
-        {
-            Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = new Vector2(phase == TouchPhase.Began ? 500 : 500 + dx, 300) });
-            Engine.Step();
-        }
-        Input.SetTouches();
-        Engine.Step(15);
-    }
-
     static int Lane(Transform t) { return t.localPosition.x > 10f ? 0 : t.localPosition.x < -10f ? 2 : 1; }
 
     // Pimm keeps out of the lanes that the boss's and the cars' attacks aim at, once they have aimed.
@@ -96,7 +84,8 @@ public class Boss2Tests : System.IDisposable
         int me = Lane(Pimm.GetAnimator().transform);
         if (!aims.Contains(me)) return;
         int goal = aims.Contains(me == 1 ? 0 : 1) ? (me == 2 ? 0 : 2) : (me == 1 ? 0 : 1);
-        SwipeSideways(goal < me ? -200 : 200);
+        int dx = goal < me ? -200 : 200;   // a finger dragged sideways across the screen: a lane change in phase 2
+        GameHost.Finger(15, new Vector2(500, 300), new Vector2(500 + dx, 300), new Vector2(500 + dx, 300));
     }
 
     static bool Plays(Component c, string state) { return c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }

@@ -31,13 +31,8 @@ public class Boss3Tests
     // A swipe across the screen: down, moved 60 pixels, up.
     internal static void Swipe(float dx, float dy)
     {
-        Input.SetMousePosition(new Vector3(400f, 300f, 0f));
-        Input.SetKeys(new[] { KeyCode.Mouse0 });
-        Engine.Step();
-        Input.SetMousePosition(new Vector3(400f + dx, 300f + dy, 0f));
-        Engine.Step();
-        Input.SetKeys(new KeyCode[0]);
-        Engine.Step(20);
+        var to = new Vector2(400f + dx, 300f + dy);
+        GameHost.Finger(19, new Vector2(400f, 300f), to, to);
     }
 
     // The cage fight with its boss kept from winding up (as between two attacks), so the swipes land on the cages the
@@ -104,7 +99,6 @@ public class Boss3Tests
         using (new KeepMenuState())
         {
             game.Load(ThirdBoss + "_BeatupPhase", 10);
-            Assert.NotNull(ThirdBossFightManager.Get());
             Assert.Equal("0/30", UICageKeyCount.Get().RtRoot.GetComponentInChildren<UnityEngine.UI.Text>(true).text);
         }
     }

@@ -47,13 +47,8 @@ public class BossTests
     // A swipe across the screen: down, moved sideways (60 pixels: a lane), up.
     internal static void Swipe(float dx)
     {
-        Input.SetMousePosition(new Vector3(400f, 300f, 0f));
-        Input.SetKeys(new[] { KeyCode.Mouse0 });
-        Engine.Step();
-        Input.SetMousePosition(new Vector3(400f + dx, 300f, 0f));
-        Engine.Step();
-        Input.SetKeys(new KeyCode[0]);
-        Engine.Step(3);
+        var to = new Vector2(400f + dx, 300f);
+        GameHost.Finger(2, new Vector2(400f, 300f), to, to);
     }
 
     internal static int Lane { get { return PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlBossFightExt>().CurrentLocIndex; } }

@@ -69,6 +69,20 @@ public sealed class GameHost : IDisposable
         Input.SetTouches();
     }
 
+    /// <summary>A finger on the screen, as Lean Touch reads it: down at the first point, moved through the others on the
+    /// frames after, lifted at the last; then <paramref name="after"/> frames more.</summary>
+    public static void Finger(int after, params Vector2[] points)
+    {
+        for (int i = 0; i < points.Length; i++)
+        {
+            var phase = i == 0 ? TouchPhase.Began : i == points.Length - 1 ? TouchPhase.Ended : TouchPhase.Moved;
+            Input.SetTouches(new Touch { fingerId = 0, position = points[i], phase = phase });
+            Engine.Step();
+        }
+        Input.SetTouches();
+        Engine.Step(after);
+    }
+
     public void Dispose()
     {
         Engine.Reset();

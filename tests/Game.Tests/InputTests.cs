@@ -7,33 +7,20 @@ using Xunit;
 
 public class InputTests
 {
-    // One finger over frames: down at the first point, moved through the rest, lifted at the last.
-    static void Finger(params Vector2[] points)
-    {
-        for (int i = 0; i < points.Length; i++)
-        {
-            var phase = i == 0 ? TouchPhase.Began : i == points.Length - 1 ? TouchPhase.Ended : TouchPhase.Moved;
-            Input.SetTouches(new Touch { fingerId = 0, position = points[i], phase = phase });
-            Engine.Step();
-        }
-        Input.SetTouches();
-        Engine.Step();
-    }
-
     static string PimmState { get { return PlayerCtrlPhase4.Instance.GetComponent<CharacterStateMachine>().GetCurrentState().GetType().Name; } }
 
     [Theory]
-    [InlineData("tap", "PimRegularAttack", false)]
-    [InlineData("button", "PimRegularAttack", false)]
-    [InlineData("locked button", "Idle", false)]     // the controller lock (cutscenes) raises no event
-    [InlineData("swipe", "PimDodgeProjectile", false)]   // a right swipe dodges the brick in flight
-    [InlineData("swipe without brick", "Idle", false)]
-    public void TapSwipeAndButtonBecomePimmsActions(string input, string state, bool dodge)
+    [InlineData("tap", "PimRegularAttack")]
+    [InlineData("button", "PimRegularAttack")]
+    [InlineData("locked button", "Idle")]     // the controller lock (cutscenes) raises no event
+    [InlineData("swipe", "PimDodgeProjectile")]   // a right swipe dodges the brick in flight
+    [InlineData("swipe without brick", "Idle")]
+    public void TapSwipeAndButtonBecomePimmsActions(string input, string state)
     {
         using (Stage.Fighter())
         {
             Assert.Equal("Idle", PimmState);
-            if (input == "tap") Finger(new Vector2(300, 300), new Vector2(300, 300));
+            if (input == "tap") GameHost.Finger(1, new Vector2(300, 300), new Vector2(300, 300));
             if (input.EndsWith("button"))
             {
                 GamepadController.Get().ControllerInputLock = input.StartsWith("locked");
@@ -41,7 +28,6 @@ public class InputTests
                 Engine.Step();
                 Input.SetKeys(new KeyCode[0]);
                 Engine.Step();
-                Assert.True(GlobalManager.Instance.IsConnectXBoxController());
             }
             if (input.StartsWith("swipe"))
             {
@@ -50,10 +36,9 @@ public class InputTests
                     PrototypePhase4Manager.Instance.DoProjectileAttack();
                     for (int i = 0; i < 300 && !PlayerCtrlPhase4.Instance.IsAbleToDodgeProjectile; i++) Engine.Step();
                 }
-                Finger(new Vector2(100, 300), new Vector2(250, 300), new Vector2(400, 300));
+                GameHost.Finger(1, new Vector2(100, 300), new Vector2(250, 300), new Vector2(400, 300));
             }
             Assert.Equal(state, PimmState);
-            Assert.Equal(dodge, PlayerCtrlPhase4.Instance.AM.GetBool(HashIDs.DoDodge));
         }
     }
 

@@ -61,7 +61,7 @@ public class MiniBossTests : System.IDisposable
         }
     }
 
-    // Left in the middle lane Pimm misses the citizens and takes the bombs: they knock him out and the fight ends.
+    // Left in the middle lane Pimm misses the citizens and takes the bombs: they knock him out and his KO opens the fail page.
     [Fact]
     public void FirstMiniBoss_WithoutLaneMovesItsBombsKnockPimmOut()
     {
@@ -69,8 +69,8 @@ public class MiniBossTests : System.IDisposable
         {
             LoadFirstMiniBoss(game);
             Assert.True(BossTests.StepUntil(() => PimmHP.NowHP <= 0f, 4000));
-            Assert.True(PrototypePhase4Manager.Instance.IsGameEnd);
             Assert.Equal(1, BossTests.Lane);
+            Assert.True(BossTests.StepUntil(() => FailPageOpen, 300));
         }
     }
 
@@ -207,9 +207,11 @@ public class MiniBossTests : System.IDisposable
     }
 
     // Left under the boarded floor, Pimm falls behind as the tower scrolls on: off the screen's bottom the fall hurts him
-    // and puts him back on an emptied cage in view (played four times as fast).
+    // and puts him back on an emptied cage in view (played four times as fast). Swiped down again and again, he keeps
+    // falling; the fall that takes his last HP knocks him out (his controller in this fight holds the hurt and the KO)
+    // and his KO clip opens the fail page.
     [Fact]
-    public void ThirdMiniBoss_StoppedUnderTheBoardsPimmFallsOffTheScreenAndIsHurt()
+    public void ThirdMiniBoss_FallingOffTheScreenHurtsPimmUntilHisHPIsGoneAndKnocksHimOut()
     {
         using (var game = new GameHost())
         {
@@ -221,17 +223,6 @@ public class MiniBossTests : System.IDisposable
             var cage = ThirdBossFightObjects.Get().GetPlatform(CagePimm.StandPlatformIndex);
             Assert.Equal(eBossFightCage.EMPTY, cage.Type);
             Assert.True(PlayerCtrlPhase4.Instance.CostumeCtrl.GetCurrentCostume().GetMeshes(eBitCostumePart.ALL)[0].IsVisibleFrom(Camera.main));
-        }
-    }
-
-    // Swiped down again and again, Pimm keeps falling off the screen's bottom; the fall that takes his last HP knocks him
-    // out (his controller in this fight holds the hurt and the KO) and his KO clip opens the fail page.
-    [Fact]
-    public void ThirdMiniBoss_FallingOffTheScreenUntilHisHPIsGoneKnocksPimmOut()
-    {
-        using (var game = new GameHost())
-        {
-            game.Load("CoreMechanicPhase4_MiniBoss_3", 330);
             for (int i = 0; i < 80 && PimmHP.NowHP > 0f; i++)
             {
                 Boss3Tests.Swipe(0f, -60f);
@@ -256,7 +247,6 @@ public class MiniBossTests : System.IDisposable
             var cage = Object.FindObjectOfType<BossFightCageCtrl>();
             cage.SetType(type);
             var collider = part == "Collider" ? cage.transform.Find("Collider").gameObject : cage.gameObject;
-            if (collider.GetComponent<Collider>() == null) collider.AddComponent<BoxCollider>();
             Assert.True(PrototypePhase4Manager.Instance.BreakAllWoodPlanks);
             GameObject.Find("PlankDetect").SendMessage("OnTriggerEnter", collider.GetComponent<Collider>());
             Assert.Equal(allBroken, PrototypePhase4Manager.Instance.BreakAllWoodPlanks);

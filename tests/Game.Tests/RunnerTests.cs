@@ -30,16 +30,8 @@ public class RunnerTests : System.IDisposable
         game.Load("CoreMechanicPhase4_testRunnerStage", 2);
     }
 
-    // A finger swiping up the screen, as Lean Touch reads it.
-    static void SwipeUp()
-    {
-        foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
-        {
-            Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = new Vector2(100, phase == TouchPhase.Began ? 100 : 300) });
-            Engine.Step();
-        }
-        Input.SetTouches();
-    }
+    // A finger swiping up the screen.
+    static readonly Vector2[] SwipeUp = { new Vector2(100, 100), new Vector2(100, 300), new Vector2(100, 300) };
 
     static void CollectSeeds(int count)
     {
@@ -77,7 +69,7 @@ public class RunnerTests : System.IDisposable
             Assert.True(Pimm.transform.position.z > z);
             Assert.True(icon.position.x > iconX);   // the distance bar follows Pimm
 
-            SwipeUp();
+            GameHost.Finger(0, SwipeUp);
             Assert.True(Pimm.CharStateMachine.IsInState<RunnerJumpUp>());
             CollectSeeds(2);
             Assert.Equal(2, UICollectedSeed.Get().CurrentCollected);
@@ -114,7 +106,7 @@ public class RunnerTests : System.IDisposable
         using (var game = new GameHost())
         {
             LoadRunnerStage(game);
-            SwipeUp();
+            GameHost.Finger(0, SwipeUp);
             Engine.Step(20);
             Assert.True(Pimm.JumpLocator.localPosition.y > 10f);
             Engine.Step(10);
@@ -123,7 +115,7 @@ public class RunnerTests : System.IDisposable
             Assert.True(Pimm.CharStateMachine.IsInState<RunnerIdle>());
             Assert.Equal(0f, Pimm.JumpLocator.localPosition.y);
 
-            SwipeUp();
+            GameHost.Finger(0, SwipeUp);
             Assert.True(Pimm.CharStateMachine.IsInState<RunnerJumpUp>());
             Engine.Step(70);
             GameObject.Find("Obstacle").SendMessage("OnTriggerEnter", Body);
