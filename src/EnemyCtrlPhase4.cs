@@ -54,8 +54,10 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
         ClearControllerEvent();
         HamsterdamExtensions.RemoveDelayCall(this, DeactiveDamageLabel);
         // An Invoke still fires on an inactive object: an enemy hidden and dropped from the fight
-        // (a tutorial step's change) must not swap homes with the new enemy at B2 later.
-        CancelInvoke("CheckB2EnemyHopping");
+        // (a tutorial step's change) is not thrown into A or swapped with the new enemy at B2 later,
+        // and a counter on it that its throw would have ended no longer holds back the next attack.
+        CancelInvoke();
+        CancelPimmParryMe();
     }
 
     protected override void Awake()

@@ -180,6 +180,48 @@ public class TutorialTests : IDisposable
         }
     }
 
+    // A counter made just before the counter step's closing dialogue (which comes 1.5 s, 90 frames, after the third
+    // counter; this one is tapped 88 frames after it): its enemy's throw into A, an Invoke, is still due when the
+    // dialogue pauses the fight, and the step's change hides that enemy. The throw does not come later (it made the
+    // hidden enemy the one in A and swapped it with the new enemy at B_2: Grandpa's multi-attack demo counted nothing),
+    // nor does the counter it ends hold back the next attack (the demo never came). The demo's multi attack counts, and
+    // the step goes on to its end past a multi attack whose B_1 is left without a counter.
+    [Fact]
+    public void ACounterJustBeforeTheCounterStepsEndLeavesTheMultiAttackStepToItsEnd()
+    {
+        using (ToCounterStep())
+        {
+            CounterUntil(() => TutorialMgr.Instance.SuccessCounterCount >= 3, 0.35f);
+            var manager = PrototypePhase4Manager.Instance;
+            EnemyCtrlPhase4 late = null;
+            for (int f = 0; f < 120 && Shown() == null; f++)
+            {
+                if (late == null && f >= 88 && (late = manager.LstEnemySet.FirstOrDefault(e => e.IsAbleToBeCounter)) != null) GameHost.TapOn(late.AM.transform.position);
+                else Engine.Step();
+            }
+            Assert.Equal("Str_Tut1-1_7", NextShown());
+            Assert.True(late.IsInvoking("CallToBeThrowEvent"));    // its throw still to come
+            Confirm();
+            Assert.Equal("Str_Tut1-1_7.2", NextShown());
+            Assert.Equal(1, TutorialMgr.Instance.SuccessMultiCounterCount);   // the demo's multi attack
+            Confirm();
+            bool left = false;
+            var tapped = new System.Collections.Generic.HashSet<EnemyCtrlPhase4>();
+            for (int i = 0; i < 6000 && TutorialMgr.Instance.SuccessMultiCounterCount < 3; i++)
+            {
+                foreach (var e in manager.LstEnemySet.ToArray())
+                {
+                    if (!e.IsAbleToBeCounter) tapped.Remove(e);
+                    else if (!left && e.OriginTransform.name == "E_PostionB1_locator") left = tapped.Add(e);   // this wind-up strikes Pimm
+                    else if (e.AM.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.5f && tapped.Add(e)) GameHost.TapOn(e.AM.transform.position);
+                }
+                Engine.Step();
+            }
+            Assert.True(left);
+            Assert.Equal("Str_Tut1-1_8", NextShown());
+        }
+    }
+
     // Lessons 1-3 (perfect attacks, then the KO) and 2-1 (blocking enemies and the charge attack), entered from the map
     // where the world list places them and played as a player would (taps in rhythm, counters, the KO icon dropped on
     // the enemy in A, charge attacks on a raised guard): each of Pimm's lines comes in turn and the stage is cleared.
