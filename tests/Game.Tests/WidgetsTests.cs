@@ -81,12 +81,14 @@ public class WidgetsTests
     }
 
     // The fight with seed 23: the medium enemy's timed-input attack opens its rail road (first time: the train at half
-    // speed). A click at each station passes it and Pimm's counter on the last one hurts the enemy; none fails it and
-    // the enemy's attack hurts Pimm.
+    // speed). A click at each station passes it and Pimm's counter on the last one hurts the enemy; the enemy holds in
+    // its attack while the train runs (no wind-up of its own); a station missed, first or second, fails it and the
+    // enemy's attack costs Pimm the widget's damage (TIADmg).
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void AMediumEnemysRailRoadPassedEndsInPimmsCounter(bool click)
+    [InlineData(true, true)]
+    [InlineData(true, false)]
+    [InlineData(false, false)]
+    public void AMediumEnemysRailRoadPassedEndsInPimmsCounter(bool first, bool second)
     {
         using (var game = new GameHost())
         {
@@ -99,22 +101,25 @@ public class WidgetsTests
             Assert.NotNull(GameObject.Find("Med_RailRoadPattern_1(Clone)"));
 
             float enemyHP = enemy.EnemyHPCtrl.NowHP, pimmHP = PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP;
-            foreach (int wait in new[] { 190, 180 })
+            foreach (var station in new[] { Tuple.Create(190, first), Tuple.Create(180, second) })
             {
-                Engine.Step(wait);
-                if (click) GameObject.Find("TrainButton").SendMessage("OnPointerClick");
+                for (int i = 0; i < station.Item1 && UIIAPatterns.Get().HasPatternRunning(); i++, Engine.Step())
+                    Assert.False(enemy.IsInState<Character.State.Enemy.EnemyRegularWindupA>());
+                if (station.Item2) GameObject.Find("TrainButton").SendMessage("OnPointerClick");
             }
-            Engine.Step(40);
+            for (int i = 0; i < 120 && UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
+            Engine.Step(60);
 
             Assert.False(UIIAPatterns.Get().HasPatternRunning());
-            Assert.Equal(click, enemy.EnemyHPCtrl.NowHP < enemyHP);
-            Assert.Equal(!click, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP < pimmHP);
+            Assert.Equal(second, enemy.EnemyHPCtrl.NowHP < enemyHP);
+            Assert.Equal(second ? pimmHP : pimmHP - EnemyDataMgr.Instance.dic_EnemyData[enemy.EnemyID].TIADmg,
+                PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
         }
     }
 
     // Stage 1-2 with seed 13: an armed large enemy's timed-input attack holds in A and opens its swipes (left, down, up).
-    // Swiped in time, each counts and Pimm's counters hurt the enemy; not swiped, the first countdown fails the pattern
-    // and the enemy's attack hurts Pimm.
+    // Swiped in time, each counts and Pimm's counter on the last one hurts the enemy once (200 to 140); not swiped, the
+    // first countdown fails the pattern and the enemy's attack hurts Pimm.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -142,7 +147,7 @@ public class WidgetsTests
             Engine.Step(60);
 
             Assert.Equal(swipe ? 3 : 0, PrototypePhase4Manager.Instance.NumberOfTIACounter);
-            Assert.Equal(swipe, enemy.EnemyHPCtrl.NowHP < enemyHP);
+            Assert.Equal(swipe ? enemyHP - 60 : enemyHP, enemy.EnemyHPCtrl.NowHP);
             Assert.Equal(!swipe, PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP < pimmHP);
         }
     }
