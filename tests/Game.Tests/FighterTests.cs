@@ -184,6 +184,7 @@ public class FighterTests : IDisposable
             Engine.Step(60);
             Assert.Equal(passed ? 1 : 0, enemy.SpecialGetHitCount);
             if (passed) Assert.Same(enemy, Manager.CurrentEnemyInA);   // Pimm's taps now strike it
+            if (passed) Assert.Same(Manager.AttackPositionA, enemy.transform.parent);   // moved there
             Engine.Step(150);
             Assert.Equal(passed, Pimm.PimmHPCtrl.NowHP == 100);
         }
