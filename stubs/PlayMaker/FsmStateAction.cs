@@ -93,4 +93,23 @@ namespace HutongGames.PlayMaker.Actions
             if (finishEvent != null) Fsm.Event(finishEvent);
         }
     }
+
+    /// <summary>Adds to a float variable, once or every frame (then it never finishes), as FloatAdd does.</summary>
+    public class FloatAdd : FsmStateAction
+    {
+        public FsmFloat floatVariable;
+        public float add;
+        public bool everyFrame;
+
+        public override void OnEnter()
+        {
+            OnUpdate();
+            if (!everyFrame) Finish();
+        }
+
+        public override void OnUpdate()
+        {
+            Variable(floatVariable).Value += add;
+        }
+    }
 }

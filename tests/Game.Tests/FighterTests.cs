@@ -165,22 +165,27 @@ public class FighterTests : IDisposable
         }
     }
 
-    // A special attack opens its frantic tap: passed (clicks until it closes), Pimm's break attack strikes the enemy
-    // into position A and its attack never lands; failed (no click), the attack hurts Pimm.
+    // A special attack opens its frantic tap: passed (clicks, or a pad's X, until it closes), Pimm's break attack strikes
+    // the enemy into position A and its attack never lands; failed (no click), the attack hurts Pimm.
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void APassedSpecialAttackEndsInPimmsBreakAttackAndAFailedOneHurtsPimm(bool passed)
+    [InlineData(true, false)]
+    [InlineData(true, true)]
+    [InlineData(false, false)]
+    public void APassedSpecialAttackEndsInPimmsBreakAttackAndAFailedOneHurtsPimm(bool passed, bool pad)
     {
         using (var game = Fight(1))
         {
+            StageDataMgr.Instance.AlreadyTeachFranticButton = true;   // its taught length, whichever case runs first
             Engine.Step(200);
             var enemy = Manager.GetOuterEnemies().First();
             Manager.SetSpecialAttackEnemy(enemy);   // as the strategy chooses it
             enemy.SpecialAttackWindup();
             for (int i = 0; i < 200 && !enemy.IsAbleToBeCounter; i++) Engine.Step();
             for (int i = 0; passed && i < 20 && GameObject.Find("FranticTapButton") != null; i++, Engine.Step(4))
-                GameObject.Find("FranticTapButton").SendMessage("OnPointerClick");
+            {
+                if (!pad) GameObject.Find("FranticTapButton").SendMessage("OnPointerClick");
+                else { Input.SetKeys(new[] { KeyCode.JoystickButton2 }); Engine.Step(); Input.SetKeys(new KeyCode[0]); }
+            }
             Engine.Step(60);
             Assert.Equal(passed ? 1 : 0, enemy.SpecialGetHitCount);
             if (passed) Assert.Same(enemy, Manager.CurrentEnemyInA);   // Pimm's taps now strike it
