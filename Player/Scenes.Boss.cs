@@ -26,7 +26,12 @@ public static partial class Scenes
         // The seed counter sits in its HUD group, which the result screen hides.
         FighterUI<UICollectedSeed>().transform.SetParent(new GameObject("grp_CollectedSeed", typeof(RectTransform)).transform, false);
         Root<StateChangeCallbackManager>();
-        FighterUI<UITutorialOtherStage>();
+        // The fights' hints start hidden; the fight's code opens them.
+        FighterUI<UITutorialOtherStage>(ui =>
+        {
+            foreach (var hint in new[] { "grp_Runner", "grp_MiniBoss3" })
+                ((GameObject)MapField(ui, hint)).SetActive(false);
+        });
         FighterUI<UILetterBox>();
         FighterUI<UIChaincount>();
         Root<TutorialMgr>();

@@ -10,8 +10,9 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    // Started straight into a mini boss scene (not from the map): the stage is set as the menu and the map's stage and
-    // play buttons would set it. The stage tables hold no mini boss stage, so a stage of its district stands for it.
+    // Started straight into a mini boss or boss scene (not from the map): the stage is set as the menu and the map's
+    // stage and play buttons would set it: the fight's own stage (the first mini boss's 1-MiniBoss, the runner boss's
+    // 2-10); the tables hold no stage of the second and third mini bosses, so a stage of their district stands for them.
     static void MiniBossStage(string stageId)
     {
         var stages = StageDataMgr.Instance;
@@ -26,7 +27,7 @@ public static partial class Scenes
     static void FirstMiniBossFight()
     {
         Boot();
-        MiniBossStage("StageB001");
+        MiniBossStage("StageMiniB001");
         FighterPrefabs();
         BossFightCommon();
         var manager = BossFightManagerRoot(BossStateNames(

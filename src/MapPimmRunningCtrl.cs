@@ -357,6 +357,7 @@ public class MapPimmRunningCtrl : MonoBehaviour
                 PimmAniCtrl.SetTrigger("DoIdle");
                 ScooterAniCtrl.SetTrigger("DoIdle");
                 currentPimmStageString = stopTarget;
+                IsRunning = false;
                 if (stopTarget.Contains("MiniBoss") ||
                     stopTarget.Contains("-10"))
                 {

@@ -10,9 +10,9 @@ using UnityEngine.UI;
 /// open stage's button shows its entry panel (win_StageInfo) and its Play button loads the scene of
 /// the stage (a boss stage the scene of its boss). A district's first stage stays locked until the
 /// district's unlock is earned: its stars (XML_World) or the saved unlock.
-/// Pimm's walk between the stages (MapPimmRunningCtrl.MovingToStage) is not started: nothing in
-/// the code ends it (IsRunning is never cleared), so it would leave the map's buttons dead; Pimm
-/// stands on the stage last played.
+/// Pimm stands on the stage last played; he walks (MapPimmRunningCtrl.MovingToStage) to the stage
+/// that a win opened when the map opens, and to a stage chosen on the map. While he walks the
+/// map's buttons wait (MapPimmRunningCtrl.IsRunning).
 /// </summary>
 public class UIMap : MonoBehaviour
 {
@@ -43,13 +43,19 @@ public class UIMap : MonoBehaviour
         btn_StageClose.GetComponent<Button>().onClick.AddListener(() => win_StageInfo.SetActive(false));
 
         IintProgress();
-        // The stage opened by the last win is shown open now, so the map takes input again.
-        StageDataMgr.Instance.IsUnlockNextStage = false;
         CheckStaticStageReward();
         WorldMapCtrl.Instance.CheckKOCafe();
         WorldMapCtrl.Instance.CheckCloud();
         MapPimmRunningCtrl.Instance.InitPimmPosition();
         MapPimmRunningCtrl.Instance.UpdatePimmEquipment();
+        // The stage opened by the last win is shown open now: Pimm walks there from the stage he
+        // won, and the map takes input again once he stands on it.
+        StageDataMgr stageData = StageDataMgr.Instance;
+        if (stageData.IsUnlockNextStage && !stageData.LstGameStage[stageData.WorldProgression].Locked)
+        {
+            MapPimmRunningCtrl.Instance.MovingToStage(stageData.LstGameStage[stageData.WorldProgression].Stage.StageNumber);
+        }
+        stageData.IsUnlockNextStage = false;
     }
 
     /// <summary>
@@ -92,8 +98,8 @@ public class UIMap : MonoBehaviour
     }
 
     /// <summary>
-    /// A locked stage does nothing; an open one becomes the current stage and shows its entry
-    /// panel with its name and goals.
+    /// A locked stage, or any while Pimm walks, does nothing; an open one becomes the current stage
+    /// and shows its entry panel with its name and goals, and Pimm walks to it.
     /// </summary>
     public void ClickStage(GameStage gameStage)
     {
@@ -109,6 +115,10 @@ public class UIMap : MonoBehaviour
         lab_StageGoals.text = string.Join("\n", StageDataMgr.Instance.GetNowStageGoalString(1),
             StageDataMgr.Instance.GetNowStageGoalString(2), StageDataMgr.Instance.GetNowStageGoalString(3));
         win_StageInfo.SetActive(true);
+        if (MapPimmRunningCtrl.Instance.currentPimmStageString != gameStage.Stage.StageNumber)
+        {
+            MapPimmRunningCtrl.Instance.MovingToStage(gameStage.Stage.StageNumber);
+        }
         Debug.Log("Stage " + gameStage.Stage.StageNumber + " (" + gameStage.Stage.StageID + ") chosen");
     }
 
@@ -139,8 +149,15 @@ public class UIMap : MonoBehaviour
             case STAGE_TYPE.RUNNER:
                 return "CoreMechanicPhase4_testRunnerStage";
             case STAGE_TYPE.BOSS:
-                // The stage's UsingID names its boss: the third boss fights in its own scene.
-                return stage.UsingID == "Boss003" ? "CoreMechanicPhase4_testFighterBoss_3" : "CoreMechanicPhase4_testFighterBoss";
+                // The stage's UsingID names its boss: the runner boss, the third boss and the first
+                // mini boss fight in their own scenes.
+                switch (stage.UsingID)
+                {
+                    case "Boss002": return "CoreMechanicPhase4_testRunnerBoss";
+                    case "Boss003": return "CoreMechanicPhase4_testFighterBoss_3";
+                    case "MiniBoss001": return "CoreMechanicPhase4_MiniBoss_1";
+                    default: return "CoreMechanicPhase4_testFighterBoss";
+                }
             default:
                 return "CoreMechanicPhase4";
         }

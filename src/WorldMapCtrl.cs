@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The world map: its stage buttons and landmarks. Each stage of StageDataMgr.LstGameStage has
-/// its button under _stageButtonRoot, named after the stage number ("1-1", "2-10", "MiniBoss1"),
+/// its button in its node under _stageButtonRoot (a boss stage's node also holds its floating
+/// icon), named after the stage number ("1-1", "2-10", "1-MiniBoss"),
 /// with the bonus stage button "BonusStage" (holding "Seed" and "Lock") and the marks "Star0..2"
 /// and "Citizen0..2" inside. NowSelectedStageButton is the button of the stage Pimm stands on
 /// (the one gamepad focus returns to when a window closes). Clouds hide the districts not reached
@@ -139,6 +140,16 @@ public class WorldMapCtrl : MonoBehaviour
             return;
         }
 
+        // The stage buttons, each in its stage's node under the root.
+        var buttons = new Dictionary<string, Transform>();
+        foreach (Button stageButton in _stageButtonRoot.GetComponentsInChildren<Button>(true))
+        {
+            if (!buttons.ContainsKey(stageButton.name))
+            {
+                buttons.Add(stageButton.name, stageButton.transform);
+            }
+        }
+
         foreach (GameStage gameStage in StageDataMgr.Instance.LstGameStage)
         {
             if (gameStage.Stage == null || _stageObjs.ContainsKey(gameStage.Stage.StageNumber))
@@ -146,8 +157,8 @@ public class WorldMapCtrl : MonoBehaviour
                 continue;
             }
 
-            Transform button = _stageButtonRoot.Find(gameStage.Stage.StageNumber);
-            if (button == null)
+            Transform button;
+            if (!buttons.TryGetValue(gameStage.Stage.StageNumber, out button))
             {
                 continue;
             }

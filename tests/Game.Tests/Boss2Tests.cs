@@ -134,7 +134,7 @@ public class Boss2Tests : System.IDisposable
     {
         using (var game = new GameHost())
         {
-            var stage = game.EnterFromMap("StageF012");
+            var stage = game.EnterFromMap("StageB002");
             int index = StageDataMgr.Instance.LstGameStage.IndexOf(stage);
             RunnerBossFightStrategy.EnterState = typeof(RunnerBoss_Phase3);
             game.Load("CoreMechanicPhase4_testRunnerBoss", 70);
@@ -160,9 +160,10 @@ public class Boss2Tests : System.IDisposable
             Assert.True(thrown > touched);   // the bombs flew by
             Assert.Equal(3, RunnerBossProjectileSpawner.Get().DebugBossGotHitCount);
             Assert.True(Pimm.IsControlLock);
+            Assert.Equal("Red Light 2-10", GameObject.Find("lab_Stage").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.Equal(index + 1, HamsterSave.GetInt("WorldProgression"));
-            Assert.Equal(2, HamsterSave.GetInt("GameStage" + index + "Star"));
-            Assert.Equal("110", HamsterSave.GetString("GameStage" + index + "CLGCode", "000"));
+            Assert.Equal(3, HamsterSave.GetInt("GameStage" + index + "Star"));   // Pimm never hit
+            Assert.Equal("111", HamsterSave.GetString("GameStage" + index + "CLGCode", "000"));
             Assert.Equal(100, HamsterSave.GetInt("CurrentCollectSeedsCount"));
         }
     }

@@ -31,6 +31,7 @@ public class FighterTests : IDisposable
         StageDataMgr.Instance.CurrentPlayStage = null;
         StageDataMgr.Instance.NowStageID = "Stage000";
         StageDataMgr.Instance.WorldProgression = 0;
+        StageDataMgr.Instance.IsUnlockNextStage = false;   // a win's walk to the stage it opened
     }
 
     static PrototypePhase4Manager Manager { get { return PrototypePhase4Manager.Instance; } }

@@ -68,7 +68,7 @@ public class MapWorldTests : MapTestBase
     {
         using (var game = new GameHost())
         {
-            Save(6, 0);
+            Save(7, 0);
             HamsterSave.SetInt("GameStage2Star", stars);
             HamsterSave.SetInt("UnlockWorld2", unlock);
             game.Load("CoreMechanicPhase4_3DWorldMap");
@@ -78,7 +78,7 @@ public class MapWorldTests : MapTestBase
     }
 
     [Theory]
-    [InlineData(true, "btn_UnlockAllProgression", 12)]  // every stage open
+    [InlineData(true, "btn_UnlockAllProgression", 14)]  // every stage open
     [InlineData(true, "btn_ResetProgression", 1)]       // back to the first stage (the tutorial)
     [InlineData(false, "btn_UnlockAllProgression", 3)]  // outside the menu's test map the debug actions do nothing
     public void DebugResetAndUnlockChangeWhatIsOpen(bool testMap, string button, int open)
@@ -118,15 +118,56 @@ public class MapStageTests : MapTestBase
         return false;
     }
 
-    [Fact]
-    public void TheThirdBossStagePlaysTheThirdBossFight()
+    // A boss stage plays the fight of its boss (the stage's UsingID) with that stage.
+    [Theory]
+    [InlineData(13, "3-10", "CoreMechanicPhase4_testFighterBoss_3", "StageB003", eStrategy.THIRD_BOSS_FIGHT)]
+    [InlineData(10, "2-10", "CoreMechanicPhase4_testRunnerBoss", "StageB002", eStrategy.RUNNER_BOSS_FIGHT)]
+    [InlineData(5, "1-MiniBoss", "CoreMechanicPhase4_MiniBoss_1", "StageMiniB001", eStrategy.FIRST_MINI_BOSS_FIGHT)]
+    public void ABossStagePlaysTheFightOfItsBoss(int progression, string stage, string scene, string stageId, eStrategy fight)
     {
         using (var game = new GameHost())
         {
-            Play(11, "3-10");
-            Assert.Equal("CoreMechanicPhase4_testFighterBoss_3", SceneManager.GetActiveScene().name);
-            Assert.Equal("StageB003", StageDataMgr.Instance.CurrentPlayStage.Stage.StageID);
-            Assert.NotNull(Object.FindObjectOfType<Boss003Ctrl>());
+            HamsterSave.SetInt("GameStage2Star", 3);     // 1-2's stars unlock Red Light
+            Play(progression, stage);
+            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            Assert.Equal(stageId, StageDataMgr.Instance.CurrentPlayStage.Stage.StageID);
+            Assert.Equal(fight, GameplayStrategy.Get().GetCurrentStrategy().StrategyEnumId);
+        }
+    }
+
+    // Pimm walks to the chosen stage: the map's buttons wait while he walks and take the next click once he stands on
+    // it. A win that opened the next stage has him walk there from the stage he won when the map opens.
+    [Fact]
+    public void PimmWalksToTheChosenStageAndTheMapWaitsForHim()
+    {
+        using (var game = new GameHost())
+        {
+            Save(3, 0);
+            game.Load("CoreMechanicPhase4_3DWorldMap");
+            Click("1-3");                                // Pimm stands on 1-1 on a first visit
+            var walk = MapPimmRunningCtrl.Instance;
+            Assert.True(walk.IsRunning);
+            Click("btn_StageClose");
+            Click("1-2");
+            Click("UIProgressMenu/btn_Store");
+            Assert.False(UIMap.Instance.win_StageInfo.activeSelf);
+            Assert.False(UIShop.Instance.win_Shop.activeSelf);
+            Engine.Step(30);
+            Assert.False(walk.IsRunning);
+            Assert.Equal("1-3", walk.currentPimmStageString);
+            Click("1-2");
+            Assert.True(UIMap.Instance.win_StageInfo.activeSelf);
+            Assert.True(walk.IsRunning);
+            Engine.Step(30);
+            Assert.Equal(new Vector3(20f, 0f, 0f), GameObject.Find("ModelRoot").transform.position);   // 1-2's way point
+
+            StageDataMgr.Instance.IsUnlockNextStage = true;   // 1-2 won: 1-3 opened
+            SceneManager.LoadScene("CoreMechanicPhase4_3DWorldMap");
+            Engine.Step(3);
+            Assert.True(MapPimmRunningCtrl.Instance.IsRunning);
+            Engine.Step(30);
+            Assert.Equal("1-3", MapPimmRunningCtrl.Instance.currentPimmStageString);
+            Assert.False(MapPimmRunningCtrl.Instance.IsRunning);
         }
     }
 

@@ -45,6 +45,8 @@ public class MiniBossTests : System.IDisposable
             LoadFirstMiniBoss(game);
             var result = UIFighterResult.Instance.win_ResultUIObj;
             Engine.Step(250);
+            // Its stage (1-MiniBoss) shows the hint of the lane moves once the opening message is dismissed.
+            Assert.Equal("Swipe left or right to dodge", GameObject.Find("lab_Text_RunnerTouch1").GetComponent<TMPro.TextMeshProUGUI>().text);
             BossTests.Swipe(60f);
             Assert.Equal(2, BossTests.Lane);
             Engine.Step(320);

@@ -185,7 +185,7 @@ public class TutorialTests : IDisposable
     // the enemy in A, charge attacks on a raised guard): each of Pimm's lines comes in turn and the stage is cleared.
     [Theory]
     [InlineData("Tut1-3", 4, 6)]
-    [InlineData("Tut2-1", 6, 5)]
+    [InlineData("Tut2-1", 7, 5)]
     public void TheOtherLessonsArePlayedFromTheMapToTheirEnds(string lesson, int progression, int lines)
     {
         using (var game = new GameHost())
