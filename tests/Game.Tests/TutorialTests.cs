@@ -17,6 +17,7 @@ public class TutorialTests : IDisposable
         StageDataMgr.Instance.CurrentPlayStage = null;
         StageDataMgr.Instance.NowStageID = "Stage000";
         StageDataMgr.Instance.WorldProgression = 0;
+        StageDataMgr.Instance.IsUnlockNextStage = false;   // a won lesson's walk to the stage it opened
     }
 
     static string Shown()
