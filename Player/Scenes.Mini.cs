@@ -236,7 +236,11 @@ public static partial class Scenes
         }
         RunnerSet(ctrl, "_miniBossAnimators", bosses);
         RunnerSet(ctrl, "_bombBags", bags);
-        RunnerSet(ctrl, "_highCenterPoint", BossChild(manager.transform, "HighCenterPoint"));
+        // Where the mini bosses drop their bombs: riding on the stage camera, just above the top of the view at Pimm's
+        // depth, so the bombs fall down the columns (x -15, 0, 15) past him.
+        var drop = BossChild(stage.transform, "HighCenterPoint");
+        drop.localPosition = new Vector3(0f, 30f, 43.5f);
+        RunnerSet(ctrl, "_highCenterPoint", drop);
         // The elevator Pimm climbs out to, right of the tower's top floors.
         RunnerSet(ctrl, "_elevatorGoal", BossChild(manager.transform, "ElevatorGoal"));
         ((Transform)RunnerGet(ctrl, "_elevatorGoal")).position = new Vector3(26f, 351f, -8.5f);
@@ -297,7 +301,11 @@ public static partial class Scenes
     static GameObject MiniBoss3Bomb()
     {
         var go = new GameObject("ThirdMiniBossBomb");
-        Add<RunnerBossProjectileObject>(go);
+        var bomb = Add<RunnerBossProjectileObject>(go);
+        RunnerSet(bomb, "_onHitPimmEffect", null);   // no hit effect art
+        // Its trigger's messenger hands what the bomb meets on to it: Pimm's body, and the bomb hurts him.
+        go.AddComponent<SphereCollider>().isTrigger = true;
+        ((UnityEngine.Events.UnityEventBase)RunnerGet(Add<TriggerMessenger>(go), "_onTriggerEnter")).AddPersistentListener((UnityEngine.Events.UnityAction<Collider>)bomb.OnBodyTriggerEnter);
         return go;
     }
 }

@@ -206,6 +206,34 @@ public class MiniBossTests : System.IDisposable
         }
     }
 
+    // The mini bosses drop their bombs from above the view down the tower's columns (the first stage's down the middle,
+    // where Pimm climbs); a bomb whose trigger meets his body hurts him by its damage and leaves him invincible a while.
+    // (Played four times as fast.)
+    [Fact]
+    public void ThirdMiniBoss_ABombDroppedDownPimmsColumnHurtsHimWhereItMeetsHim()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("CoreMechanicPhase4_MiniBoss_3", 10);
+            var pimm = CagePimm.transform;
+            Time.timeScale = 4f;
+            try
+            {
+                GameObject bomb = null;
+                Assert.True(BossTests.StepUntil(() => (bomb = GameObject.Find("ThirdMiniBossBomb")) != null, 600));
+                Assert.True(bomb.transform.position.y > pimm.position.y + 10f);
+                Assert.True(BossTests.StepUntil(() => bomb.transform.position.y < pimm.position.y + 3f, 100));
+                Assert.Equal(pimm.position.x, bomb.transform.position.x);
+                float hp = PimmHP.NowHP;
+                bomb.SendMessage("OnTriggerEnter", pimm.GetComponentInChildren<CapsuleCollider>());
+                Assert.Equal(hp - 10f, PimmHP.NowHP);
+                Assert.True(PlayerCtrlPhase4.Instance.IsInvincible);
+                Assert.False(bomb.activeSelf);
+            }
+            finally { Time.timeScale = 1f; }
+        }
+    }
+
     // Left under the boarded floor, Pimm falls behind as the tower scrolls on: off the screen's bottom the fall hurts him
     // and puts him back on an emptied cage in view (played four times as fast).
     [Fact]
