@@ -2,6 +2,7 @@
 // phase 2 (the lanes: the boss's attacks, then its cars, then the timed last stretch to the second bridge) and phase 3
 // (the throwers, ending with the hamster ball broken, Pimm celebrating and the result). The characters' clips send their
 // events from their animator graphs; triggers are sent by name as the engine would.
+using Ellerel.Utility.CustomStructure;
 using Manager.State;
 using UnityEngine;
 using Xunit;
@@ -122,6 +123,42 @@ public class Boss2Tests : System.IDisposable
             Assert.Equal(80, (int)PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
             BreakTheBridgeAndPassIt(boss.gameObject);
             Assert.True(Fight.IsInState<RunnerBoss_Phase3>());
+        }
+    }
+
+    // A throwing entry of several throws throws them all, one each period of its repeating timer: the first thrower's
+    // bombs and citizen made one entry (the shipped table gives each throw its own) come low bomb, middle bomb, citizen.
+    [Fact]
+    public void Phase3ThrowsEveryProjectileOfAThrowingEntry()
+    {
+        using (var game = new GameHost())
+        {
+            game.EnterFromMap("StageF012");
+            RunnerBossFightStrategy.EnterState = typeof(RunnerBoss_Phase3);
+            game.Load("CoreMechanicPhase4_testRunnerBoss", 70);
+            Assert.True(Fight.IsInState<RunnerBoss_Phase3>());
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var basic = typeof(SecondBossFightBombFlyingStructure).GetField("_basicThrowing", flags);
+            var small = HamsterdamParameter.Instance.UsingParam.SecondBossFightPhase3Parameter.SmallBombFlyingStructure;
+            var shipped = small.BasicThrowing;
+            var entry = new SecondBossFightBombFlyingData();
+            typeof(SecondBossFightBombFlyingData).GetField("_bombThrowingPatterns", flags)
+                .SetValue(entry, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(shipped, d => d.BombThrowingPatterns)));
+            basic.SetValue(small, new[] { entry });
+            try
+            {
+                var thrown = new System.Collections.Generic.List<eBossProjectileType>();
+                var flying = new System.Collections.Generic.HashSet<RunnerBossProjectileObject>();
+                for (int f = 0; f < 60 * 30 && thrown.Count < 3; f++)
+                {
+                    var now = new System.Collections.Generic.HashSet<RunnerBossProjectileObject>(Object.FindObjectsOfType<RunnerBossProjectileObject>());
+                    foreach (var p in now) if (!flying.Contains(p)) thrown.Add(p.ObjectType);
+                    flying = now;
+                    Engine.Step();
+                }
+                Assert.Equal(new[] { eBossProjectileType.BOMB, eBossProjectileType.BOMB, eBossProjectileType.CITIZEN }, thrown);
+            }
+            finally { basic.SetValue(small, shipped); }   // the description stays loaded for the later tests
         }
     }
 

@@ -285,7 +285,7 @@ namespace Manager.State
 			DoProjectileAttackAnimation();
 			// After the first throw runs at once, the timer repeats DoProjectileAttackAnimation at
 			// this interval until StopProjectileAttack unregisters it.
-			Timer.Register(_currentBombFlyingStructure.DelayBetweenEachBombThrowing, DoProjectileAttackAnimation);
+			Timer.Register(_currentBombFlyingStructure.DelayBetweenEachBombThrowing, DoProjectileAttackAnimation, -1);
 		}
 
 		/// <summary>
