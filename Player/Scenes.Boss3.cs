@@ -394,7 +394,7 @@ public static partial class Scenes
             boss.SetActive(true);
         }
         // The execution button the player drags onto the boss.
-        var execution = UIExecution.Instance;
+        var execution = UnityEngine.Object.FindObjectOfType<UIExecution>();
         execution.dragExecuBtnCmp = Add<UIDragExecuBtn>(execution.btn_Execu);
         Root<Ellerel.Utility.CameraPanningInDragging>();
 

@@ -26,7 +26,7 @@ public static partial class Scenes
                 location = new GameObject("E_PostionB" + (i + 1)).transform,
             };
         }
-        PrototypePhase4Manager.Instance.EnemyGroup = new[] { set };
+        UnityEngine.Object.FindObjectOfType<PrototypePhase4Manager>().EnemyGroup = new[] { set };
         DebugPanel();
         // The audio test panel: plays the enemies' and Pimm's actions and animations from its buttons.
         var audioTest = Root<UIAudioTestManager>();

@@ -209,7 +209,7 @@ public static partial class Scenes
         var target = new GameObject("Pim_locator").transform.position;
         var hand = LocatorManager.Get().GetLocator(eLocatorType.D_1).position;
         // Pimm's kick (the swipe's DoKickProjectile): its clip sends the caught brick back.
-        ((AnimatorStateGraph)PlayerCtrlPhase4.Instance.AM.runtimeAnimatorController)
+        ((AnimatorStateGraph)UnityEngine.Object.FindObjectOfType<PlayerCtrlPhase4>().GetComponentInChildren<Animator>().runtimeAnimatorController)
             .AddState("KickProjectile", 0.5f)
             .AddEvent("KickProjectile", 0.2f, "KickBrick")
             .AddTransition(null, "KickProjectile", "DoKickProjectile")
@@ -227,7 +227,7 @@ public static partial class Scenes
             Add<ProjectileCtrl>(brick).txt_Distance = StageChild(brick.transform, "txt_Distance").gameObject.AddComponent<TextMesh>();
             return brick;
         })));
-        var arrow = StageChild(UIThrowBtn.Instance.transform, "win_Arrow");
+        var arrow = StageChild(UnityEngine.Object.FindObjectOfType<UIThrowBtn>().transform, "win_Arrow");
         StageChild(arrow, "pic_Arrow").gameObject.AddComponent<RectTransform>();
         arrow.gameObject.SetActive(false);
     }

@@ -196,8 +196,8 @@ public static partial class Scenes
         var pimm = Boss3Pimm();
         pimm.gameObject.SetActive(false);
         // His controller in the mini boss fight (the strategy swaps it in) holds the third boss fight's idle, hurt and KO.
-        FighterSet(pimm.GetComponent<PlayerCtrl3rdBossFightExt>(), "_3rdMiniBosstAnimatorController", pimm.AM.runtimeAnimatorController);
-        FighterSet(Add<PlayerCtrlBossFightExt>(pimm.gameObject), "_defaultAnimatorController", pimm.AM.runtimeAnimatorController);
+        FighterSet(pimm.GetComponent<PlayerCtrl3rdBossFightExt>(), "_3rdMiniBosstAnimatorController", pimm.GetComponentInChildren<Animator>(true).runtimeAnimatorController);
+        FighterSet(Add<PlayerCtrlBossFightExt>(pimm.gameObject), "_defaultAnimatorController", pimm.GetComponentInChildren<Animator>(true).runtimeAnimatorController);
         pimm.gameObject.SetActive(true);
         RunnerRoot<Ellerel.CustomCamera.CameraCtrlRunnerExt>("CameraCtrlRunnerExt", c => RunnerSet(c, "_runnerExtCtrl", pimm.GetComponent<PlayerCtrlRunnerExt>()));
 

@@ -26,8 +26,9 @@ public static partial class Scenes
         // The event system: the tutorial UI keeps its dialogue's button selected (for the controller's submit).
         if (Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>() == null) Root<UnityEngine.EventSystems.EventSystem>();
         // The result screen's pages stay hidden until the stage ends (a hint shows only while neither is up).
-        UIFighterResult.Instance.grp_SuccessUIObj.SetActive(false);
-        UIFighterResult.Instance.grp_FailUIObj.SetActive(false);
+        var result = Object.FindObjectOfType<UIFighterResult>();
+        result.grp_SuccessUIObj.SetActive(false);
+        result.grp_FailUIObj.SetActive(false);
         // The hand: its group (a UI object it places by anchored position) holding the hand ("Tutorial Hand", which
         // the KO icon follows in the drag demo) and the animators of the touch, Joy-Con and controller hints.
         StageRoot<UITutorialHand>(true, hand =>

@@ -58,10 +58,13 @@ public static partial class Scenes
 
     // Every scene has the boot object (a later copy destroys itself, GlobalManager.Awake) with the pad's controller and
     // its driver (GamepadController takes the driver on its own object), the scene-wide timer that the delay calls run
-    // on, and the animator ids.
+    // on, and the animator ids. The builders lay the scene out from the game's tables (its stage buttons, the stage a
+    // directly started scene plays), as its scene file holds them; in the first scene they are read as the boot
+    // object's Awake reads them, before the scene wakes.
     static void Boot()
     {
         var boot = Root<GlobalManager>();
+        if (GlobalManager.Instance == null) typeof(GlobalManager).GetMethod("Initial", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(boot, null);
         Add<XBoxControllerInputDriver>(boot.gameObject);
         Add<GamepadController>(boot.gameObject);
         Root<Timer>();

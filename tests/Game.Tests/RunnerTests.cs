@@ -185,7 +185,7 @@ public class RunnerTests : System.IDisposable
             if (tap) Tap();
             Assert.Equal(beaten, Pimm.CharStateMachine.IsInState<RunnerAttack>());
             GameObject.Find("AttackTrigger").SendMessage("OnTriggerEnter", Body);
-            Engine.Step(30);
+            Engine.Step(31);
 
             Assert.Equal(beaten, EnemyBeaten);
             Assert.Equal(hurt, Pimm.CharStateMachine.IsInState<RunnerGetHurt>());

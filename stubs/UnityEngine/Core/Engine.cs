@@ -22,6 +22,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         static string pendingScene;
         static int suspended;
+        static List<MonoBehaviour> sceneWakes;
         static float fixedAccumulator;
         internal static bool CreatingAsset;
 
@@ -104,7 +105,16 @@ namespace UnityEngine
                 if (go && go.transform.parent == null && !go.keptOnLoad) DestroyGameObject(go);
             ActiveScene = name;
             Time.levelLoaded = Time.time;
-            sceneBuilders[name]();
+            // A loaded scene holds all its objects before any of them wakes: the builder's scripts wake after it returns,
+            // in the order they came in.
+            sceneWakes = new List<MonoBehaviour>();
+            try { sceneBuilders[name](); }
+            finally
+            {
+                var wakes = sceneWakes;
+                sceneWakes = null;
+                foreach (var mb in wakes) if (mb && mb.gameObject.activeInHierarchy) Awaken(mb);
+            }
             SceneManagement.SceneManager.RaiseLoaded(name);
         }
 
@@ -224,7 +234,7 @@ namespace UnityEngine
             if (c is Transform t) ReplaceTransform(go, t);
             else go.Attach(c);
             beforeAwake?.Invoke(c);
-            if (c is MonoBehaviour mb && go.activeInHierarchy && !go.isAsset && suspended == 0) Awaken(mb);
+            if (c is MonoBehaviour mb && go.activeInHierarchy && !go.isAsset && suspended == 0) Wake(mb);
             return c;
         }
 
@@ -247,6 +257,12 @@ namespace UnityEngine
             foreach (Transform child in old.children.ToArray()) child.SetParentRaw(t);
             old.ReplaceInParent(t);
             old.destroyed = true;
+        }
+
+        static void Wake(MonoBehaviour mb)
+        {
+            if (sceneWakes != null) sceneWakes.Add(mb);
+            else Awaken(mb);
         }
 
         static void Awaken(MonoBehaviour mb)
@@ -274,7 +290,7 @@ namespace UnityEngine
         {
             var mb = b as MonoBehaviour;
             if (mb == null || b.gameObject == null || !b.gameObject.activeInHierarchy || b.gameObject.isAsset || suspended > 0) return;
-            if (b.enabled) Awaken(mb);
+            if (b.enabled) Wake(mb);
             else Disable(mb);
         }
 
@@ -284,7 +300,7 @@ namespace UnityEngine
             foreach (var mb in go.components.OfType<MonoBehaviour>().ToArray())
             {
                 if (!mb) continue;
-                if (nowActive) Awaken(mb);
+                if (nowActive) Wake(mb);
                 else { Disable(mb); StopCoroutines(mb, c => true); }
             }
             foreach (Transform child in go.transform.children.ToArray())
