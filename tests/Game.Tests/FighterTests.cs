@@ -95,6 +95,23 @@ public class FighterTests : IDisposable
         }
     }
 
+    // An enemy's hit on Pimm plays the default hit effect, which the engine plays on awake: there from the hit for its
+    // duration (a burst of 0.5 s whose particles live 0.5 s), then gone.
+    [Fact]
+    public void AHitsEffectIsThereForItsDuration()
+    {
+        using (var game = Fight(3))
+        {
+            WindUp(0.5f);
+            Assert.True(BossTests.StepUntil(() => Pimm.PimmHPCtrl.NowHP < 100, 100));
+            Assert.NotNull(GameObject.Find("GetHitEffect_01(Clone)"));
+            Engine.Step(55);
+            Assert.NotNull(GameObject.Find("GetHitEffect_01(Clone)"));
+            Engine.Step(10);
+            Assert.Null(GameObject.Find("GetHitEffect_01(Clone)"));
+        }
+    }
+
     // A stage of each district, played as the map sets it, starts its fight: its music and its background's ambiance
     // play, its enemies spawn and attack at its district's pace.
     [Theory]

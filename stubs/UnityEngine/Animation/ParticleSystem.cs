@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.ParticleSystem: keeps its play state and settings and counts how long its
-// particles live, so IsAlive answers as in Unity. No particles are simulated or drawn.
+// particles live, so IsAlive answers as in Unity. It plays on awake (when its object becomes active) and, unless it
+// loops, stops emitting after its duration. No particles are simulated or drawn.
 namespace UnityEngine
 {
     public enum ParticleSystemShapeType
@@ -24,10 +25,15 @@ namespace UnityEngine
 
     public class ParticleSystem : Component, IAnimationTicked
     {
-        // Unity's defaults for a new system: it loops until stopped, and each particle lives 5 s.
-        const float startLifetime = 5f;
+        // Unity's defaults for a new system: it plays on awake and loops until stopped (a duration of 5 s), and each
+        // particle lives 5 s.
+        float duration = 5f;
+        bool loop = true;
+        bool playOnAwake = true;
+        float startLifetime = 5f;
 
         bool playing;
+        float playTime;
         bool hasParticles;
         float particleAge;
         ParticleSystemShapeType shapeTypeValue = ParticleSystemShapeType.Cone;
@@ -38,11 +44,19 @@ namespace UnityEngine
         public Color startColor { get; set; } = Color.white;
         public bool isPlaying { get { return playing; } }
         public ShapeModule shape { get { return new ShapeModule(this); } }
+        public MainModule main { get { return new MainModule(this); } }
 
         public void Play()
         {
+            if (!playing) playTime = 0f;
             playing = true;
             AnimationClock.Register(this);
+        }
+
+        // Its object has become active (the engine calls it).
+        internal void Awoken()
+        {
+            if (playOnAwake) Play();
         }
 
         public void Stop()
@@ -82,12 +96,32 @@ namespace UnityEngine
         bool IAnimationTicked.Tick(float deltaTime)
         {
             particleAge += deltaTime;
+            if (playing)
+            {
+                playTime += deltaTime;
+                if (!loop && playTime >= duration) playing = false;
+            }
             if (playing && emissionRate > 0f)
             {
                 hasParticles = true;
                 particleAge = 0f;
             }
             return SelfAlive();
+        }
+
+        public struct MainModule
+        {
+            readonly ParticleSystem system;
+
+            internal MainModule(ParticleSystem system)
+            {
+                this.system = system;
+            }
+
+            public float duration { get { return system.duration; } set { system.duration = value; } }
+            public bool loop { get { return system.loop; } set { system.loop = value; } }
+            public bool playOnAwake { get { return system.playOnAwake; } set { system.playOnAwake = value; } }
+            public float startLifetime { get { return system.startLifetime; } set { system.startLifetime = value; } }
         }
 
         public struct ShapeModule

@@ -234,7 +234,11 @@ namespace UnityEngine
             if (c is Transform t) ReplaceTransform(go, t);
             else go.Attach(c);
             beforeAwake?.Invoke(c);
-            if (c is MonoBehaviour mb && go.activeInHierarchy && !go.isAsset && suspended == 0) Wake(mb);
+            if (go.activeInHierarchy && !go.isAsset && suspended == 0)
+            {
+                if (c is MonoBehaviour mb) Wake(mb);
+                else if (c is ParticleSystem ps) ps.Awoken();
+            }
             return c;
         }
 
@@ -297,6 +301,7 @@ namespace UnityEngine
         internal static void HierarchyActiveChanged(GameObject go, bool nowActive)
         {
             if (go.isAsset || suspended > 0) return;
+            if (nowActive) foreach (var ps in go.components.OfType<ParticleSystem>().ToArray()) ps.Awoken();
             foreach (var mb in go.components.OfType<MonoBehaviour>().ToArray())
             {
                 if (!mb) continue;
