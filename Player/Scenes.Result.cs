@@ -37,6 +37,8 @@ public static partial class Scenes
                 : System.Array.IndexOf(ResultDemoEndParts, f.Name) >= 0 ? "grp_DemoEnd" : "grp_Success";
             ((GameObject)f.GetValue(result)).transform.SetParent(((GameObject)ResultField(group).GetValue(result)).transform, false);
         }
+        // The challenge and new-item pages are hidden until the screen turns to them.
+        foreach (var page in new[] { "grp_challengePage", "grp_NewItemPage" }) ((GameObject)ResultField(page).GetValue(result)).SetActive(false);
         ResultTipsField.SetValue(result, Resources.Load<GameTipsDescription>("Descriptions/GameTipsDescription"));
         result.win_ResultUIObj.SetActive(false);   // the window shows when a stage ends
         go.SetActive(true);
