@@ -34,7 +34,7 @@ public class Boss2Tests : System.IDisposable
         ball.SendMessage("OnTriggerEnter", bridge);
         var end = bridge.transform.parent.Find("EndPointCollider");
         Assert.True(end.gameObject.activeSelf);
-        Pimm.OnBodyTriggerEnter(end.GetComponent<Collider>());
+        Body.SendMessage("OnTriggerEnter", end.GetComponent<Collider>());   // Pimm's body reaching the end point
         Engine.Step();
     }
 
@@ -149,7 +149,7 @@ public class Boss2Tests : System.IDisposable
                 if (projectile != flying) { flying = projectile; flyingSince = f; if (projectile != null) thrown++; }
                 if (flying != null && flying.ObjectType == Ellerel.Utility.CustomStructure.eBossProjectileType.CITIZEN && f == flyingSince + 24)
                 {
-                    flying.OnBodyTriggerEnter(Body);   // a citizen reaching Pimm
+                    flying.SendMessage("OnTriggerEnter", Body);   // a citizen reaching Pimm
                     touched++;
                 }
                 Engine.Step();

@@ -125,8 +125,7 @@ public class MiniBossTests : System.IDisposable
             var result = (GameObject)typeof(UIBonusRunner).GetField("win_BonusRunnerResult",
                 System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UIBonusRunner.Instance);
             Assert.False(result.activeSelf);
-            var pimm = PlayerCtrlPhase4.Instance.GetComponent<PlayerCtrlRunnerExt>();
-            pimm.OnBodyTriggerEnter(GameObject.Find("EndPointCollider").GetComponent<Collider>());
+            RunnerBody.SendMessage("OnTriggerEnter", GameObject.Find("EndPointCollider").GetComponent<Collider>());
             Engine.Step(200);
             Assert.True(result.activeSelf);
             Assert.Equal(PimmHP.MaxHP, PimmHP.NowHP);
@@ -143,7 +142,7 @@ public class MiniBossTests : System.IDisposable
             for (int i = 0; i < 3000 && PimmHP.NowHP > 0; i++)
             {
                 var bomb = Flying(eBossProjectileType.BOMB);
-                if (bomb != null) bomb.OnBodyTriggerEnter(RunnerBody);
+                if (bomb != null) bomb.SendMessage("OnTriggerEnter", RunnerBody);
                 Engine.Step();
             }
             Assert.Equal(0f, PimmHP.NowHP);

@@ -99,7 +99,7 @@ public class RunnerTests : System.IDisposable
                 System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UIBonusRunner.Instance);
             Assert.False(result.activeSelf);
 
-            Pimm.OnBodyTriggerEnter(GameObject.Find("EndPointCollider").GetComponent<Collider>());
+            Body.SendMessage("OnTriggerEnter", GameObject.Find("EndPointCollider").GetComponent<Collider>());
             Assert.True(Pimm.IsControlLock);
             Engine.Step(60 * 3 + 2);
             Assert.True(result.activeSelf);
@@ -150,7 +150,7 @@ public class RunnerTests : System.IDisposable
             if (won)
             {
                 Engine.Step(60 * 62);   // the run time, then the final chunk comes
-                Pimm.OnBodyTriggerEnter(GameObject.Find("EndPointCollider").GetComponent<Collider>());
+                Body.SendMessage("OnTriggerEnter", GameObject.Find("EndPointCollider").GetComponent<Collider>());
             }
             else
                 for (int i = 0; i < 1200 && PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP > 0; i++)
@@ -206,8 +206,8 @@ public class RunnerTests : System.IDisposable
             SceneMenuMgr.Instance.testNewRunner_CatchLRGCarCount = 0;
             var car = PrototypePhase4Manager.Instance.CreateRunnerEnemy(type);
             Engine.Step(60);
-            car.SendMessage("OnBodyTriggerEnter", Body);
-            car.SendMessage("OnBodyTriggerEnter", Body);   // a second touch of the same car counts no more
+            car.AM.SendMessage("OnTriggerEnter", Body);   // the car's body meeting Pimm's
+            car.AM.SendMessage("OnTriggerEnter", Body);   // a second touch of the same car counts no more
             Engine.Step();
 
             Assert.Equal(hurt, Pimm.CharStateMachine.IsInState<RunnerGetHurt>());
