@@ -61,10 +61,6 @@ public class UIExecution : MonoBehaviour
     private void OnDestroy()
     {
         KillPulse();
-        if (Instance == this)
-        {
-            Instance = null;
-        }
     }
 
     public void ExecuBtnOpen(bool open)
