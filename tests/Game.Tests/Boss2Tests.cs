@@ -116,7 +116,7 @@ public class Boss2Tests : System.IDisposable
     }
 
     // A throwing entry of several throws throws them all, one each period of its repeating timer: the first thrower's
-    // bombs and citizen made one entry (the shipped table gives each throw its own) come low bomb, middle bomb, citizen.
+    // bombs and citizen made one entry (the shipped table gives its citizen its own) come low bomb, middle bomb, citizen.
     [Fact]
     public void Phase3ThrowsEveryProjectileOfAThrowingEntry()
     {
