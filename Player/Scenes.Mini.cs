@@ -306,7 +306,7 @@ public static partial class Scenes
         RunnerSet(bomb, "_onHitPimmEffect", null);   // no hit effect art
         // Its trigger's messenger hands what the bomb meets on to it: Pimm's body, and the bomb hurts him.
         go.AddComponent<SphereCollider>().isTrigger = true;
-        ((UnityEngine.Events.UnityEventBase)RunnerGet(Add<TriggerMessenger>(go), "_onTriggerEnter")).AddPersistentListener((UnityEngine.Events.UnityAction<Collider>)bomb.OnBodyTriggerEnter);
+        RunnerMessenger(go, bomb.OnBodyTriggerEnter);
         return go;
     }
 }
