@@ -184,7 +184,8 @@ public class FighterTests : IDisposable
     }
 
     // A special attack opens its frantic tap: passed (clicks, or a pad's X, until it closes), Pimm's break attack strikes
-    // the enemy into position A and its attack never lands; failed (no click), the attack hurts Pimm.
+    // the enemy into position A, hurts it by its table's damage (a small enemy in Canal: 20) and its attack never lands;
+    // failed (no click), the attack hurts Pimm.
     [Theory]
     [InlineData(true, false)]
     [InlineData(true, true)]
@@ -198,6 +199,7 @@ public class FighterTests : IDisposable
             var enemy = Manager.GetOuterEnemies().First();
             Manager.SetSpecialAttackEnemy(enemy);   // as the strategy chooses it
             enemy.SpecialAttackWindup();
+            float enemyHP = enemy.EnemyHPCtrl.NowHP;
             for (int i = 0; i < 200 && !enemy.IsAbleToBeCounter; i++) Engine.Step();
             for (int i = 0; passed && i < 20 && GameObject.Find("FranticTapButton") != null; i++, Engine.Step(4))
             {
@@ -208,6 +210,7 @@ public class FighterTests : IDisposable
             Assert.Equal(passed ? 1 : 0, enemy.SpecialGetHitCount);
             if (passed) Assert.Same(enemy, Manager.CurrentEnemyInA);   // Pimm's taps now strike it
             if (passed) Assert.Same(Manager.AttackPositionA, enemy.transform.parent);   // moved there
+            Assert.Equal(passed ? enemyHP - 20 : enemyHP, enemy.EnemyHPCtrl.NowHP);
             Engine.Step(150);
             Assert.Equal(passed, Pimm.PimmHPCtrl.NowHP == 100);
         }

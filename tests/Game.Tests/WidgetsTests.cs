@@ -211,6 +211,39 @@ public class WidgetsTests
         }
     }
 
+    // The fight with seed 23: once its medium enemy's first rail road is passed (which records it taught), a second rail
+    // road, opened as the game opens them, runs the train at full speed with no hint icon beside its stations: clicked
+    // at each station, it passes with no exception.
+    [Fact]
+    public void ASecondRailRoadInOneFightPassesWithNoException()
+    {
+        using (var game = new GameHost())
+        {
+            UnityEngine.Random.InitState(23);
+            LoadFight(game, 2);
+            StageDataMgr.Instance.AlreadyTeachTrailPattern = false;
+            var exceptions = new List<string>();
+            Action<string, LogType> onLog = (text, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Debug.logged += onLog;
+            try
+            {
+                for (int i = 0; i < 600 && !UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
+                foreach (int frames in new[] { 190, 180 })
+                {
+                    Engine.Step(frames);
+                    GameObject.Find("TrainButton").SendMessage("OnPointerClick");
+                }
+                for (int i = 0; i < 120 && UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
+                Engine.Step(60);
+                Assert.True(StageDataMgr.Instance.AlreadyTeachTrailPattern);
+                float points;
+                Assert.Equal("success", Run("Med_RailRoadPattern_1", "TrainButton", out points, 110, 200));
+            }
+            finally { Debug.logged -= onLog; }
+            Assert.Empty(exceptions);
+        }
+    }
+
     // A large enemy's swipes (left, down, up; L D U R), each made that many frames after its widget starts: a swipe in
     // its direction within its 1.5 s passes it ("nice": half a point); a late one or one in another direction (ignored)
     // lets the countdown fail it. While the swipe is untaught its time is 1.8 times longer, until one has passed.
