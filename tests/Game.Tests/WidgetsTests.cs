@@ -83,7 +83,9 @@ public class WidgetsTests
     // The fight with seed 23: the medium enemy's timed-input attack opens its rail road (first time: the train at half
     // speed). A click at each station passes it and Pimm's counter on the last one hurts the enemy; the enemy holds in
     // its attack while the train runs (no wind-up of its own); a station missed, first or second, fails it and the
-    // enemy's attack costs Pimm the widget's damage (TIADmg).
+    // enemy's attack costs Pimm the widget's damage (TIADmg). Passed, it is recorded taught: a second rail road in the
+    // fight, opened as the game opens them, runs the train at full speed with no hint icon beside its stations and,
+    // clicked at each station, passes too. No exception on the way.
     [Theory]
     [InlineData(true, true)]
     [InlineData(true, false)]
@@ -95,6 +97,9 @@ public class WidgetsTests
             UnityEngine.Random.InitState(23);
             LoadFight(game, 2);
             StageDataMgr.Instance.AlreadyTeachTrailPattern = false;
+            var exceptions = new List<string>();
+            Action<string, LogType> onLog = (text, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Debug.logged += onLog;
             for (int i = 0; i < 600 && !UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
             var enemy = PrototypePhase4Manager.Instance.CurrentTargetEnemy;
             Assert.Equal(eEnemyType.MEDIUM, enemy.EnemyType);
@@ -114,6 +119,11 @@ public class WidgetsTests
             Assert.Equal(second, enemy.EnemyHPCtrl.NowHP < enemyHP);
             Assert.Equal(second ? pimmHP : pimmHP - EnemyDataMgr.Instance.dic_EnemyData[enemy.EnemyID].TIADmg,
                 PlayerCtrlPhase4.Instance.PimmHPCtrl.NowHP);
+            Assert.Equal(second, StageDataMgr.Instance.AlreadyTeachTrailPattern);
+            float points;
+            if (second) Assert.Equal("success", Run("Med_RailRoadPattern_1", "TrainButton", out points, 110, 200));
+            Debug.logged -= onLog;
+            Assert.Empty(exceptions);
         }
     }
 
@@ -208,39 +218,6 @@ public class WidgetsTests
             StageDataMgr.Instance.AlreadyTeachTrailPattern = false;
             float points;
             Assert.Equal(expected, Run("Med_RailRoadPattern_1", "TrainButton", out points, first, second));
-        }
-    }
-
-    // The fight with seed 23: once its medium enemy's first rail road is passed (which records it taught), a second rail
-    // road, opened as the game opens them, runs the train at full speed with no hint icon beside its stations: clicked
-    // at each station, it passes with no exception.
-    [Fact]
-    public void ASecondRailRoadInOneFightPassesWithNoException()
-    {
-        using (var game = new GameHost())
-        {
-            UnityEngine.Random.InitState(23);
-            LoadFight(game, 2);
-            StageDataMgr.Instance.AlreadyTeachTrailPattern = false;
-            var exceptions = new List<string>();
-            Action<string, LogType> onLog = (text, type) => { if (type == LogType.Exception) exceptions.Add(text); };
-            Debug.logged += onLog;
-            try
-            {
-                for (int i = 0; i < 600 && !UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
-                foreach (int frames in new[] { 190, 180 })
-                {
-                    Engine.Step(frames);
-                    GameObject.Find("TrainButton").SendMessage("OnPointerClick");
-                }
-                for (int i = 0; i < 120 && UIIAPatterns.Get().HasPatternRunning(); i++) Engine.Step();
-                Engine.Step(60);
-                Assert.True(StageDataMgr.Instance.AlreadyTeachTrailPattern);
-                float points;
-                Assert.Equal("success", Run("Med_RailRoadPattern_1", "TrainButton", out points, 110, 200));
-            }
-            finally { Debug.logged -= onLog; }
-            Assert.Empty(exceptions);
         }
     }
 
