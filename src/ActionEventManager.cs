@@ -241,12 +241,12 @@ public class ActionEventManager : MonoBehaviour
 
         PrototypeCoreMechanicMgr.Instance.EnableSlowMotion(time);
 
-        this.SetDelayCall(
+        _slowMoTween = DOVirtual.DelayedCall(
             duration,
             () =>
             {
                 PrototypeCoreMechanicMgr.Instance.DisableSlowMotion();
-            });
+            }, false);
     }
 
     /// <summary>

@@ -210,6 +210,16 @@ namespace DG.Tweening
             return delta;
         }
     }
+
+    public static class DOVirtual
+    {
+        // A tween that only waits: the callback runs when it completes, and killing it first cancels the call.
+        public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
+        {
+            float waited = 0f;
+            return DOTween.To(() => waited, value => waited = value, delay, delay).SetUpdate(ignoreTimeScale).OnComplete(callback);
+        }
+    }
 }
 
 namespace DG.Tweening.Core
