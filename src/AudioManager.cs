@@ -24,7 +24,7 @@ public class AudioManager : MonoBehaviour
     void OnDestroy()
 	{
 		// Clearing lets Get create a fresh instance after this one is destroyed.
-		ms_Instance = null;
+		if( ms_Instance == this ) ms_Instance = null;
 	}
 
     public void ToggleMusic()
