@@ -91,8 +91,7 @@ public class BombCtrl : BaseCharacterCtrl
     }
 
     /// <summary>
-    /// L and T shapes both show the L object; the T object only appears through a direct call to
-    /// ShowTShapeObject.
+    /// L and T shapes show their matching objects; bombs and unknown types show the regular bomb.
     /// </summary>
     public void SetProjectileType(eBossProjectileType type)
     {
@@ -101,8 +100,10 @@ public class BombCtrl : BaseCharacterCtrl
         switch(type)
         {
             case eBossProjectileType.L_SHAPE_OBJECT:
-            case eBossProjectileType.T_SHAPE_OBJECT:
                 ShowLShapeObject();
+                break;
+            case eBossProjectileType.T_SHAPE_OBJECT:
+                ShowTShapeObject();
                 break;
             case eBossProjectileType.BOMB:
                 ShowRegularBomb();
