@@ -137,6 +137,8 @@ public class Boss001Ctrl : BaseCharacterCtrl
 
   private Ellerel.Parameter.CustomStructure.Boss1Structure _usingParam;
 
+  private Action _furyThrowCallback;
+
   /// <summary>
   /// base.Awake is not called here. HPCtrl is added when no child has one, so _hpCtrl is never null
   /// in later methods.
@@ -304,7 +306,10 @@ public class Boss001Ctrl : BaseCharacterCtrl
   public void UnregisterTimer()
   {
     this.RemoveDelayCall(EnableFuryMode);
+    this.RemoveDelayCall(EnableSuperFuryMode);
     this.RemoveDelayCall(DoEnableFuryToThrowMode);
+    this.RemoveDelayCall(Delay_StartFuryAttacking);
+    if (_furyThrowCallback != null) this.RemoveDelayCall(_furyThrowCallback);
   }
 
   /// <summary>
@@ -424,6 +429,7 @@ public class Boss001Ctrl : BaseCharacterCtrl
       currentIndex++;
     };
     
+    _furyThrowCallback = throwCallback;
     this.SetDelayCall(HamsterdamParameter.Instance.UsingParam.Boss1Parameter.FuryThrowActionLatency, throwCallback, -1);
   }
 
