@@ -106,7 +106,7 @@ public class Boss001ProjectileThrowerCtrl : BaseCharacterCtrl
   }
   protected virtual void CitizenHitBossCallback(BossFightProjectileCitizen citizen)
   {
-    Boss001Ctrl.Get().DoGetHitByBomb(_citizenColorPreset);
+    Boss001Ctrl.Get().DoGetHitByBomb(citizen.CitizenColorPreset);
   }
 
   public void HideProjectileOnHand()
