@@ -111,7 +111,7 @@ public class Boss002Phase002Ctrl : BaseCharacterCtrl
     }
 
     // Each hit resets the countdown to 0.5 s. After 0.5 s with no hit, triggerCue lets the loop
-    // play out and the instance is forgotten, so the next hit creates a new one.
+    // play out and the instance is released, so the next hit creates a new one.
     if (_hitTubeCountDown > 0f)
     {
       _hitTubeCountDown -= Time.deltaTime;
@@ -120,6 +120,7 @@ public class Boss002Phase002Ctrl : BaseCharacterCtrl
         if (_hitTubeInstance.HasValue)
         {
           _hitTubeInstance.Value.triggerCue();
+          _hitTubeInstance.Value.release();
           _hitTubeInstance = null;
         }
       }
