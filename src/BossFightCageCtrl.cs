@@ -90,6 +90,7 @@ public class BossFightCageCtrl : MonoBehaviour, IPointerClickHandler
 	public void Initial()
 	{
 		_isFalling = false;
+		_accuTapAmount = 0;
 		_tweening = HamsterdamExtensions.CreateDummyTween();
 		_goDoor.SetActive(true);
 		_goCitizen.SetActive(false);
