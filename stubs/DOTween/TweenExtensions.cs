@@ -128,6 +128,12 @@ namespace DG.Tweening
             return t;
         }
 
+        // A tween stays active until it is killed, or completes with auto-kill on.
+        public static bool IsActive(this Tween t)
+        {
+            return t != null && t.active;
+        }
+
         public static bool IsPlaying(this Tween t)
         {
             return t != null && t.active && t.isPlaying && !t.isComplete;

@@ -83,6 +83,7 @@ namespace Character.State.Enemy
             LeanTouch.OnFingerSwipeUp -=  OnSwipeUp;
             _runnerExtCtrl.DoJumpEvent -= DoJumpHandler;
             _runnerExtCtrl.HSpeeds.GrindingSpeed = 0;
+            _recoverSpeedTween.Kill();
             this.RemoveDelayCall(SetNextIdleTypeCallback);
 
             SetIdleType(eRunnerIdleType.SIDE_VIEW_DEFAULT);
@@ -124,6 +125,11 @@ namespace Character.State.Enemy
 
         private void CheckFallingProcess()
         {
+            if (_fallTweening != null && _fallTweening.IsActive())
+            {
+                return;
+            }
+
             float distance = 0;
 
             CheckFloorDistance(out distance);
