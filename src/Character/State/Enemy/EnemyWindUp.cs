@@ -42,7 +42,7 @@ namespace Character.State.Enemy {
         private void DoBackToB() {
 
             // A dead enemy only frees the A slot; none of the retreat steps below run for it.
-            if( PrototypePhase4Manager.Instance.CurrentEnemyInA.IsDead ) {
+            if( this._controller.IsDead ) {
                 PrototypePhase4Manager.Instance.ClearCurrentEnemyInA();
                 return;
             }
