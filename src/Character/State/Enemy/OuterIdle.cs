@@ -6,6 +6,7 @@ namespace Character.State.Enemy
 	public class OuterIdle : BaseStateOfEnemy 
 	{
 		private eEnemyIdleType _eCIdleType = eEnemyIdleType.C_IDLE_01;
+		private bool _isEnemyTimeScalePushed;
 
 		public OuterIdle()
 		{
@@ -15,6 +16,7 @@ namespace Character.State.Enemy
 		internal override void OnEnter(BaseStateMachine sm)
 		{
 			base.OnEnter(sm);
+			_isEnemyTimeScalePushed = false;
 			_controller.IsInAttackAct = false;
 			_controller.IsAbleToPushCounterInA = false;
 
@@ -106,11 +108,17 @@ namespace Character.State.Enemy
 			}
 			UpdateDamageIdleState();
 			var globalTimeScaleFactor = _controller.AM.GetFloat(HashIDs.GlobalTimeScaleFactor);
-			// The enemy time scale is only pushed while the animator reports a factor other than
-			// 1; OnExit sets it back to 1.
+			// The enemy time scale is pushed while the animator reports a factor other than
+			// 1, set back to 1 once the factor returns to 1; OnExit sets it back to 1.
 			if (globalTimeScaleFactor != 1f)
 			{
 				Timer.SetEnemyTimeScale(globalTimeScaleFactor);
+				_isEnemyTimeScalePushed = true;
+			}
+			else if (_isEnemyTimeScalePushed)
+			{
+				Timer.SetEnemyTimeScale(1f);
+				_isEnemyTimeScalePushed = false;
 			}
 		}
 
