@@ -75,6 +75,11 @@ namespace Character.State.Enemy
                 return;
 
             //召喚出pim
+            if (_hintPimGo != null)
+            {
+                _hintPimGo.GetComponent<MaterialEffects>().GetMaterialEffect("ShieldRimEffect_01").ResetMaterial();
+                ObjectPoolManager.Get().PoolObject(_hintPimGo);
+            }
             _hintPimGo = ObjectPoolManager.Get().GetObjectForType(eObjetPoolType.PIM_FIXED_POSE, false);
             _hintPimGo.transform.position = _runnerExtCtrl.InfoObjects.TransformInfos.AttackPoint.position;
 
@@ -131,6 +136,7 @@ namespace Character.State.Enemy
                 _hintPimGo = null;
             }
 
+            _isEffectAttack = true;
             player.ClearCurrentTargetEnemy();
             _controller.AM.SetBool(HashIDs.ToRegularAttack, true);
             _controller.AM.SetBool(HashIDs.Resume, true);
