@@ -158,7 +158,7 @@ namespace Character.State.Pim.BossFight
 
             // The value of the music section parameter depends on whether the boss is in fury
             // mode.
-            if (!Boss001Ctrl.Get().IsInFuryMode)
+            if (Boss001Ctrl.Get() == null || !Boss001Ctrl.Get().IsInFuryMode)
             {
                 FMODAudioManager.Get().SetParameterOnMainBossMusic("Boss_Stage_Section", 5f);
             }
