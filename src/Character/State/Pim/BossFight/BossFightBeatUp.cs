@@ -25,9 +25,9 @@ namespace Character.State.Pim.BossFight
 
             if (Boss001Ctrl.Get() != null)
             {
-                // IsInState cannot be true for both states at once, so this condition always
-                // holds.
-                if (!Boss001Ctrl.Get().IsInState<Boss001_PreBeatUp>() || !Boss001Ctrl.Get().IsInState<Boss001_BeatUp>())
+                // The wind-up is only paused when the boss is in neither its pre-beat-up nor its
+                // beat-up state.
+                if (!Boss001Ctrl.Get().IsInState<Boss001_PreBeatUp>() && !Boss001Ctrl.Get().IsInState<Boss001_BeatUp>())
                 {
                     // The wind-up is left alone in fury mode or once the boss has taken three or
                     // more bomb hits. OnExit uses the same guard, so pause and resume stay paired.
@@ -50,7 +50,7 @@ namespace Character.State.Pim.BossFight
 
             if (Boss001Ctrl.Get() != null)
             {
-                if (!Boss001Ctrl.Get().IsInState<Boss001_PreBeatUp>() || !Boss001Ctrl.Get().IsInState<Boss001_BeatUp>())
+                if (!Boss001Ctrl.Get().IsInState<Boss001_PreBeatUp>() && !Boss001Ctrl.Get().IsInState<Boss001_BeatUp>())
                 {
                     if (!Boss001Ctrl.Get().IsInFuryMode && Boss001Ctrl.Get().GetHitByBomb < 3)
                     {
