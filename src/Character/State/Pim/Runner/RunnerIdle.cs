@@ -101,6 +101,7 @@ namespace Character.State.Pim.Runner
             _runnerExtCtrl.DoDashEvent -= DoDashHandler;
             // Grinding speed is cleared on exit so wire speed does not carry into the next state.
             _runnerExtCtrl.HSpeeds.GrindingSpeed = default;
+            _recoverSpeedTween.Kill();
             // Stops the repeating advance idle cycle; without it the callback keeps rescheduling
             // itself after the state is left.
             this.RemoveDelayCall(SetNextAdvanceIdleTypeCallback);
