@@ -267,6 +267,16 @@ public class CharacterAnimator : MonoBehaviour
             // With masterWeight 1 and weight 0.25, from targets 0.75 and to targets 0.25.
             toData.TargetWeight = masterWeight * weight;
 
+            // Nudge stopped loops above 0 so Update does not cancel their blend-in.
+            if (fromData.Weight == 0f && fromData.ClipWrapMode == WrapMode.Loop && fromData.TargetWeight > 0f)
+            {
+                fromData.Weight = 0.01f;
+            }
+            if (toData.Weight == 0f && toData.ClipWrapMode == WrapMode.Loop && toData.TargetWeight > 0f)
+            {
+                toData.Weight = 0.01f;
+            }
+
             float fWeight = 1f - weight;
             float tWeight = weight;
 
@@ -329,6 +339,15 @@ public class CharacterAnimator : MonoBehaviour
 
             from2Data.TargetWeight = weight2 * (1f - weight);
             to2Data.TargetWeight = weight2 * weight;
+
+            // Nudge stopped loops above 0 so Update does not cancel their blend-in.
+            foreach (AnimationStateData data in new[] { fromData, toData, from2Data, to2Data })
+            {
+                if (data.Weight == 0f && data.ClipWrapMode == WrapMode.Loop && data.TargetWeight > 0f)
+                {
+                    data.Weight = 0.01f;
+                }
+            }
 
             float fWeight = 1f - weight;
             float tWeight = weight;
