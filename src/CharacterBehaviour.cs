@@ -382,9 +382,8 @@ public abstract class CharacterBehaviour : StateBasedBehaviour
             }
 
             context.gravitationalVelocity = newGravVelocity;
-            // Gravitational velocity is passed to Move as a displacement for this step, without
-            // being scaled by deltaTime.
-            context.movementFlags = context.Move(context.movementTotal + context.gravitationalVelocity);
+            // Gravitational velocity is scaled by deltaTime to give the displacement for this step.
+            context.movementFlags = context.Move(context.movementTotal + context.gravitationalVelocity * Time.deltaTime);
             if (context.CollidedBelow)
             {
                 // Vertical fall is cleared only after a move that touched the ground, so falling
