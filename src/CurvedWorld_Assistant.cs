@@ -56,7 +56,10 @@ public class CurvedWorld_Assistant : MonoBehaviour
             return;
         }
 
-        Instance.eaglyEye.fieldOfView = value;
+        if (Instance.eaglyEye != null)
+            Instance.eaglyEye.fieldOfView = value;
+        else
+            Camera.main.fieldOfView = value;
     }
 
     public static void SetPivot(Transform pivot)
