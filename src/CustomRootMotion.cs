@@ -89,7 +89,7 @@ public class CustomRootMotion : BaseAnimationState
     {
         base.OnStateMove(animator, stateInfo, layerIndex);
 
-        if (!charAnimInfo.EnableCustomRootMotion)
+        if (charAnimInfo == null || !charAnimInfo.EnableCustomRootMotion)
             return;
 
         if (isLocked)
@@ -154,13 +154,17 @@ public class CustomRootMotion : BaseAnimationState
     {
         base.OnStateExit(animator, stateInfo, layerIndex);
 
-        if (!charAnimInfo.EnableCustomRootMotion)
+        if (charAnimInfo == null || !charAnimInfo.EnableCustomRootMotion)
             return;
 
         charAnimInfo.EnterStateChangeEvent -= StateChangedHandler;
 
         if (isLocked)
+        {
+            if (skipExitProcessTimes > 0)
+                skipExitProcessTimes--;
             return;
+        }
 
         // Each state change seen while active cancels one exit snap, so a state left by a switch
         // does not teleport the character.
