@@ -261,7 +261,7 @@ namespace Ellerel.Manager.CustomStructure
 
             int accuCompleteObjects = 0;
             int accuColu = 0;
-            int playerLoc = GetPlayerLocation();
+            int playerLoc = GetPlayerLocation() % SLOT_QUANTITY;
             // Walks every slot except the player's own, starting just past it. Objects in the
             // player's slot are not counted toward the total and are not tweened.
             int accuslot = (playerLoc + 1) % SLOT_QUANTITY;
