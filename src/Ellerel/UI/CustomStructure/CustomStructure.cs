@@ -57,8 +57,9 @@ namespace Ellerel.UI.CustomStructure
 
         public void Start()
         {
-            // The ring shrinks from its current size to _goalSize over PreFailDuration. Reaching
-            // the end counts as a failure.
+            // The ring shrinks from the size captured in Initial to _goalSize over
+            // PreFailDuration. Reaching the end counts as a failure.
+            _rectTransform.sizeDelta = _defaultSize;
             _shrinkTween = DOTween.To(() => _rectTransform.sizeDelta, newSize => _rectTransform.sizeDelta = newSize, _goalSize, _franticTapButton.PreFailDuration)
                 .OnUpdate(() =>
                 {
