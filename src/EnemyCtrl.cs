@@ -71,9 +71,9 @@ public class EnemyCtrl : MonoBehaviour
         AM = this.gameObject.GetComponent<Animator>();
         EnemyTargetFacing = this.gameObject.GetComponent<TargetFacing>();
 
-        // The parent is taken as the home locator; StandAtOriPosition later reparents the entity
-        // root under it.
-        _originTransform = this.gameObject.transform.parent;
+        // The parent of the entity root is taken as the home locator; StandAtOriPosition later
+        // reparents the entity root under it.
+        _originTransform = this.gameObject.transform.parent.parent;
         _attackTransform = PrototypePhase4Manager.Instance.AttackPositionA;
         // The direction to attack point A is turned into local space so the IDLE state can restore
         // this facing as a local rotation.
