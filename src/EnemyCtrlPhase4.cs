@@ -1499,7 +1499,7 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
                 var tmpStateInfo = B2Enemy._animator.GetComponent<CharacterAnimationStateInfo>();
                 tmpStateInfo.SetTransitionGoal(this.OriginTransform);
                 B2Enemy.OriginTransform = this.OriginTransform;
-                B2Enemy.DoTransition(this.DoJumpEndProcess);
+                B2Enemy.DoTransition(B2Enemy.DoJumpEndProcess);
 
                 B2Enemy.Idx = this.Idx;
                 PrototypePhase4Manager.Instance.arrEnemy[this.Idx] = B2Enemy;
