@@ -10,7 +10,8 @@ public class EventDataCollection : ScriptableObject
 
     public void AddReference(EventData e, EventDataReference refrence)
     {
-        // Throws if the event has no list yet; nothing in this class adds one.
+        // Creates the event's list the first time a reference is added.
+        if (!references.ContainsKey(e)) references[e] = new List<EventDataReference>();
         if (!references[e].Contains(refrence))
         {
             references[e].Add(refrence);
@@ -19,7 +20,7 @@ public class EventDataCollection : ScriptableObject
 
     public void RemoveRefernce(EventData e, EventDataReference refrence)
     {
-        references[e].Remove(refrence);
+        if (references.ContainsKey(e)) references[e].Remove(refrence);
     }
 }
 
