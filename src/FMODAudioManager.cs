@@ -109,6 +109,7 @@ public class FMODAudioManager : MonoBehaviour
         if (playBackState == PLAYBACK_STATE.STOPPED || playBackState == PLAYBACK_STATE.STOPPING)
         {
             queriedSound.Value.stop(STOP_MODE.IMMEDIATE);
+            queriedSound.Value.release();
             queriedSound = RuntimeManager.CreateInstance(_usingDesc.GetEvent(eventKey));
             if (!queriedSound.HasValue) { return; }
             _loopSoundEventMap[eventKey] = queriedSound.Value;
