@@ -88,8 +88,8 @@ public class GeometryNormalConstraint : MonoBehaviour
         _transform.rotation = Quaternion.FromToRotation(Vector3.up, -_castRay.direction);
         _transform.position = target;
 
-        // Spin about the new world up to restore the heading measured above.
-        _transform.Rotate(0, angle, 0, Space.World);
+        // Spin about the new local up to restore the heading measured above.
+        _transform.Rotate(0, angle, 0, Space.Self);
     }
 
     private void OnDrawGizmos()
