@@ -125,6 +125,7 @@ public class GoodieBagV2Ctrl : BaseCharacterCtrl
 
   protected override void OnDestroy()
   {
+    ms_activeGoodieBags.Remove(this);
     DisableScribble();
 
     GoodieBagV2BreakEvent = null;
@@ -353,6 +354,8 @@ public class GoodieBagV2Ctrl : BaseCharacterCtrl
 
     // Joy-Con and gamepad input reach this method directly without the count check, so they are
     // unsubscribed here as well.
+    LeanTouch.OnFingerTap -= OnTap;
+    LeanTouch.OnFingerDrag -= OnDrag;
     GamepadController.OnGetGoodieEvent -= GoodieBagV2BreakProcess;
     MotionController.Get().LeftJoyConSnapLeftEvent -= GoodieBagV2BreakProcess;
   }
