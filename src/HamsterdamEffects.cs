@@ -45,7 +45,10 @@ public class HamsterdamEffects : MonoBehaviour
 
     private void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
 
     private void Update()
@@ -124,6 +127,7 @@ public class HamsterdamEffects : MonoBehaviour
         if (parent == null)
         {
             Debug.Log($"{name} doesn't have a rig named: {parentName}");
+            return null;
         }
         var position = parent.position;
         return EnableOnceParticle(reference, position, customRotation, null, drawOnTop);
@@ -306,7 +310,7 @@ public class HamsterdamEffects : MonoBehaviour
 
     public static HamsterdamEffects Get()
     {
-        // Returns null before any instance's Awake and after OnDestroy.
+        // Returns null before any instance's Awake and after the registered instance's OnDestroy.
         return Instance;
     }
 }
