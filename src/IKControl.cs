@@ -72,6 +72,7 @@ public class IKControl : MonoBehaviour
     public virtual void Activate()
     {
         EllerelExtensions.RemoveDelayCall(this, DoActive);
+        EllerelExtensions.RemoveDelayCall(this, DoDeactivate);
         EllerelExtensions.RemoveDelayCall(this, Deactivate);
         EllerelExtensions.RemoveDelayCall(this, DoGonnaDeactive);
 
@@ -84,6 +85,7 @@ public class IKControl : MonoBehaviour
     private void DoActive()
     {
         _enable = true;
+        _goingToDisable = false;
     }
 
     public virtual void Deactivate()
