@@ -137,7 +137,10 @@ public class LegacyProjectilePhase4Strategy : BaseStrategy
         CameraCtrl.Get().SetNonAnimationCamera();
 
         UILifeMeter.Instance.Init();
-        UILifeMeter.Instance.SwitchToLifeMeter();
+        if (SceneMenuMgr.Instance.UsingStamina)
+            UILifeMeter.Instance.SwitchToStaminaMeter();
+        else
+            UILifeMeter.Instance.SwitchToLifeMeter();
 
         // The projectile thrower and its D_1 locator are set up only when this world can throw at
         // all. A probability of 0 leaves D_1 inactive, and TryCallNextOuterEnemyAttack then never
@@ -314,7 +317,7 @@ public class LegacyProjectilePhase4Strategy : BaseStrategy
 
         enemiesWindup();
         // With count 1 everything has already been done, so no repeat call is queued.
-        if (count - 1 == 0)
+        if (count - 1 <= 0)
             return;
 
         this.SetDelayCall(delayTime, enemiesWindup, count - 1);
