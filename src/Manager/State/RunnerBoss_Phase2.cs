@@ -277,7 +277,7 @@ namespace Manager.State
             }
             if (MEDObj != null)
             {
-                UnityEngine.Object.Destroy(MEDObj);
+                MEDObj.SetActive(false);
             }
             if (LRGObj != null)
             {
