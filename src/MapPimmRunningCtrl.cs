@@ -130,6 +130,7 @@ public class MapPimmRunningCtrl : MonoBehaviour
             // ends, which then starts the bonus walk.
             OnGoBonusEvent=()=>
             {
+                stopTarget = targetStageString;
                 MovingToBonus(BonusRootString);
             };
             MovingBetweenStage(currentPimmStageString, BonusRootString);
