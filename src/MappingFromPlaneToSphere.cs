@@ -42,7 +42,7 @@ public class MappingFromPlaneToSphere : MonoBehaviour {
 			
 			RaycastHit rayResult = new RaycastHit();
 
-			if(!Physics.Raycast(ray, out rayResult, LayerMask.GetMask("Terrain")))
+			if(!Physics.Raycast(ray, out rayResult, Mathf.Infinity, LayerMask.GetMask("Terrain")))
 			{
 				Debug.Log("uh, why?");
 			}
