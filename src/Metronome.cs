@@ -46,7 +46,7 @@ public class Metronome : MonoBehaviour {
 
 	public static float SecondPerBeat {
 		get {
-			return 1 / instance._bpm;
+			return 60f / instance._bpm;
 		}
 	}
 
@@ -67,7 +67,7 @@ public class Metronome : MonoBehaviour {
 		_interval = intPerMeasure / unitPerMeasure;
 	}
 
-	void Destroy() {
+	void OnDestroy() {
 		MajorTickHandler = null;
 	}
 
