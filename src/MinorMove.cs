@@ -25,6 +25,7 @@ public class MinorMove : MonoBehaviour {
         _controller = GetComponent <EnemyCtrlPhase4>();
         _controller.EnableFartherEffect(0f, 1f);
         gameObject.tag = "Untagged";
+        StartCoroutine("Move");
     }
 
     // Use this for initialization
