@@ -88,6 +88,16 @@ public class MotionSpinController : MonoBehaviour
         }
         _initialized = true;
 
+        MotionController.Get().RightJoyConMoveUpEvent    += RightMoveUpHandler;
+        MotionController.Get().RightJoyConMoveRightEvent += RightMoveRightHandler;
+        MotionController.Get().RightJoyConMoveLeftEvent  += RightMoveLeftHandler;
+        MotionController.Get().RightJoyConMoveDownEvent  += RightMoveDownHandler;
+
+        MotionController.Get().LeftJoyConMoveUpEvent     += LeftMoveUpHandler;
+        MotionController.Get().LeftJoyConMoveRightEvent  += LeftMoveRightHandler;
+        MotionController.Get().LeftJoyConMoveLeftEvent   += LeftMoveLeftHandler;
+        MotionController.Get().LeftJoyConMoveDownEvent   += LeftMoveDownHandler;
+
         // Starts with detection off. EnableDetecting must be called before spins count.
         DisableDetecting();
     }
