@@ -679,6 +679,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 				else
 				{
 					int num = (_controller.AM.GetBool(HashIDs.ToFullCharged) ? usingParam.ChargeAttackDamage_Full : usingParam.ChargeAttackDamage_Medium);
+					_controller.AM.SetBool(HashIDs.ToFullCharged, value: false);
 					Boss003Ctrl.Get().ReduceHP(num);
 				}
 				ChainMgrPhase4.Instance.AddChain(eExecutionPointType.CHARGE_ATK);
@@ -1321,9 +1322,8 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			}
 			if (PlayerCtrlPhase4.Instance.PerfectTIAGetKOPointsBuff > 0 && TimedInputAttackManager.Get().TIADegreePoint == TimedInputAttackManager.Get().TIADegreeCount)
 			{
-				// The KO points added here come from FlourishExecutionPointBuff, even though the
-				// condition checks PerfectTIAGetKOPointsBuff.
-				ChainMgrPhase4.Instance.AddResourceCount(PlayerCtrlPhase4.Instance.FlourishExecutionPointBuff);
+				// The KO points added here come from PerfectTIAGetKOPointsBuff.
+				ChainMgrPhase4.Instance.AddResourceCount(PlayerCtrlPhase4.Instance.PerfectTIAGetKOPointsBuff);
 				UIKOResource.Instance.UpdateResourceBar();
 			}
 			if (StageDataMgr.Instance.GetWorldIDByStageID() == "World001")
