@@ -14,9 +14,11 @@ public class PlanetInfo : MonoBehaviour
         RaycastHit hit;
         // The radius is the distance from the centre to the first surface hit straight along the
         // local up axis.
-        var r = new Ray(transform.position, transform.up);
-        Physics.Raycast(r, out hit);
-        _radius = Vector3.Distance(hit.point, transform.position);
+        var col = GetComponent<Collider>();
+        float d = col.bounds.size.magnitude;
+        var r = new Ray(transform.position + transform.up * d, -transform.up);
+        if (col.Raycast(r, out hit, d))
+            _radius = Vector3.Distance(hit.point, transform.position);
 
         // Circumference, 2πr. A radius of 10 gives about 62.83.
         _perimeter = 3.1415927f * _radius * 2; 

@@ -76,7 +76,7 @@ namespace UnityEngine
 
         // The slab test: the distance along the ray where it enters the box and the normal of the face it enters by; as
         // in the engine, a ray that starts inside a box (or on its face) does not meet it.
-        static bool RayMeetsBox(Vector3 origin, Vector3 dir, Bounds box, out float distance, out Vector3 normal)
+        internal static bool RayMeetsBox(Vector3 origin, Vector3 dir, Bounds box, out float distance, out Vector3 normal)
         {
             float near = 0f, far = float.PositiveInfinity;
             distance = 0f;

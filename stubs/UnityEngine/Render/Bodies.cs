@@ -84,6 +84,20 @@ namespace UnityEngine
 
         internal virtual Bounds WorldBounds() { return new Bounds(transform.position, Vector3.zero); }
 
+        // The ray meets this collider alone (its bounds), within the distance.
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            float distance;
+            Vector3 normal;
+            Vector3 dir = ray.direction.normalized;
+            if (!Physics.RayMeetsBox(ray.origin, dir, bounds, out distance, out normal) || distance > maxDistance)
+                return false;
+            hitInfo = new RaycastHit { point = ray.origin + dir * distance, distance = distance, normal = normal };
+            hitInfo.m_Collider = this;
+            return true;
+        }
+
         public Vector3 ClosestPointOnBounds(Vector3 position)
         {
             Bounds b = bounds;
