@@ -467,6 +467,7 @@ public class PlayerCtrl : MonoBehaviour
                     AM.SetInteger("ThrowType", (int)PrototypeCoreMechanicMgr.Instance.CurrentAttackEnemy.EnemyType + 1);
                     BlackCornerEffect.Hide();
                     IdleTimerRestart();
+                    PrototypeCoreMechanicMgr.Instance.EnemyPrepareToAttack = false;
                 }
                 else if(PrototypeCoreMechanicMgr.Instance.IsPimCanDodge && PrototypeCoreMechanicMgr.Instance.CurrentAttackEnemy != null)
                 {
@@ -478,6 +479,7 @@ public class PlayerCtrl : MonoBehaviour
                     PrototypeCoreMechanicMgr.Instance.MotionBlurComponent.enabled = false;
                     AM.SetTrigger("ToDodge");
                     IdleTimerRestart();
+                    PrototypeCoreMechanicMgr.Instance.IsPimCanDodge = false;
                 }
                 
             }
