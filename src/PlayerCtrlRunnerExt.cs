@@ -453,8 +453,11 @@ public class PlayerCtrlRunnerExt : BaseCharacterCtrl
 		component.SetIsTargeting(false);
 		this._animator.transform.localPosition = Vector3.zero;
 		this._animator.transform.localRotation = Quaternion.identity;
-		// Each entry into a runner strategy adds the touch handlers again, and nothing removes
-		// them except OnDestroy. Entering twice would deliver every drag twice.
+		// Each entry into a runner strategy removes the touch handlers before adding them, so
+		// they stay subscribed once until OnDestroy.
+		LeanTouch.OnDrag -= OnDrag;
+		LeanTouch.OnFingerUp -= OnFingerUp;
+		LeanTouch.OnFingerDown -= OnFingerDown;
 		LeanTouch.OnDrag += OnDrag;
 		LeanTouch.OnFingerUp += OnFingerUp;
 		LeanTouch.OnFingerDown += OnFingerDown;
