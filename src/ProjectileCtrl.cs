@@ -309,9 +309,12 @@ public class ProjectileCtrl : MonoBehaviour
                     MaterialEffect ME_Temp = ME_Target.GetMaterialEffect(HamsterdamDefine.ME_OUTLINE_COLOR_CHANGE_TEST);                    
                     ME_Temp.PlaySimpleForward(float.MinValue);
 
-                    ME_Target = PrototypePhase4Manager.Instance.arrEnemy[2].GetComponentInChildren<MaterialEffects>();                    
-                    ME_Temp = ME_Target.GetMaterialEffect(HamsterdamDefine.ME_OUTLINE_TEST);                    
-                    ME_Temp.PlaySimpleForward(float.MinValue);
+                    if (PrototypePhase4Manager.Instance.arrEnemy[2] != null)
+                    {
+                        ME_Target = PrototypePhase4Manager.Instance.arrEnemy[2].GetComponentInChildren<MaterialEffects>();
+                        ME_Temp = ME_Target.GetMaterialEffect(HamsterdamDefine.ME_OUTLINE_TEST);
+                        ME_Temp.PlaySimpleForward(float.MinValue);
+                    }
                 }
             }
             else
@@ -324,9 +327,12 @@ public class ProjectileCtrl : MonoBehaviour
                     MaterialEffect ME_Temp = ME_Target.GetMaterialEffect(HamsterdamDefine.ME_OUTLINE_COLOR_CHANGE_TEST);                    
                     ME_Temp.PlaySimpleForward(float.MinValue);
 
-                    ME_Target = PrototypePhase4Manager.Instance.arrEnemy[0].GetComponentInChildren<MaterialEffects>();
-                    ME_Temp = ME_Target.GetMaterialEffect(HamsterdamDefine.ME_OUTLINE_TEST);                    
-                    ME_Temp.PlaySimpleForward(float.MinValue);
+                    if (PrototypePhase4Manager.Instance.arrEnemy[0] != null)
+                    {
+                        ME_Target = PrototypePhase4Manager.Instance.arrEnemy[0].GetComponentInChildren<MaterialEffects>();
+                        ME_Temp = ME_Target.GetMaterialEffect(HamsterdamDefine.ME_OUTLINE_TEST);
+                        ME_Temp.PlaySimpleForward(float.MinValue);
+                    }
                 }
                 
                 
