@@ -41,7 +41,7 @@ public class PrototypeBattleRingLevelManager : MonoBehaviour {
         Metronome.StartMetronome();
     }
 
-    private void Destroy() {
+    private void OnDestroy() {
         Metronome.MajorTickHandler -= TriggerEnemyPrepareToAttack;
         Metronome.StopMetroneme();
     }
