@@ -79,15 +79,15 @@ public class PrototypeCoreMechanicMgr : MonoBehaviour {
 	
 	/// <summary>
 	/// Two-side scenes skip the slot that attacked last (NowIdx). With more than two other filled
-	/// slots the attacker is random; otherwise slots take turns in order. EnemyCount above zero is
-	/// the only guard, and the while loops below rely on at least one slot being non-null.
+	/// slots the attacker is random; otherwise slots take turns in order. Nothing happens unless
+	/// EnemyCount is above zero and at least one front slot is non-null, which the while loops rely on.
 	/// </summary>
 	public void CallNextEnemyAttack()
 	{
 		if(SceneMenuMgr.Instance.NowSelectScene == SCENE_TYPE.Combat_TwoSide || SceneMenuMgr.Instance.NowSelectScene == SCENE_TYPE.Combat_TwoSideInput)
 		{
 			//Style 2, 敵人固定兩個
-			if(EnemyCount <= 0)
+			if(EnemyCount <= 0 || System.Array.TrueForAll(_enemies, e => e == null))
 				return;
 
 			List<int> EnemyIDList = new List<int>();
@@ -122,7 +122,7 @@ public class PrototypeCoreMechanicMgr : MonoBehaviour {
 		}
 		else
 		{
-			if(EnemyCount <= 0)
+			if(EnemyCount <= 0 || System.Array.TrueForAll(_enemies, e => e == null))
 				return;
 		
 			while (_enemies[EnemyIdx%_enemies.Length] == null)
