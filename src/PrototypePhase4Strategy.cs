@@ -152,7 +152,9 @@ public class PrototypePhase4Strategy : BaseStrategy
             this.SetDelayCall(1f, Test_DecayStamina);
         }
 
-        UIKOResource.Instance.MaxResourceValue = HamsterdamParameter.Instance.UsingParam.ExecutionResourcesParameter.ExecutionResourcesThreshold;
+        if (UIKOResource.Instance != null) {
+            UIKOResource.Instance.MaxResourceValue = HamsterdamParameter.Instance.UsingParam.ExecutionResourcesParameter.ExecutionResourcesThreshold;
+        }
 
         if (SceneMenuMgr.Instance.ProgressPrototype) {
             ItemDataMgr.Instance.InitEquipItem();
@@ -250,8 +252,9 @@ public class PrototypePhase4Strategy : BaseStrategy
 
         // The delay calls removed below must cover every method OnEnter, the drunk handlers and
         // the attack flow can schedule. The timer group registered by DoOrderedRegularAttacks is
-        // not unregistered here.
+        // unregistered here too.
         Timer.ResetAllTimeScale();
+        StopOrderedRegularAttacks();
         UIIAPatterns.Get().Destroy();
 
         FMODAudioManager.Get().StopAllLoopSound();
@@ -263,6 +266,7 @@ public class PrototypePhase4Strategy : BaseStrategy
         this.RemoveDelayCall(Test_DecayStamina);
         this.RemoveDelayCall(TryCallNextGoodieBag);
         this.RemoveDelayCall(TryCallNextProjectileAttack);
+        this.RemoveDelayCall(TryCallNextOuterEnemyRegularWindUp);
 
 
         PrototypePhase4Manager.CallNextOuterEnemyAttackEvent -= TryCallNextOuterEnemyAttack;
@@ -677,15 +681,15 @@ public class PrototypePhase4Strategy : BaseStrategy
         }
 
         notInAttackActEnemies.Shuffle();
-        // count only rejects the empty case; the whole shuffled list is passed as the group size,
-        // so MultiWindUpCount does not cap the number of wind-ups.
+        // count is capped at MultiWindUpCount and is passed as the group size; an empty list
+        // starts nothing.
         int count = (notInAttackActEnemies.Count < usingParam.DrunkStatusParameter.MultiWindUpCount) ? notInAttackActEnemies.Count : usingParam.DrunkStatusParameter.MultiWindUpCount;
         if (count == 0)
             return;
 
         // Drunk waves mark each enemy as hit-and-out. PimRemoveDrunkStatusHandler clears that flag
         // when the status ends.
-        DoOrderedRegularAttacks(notInAttackActEnemies, notInAttackActEnemies.Count, usingParam.DrunkStatusParameter.MultiWindUpGap, true);
+        DoOrderedRegularAttacks(notInAttackActEnemies, count, usingParam.DrunkStatusParameter.MultiWindUpGap, true);
     }
 
     private void TryCallNextGoodieBag()
@@ -760,8 +764,8 @@ public class PrototypePhase4Strategy : BaseStrategy
             } else {
                 var protoMgr = PrototypePhase4Manager.Instance;
                 IList<EnemyCtrlPhase4> enemies = protoMgr.GetOuterEnemies();
-                // This reads the slot at _curEnemyIndex, which starts at 1, so it needs at least
-                // two entries in LstEnemySet.
+                // The rotating index is clamped back to 0 first, as in TryCallNextOuterEnemyAttack.
+                _curEnemyIndex = (_curEnemyIndex >= protoMgr.LstEnemySet.Count) ? 0 : _curEnemyIndex;
                 EnemyCtrlPhase4 nextEnemy = protoMgr.LstEnemySet[_curEnemyIndex];
                 EnemyData enemyData = EnemyDataMgr.Instance.dic_EnemyData[nextEnemy.EnemyID];
 
@@ -1073,8 +1077,8 @@ public class PrototypePhase4Strategy : BaseStrategy
             // running sum. A set is used only if enough outer enemies exist and the roll falls at
             // or below the sum. For example, with probabilities 0.2 and 0.8 and a roll of 0.5, the
             // first set is skipped and the second runs. Sets that are too large still add their
-            // probability, so a high roll can match nothing. The loop has no break, so every later
-            // set that also qualifies fires as well.
+            // probability, so a high roll can match nothing. The loop stops after the first
+            // matching set.
             foreach (var set in attackSets)
             {
                 tempProb += set.Probability;
@@ -1096,6 +1100,7 @@ public class PrototypePhase4Strategy : BaseStrategy
 
                 string debugStr = "RegularAttack in DoCallNextOuterEnemyAttack, enemiesCount: " + set.EnemiesCount + ", gap: " + set.GapDuration;
                 DebugTimeLinePanel.Get().CreateLabel(debugStr, 0).SetWidth(50).SetBGColor(Color.blue);
+                break;
             }
         }
         else
