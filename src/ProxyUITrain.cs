@@ -22,15 +22,16 @@ public class ProxyUITrain : BaseProxyIAWidget {
 		StageDataMgr.Instance.ExtendTIATutorialDurationRatio = StageDataMgr.Instance.AlreadyTeachTrailPattern ? 1 : 2;
 		// The speed is divided, not multiplied, so a longer allowance means a slower train.
 		// Example: 200 / 1.25 / 2 = 80, and it never drops below 10.
-		_speed = _speed / (1f + ItemDataMgr.Instance.GetExtendTIADurationRatio()) / StageDataMgr.Instance.ExtendTIATutorialDurationRatio;		_speed = Mathf.Max(10f, _speed);
+		float speed = _speed / (1f + ItemDataMgr.Instance.GetExtendTIADurationRatio()) / StageDataMgr.Instance.ExtendTIATutorialDurationRatio;		speed = Mathf.Max(10f, speed);
 
-		_uITrain.Speed = _speed;
+		_uITrain.Speed = speed;
 		_uITrain.AllowDragInput = _allowDragInput;
 
 		for (int i = 0; i < _proxyStations.Length; i++) {
-			// Stations are appended to the list; calling this again for the preview and then the
-			// instance can add the same stations twice.
-			_uITrain.Stations.Add(_proxyStations[i]);
+			// Stations are appended to the list; ones already present are skipped, so calling this
+			// again for the preview and then the instance does not add the same stations twice.
+			if (!_uITrain.Stations.Contains(_proxyStations[i]))
+				_uITrain.Stations.Add(_proxyStations[i]);
 		}
 
 		_uITrain.Initial();
