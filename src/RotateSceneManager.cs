@@ -183,6 +183,7 @@ public class RotateSceneManager : MonoBehaviour
         _bossRotatingTween.Kill();
         EllerelExtensions.RemoveDelayCall(this, DoRandomAttack);
         EllerelExtensions.RemoveDelayCall(this, StartAttacking);
+        EllerelExtensions.RemoveDelayCall(this, DoAttackAfterRotating);
     }
 
     void DoRandomAttack()
