@@ -114,6 +114,14 @@ public class RunnerBossProjectileSpawner : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (_tweenMap != null)
+        {
+            foreach (var tween in _tweenMap.Values)
+            {
+                if (tween != null)
+                    tween.Kill(false);
+            }
+        }
         _tweenMap = null;
         ms_Instance = null;
     }
