@@ -63,9 +63,10 @@ public class SetCameraAnimatorParameterState : SetParameterState
             }
             else
             {
-                // Appends EnemyType to the serialized array itself, so the array grows by one
-                // entry on every entry into this state.
+                // Writes EnemyType into the serialized array itself, replacing any earlier
+                // EnemyType entry so the array does not grow on every entry into this state.
                 var ints = parameters.Ints.ToList();
+                ints.RemoveAll(p => p.Name == AnimatorParameters.ENEMY_TYPE);
                 ints.Add(new IntegerParameterStructure
                 {
                     Name = AnimatorParameters.ENEMY_TYPE,
