@@ -96,6 +96,8 @@ public class TIATutorialIconCtrl : MonoBehaviour
 
     public void DisableSwipingHint()
     {
+        EllerelExtensions.RemoveDelayCall(this, SwipeComplete);
+
         StageDataMgr.Instance.ExtendTIATutorialDurationRatio = 1.0f;
 
         _touchHintAnimator.SetBool("lift", true);
@@ -278,6 +280,8 @@ public class TIATutorialIconCtrl : MonoBehaviour
 
     public void DisableTrainHint()
     {
+        EllerelExtensions.RemoveDelayCall(this, OpenControllerTrainHint);
+
         // Returns early if either the joycon or controller animator is missing; the touch hand is
         // then left as it is.
         if (_controllerHintAnimator == null || _controllerHintAnimator.gameObject == null
