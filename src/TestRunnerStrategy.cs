@@ -237,6 +237,7 @@ public class TestRunnerStrategy : BaseStrategy
         // The end ambience is only started by GameEndHandler but is stopped here in any case.
         FMODAudioManager.Get().StopLoopSound(_usingFMODDesc.RunnerParams.AmbienceOfEndEvent);
         this.RemoveDelayCall(UpdateAmountOfTime);
+        this.RemoveDelayCall(CreateRegularEnemies);
         // _goScooter is only set in the listed scenes or the demo; otherwise this destroys a null
         // reference.
         UnityEngine.Object.Destroy(_goScooter);
@@ -323,6 +324,7 @@ public class TestRunnerStrategy : BaseStrategy
         CitizenFollowManager.Get().DisableAllCitizens();
 
         this.RemoveDelayCall(UpdateAmountOfTime);
+        this.RemoveDelayCall(CreateRegularEnemies);
 
         FMODAudioManager.Get().PlayLoopSound(_usingFMODDesc.RunnerParams.AmbienceOfEndEvent);
         FMODAudioManager.Get().StopLoopSound(_usingFMODDesc.RunnerParams.ScooterLoopEvent);
