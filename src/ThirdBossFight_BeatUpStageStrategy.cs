@@ -256,13 +256,15 @@ public class ThirdBossFight_BeatUpStageStrategy : BaseStrategy
 		else
 		{
 			float delay = ((!_extCtrl.IsInFuryMode) ? _usingParam.RegularAttackLatency : _usingParam.FuryAttackLatency);
-			this.SetDelayCall(delay, delegate
-			{
-				_attackTIAMethods[_currentTIAIndex]();
-				PlayerCtrlPhase4.Instance.TimedInputSuccessEvent += TIACompleteProcess;
-				PlayerCtrlPhase4.Instance.TimedInputFailedEvent += TIAFailedProcess;
-			});
+			this.SetDelayCall(delay, ContinueTIAAttack);
 		}
+	}
+
+	private void ContinueTIAAttack()
+	{
+		_attackTIAMethods[_currentTIAIndex]();
+		PlayerCtrlPhase4.Instance.TimedInputSuccessEvent += TIACompleteProcess;
+		PlayerCtrlPhase4.Instance.TimedInputFailedEvent += TIAFailedProcess;
 	}
 
 	private void TIAFailedProcess()
@@ -382,6 +384,7 @@ public class ThirdBossFight_BeatUpStageStrategy : BaseStrategy
 		// The execution ends the attack loop. It cancels the pending round and every TIA handler,
 		// so no attack can start during the finish.
 		this.RemoveDelayCall(StartAttacking);
+		this.RemoveDelayCall(ContinueTIAAttack);
 		PlayerCtrlPhase4.Instance.TimedInputSuccessEvent -= TIACompleteProcess;
 		PlayerCtrlPhase4.Instance.TimedInputFailedEvent -= TIAFailedProcess;
 		PlayerCtrlPhase4.Instance.TimedInputSuccessEvent -= InitialTIACompleteProcess;
@@ -447,6 +450,7 @@ public class ThirdBossFight_BeatUpStageStrategy : BaseStrategy
 		// When the game ends, both the pending round and the boss's start signal are cut, so no
 		// attack starts after the end.
 		this.RemoveDelayCall(StartAttacking);
+		this.RemoveDelayCall(ContinueTIAAttack);
 		_extCtrl.StartAttackingStrategy -= StartAttacking;
 	}
 }
