@@ -107,9 +107,7 @@ public class Timer : MonoBehaviour
 		}
 		foreach (TimerSubscriber current in Timer.Instance._subscribers)
 		{
-			// This is == on object, so it compares references. A boxed value type passed again
-			// will not match.
-			if (current.objId == objId)
+			if (object.Equals(current.objId, objId))
 			{
 				return true;
 			}
@@ -237,7 +235,7 @@ public class Timer : MonoBehaviour
 		TimerSubscriber timerSubscriber = null;
 		foreach (TimerSubscriber current in Timer.Instance._subscribers)
 		{
-			if (current.objId == objId)
+			if (object.Equals(current.objId, objId))
 			{
 				timerSubscriber = current;
 				break;
