@@ -33,8 +33,9 @@ public class UIDragCircle : MonoBehaviour, IBeginDragHandler, IEndDragHandler, I
             this.StartAngle = 360f - this.StartAngle;
         }
         this.LastAngle = this.StartAngle;
-        // The threshold is clamped to at least 45°. A lap counts after passing the threshold and
-        // then dropping below it, so starting near 0° cannot count at once.
+        this.CanCount = false;
+        // The threshold is clamped to at least 45°. A lap counts after wrapping past 0° and
+        // then dropping below the threshold, so starting near 0° cannot count at once.
         this.StartAngle = ((this.StartAngle >= 45f) ? this.StartAngle : 45f);
     }
 
@@ -47,9 +48,9 @@ public class UIDragCircle : MonoBehaviour, IBeginDragHandler, IEndDragHandler, I
         {
             num = 360f - num;
         }
-        // A jump from near 0° to near 360° is an increase, so it is ignored. It resets LastAngle
-        // without rotating or counting.
-        if (num < this.LastAngle)
+        // A jump from near 0° to near 360° (a clockwise pass over 0°) arms the count without
+        // rotating; a jump from near 360° to near 0° disarms it. Other increases change nothing.
+        if (num < this.LastAngle && this.LastAngle - num < 180f)
         {
             this.pic_Circle.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, num));
             if (num < this.StartAngle)
@@ -60,10 +61,10 @@ public class UIDragCircle : MonoBehaviour, IBeginDragHandler, IEndDragHandler, I
                     this.CanCount = false;
                 }
             }
-            else
-            {
-                this.CanCount = true;
-            }
+        }
+        else if (Mathf.Abs(num - this.LastAngle) > 180f)
+        {
+            this.CanCount = num > this.LastAngle;
         }
         this.LastAngle = num;
     }
