@@ -29,6 +29,7 @@ public class UIDragExecuBtn : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
     Vector3 _oldLeftJoyConAngle = Vector3.zero;
     Vector3 _oldRightJoyConAngle = Vector3.zero;
     Vector3 preIconPosition;
+    int preIconFrame = -1;
 
     EnemyCtrlPhase4 currentDragOnEnemy;
 
@@ -113,7 +114,11 @@ public class UIDragExecuBtn : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
             if (!IsUsingStickDragKOIcon()) {
                 return transform.position;
             }
-            // The stick moves the icon 15 pixels per call over empty space and 10 over an enemy,
+            // Later calls in the same frame return the step already taken.
+            if (preIconFrame == Time.frameCount) {
+                return preIconPosition;
+            }
+            // The stick moves the icon 15 pixels per frame over empty space and 10 over an enemy,
             // so aiming is finer over a target. For a stick at (0.5, 0) the icon moves 7.5 or 5
             // pixels.
             float speed = currentDragOnEnemy == null ? 15 : 10;
@@ -128,6 +133,7 @@ public class UIDragExecuBtn : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
             // The result is stored so the next stick step builds on it rather than on
             // transform.position.
             preIconPosition = new Vector3(x, y, 0);
+            preIconFrame = Time.frameCount;
             return new Vector3(x, y, 0);
         }
         else {
