@@ -84,6 +84,7 @@ public class UIHitMessage : MonoBehaviour
     public void ShowText(string msg, Color color, bool tween = false)
     {
         _tfMain.text = msg;
+        _tfMain.color = color;
 
         if (_enableJigglePosition)
         {
