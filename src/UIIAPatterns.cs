@@ -95,8 +95,11 @@ public class UIIAPatterns
         _currentRunningPattern = uiObject.GetComponent<BaseIAWidget>();
 
         // 通知老子執行成功
-        _currentRunningPattern.OnSuccessfulEvents += this.ClearCurrentRunningPattern;
-        _currentRunningPattern.OnFailEvents += this.ClearCurrentRunningPattern;
+        BaseIAWidget widget = _currentRunningPattern;
+        Action clear = null;
+        clear = () => this.ClearCurrentRunningPattern(widget, clear);
+        _currentRunningPattern.OnSuccessfulEvents += clear;
+        _currentRunningPattern.OnFailEvents += clear;
 
         return _currentRunningPattern;
     } // func
@@ -148,13 +151,17 @@ public class UIIAPatterns
         uiObjectRectTransform.anchoredPosition = new Vector2(posX, posY);
     } // func
 
-    private void ClearCurrentRunningPattern()
+    private void ClearCurrentRunningPattern(BaseIAWidget widget, Action clear)
     {
-        // Unsubscribes from both events so a finished widget no longer calls back here.
-        _currentRunningPattern.OnSuccessfulEvents -= this.ClearCurrentRunningPattern;
-        _currentRunningPattern.OnFailEvents -= this.ClearCurrentRunningPattern;
+        // Unsubscribes from both events of the finished widget so it no longer calls back here, and
+        // forgets it only if it is still the tracked one.
+        widget.OnSuccessfulEvents -= clear;
+        widget.OnFailEvents -= clear;
 
-        _currentRunningPattern = null;
+        if (_currentRunningPattern == widget)
+        {
+            _currentRunningPattern = null;
+        } // if
     } // func
 
     public bool HasPatternRunning()
