@@ -239,13 +239,14 @@ public class UIIAWidgetPattern : BaseIAWidget
     }
 
     /// <summary>
-    /// OnStartRunningEvents is left attached here, unlike in ChildSuccessProcess.
+    /// Detaches every handler, as in ChildSuccessProcess.
     /// </summary>
     private void ChildFailProcess(BaseIAWidget widget)
     {
         this._failWidgets++;
 
         // Remove from event
+        widget.OnStartRunningEvents = null;
         widget.OnProgressSuccessfulEvents = null;
         widget.OnSuccessfulEvents = null;
         widget.OnFailEvents = null;
@@ -292,6 +293,11 @@ public class UIIAWidgetPattern : BaseIAWidget
         for (int i = 0, iMax = this._sequenceWidgets.Length; i < iMax; i++)
         {
             Timer.Unregister(this._sequenceWidgets[i]);
+            var child = this._sequenceWidgets[i].IAWidget;
+            child.OnStartRunningEvents = null;
+            child.OnProgressSuccessfulEvents = null;
+            child.OnSuccessfulEvents = null;
+            child.OnFailEvents = null;
         }
 
         if (this.OnFailEvents != null)
