@@ -139,13 +139,13 @@ public class UILoadingPage : MonoBehaviour
     {
         FMODAudioManager.Get().StopLoopSound(FMODAudioManager.GetDefaultDesc().GenericUserInterfaceFMODParams.YellowLoadingScreenMusic);
 
-        // Close does not stop the flash or black fade tweens; only AlphaTween is killed here.
+        // Close does not stop the flash or black fade tweens; AlphaTween is only completed here.
         win_LoadingPage.SetActive(false);
         this.RemoveDelayCall(LoadingText0);
         this.RemoveDelayCall(LoadingText1);
         this.RemoveDelayCall(LoadingText2);
         this.RemoveDelayCall(LoadingText3);
-        AlphaTween.Kill();
+        AlphaTween.Kill(true);
     }
 
 
@@ -228,11 +228,10 @@ public class UILoadingPage : MonoBehaviour
             pic_Black.color = new Color(pic_Black.color.r, pic_Black.color.g, pic_Black.color.b, 1f);
 
             TargetAlpha = 0;
-            // Shares AlphaTweenBack with the flash effect, so starting one effect kills the
-            // other's fade back.
-            AlphaTweenBack.Kill();
+            // Uses BlackAlphaTween for the fade back, kept apart from the flash effect's tweens.
+            BlackAlphaTween.Kill();
             CurrentAlpha = pic_Black.color.a;
-            AlphaTweenBack = DOTween.To(() => CurrentAlpha, (localA) =>
+            BlackAlphaTween = DOTween.To(() => CurrentAlpha, (localA) =>
             {
                 CurrentAlpha = localA;
             }, TargetAlpha / 255, duration).SetEase(Ease.OutQuart).OnUpdate(() =>
