@@ -60,6 +60,7 @@ public class UIMapCurvePathCtrl : MonoBehaviour {
 
         // Both control points are the middle point.
         CurvePathLine.MakeCurve((Vector3)StartPoint.anchoredPosition, (Vector3)CurrentMiddlePoint, (Vector3)EndPoint.anchoredPosition, (Vector3)CurrentMiddlePoint, segments);
+        CurvePathLine.Draw();
         
     }
 
