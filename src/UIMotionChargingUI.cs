@@ -18,6 +18,10 @@ public class UIMotionChargingUI : MonoBehaviour
     private void Awake()
     {
         _root.gameObject.SetActive(false);
+        GamepadController.OnMotionChargingStartEvent += OnMotionChargingStartHandler;
+        GamepadController.OnMotionChargingEndEvent += OnMotionChargingEndHandler;
+        GamepadController.MotionTriggerChargeAttackEvent += OnMotionChargingEndHandler;
+        MotionChargeController.Get().MotionChargingProgressEvent += SetProgressHandler;
     }
     private void OnDestroy()
     {
