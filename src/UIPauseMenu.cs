@@ -180,7 +180,9 @@ public class UIPauseMenu : MonoBehaviour
             // ClickResume is the only place shown that hooks it back, so quit and restart leave it
             // unhooked.
             GamepadController.OnPressButtonStart -= Instance.OpenPauseMenu;
+            GamepadController.OnPressL1 -= ClickL1;
             GamepadController.OnPressL1 += ClickL1;
+            GamepadController.OnPressR1 -= ClickR1;
             GamepadController.OnPressR1 += ClickR1;
         }
 
