@@ -144,6 +144,7 @@ public class UIRhythmWhirl : MonoBehaviour
     {
         PrototypePhase4Manager.Instance.DisableSlowMotion(this);
 
+        _tweenOutCircle?.Kill();
         _tween?.Kill();
         grp_Whirl.SetActive(false);
 
