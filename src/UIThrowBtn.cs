@@ -101,14 +101,14 @@ public class UIThrowBtn : MonoBehaviour
         CurrentWindUpEnemy = enemy;
 
         // In drag mode no head button is shown; a drag that ends in the effect area calls
-        // ClickEnemy(null), which resolves to index 0.
+        // ClickEnemy with the head button at idx, which resolves to this enemy.
         if(TestUIDraggedArrow.Get().DebugUseThisToThrowEnemy)
         {
             TestUIDraggedArrow.Get().Activate();
 
             TestUIBouncyDrag.EndDragInEffectAreaEvent = () =>
             {
-                ClickEnemy(null);
+                ClickEnemy(btn_EnemyHead[idx]);
             };
         }
         else
