@@ -271,8 +271,9 @@ public class UITutorialHand : MonoBehaviour
 
         if (SwipeCompleteEvent != null)
         {
-            SwipeCompleteEvent();
+            System.Action completeEvent = SwipeCompleteEvent;
             SwipeCompleteEvent = null;
+            completeEvent();
         }
     }
 
