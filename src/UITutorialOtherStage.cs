@@ -109,11 +109,12 @@ public class UITutorialOtherStage : MonoBehaviour
     /// </summary>
     public void OpenRunnerTutorialHint()
     {
-        // The controller branch does not deactivate the touch group, which relies on its saved
-        // scene state.
+        // Each branch shows its own group and hides the other one.
         if (GlobalManager.Instance.IsConnectXBoxController())
         {
             grp_Runner.SetActive(true);
+            grp_RunnerController.SetActive(true);
+            grp_RunnerTouch.SetActive(false);
             _controllerAnimator_Runner1.SetBool("L_Up", true);
             _controllerBtnAnimator_Runner1.SetBool("SingleTap", true);
             lab_Text_Runner1.text = StringDataMgr.Instance.GetString("Str_BossTut_01");
@@ -147,6 +148,8 @@ public class UITutorialOtherStage : MonoBehaviour
         if (GlobalManager.Instance.IsConnectXBoxController())
         {
             grp_Runner.SetActive(true);
+            grp_RunnerController.SetActive(true);
+            grp_RunnerTouch.SetActive(false);
             _controllerAnimator_Runner1.SetBool("L_Left", true);
             lab_Text_Runner1.text = StringDataMgr.Instance.GetString("Str_BossTut_03");
             _controllerAnimator_Runner2.SetBool("L_Right", true);
@@ -178,6 +181,8 @@ public class UITutorialOtherStage : MonoBehaviour
         if (GlobalManager.Instance.IsConnectXBoxController())
         {
             grp_Runner.SetActive(true);
+            grp_RunnerController.SetActive(true);
+            grp_RunnerTouch.SetActive(false);
             _controllerAnimator_Runner1.SetBool("L_Left", true);
             lab_Text_Runner1.text = StringDataMgr.Instance.GetString("Str_BossTut_03");
             _controllerAnimator_Runner2.SetBool("L_Right", true);
@@ -208,6 +213,8 @@ public class UITutorialOtherStage : MonoBehaviour
         if (GlobalManager.Instance.IsConnectXBoxController())
         {
             grp_MiniBoss3.SetActive(true);
+            grp_MiniBoss3Controller.SetActive(true);
+            grp_MiniBoss3Touch.SetActive(false);
             _controllerAnimator_MiniBoss3.SetBool("L_Left", true);
             lab_Text_MiniBoss3.text = StringDataMgr.Instance.GetString("Str_BossTut_05") + "/" + StringDataMgr.Instance.GetString("Str_BossTut_06");
             _controllerAnimator_MiniBoss3_2.SetBool("R_Left", true);
@@ -237,6 +244,11 @@ public class UITutorialOtherStage : MonoBehaviour
         {
             string[] dir = { "L_Left", "L_Right", "L_Up", "L_Down" };
             string[] dir2 = { "R_Left", "R_Right", "R_Up", "R_Down" };
+            for (int i = 0; i < dir.Length; i++)
+            {
+                _controllerAnimator_MiniBoss3.SetBool(dir[i], false);
+                _controllerAnimator_MiniBoss3_2.SetBool(dir2[i], false);
+            }
             DirIdx++;
             // Wraps at 4, so the sequence 3 then 0 repeats.
             if (DirIdx >= dir.Length) DirIdx = 0;
