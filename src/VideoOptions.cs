@@ -119,9 +119,9 @@ public static class VideoOptions
     {
         get
         {
-            // The getter always reports true whatever the stored value, while the setter still
+            // The getter reports the stored value, while the setter also
             // applies the change.
-            return true;
+            return vSync;
         }
         set
         {
@@ -193,9 +193,8 @@ public static class VideoOptions
         }
         set
         {
-            // Resolution changes are ignored until a width and height are already stored, and both
-            // start at zero.
-            if (resolutionWidth != 0 && resolutionHeight != 0)
+            // Resolution changes with a zero width or height are ignored.
+            if (value.width != 0 && value.height != 0)
             {
                 if (resolutionWidth != value.width || resolutionHeight != value.height)
                 {
