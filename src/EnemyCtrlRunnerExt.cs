@@ -343,7 +343,7 @@ public class EnemyCtrlRunnerExt : BaseCharacterCtrl
         }
 
         // Tube-hit loop countdown: when 0.5 seconds pass with no new hit, triggerCue lets the
-        // event finish and the reference is cleared.
+        // event finish, and the instance is released and cleared.
         if (_hitTubeCountDown > 0)
         {
             this._hitTubeCountDown -= Time.deltaTime;
@@ -352,6 +352,7 @@ public class EnemyCtrlRunnerExt : BaseCharacterCtrl
                 if (this._hitTubeInstance != null)
                 {
                     this._hitTubeInstance.Value.triggerCue();
+                    this._hitTubeInstance.Value.release();
                     this._hitTubeInstance = null;
                 }
             }
