@@ -63,7 +63,8 @@ public class MiniBossTests : System.IDisposable
         }
     }
 
-    // Left in the middle lane Pimm misses the citizens and takes the bombs: they knock him out and his KO opens the fail page.
+    // Left in the middle lane Pimm misses the citizens and takes the bombs: they knock him out (the last one bursts on him
+    // like the others, though the scene has no first boss) and his KO opens the fail page.
     [Fact]
     public void FirstMiniBoss_WithoutLaneMovesItsBombsKnockPimmOut()
     {
@@ -73,6 +74,7 @@ public class MiniBossTests : System.IDisposable
             Assert.True(BossTests.StepUntil(() => PimmHP.NowHP <= 0f, 4000));
             Assert.Equal(1, BossTests.Lane);
             Assert.True(BossTests.StepUntil(() => FailPageOpen, 300));
+            Assert.Empty(Object.FindObjectsOfType<BombCtrl>());
         }
     }
 
