@@ -129,8 +129,8 @@ public class BossTests
         }
     }
 
-    // Projectiles on Pimm's lane: a bomb hits him (he is beaten up, then back to idle), a shaped object is dodged back
-    // at the boss and hurts it.
+    // Projectiles on Pimm's lane: a bomb hits him (he is beaten up, then back to idle), a shaped object (a T shows its T
+    // model) is dodged back at the boss and hurts it.
     [Theory]
     [InlineData(eBossProjectileType.BOMB, 10f, 0)]
     [InlineData(eBossProjectileType.T_SHAPE_OBJECT, 0f, 1)]
@@ -140,6 +140,9 @@ public class BossTests
         {
             LoadFirstBoss(game);
             BossFightManager.Get().DoThrowProjectileFull(1, type);
+            Assert.True(StepUntil(() => UnityEngine.Object.FindObjectOfType<BombCtrl>() != null, 60));
+            var tShape = UnityEngine.Object.FindObjectOfType<BombCtrl>().transform.Find("_tShapeObject").gameObject;
+            Assert.Equal(type == eBossProjectileType.T_SHAPE_OBJECT, tShape.activeSelf);
             Assert.True(StepUntil(() => PlayerCtrlPhase4.Instance.IsInState<BossFightBeatUp>(), 90) == (pimmDamage > 0f));
             Engine.Step(60);
             Assert.True(PlayerCtrlPhase4.Instance.IsInState<BossFightIdle>());
