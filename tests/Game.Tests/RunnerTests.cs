@@ -127,7 +127,7 @@ public class RunnerTests : System.IDisposable
 
     // 1-3 entered from the map at the progress of 1-3: the run's end records the stage (its goals met: HP and no
     // hamster dropped, not the 30 seeds; the progress that opens 1-10; the run's seeds added to the player's). A run
-    // whose obstacles take all of Pimm's HP opens the fail page and records nothing.
+    // whose obstacles take all of Pimm's HP opens the fail page and records nothing. No car comes after either end.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -152,7 +152,10 @@ public class RunnerTests : System.IDisposable
                     Engine.Step();
                 }
             Engine.Step(60 * 3 + 2);
+            int cars = PrototypePhase4Manager.Instance.RegularEnemiesInRunner.Count;
+            Engine.Step(60 * 30);   // no car comes after the run's end
 
+            Assert.Equal(cars, PrototypePhase4Manager.Instance.RegularEnemiesInRunner.Count);
             Assert.Equal(!won, UIFighterResult.Instance.win_ResultUIObj.activeSelf);
             Assert.Equal(won ? index + 1 : 0, HamsterSave.GetInt("WorldProgression"));
             Assert.Equal(won ? 2 : 0, HamsterSave.GetInt("GameStage" + index + "Star"));
