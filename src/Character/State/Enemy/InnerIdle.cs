@@ -196,14 +196,13 @@ namespace Character.State.Enemy {
 
         private void DoBackToB() {
 
-            // These checks read the manager's current A enemy, not this controller.
-            if( PrototypePhase4Manager.Instance.CurrentEnemyInA.IsDead ) {
+            if( this._controller.IsDead ) {
                 PrototypePhase4Manager.Instance.ClearCurrentEnemyInA();
                 return;
             }
 
-            // An A enemy at exactly 0 HP does not retreat, but the slot stays set.
-            if( PrototypePhase4Manager.Instance.CurrentEnemyInA.EnemyHPCtrl.NowHP == 0 ) {
+            // An enemy at exactly 0 HP does not retreat, but the slot stays set.
+            if( this._controller.EnemyHPCtrl.NowHP == 0 ) {
                 return;
             }
 
