@@ -7,6 +7,8 @@ namespace Character.State.Pim.BossFight
     /// </summary>
     public class ThirdBossFightBeatUpPhaseExecution : BaseThirdBossFightStateOfPim
     {
+        private bool _isEnemyTimeScalePushed;
+
         public ThirdBossFightBeatUpPhaseExecution() : base()
         {
 
@@ -44,12 +46,13 @@ namespace Character.State.Pim.BossFight
         {
             base.Update();
 
-            // The animation curve drives enemy slow motion. The value 1 is skipped, so the last
-            // scale other than 1 stays in effect after the curve returns to 1.
+            // The animation curve drives enemy slow motion. The value 1 is pushed only once the
+            // curve returns to it from another scale.
             float timeScale = _3rdBossFightExtCtrl.Animator.GetFloat(HashIDs.GlobalTimeScaleFactor);
-            if(timeScale != 1f)
+            if(timeScale != 1f || _isEnemyTimeScalePushed)
             {
                 Timer.SetEnemyTimeScale(timeScale);
+                _isEnemyTimeScalePushed = timeScale != 1f;
             }
         }
     }
