@@ -66,6 +66,36 @@ public class LegacyTests
         }
     }
 
+    static void UpArrowTwice()
+    {
+        for (int i = 0; i < 2; i++)
+        {
+            Input.SetKeys(new[] { KeyCode.UpArrow });
+            Engine.Step();
+            Input.SetKeys(new KeyCode[0]);
+            Engine.Step();
+        }
+    }
+
+    // UpArrow pressed twice in one warning: the wind-up's throw, then the attack in A's dodge, each counted once.
+    [Fact]
+    public void ASecondUpArrowNeitherThrowsNorDodgesAgain()
+    {
+        using (var game = new GameHost())
+        {
+            game.Load("ProgressionPrototype");
+            GameObject.Find("PlayerTrigger").SendMessage("OnTriggerEnter", GameObject.Find("BattleArea").GetComponent<Collider>());
+            var mgr = PrototypeCoreMechanicMgr.Instance;
+            for (int f = 0; f < 300 && !mgr.EnemyPrepareToAttack; f++) Engine.Step();
+            int chain = ChainMgr.Instance.NowChainCount;
+            UpArrowTwice();
+            Assert.Equal(chain + 1, ChainMgr.Instance.NowChainCount);
+            for (int f = 0; f < 600 && !mgr.IsPimCanDodge; f++) Engine.Step();
+            UpArrowTwice();
+            Assert.Equal(chain + 2, ChainMgr.Instance.NowChainCount);
+        }
+    }
+
     // The legacy projectile mode (CoreMechanicPhase_POSD): the strategy puts the thrower at D_1; countered enemies come
     // into A, and with one there an attack call may be the thrower's projectile: its throw clip makes and throws the
     // brick, which hits Pimm.
