@@ -221,6 +221,23 @@ public class WidgetsTests
         }
     }
 
+    // A rail road left unclicked fails once, at its first station: the second one, left behind after it, fails nothing more.
+    [Fact]
+    public void AnUnclickedRailRoadFailsOnlyOnce()
+    {
+        using (var game = new GameHost())
+        {
+            LoadFight(game, 30);
+            int fails = 0;
+            var widget = UIIAPatterns.Get().AddPattern("Med_RailRoadPattern_1", HamsterdamUGUIManager.Get().ScreenSpaceCanvas);
+            widget.OnFailEvents += () => fails++;
+            widget.Initial();
+            widget.StartRunning();
+            Engine.Step(600);
+            Assert.Equal(1, fails);
+        }
+    }
+
     // A large enemy's swipes (left, down, up; L D U R), each made that many frames after its widget starts: a swipe in
     // its direction within its 1.5 s passes it ("nice": half a point); a late one or one in another direction (ignored)
     // lets the countdown fail it. While the swipe is untaught its time is 1.8 times longer, until one has passed.
