@@ -1094,7 +1094,7 @@ public class PrototypePhase4Manager : MonoBehaviour
 						}
 					}
 					else {
-						FMODAudioManager.Get().SetParameterOnMainCoreFightMusic("Intensity", (float)5);
+						FMODAudioManager.Get().SetParameterOnMainCoreFightMusic("Intensity", 5f);
 					}
 				}
 		}
