@@ -206,8 +206,7 @@ using UnityEngine;
                     destroyCallback.TryInvoke();
                     return;
                 }
-                bool flag = this.UpdateNormalizedTimeEffect(ntMaterialEffect, ntMaterialEffectOffsetTime, ntMaterialEffectScaleTime);
-                if (!flag)
+                if (!this.UpdateNormalizedTimeEffect(ntMaterialEffect, ntMaterialEffectOffsetTime, ntMaterialEffectScaleTime))
                 {
                     destroyCallback.TryInvoke();
                     return;
@@ -245,9 +244,9 @@ using UnityEngine;
             }
             // Progress is 1 - normalizedTime * scale + offset, clamped to 0..1. For example, time
             // 0.25, scale 2 and offset 0 gives 0.5.
-            float num = 1f - this._animator.GetFloat(HashIDs.NormalizedTime) * ntMaterialEffectScaleTime + ntMaterialEffectOffsetTime;
-            num = Mathf.Clamp(num, 0f, 1f);
-            ntMaterialEffect.SetProgressValue(num);
+            float progress = 1f - this._animator.GetFloat(HashIDs.NormalizedTime) * ntMaterialEffectScaleTime + ntMaterialEffectOffsetTime;
+            progress = Mathf.Clamp(progress, 0f, 1f);
+            ntMaterialEffect.SetProgressValue(progress);
             return true;
         }
 
