@@ -65,7 +65,7 @@ public class UIAnimatorConfig
         }
         if (targetGameObject != null && parent != null)
         {
-            bool flag = false;
+            bool isUnderParent = false;
             List<string> names = new List<string>();
             // Walks up from the target, putting names in front. For example, parent/A/B gives
             // "A/B", and the parent itself gives "". If parent is not an ancestor, nothing is
@@ -74,12 +74,12 @@ public class UIAnimatorConfig
             {
                 if (go == parent)
                 {
-                    flag = true;
+                    isUnderParent = true;
                     break;
                 }
                 names.Insert(0, go.name);
             }
-            if (flag)
+            if (isUnderParent)
             {
                 cachedTarget = value;
                 relativePath = MuseExtensions.StringJoin(names, "/");
