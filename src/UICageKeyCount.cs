@@ -121,8 +121,8 @@ public class UICageKeyCount : MonoBehaviour
         {
             // The target is re-aimed each frame in case the counter moves, but re-aiming stops in
             // the last 0.01 s so the tween can settle on its final point.
-            float num = t.Duration(true) - t.Elapsed(true);
-            if (num <= 0.01f)
+            float timeLeft = t.Duration(true) - t.Elapsed(true);
+            if (timeLeft <= 0.01f)
             {
                 return;
             }
@@ -130,7 +130,7 @@ public class UICageKeyCount : MonoBehaviour
             screenPos.z = 75f;
             // Passing the remaining time keeps the tween's end time fixed; with 0.3 s left, the
             // rest of the flight still takes 0.3 s.
-            t.ChangeEndValue(Camera.main.ScreenToWorldPoint(screenPos), num, true);
+            t.ChangeEndValue(Camera.main.ScreenToWorldPoint(screenPos), timeLeft, true);
         }).OnComplete(delegate
         {
             UnityEngine.Object.Destroy(go);
