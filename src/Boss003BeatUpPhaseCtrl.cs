@@ -72,20 +72,20 @@ using Ellerel.Parameter.CustomStructure;
         private void UpdateUsingTIAPatterns()
         {
             this._initialTIAPattern = this._initialTIAPatternString.Split(',');
-            string text = this._franticTIAPatternString;
+            string patternString = this._franticTIAPatternString;
             // The last-crush check runs after the fury check, so when both flags are set the super
             // fury string wins.
-            text = ((!this._isInFuryMode) ? text : this._furyFranticTIAPatternString);
-            text = ((!this._hasLastCrush) ? text : this._superFuryFranticTIAPatternString);
-            this._franticTIAPattern = text.Split(',');
-            text = this._swipeTIAPatternString;
-            text = ((!this._isInFuryMode) ? text : this._furySwipeTIAPatternString);
-            text = ((!this._hasLastCrush) ? text : this._superFurySwipeTIAPatternString);
-            this._swipeTIAPattern = text.Split(',');
-            text = this._timedTapTIAPatternString;
-            text = ((!this._isInFuryMode) ? text : this._furyTimedTapTIAPatternString);
-            text = ((!this._hasLastCrush) ? text : this._superFuryTimedTapTIAPatternString);
-            this._timedTapTIAPattern = text.Split(',');
+            patternString = ((!this._isInFuryMode) ? patternString : this._furyFranticTIAPatternString);
+            patternString = ((!this._hasLastCrush) ? patternString : this._superFuryFranticTIAPatternString);
+            this._franticTIAPattern = patternString.Split(',');
+            patternString = this._swipeTIAPatternString;
+            patternString = ((!this._isInFuryMode) ? patternString : this._furySwipeTIAPatternString);
+            patternString = ((!this._hasLastCrush) ? patternString : this._superFurySwipeTIAPatternString);
+            this._swipeTIAPattern = patternString.Split(',');
+            patternString = this._timedTapTIAPatternString;
+            patternString = ((!this._isInFuryMode) ? patternString : this._furyTimedTapTIAPatternString);
+            patternString = ((!this._hasLastCrush) ? patternString : this._superFuryTimedTapTIAPatternString);
+            this._timedTapTIAPattern = patternString.Split(',');
         }
 
         protected override void Start()
