@@ -1,4 +1,4 @@
-// Job 16 (achievements): the counts of the save and their tiers in the map's achievements window; the move list.
+// Achievements: the counts of the save and their tiers in the map's achievements window; the move list.
 using TMPro;
 using UnityEngine;
 using Xunit;

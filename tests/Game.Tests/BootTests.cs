@@ -1,4 +1,4 @@
-// Job 1 (boot): the Player's MenuScene boot loads every table into its manager and sets the saved language.
+// Boot: the Player's MenuScene boot loads every table into its manager and sets the saved language.
 using System;
 using System.IO;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 10 (boss2): the runner boss fight (strategy RUNNER_BOSS_FIGHT): phase 1 (the hamster ball chase to the bridge),
+// Boss2: the runner boss fight (strategy RUNNER_BOSS_FIGHT): phase 1 (the hamster ball chase to the bridge),
 // phase 2 (the lanes: the boss's attacks, then its cars, then the timed last stretch to the second bridge) and phase 3
 // (the throwers, ending with the hamster ball broken, Pimm celebrating and the result). The characters' clips send their
 // events from their animator graphs; triggers are sent by name as the engine would.

@@ -1,4 +1,4 @@
-// Job 11 (boss3): the third boss fight as the Player builds it.
+// Boss3: the third boss fight as the Player builds it.
 using System;
 using Ellerel.Character.CustomStructure;
 using UnityEngine;

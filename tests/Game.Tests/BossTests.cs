@@ -1,4 +1,4 @@
-// Jobs 9, 11 (boss1, boss3): the boss fights as the Player builds them (the mini bosses' are in MiniBossTests).
+// Boss1 and boss3: the boss fights as the Player builds them (the mini bosses' are in MiniBossTests).
 using System;
 using Character.State.Boss;
 using Character.State.Pim.BossFight;

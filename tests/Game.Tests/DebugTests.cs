@@ -1,4 +1,4 @@
-// Job 22 (debug): the animation test scene runs its test strategy on keys; the debug panel's button shows its widgets
+// Debug: the animation test scene runs its test strategy on keys; the debug panel's button shows its widgets
 // and each toggle and slider changes the value it names; the battle ring promotes an enemy on the metronome's beat.
 using System;
 using UnityEngine;

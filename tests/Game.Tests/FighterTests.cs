@@ -1,4 +1,4 @@
-// Job 4 (fighter): the core combat of the fighter stage CoreMechanicPhase4 as the Player builds it. The animator graphs'
+// Fighter: the core combat of the fighter stage CoreMechanicPhase4 as the Player builds it. The animator graphs'
 // clip events drive the fight (wind-ups, attacks, hits, KOs); the test types what a player does: taps, and a tap on a
 // wound-up enemy where it stands on the screen.
 using System;

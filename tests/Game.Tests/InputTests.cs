@@ -1,4 +1,4 @@
-// Job 20 (input): a tap, a swipe and a pad's button become Pimm's actions in the fight (the Pim states' LeanTouch and
+// Input: a tap, a swipe and a pad's button become Pimm's actions in the fight (the Pim states' LeanTouch and
 // GamepadController handlers, the pad read by its driver on the boot object), and the battle ring's keyboard becomes its
 // player's attacks, dodge and buffered combos.
 using System;

@@ -1,4 +1,4 @@
-// Job 22 (debug), the legacy core-mechanic prototype (ProgressionPrototype): the player's trigger entering the battle
+// Debug, the legacy core-mechanic prototype (ProgressionPrototype): the player's trigger entering the battle
 // area calls the encounter's enemy to attack; its attack clip hurts Pimm, and Pimm's attack of the kind that beats the
 // enemy's guard (a light one on a dodging enemy, a heavy one on a blocking enemy) hurts the enemy.
 // The legacy projectile mode (CoreMechanicPhase_POSD): the thrower at D_1 throws a brick at Pimm.

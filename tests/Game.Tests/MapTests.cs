@@ -1,4 +1,4 @@
-// Jobs 3 (worldmap) and 14 (shop): the world map opens the stages of the saved progress and enters the chosen one (its
+// Worldmap and shop: the world map opens the stages of the saved progress and enters the chosen one (its
 // fight, a fighter stage with its entry); the map's shop sells items for seeds, equips them on Pimm, and an equipped item
 // changes its fight value.
 using System.Linq;

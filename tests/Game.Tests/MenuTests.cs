@@ -1,4 +1,4 @@
-// Job 2 (menu): the main menu in the saved language; Play shows the loading page and loads the world map through
+// Menu: the main menu in the saved language; Play shows the loading page and loads the world map through
 // LoadSceneManager; the first run's language picker; Quit.
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 12 (miniboss): the three mini boss fights as the Player builds them, each won and lost from the player's input.
+// Miniboss: the three mini boss fights as the Player builds them, each won and lost from the player's input.
 using Ellerel.Character.CustomStructure;
 using Ellerel.Utility.CustomStructure;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 7 (result): the fighter result screen at the end of a stage played from the map: its stars from the goals met,
+// Result: the fighter result screen at the end of a stage played from the map: its stars from the goals met,
 // the seeds of the fight added to the player's, the progress kept in the save; the fail page and its tips.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 8 (runner): the runner stage (strategy TEST_RUNNER): the count-down, Pimm running on the chunk track with the
+// Runner: the runner stage (strategy TEST_RUNNER): the count-down, Pimm running on the chunk track with the
 // distance bar following, jumping on a swipe, collecting seeds, beating a waiting enemy with a tap in its wind-up,
 // caught by runner cars, hurt by obstacles; the time runs out, the final chunk comes and its end point shows the result.
 using Character.State.Pim.Runner;

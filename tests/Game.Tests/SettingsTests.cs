@@ -1,4 +1,4 @@
-// Job 15 (settings): the map's settings window changes the language of every text on it, keeps the volume and the
+// Settings: the map's settings window changes the language of every text on it, keeps the volume and the
 // quality in the save, and shows the fail panel for a wrong backer code.
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Jobs 13, 18, 19 (tutorial, transition, audio) of the "story" part.
+// Tutorial, transition and audio, of the "story" part.
 using System.Collections.Generic;
 using System.Reflection;
 using FMOD.Studio;

@@ -1,4 +1,4 @@
-// Job 13 (tutorial): the tutorial lesson 1-1, the first stage of the world list (StageTut1-1_1, "Tut1-1" on the map),
+// Tutorial: the tutorial lesson 1-1, the first stage of the world list (StageTut1-1_1, "Tut1-1" on the map),
 // played in the fighter stage CoreMechanicPhase4: TutorialMgr and UITutorial's dialogues walk a new player through the
 // attack (combo) step, the counter step, the multi-attack step and the try of attack and counter together to the
 // lesson's end (the cutscene after it, the next stage opened); a wrong input repeats the step.

@@ -1,4 +1,4 @@
-// Job 5 (widgets): the timed-input widgets of a fight, opened by the enemies' timed-input attacks (or as the game opens
+// Widgets: the timed-input widgets of a fight, opened by the enemies' timed-input attacks (or as the game opens
 // them: UIIAPatterns.AddPattern on the TIA canvas from the pattern description, Initial, StartRunning) and answered by
 // clicks on their buttons or pointer swipes.
 using System;
