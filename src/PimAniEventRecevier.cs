@@ -93,17 +93,17 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			// An intensity above 0.5 picks the heavy hit-stop duration, otherwise the light one.
 			// Exactly 0.5 still counts as light here.
 			float duration = ((!(enemyInA_GetHitParam > 0.5f)) ? hitStopParams.LightAttackDuration : hitStopParams.HeavyAttackDuration);
-			float num2 = 0f;
+			float hitStopScale = 0f;
 			// Tweens a local value from 0 to 1 over the hit-stop duration and feeds it to the
 			// slow-motion control each frame. The update is independent of time scale, because the
 			// slow motion itself changes time scale and would otherwise stretch its own tween.
-			_hitStopTween = DOTween.To(() => num2, delegate(float value)
+			_hitStopTween = DOTween.To(() => hitStopScale, delegate(float value)
 			{
-				num2 = value;
+				hitStopScale = value;
 			}, 1f, duration).SetEase(hitStopParams.UsingEase).SetUpdate(isIndependentUpdate: true)
 				.OnUpdate(delegate
 				{
-					PrototypePhase4Manager.Instance.EnableSlowMotion(_hitStopId, num2);
+					PrototypePhase4Manager.Instance.EnableSlowMotion(_hitStopId, hitStopScale);
 				})
 				.OnComplete(delegate
 				{
@@ -170,30 +170,30 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		_hitStopTween.Kill();
 		HitStopParamStructure hitStopParams = HamsterdamParameter.Instance.UsingParam.HitStopParams;
 		float duration = ((!(enemyInA_GetHitParam > 0.5f)) ? hitStopParams.LightAttackDuration : hitStopParams.HeavyAttackDuration);
-		float num2 = 0f;
-		_hitStopTween = DOTween.To(() => num2, delegate(float value)
+		float hitStopScale = 0f;
+		_hitStopTween = DOTween.To(() => hitStopScale, delegate(float value)
 		{
-			num2 = value;
+			hitStopScale = value;
 		}, 1f, duration).SetEase(hitStopParams.UsingEase).SetUpdate(isIndependentUpdate: true)
 			.OnUpdate(delegate
 			{
-				PrototypePhase4Manager.Instance.EnableSlowMotion(_hitStopId, num2);
+				PrototypePhase4Manager.Instance.EnableSlowMotion(_hitStopId, hitStopScale);
 			})
 			.OnComplete(delegate
 			{
 				PrototypePhase4Manager.Instance.DisableSlowMotion(_hitStopId);
 			});
 		PrototypePhase4Manager.Instance.HitEnemyCounter++;
-		bool num3 = _controller.Temp_IsInPerfectAttackAnimation();
+		bool isPerfectAttack = _controller.Temp_IsInPerfectAttackAnimation();
 		// The organ is rounded to an int, so values from -0.5 to 0.5 count as organ 0. For
 		// example, 0.4 rounds to 0 and 0.6 rounds to 1.
-		bool num4 = Mathf.RoundToInt(enemyInA_HurtOrgan) == 0;
-		int num5 = 101;
+		bool isOrganZero = Mathf.RoundToInt(enemyInA_HurtOrgan) == 0;
+		int reactionType = 101;
 		// Picks the boss reaction type: a regular hit gives 101 on organ 0 and 102 otherwise, a
 		// perfect hit gives 103 on organ 0 and 104 otherwise. The initial 101 is always
 		// overwritten.
-		num5 = ((!num3) ? ((!num4) ? 102 : 101) : (num4 ? 103 : 104));
-		if (num3)
+		reactionType = ((!isPerfectAttack) ? ((!isOrganZero) ? 102 : 101) : (isOrganZero ? 103 : 104));
+		if (isPerfectAttack)
 		{
 			ChainMgrPhase4.Instance.AddChain(eExecutionPointType.PERFECT_TIME_ATK);
 			PrototypePhase4Manager.Instance.PerfectTimeHitEnemyCounter++;
@@ -203,7 +203,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			ChainMgrPhase4.Instance.AddChain(eExecutionPointType.REGULAR_ATK);
 		}
 		Boss003Ctrl.Get().Animator.SetTrigger(HashIDs.DoGetHitNow);
-		Boss003Ctrl.Get().Animator.SetInteger(HashIDs.GenericType, num5);
+		Boss003Ctrl.Get().Animator.SetInteger(HashIDs.GenericType, reactionType);
 		Boss003Ctrl.Get().Animator.SetTrigger(HashIDs.DoAdditiveAnim);
 	}
 
@@ -238,10 +238,10 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			num = 0.5f;
 		}
 		float duration = ((!(num >= 0.5f)) ? hitStopParams.LightAttackDuration : hitStopParams.HeavyAttackDuration);
-		float num2 = 0f;
-		_hitStopTween = DOTween.To(() => num2, delegate(float value)
+		float hitStopScale = 0f;
+		_hitStopTween = DOTween.To(() => hitStopScale, delegate(float value)
 		{
-			num2 = value;
+			hitStopScale = value;
 		}, 1f, duration).SetEase(hitStopParams.UsingEase).SetUpdate(isIndependentUpdate: true)
 			.OnUpdate(delegate
 			{
@@ -253,7 +253,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 				}
 				else
 				{
-					PrototypePhase4Manager.Instance.EnableSlowMotion(_hitStopId, num2);
+					PrototypePhase4Manager.Instance.EnableSlowMotion(_hitStopId, hitStopScale);
 				}
 			})
 			.OnComplete(delegate
@@ -342,10 +342,10 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		// count is a multiple of DizzyPuncLCM; otherwise the enemy may counter.
 		if (_controller.AM.GetInteger("REGULAR_ATTACK_CHOICE") == 4)
 		{
-			int num3 = ChainMgrPhase4.Instance.NowChainCount;
-			int num4 = HamsterdamParameter.Instance.UsingParam.DizzyPuncLCM;
+			int chainCount = ChainMgrPhase4.Instance.NowChainCount;
+			int dizzyPunchLcm = HamsterdamParameter.Instance.UsingParam.DizzyPuncLCM;
 			// A DizzyPuncLCM of 0 would make this modulo throw DivideByZeroException.
-			if (num3 % num4 == 0 && !PrototypePhase4Manager.Instance.CurrentEnemyInA.IsInAttackAct)
+			if (chainCount % dizzyPunchLcm == 0 && !PrototypePhase4Manager.Instance.CurrentEnemyInA.IsInAttackAct)
 			{
 				// Setting intensity to 1 here makes the hurt intensity written below show a
 				// full-strength hit.
@@ -360,8 +360,8 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 				float counterInAProbability = HamsterdamParameter.Instance.UsingParam.CounterInAProbability;
 				// Random.value lies in [0, 1], so 100 is always above the probability, and enemies
 				// flagged DontAttackInA never wind up a counter.
-				float num5 = (currentEnemyInA.DontAttackInA ? 100f : UnityEngine.Random.value);
-				if (num5 <= counterInAProbability && !aM.GetBool(HashIDs.ToDizzyState))
+				float counterRoll = (currentEnemyInA.DontAttackInA ? 100f : UnityEngine.Random.value);
+				if (counterRoll <= counterInAProbability && !aM.GetBool(HashIDs.ToDizzyState))
 				{
 					currentEnemyInA.RegularWindUp();
 				}
@@ -377,8 +377,8 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		else
 		{
 			float counterInAProbability2 = HamsterdamParameter.Instance.UsingParam.CounterInAProbability;
-			float num6 = (currentEnemyInA.DontAttackInA ? 100f : UnityEngine.Random.value);
-			if (num6 <= counterInAProbability2 && !aM.GetBool(HashIDs.ToDizzyState))
+			float counterRoll = (currentEnemyInA.DontAttackInA ? 100f : UnityEngine.Random.value);
+			if (counterRoll <= counterInAProbability2 && !aM.GetBool(HashIDs.ToDizzyState))
 			{
 				currentEnemyInA.RegularWindUp();
 			}
@@ -455,9 +455,9 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		float num = (float)jsonData["intensity"];
 		float hurtOrgan = (float)jsonData["organ"];
 		float parameter = ((!jsonData.ContainsKey("offset")) ? 0f : ((float)jsonData["offset"]));
-		float num2 = boss.BlockingDisarmedProgress;
-		num2 += IncreaseAttackProgress;
-		if (num2 >= 1f)
+		float disarmProgress = boss.BlockingDisarmedProgress;
+		disarmProgress += IncreaseAttackProgress;
+		if (disarmProgress >= 1f)
 		{
 			boss.SetBlockingIconVisible(visible: false);
 			boss.BlockingDisarmedProgress = 0f;
@@ -467,9 +467,9 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		}
 		else
 		{
-			boss.BlockingDisarmedProgress = num2;
+			boss.BlockingDisarmedProgress = disarmProgress;
 			// The bar shows the remaining guard: progress 0.3 gives a fill of 0.7.
-			boss.BlockingProgress.fillAmount = 1f - num2 / 1f;
+			boss.BlockingProgress.fillAmount = 1f - disarmProgress / 1f;
 		}
 	}
 
@@ -493,9 +493,9 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		}
 		// Medium enemies keep their progress in an animator float, other types in a field. Both
 		// are written on each update so they stay in step.
-		float num2 = ((currentEnemyInA.EnemyType != eEnemyType.MEDIUM) ? currentEnemyInA.BlockingDisarmedProgress : currentEnemyInA.AM.GetFloat(HashIDs.MedBlockingDisarmedProgress));
-		num2 += IncreaseAttackProgress;
-		if (num2 >= usingParam.GetDisArmedParameters(currentEnemyInA.EnemyType).SuccessProcessThreshold)
+		float disarmProgress = ((currentEnemyInA.EnemyType != eEnemyType.MEDIUM) ? currentEnemyInA.BlockingDisarmedProgress : currentEnemyInA.AM.GetFloat(HashIDs.MedBlockingDisarmedProgress));
+		disarmProgress += IncreaseAttackProgress;
+		if (disarmProgress >= usingParam.GetDisArmedParameters(currentEnemyInA.EnemyType).SuccessProcessThreshold)
 		{
 			PrototypePhase4Manager.Instance.NumberOfBreakBlocking++;
 			AchievementDataMgr.Instance.SetStatsDataValue("STATS11", 1);
@@ -538,32 +538,32 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 				eObjetPoolType type = eObjetPoolType.NONE;
 				type = ((currentEnemyInA.EnemyType != eEnemyType.MEDIUM) ? type : eObjetPoolType.MED_PROP_DUMMY_ANIM_PREFAB);
 				type = ((currentEnemyInA.EnemyType != eEnemyType.LARGE) ? type : eObjetPoolType.LRG_PROP_DUMMY_ANIM_PREFAB);
-				GameObject objectForType2 = ObjectPoolManager.Get().GetObjectForType(type);
-				string empty = string.Empty;
-				objectForType2.transform.SetParent(LocatorManager.Get().GetLocator(eLocatorType.POSITION_A));
-				objectForType2.transform.localPosition = Vector3.zero;
-				objectForType2.transform.localRotation = Quaternion.Euler(Vector3.zero);
-				empty = ((currentEnemyInA.EnemyType == eEnemyType.MEDIUM) ? "Med_DummyWeapon_Ani_grp" : empty);
-				empty = ((currentEnemyInA.EnemyType == eEnemyType.LARGE) ? "Lrg_DummyWeapon_Ani_grp" : empty);
-				GameObject gameObject2 = objectForType2.transform.Find(empty).gameObject;
+				GameObject dummyWeaponAnim = ObjectPoolManager.Get().GetObjectForType(type);
+				string dummyGroupName = string.Empty;
+				dummyWeaponAnim.transform.SetParent(LocatorManager.Get().GetLocator(eLocatorType.POSITION_A));
+				dummyWeaponAnim.transform.localPosition = Vector3.zero;
+				dummyWeaponAnim.transform.localRotation = Quaternion.Euler(Vector3.zero);
+				dummyGroupName = ((currentEnemyInA.EnemyType == eEnemyType.MEDIUM) ? "Med_DummyWeapon_Ani_grp" : dummyGroupName);
+				dummyGroupName = ((currentEnemyInA.EnemyType == eEnemyType.LARGE) ? "Lrg_DummyWeapon_Ani_grp" : dummyGroupName);
+				GameObject dummyGroup = dummyWeaponAnim.transform.Find(dummyGroupName).gameObject;
 				// Every dummy weapon is hidden first, so only the one matching this enemy's weapon
 				// is shown afterward.
-				foreach (Transform item in gameObject2.transform)
+				foreach (Transform item in dummyGroup.transform)
 				{
 					item.gameObject.SetActive(value: false);
 				}
 				eWeaponType weapon = EnemyDataMgr.Instance.dic_EnemyData[currentEnemyInA.EnemyID].Weapon;
 				string walkTypeName = EnemyDataMgr.Instance.GetDummyWeaponObjName(weapon);
-				gameObject2.transform.Find(walkTypeName).gameObject.SetActive(value: true);
+				dummyGroup.transform.Find(walkTypeName).gameObject.SetActive(value: true);
 			}
-			float num3 = UnityEngine.Random.Range(0f, 1f);
-			// In this tutorial stage num3 is forced to 1, which does not pass the "less than
+			float dizzyRoll = UnityEngine.Random.Range(0f, 1f);
+			// In this tutorial stage dizzyRoll is forced to 1, which does not pass the "less than
 			// probability" check whenever the probability is at most 1, so no dizzy happens there.
 			if (StageDataMgr.Instance.NowStageID.StartsWith("StageTut2-1_1"))
 			{
-				num3 = 1f;
+				dizzyRoll = 1f;
 			}
-			if (num3 < usingParam.ToDizzyProbability)
+			if (dizzyRoll < usingParam.ToDizzyProbability)
 			{
 				currentEnemyInA.AM.SetBool(HashIDs.ToDizzyState, value: true);
 				currentEnemyInA.AM.SetFloat(HashIDs.EnemyFloatIdleType, 103f);
@@ -574,11 +574,11 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			}
 			return;
 		}
-		currentEnemyInA.AM.SetFloat(HashIDs.MedBlockingDisarmedProgress, num2);
-		currentEnemyInA.BlockingDisarmedProgress = num2;
+		currentEnemyInA.AM.SetFloat(HashIDs.MedBlockingDisarmedProgress, disarmProgress);
+		currentEnemyInA.BlockingDisarmedProgress = disarmProgress;
 		// For example, progress 0.5 with a threshold of 2 gives a fill of 0.75. A threshold of 0
 		// would divide by zero.
-		currentEnemyInA.BlockingProgress.fillAmount = 1f - num2 / usingParam.GetDisArmedParameters(currentEnemyInA.EnemyType).SuccessProcessThreshold;
+		currentEnemyInA.BlockingProgress.fillAmount = 1f - disarmProgress / usingParam.GetDisArmedParameters(currentEnemyInA.EnemyType).SuccessProcessThreshold;
 		currentEnemyInA.AM.SetTrigger(HashIDs.DoAdditiveAnim);
 		currentEnemyInA.AM.SetInteger(HashIDs.AdditiveGenericType, (int)AdditiveAnimType);
 		currentEnemyInA.AM.SetFloat(HashIDs.HurtIntensity, num);
@@ -723,16 +723,16 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 					aM.SetBool(HashIDs.ToGetHit, value: true);
 					aM.SetFloat(HashIDs.HurtIntensity, enemyInA_GetHitParam);
 					aM.SetFloat(HashIDs.HurtOrgan, enemyInA_HurtOrgan);
-					int num2 = (_controller.AM.GetBool(HashIDs.ToFullCharged) ? usingParam.ChargeAttackDamage_Full : usingParam.ChargeAttackDamage_Medium);
+					int chargeDamage = (_controller.AM.GetBool(HashIDs.ToFullCharged) ? usingParam.ChargeAttackDamage_Full : usingParam.ChargeAttackDamage_Medium);
 					// JCSetBuff 3 adds a flat 10 damage, and the attack bonus adds its damage
 					// bonus. The bonus flag is not cleared here.
 					if (PlayerCtrlPhase4.Instance.JCSetBuff == 3)
 					{
-						num2 += 10;
+						chargeDamage += 10;
 					}
 					if (ChainMgrPhase4.Instance.MetAttackBonusThreshold)
 					{
-						num2 += (int)HamsterdamParameter.Instance.UsingParam.AttackBonusSystemParameter.DamageBonus;
+						chargeDamage += (int)HamsterdamParameter.Instance.UsingParam.AttackBonusSystemParameter.DamageBonus;
 						PrototypePhase4Manager.Instance.NumberOfChargesBigHit++;
 						currentEnemyInA.AddGetChargesBigHitCount();
 						AchievementDataMgr.Instance.SetStatsDataValue("STATS07");
@@ -741,7 +741,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 					AchievementDataMgr.Instance.SetStatsDataValue("STATS04");
 					// The kill check runs before SpecialAbilityCheck, which may still change the
 					// damage, so it can count a kill the final damage does not deliver.
-					if (num2 >= currentEnemyInA.EnemyHPCtrl.NowHP)
+					if (chargeDamage >= currentEnemyInA.EnemyHPCtrl.NowHP)
 					{
 						PrototypePhase4Manager.Instance.ChargeAttackKillCounter++;
 						if (currentEnemyInA.EnemyID.StartsWith("Special"))
@@ -750,9 +750,9 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 						}
 						AchievementDataMgr.Instance.SetStatsDataValue("STATS16");
 					}
-					currentEnemyInA.SpecialAbilityCheck(eEnemyType.LARGE, ref num2);
+					currentEnemyInA.SpecialAbilityCheck(eEnemyType.LARGE, ref chargeDamage);
 					currentEnemyInA.SetDamageLabel(eDamageLabelType.CHARGE_ATK);
-					currentEnemyInA.EnemyHPCtrl.ReduceHP(num2);
+					currentEnemyInA.EnemyHPCtrl.ReduceHP(chargeDamage);
 					if (currentEnemyInA.IsInState<EnemyRegularWindupA>())
 					{
 						currentEnemyInA.AM.SetTrigger(HashIDs.DoAdditiveAnim);
@@ -1112,10 +1112,10 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		// float.MinValue is the value used when no rotation is given.
 		float rotation = float.MinValue;
 		bool drawOnTop = false;
-		bool flag = _controller.Temp_IsInPerfectAttackAnimation();
+		bool isPerfectAttack = _controller.Temp_IsInPerfectAttackAnimation();
 		// Color components here are 0 to 1, so 255 stays far out of range, while clear is used for
 		// non-perfect hits.
-		Color? color = (flag ? new Color(255f, 255f, 0f) : Color.clear);
+		Color? color = (isPerfectAttack ? new Color(255f, 255f, 0f) : Color.clear);
 		RigDictionary component = animator.GetComponent<RigDictionary>();
 		Transform transform = null;
 		GameObject gameObject = null;
@@ -1212,15 +1212,15 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			return;
 		}
 		JsonData obj = JsonMapper.ToObject(evt.stringParameter);
-		float num = (float)obj["intensity"];
-		float num2 = (float)obj["organ"];
-		float num3 = ((!obj.ContainsKey("offset")) ? 0f : ((float)obj["offset"]));
+		float intensity = (float)obj["intensity"];
+		float organ = (float)obj["organ"];
+		float offset = ((!obj.ContainsKey("offset")) ? 0f : ((float)obj["offset"]));
 		// Executions act on the head of LstEnemyToExcu, which must not be empty. The random offset
 		// jitters both intensity and organ.
 		Animator aM = PrototypePhase4Manager.Instance.LstEnemyToExcu[0].AM;
 		aM.SetBool(HashIDs.ToGetHit, value: true);
-		aM.SetFloat(HashIDs.HurtIntensity, num + UnityEngine.Random.Range(0f - num3, num3));
-		aM.SetFloat(HashIDs.HurtOrgan, num2 + UnityEngine.Random.Range(0f - num3, num3));
+		aM.SetFloat(HashIDs.HurtIntensity, intensity + UnityEngine.Random.Range(0f - offset, offset));
+		aM.SetFloat(HashIDs.HurtOrgan, organ + UnityEngine.Random.Range(0f - offset, offset));
 	}
 
 	private void EnemyGetNewExecution(AnimationEvent evt)
@@ -1316,8 +1316,8 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			if (PlayerCtrlPhase4.Instance.PerfectTIARegenHPBuff > 0f && TimedInputAttackManager.Get().TIADegreePoint == TimedInputAttackManager.Get().TIADegreeCount && currentTargetEnemy.EnemyHPCtrl.NowHP > 0f)
 			{
 				HPCtrl pimmHPCtrl = PlayerCtrlPhase4.Instance.PimmHPCtrl;
-				float num2 = PlayerCtrlPhase4.Instance.PerfectTIARegenHPBuff;
-				pimmHPCtrl.IncreaseHP(num2);
+				float perfectTIARegenHP = PlayerCtrlPhase4.Instance.PerfectTIARegenHPBuff;
+				pimmHPCtrl.IncreaseHP(perfectTIARegenHP);
 				UILifeMeter.Instance.SetPimmHP(pimmHPCtrl.NowHP);
 			}
 			if (PlayerCtrlPhase4.Instance.PerfectTIAGetKOPointsBuff > 0 && TimedInputAttackManager.Get().TIADegreePoint == TimedInputAttackManager.Get().TIADegreeCount)
@@ -1344,12 +1344,12 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			return;
 		}
 		HPCtrl pimmHPCtrl2 = PlayerCtrlPhase4.Instance.PimmHPCtrl;
-		float num3 = PlayerCtrlPhase4.Instance.TIASuccessRegenHPBuff;
+		float regenHP = PlayerCtrlPhase4.Instance.TIASuccessRegenHPBuff;
 		if (PlayerCtrlPhase4.Instance.HasDebuff(eDebuffType.HEAL_ABSORB))
 		{
-			num3 = num3 * PlayerCtrlPhase4.Instance.HealAbsorbStrength / 100f;
+			regenHP = regenHP * PlayerCtrlPhase4.Instance.HealAbsorbStrength / 100f;
 		}
-		pimmHPCtrl2.IncreaseHP(num3);
+		pimmHPCtrl2.IncreaseHP(regenHP);
 		UILifeMeter.Instance.SetPimmHP(pimmHPCtrl2.NowHP);
 	}
 
@@ -1382,12 +1382,12 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		HPCtrl pimmHPCtrl = PlayerCtrlPhase4.Instance.PimmHPCtrl;
 		// Push and counter heals a fraction of max HP. For example, max 100 with 0.1 heals 10,
 		// before the heal-absorb scaling.
-		float num2 = pimmHPCtrl.MaxHP * HamsterdamParameter.Instance.UsingParam.PushAndCounterParameter.HealthHealingOfMaxHP;
+		float regenHP = pimmHPCtrl.MaxHP * HamsterdamParameter.Instance.UsingParam.PushAndCounterParameter.HealthHealingOfMaxHP;
 		if (PlayerCtrlPhase4.Instance.HasDebuff(eDebuffType.HEAL_ABSORB))
 		{
-			num2 = num2 * PlayerCtrlPhase4.Instance.HealAbsorbStrength / 100f;
+			regenHP = regenHP * PlayerCtrlPhase4.Instance.HealAbsorbStrength / 100f;
 		}
-		pimmHPCtrl.IncreaseHP(num2);
+		pimmHPCtrl.IncreaseHP(regenHP);
 		UILifeMeter.Instance.SetPimmHP(pimmHPCtrl.NowHP);
 	}
 
