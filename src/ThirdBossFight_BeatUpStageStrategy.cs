@@ -93,10 +93,10 @@ public class ThirdBossFight_BeatUpStageStrategy : BaseStrategy
 		objectForType.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
 		objectForType.transform.position = new Vector3(0f, 0f, 12f);
 		objectForType.SetActive(value: true);
-		GoodieBagV2Ctrl component2 = objectForType.GetComponent<GoodieBagV2Ctrl>();
-		component2.Initial();
-		component2.RecoverValue = 10000f;
-		component2.AutoDestroyTimer = 10f;
+		GoodieBagV2Ctrl goodieBag = objectForType.GetComponent<GoodieBagV2Ctrl>();
+		goodieBag.Initial();
+		goodieBag.RecoverValue = 10000f;
+		goodieBag.AutoDestroyTimer = 10f;
 		objectForType = ObjectPoolManager.Get().GetObjectForType(eObjetPoolType.THIRD_BOSS_BEATUP_PHASE);
 		locator = LocatorManager.Get().GetLocator(eLocatorType.THIRD_BOSS_FIGHT_BEATUP_PHASE_BOSS_LOCATOR);
 		objectForType.transform.SetParent(locator);
