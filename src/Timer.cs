@@ -86,15 +86,15 @@ public class Timer : MonoBehaviour
 				}
 			}
 		}
-		foreach (TimerSubscriber current2 in this._deleteSubscribers)
+		foreach (TimerSubscriber subscriber in this._deleteSubscribers)
 		{
 			// Finished timers are removed before the callbacks run, so a callback can register the
 			// same id again without HasRegister rejecting it.
-			Timer.Unregister(current2);
+			Timer.Unregister(subscriber);
 		}
-		foreach (Action current3 in this._completeCallbacks)
+		foreach (Action callback in this._completeCallbacks)
 		{
-			current3();
+			callback();
 		}
     }
 
@@ -262,9 +262,9 @@ public class Timer : MonoBehaviour
 				list.Add(current);
 			}
 		}
-		foreach (TimerSubscriber current2 in list)
+		foreach (TimerSubscriber subscriber in list)
 		{
-			Timer.Instance._subscribers.Remove(current2);
+			Timer.Instance._subscribers.Remove(subscriber);
 		}
 	}
 
