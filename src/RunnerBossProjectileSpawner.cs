@@ -220,13 +220,13 @@ public class RunnerBossProjectileSpawner : MonoBehaviour
             {
                 // Random.Range with int arguments excludes the maximum, so this yields -1 or 0 and
                 // the delay is 0.6 or 0.7 seconds, never 0.8.
-                this.SetDelayCall((float)0.7f + (float)(UnityEngine.Random.Range(-1, 1) * 0.1f), callBack);
+                this.SetDelayCall(0.7f + UnityEngine.Random.Range(-1, 1) * 0.1f, callBack);
             }
         };
 
         // The first bomb is also delayed, so with count 3 bombs leave at roughly 0.7, 1.4 and 2.1
         // seconds, each delay drawn anew.
-        this.SetDelayCall((float)0.7f + (float)(UnityEngine.Random.Range(-1, 1) * 0.1f), callBack);
+        this.SetDelayCall(0.7f + UnityEngine.Random.Range(-1, 1) * 0.1f, callBack);
     }
 
     private void FlyingToPim(eBossProjectileType type, SimpleFlyingCurveData data, Transform parent = null, ColorTwoValueAtttribute citizenColorPreset = null)
