@@ -475,7 +475,6 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
 
     private bool _skipParryOnceForParryA = false;
 
-    // issue#2028
     private bool IsDoDieFadeOut = false;
 
     #endregion
@@ -1042,7 +1041,6 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
             // enable enemy again
             MeshOpen(true);
 
-            // issue#2028
             IsDoDieFadeOut = false;
 
             this._costumeCtrl.SetArmorStage(2);
@@ -1929,7 +1927,6 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
     {
         if (PrototypePhase4Manager.Instance.LstEnemySet.Count > 0)
         {
-            // issue#496
             // after the execution, another armored enemy is remained
             // then trigger that enemy to playing attack sequence.
 
@@ -2045,13 +2042,12 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
             PrototypePhase4Manager.Instance.LstEnemySet[i].AM.gameObject.transform.localRotation = UnityEngine.Quaternion.identity;
         }
 
-        // issue#1464 after execution, null reference
+        // after execution, null reference
         if (PrototypePhase4Manager.Instance.CurrentEnemyInA != null) PrototypePhase4Manager.Instance.CurrentEnemyInA.RegularWindUp();
     }
 
-    // issue#474
     // Guarantee cross counting attack on armored enemy in A position
-    // however, kind of feel reliazing, just solve issue#474
+    // however, kind of feel reliazing, just solve it
     public void CheckCounterInA()
     {
         if (NewTutorialMgr.Instance.CurrentState == eTutorialState.REGULAR_ATK
@@ -2246,7 +2242,6 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
             // Use for detecting charges ability
             TutorialMgr.Instance.CheckCounter_v6();
         }
-        // issue#67
         // player push the outer armored enemy
         else if (this.NowLocatorState == eEnemyLocatorStatePh4.Inner
             && this.IsInState<Character.State.Enemy.EnemyDodgableAttack>())
@@ -2668,7 +2663,6 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
         // Note that this is names list of 'desired' TIA patterns
         // we would get the real TIA pattern name accroding to the GameConst, which is defined from stage setting;
         IList<string> desiredPatternNames = EnemyDataMgr.Instance.dic_EnemyData[this.EnemyID].LstTIAPattern;
-        // tiny issue#622a
         if(PlayerCtrlPhase4.Instance.ShortenTIASequence)
         {
             desiredPatternNames = EnemyDataMgr.Instance.dic_EnemyData[this.EnemyID].LstTIAPattern_SortenTIAItem;
@@ -2837,7 +2831,7 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
             PlayerCtrlPhase4.Instance.TimedInputProgressSuccess(progressWidget);
         };
 
-        // issue#369 Charge Timed-Input Motion ref.5,6,7
+        // Charge Timed-Input Motion ref.5,6,7
         PlayerCtrlPhase4.Instance.AM.ResetTrigger(HashIDs.DoTIAAttackFail);
         widget.OnStartRunningEvents += (BaseIAWidget progressWidget) =>
         {
@@ -2859,8 +2853,8 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
             HamsterdamExtensions.SetDelayCall(this, 1.0f, Test_SpawnScaredTIA, -1, true);
         }
 
-        // issue#369 Charge Timed-Input Motion ref.5,6,7
-#region issue#369, issue#589
+        // Charge Timed-Input Motion ref.5,6,7
+#region Charge Timed-Input Motion
         if (this.EnemyType == eEnemyType.LARGE || this.EnemyType == eEnemyType.MEDIUM)
         {
             PlayerCtrlPhase4.Instance.TryEnterPimPushAndCounterState(this);
@@ -3021,7 +3015,6 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
             return;
         }
 
-        // issue#538A
         // delayed call makes execution failed animation randomly play
         if (!this.IsInState<Character.State.Enemy.InnerIdle>())
         {
@@ -3223,23 +3216,21 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
         if (_isPimmLastAttack)
             return;
 
-        // issue #342 解決ReArm無法觸發動畫問題，延後動畫開啟時間~
+        // 解決ReArm無法觸發動畫問題，延後動畫開啟時間~
         // ReArm 優先度降低，等待困住對手的TIA結束
         if (UIIAPatterns.Get().HasPatternRunning())
         {
             HamsterdamExtensions.SetDelayCall(this, 3.0f, this.ReArm);
             return;
         }
-        //		issue#364
-        //issue#1246
         if (PlayerCtrlPhase4.Instance.WaitingForExecutionByPerfectTIA)
         {
             HamsterdamExtensions.SetDelayCall(this, 2.0f, this.ReArm);
             return;
         }
-        // issue#342 特殊攻擊動畫過程進行弱點/反擊演出，延後動畫開啟時間~
+        // 特殊攻擊動畫過程進行弱點/反擊演出，延後動畫開啟時間~
         // 氣絕演出?
-        //		issue#364 execution was not in any state from any particular animation
+        //		execution was not in any state from any particular animation
         if (PlayerCtrlPhase4.Instance.IsInState<Character.State.Pim.PimDodgeAndCounter>()
          || PlayerCtrlPhase4.Instance.IsInState<Character.State.Pim.PimPushAndCounter>()
             || PlayerCtrlPhase4.Instance.IsInState<Character.State.Pim.PimExecution>()
@@ -3253,7 +3244,7 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
 
         PrototypePhase4Manager PrototypePhase4 = PrototypePhase4Manager.Instance;
         IList<EnemyCtrlPhase4> outerEnemies = PrototypePhase4.GetOuterEnemies();
-        // issue#342 敵軍可能同時進入 outer 狀態，等待都回到 idle 狀態才進行 rearm
+        // 敵軍可能同時進入 outer 狀態，等待都回到 idle 狀態才進行 rearm
         foreach (EnemyCtrlPhase4 enemy in outerEnemies)
         {
             if (!enemy.IsInAnimationState(Ellerel.Animation.CustomStructure.eAnimationStateHashType.ENEMY_IDLE_B)
@@ -3264,7 +3255,7 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
             }
         }
 
-        // issue#342 攻擊表演過程
+        // 攻擊表演過程
         // NOTE: 不需等待？
         if (this.IsInAttackAct)
         {
@@ -3272,7 +3263,7 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
             return;
         }
 
-        // issue#342 反擊過程中
+        // 反擊過程中
         // NOTE: 不需等待？
         if (this.IsPimmParryMe)
         {
@@ -3280,7 +3271,7 @@ public class EnemyCtrlPhase4 : BaseCharacterCtrl
             return;
         }
 
-        // issue#342 位置變換過程中？
+        // 位置變換過程中？
         if (this.IsTransiting)
         {
             HamsterdamExtensions.SetDelayCall(this, 1.0f, this.ReArm);
