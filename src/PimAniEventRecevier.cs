@@ -151,11 +151,11 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			{
 				// Perfect hits add 0.05 to the progress and regular hits 0.01. Starting from 0,
 				// that is 20 perfect hits or 100 regular hits to reach the break threshold of 1.
-				float num = ((!_controller.Temp_IsInPerfectAttackAnimation()) ? 0.01f : 0.05f);
+				float disarmProgress = ((!_controller.Temp_IsInPerfectAttackAnimation()) ? 0.01f : 0.05f);
 				// The casts give additive types 1100 for a regular hit and 1102 for a perfect one,
 				// the same values DoHitInnerEnemy uses.
 				eAdditiveAnimType additiveAnimType = (eAdditiveAnimType)((!_controller.Temp_IsInPerfectAttackAnimation()) ? 1100 : 1102);
-				BOSS3_DisarmedProgressProcess(num, additiveAnimType, e);
+				BOSS3_DisarmedProgressProcess(disarmProgress, additiveAnimType, e);
 			}
 			return;
 		}
@@ -218,7 +218,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			return;
 		}
 		JsonData jsonData = JsonMapper.ToObject(e.stringParameter);
-		float num = (float)jsonData["intensity"];
+		float intensity = (float)jsonData["intensity"];
 		float enemyInA_HurtOrgan = (float)jsonData["organ"];
 		float parameter = ((!jsonData.ContainsKey("offset")) ? 0f : ((float)jsonData["offset"]));
 		if (_hitStopTween == null)
@@ -232,12 +232,12 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		HitStopParamStructure hitStopParams = HamsterdamParameter.Instance.UsingParam.HitStopParams;
 		// The JSON intensity is overwritten here. Intensity is 0.5 if the enemy is dizzy and 0
 		// otherwise, so the heavy hit stop is used only on dizzy enemies.
-		num = 0f;
+		intensity = 0f;
 		if (currentEnemyInA.AM.GetBool(HashIDs.ToDizzyState))
 		{
-			num = 0.5f;
+			intensity = 0.5f;
 		}
-		float duration = ((!(num >= 0.5f)) ? hitStopParams.LightAttackDuration : hitStopParams.HeavyAttackDuration);
+		float duration = ((!(intensity >= 0.5f)) ? hitStopParams.LightAttackDuration : hitStopParams.HeavyAttackDuration);
 		float hitStopScale = 0f;
 		_hitStopTween = DOTween.To(() => hitStopScale, delegate(float value)
 		{
@@ -282,7 +282,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			// the blocking is not broken.
 			currentEnemyInA.AM.SetTrigger(HashIDs.DoAdditiveAnim);
 			currentEnemyInA.AM.SetInteger(HashIDs.AdditiveGenericType, 1100);
-			currentEnemyInA.AM.SetFloat(HashIDs.HurtIntensity, num);
+			currentEnemyInA.AM.SetFloat(HashIDs.HurtIntensity, intensity);
 			currentEnemyInA.AM.SetFloat(HashIDs.HurtOrgan, enemyInA_HurtOrgan);
 			BlockingDisArmedParameters disArmedParameters = HamsterdamParameter.Instance.UsingParam.GetDisArmedParameters(currentEnemyInA.EnemyType);
 			float incrementProcess = ((!_controller.Temp_IsInPerfectAttackAnimation()) ? disArmedParameters.RegularAttackProcessValue : disArmedParameters.PerfectAttackProcessValue);
@@ -318,7 +318,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		{
 			aM.SetTrigger(HashIDs.DoAdditiveAnim);
 			aM.SetInteger(HashIDs.AdditiveGenericType, 1000);
-			aM.SetFloat(HashIDs.HurtIntensity, num);
+			aM.SetFloat(HashIDs.HurtIntensity, intensity);
 			aM.SetFloat(HashIDs.HurtOrgan, enemyInA_HurtOrgan);
 			return;
 		}
@@ -329,7 +329,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		{
 			currentEnemyInA.AM.SetTrigger(HashIDs.DoAdditiveAnim);
 			currentEnemyInA.AM.SetInteger(HashIDs.AdditiveGenericType, (int)HamsterdamParameter.Instance.UsingParam.AttackBonusSystemParameter.BonusAdditiveGetHitType);
-			currentEnemyInA.AM.SetFloat(HashIDs.HurtIntensity, num);
+			currentEnemyInA.AM.SetFloat(HashIDs.HurtIntensity, intensity);
 			currentEnemyInA.AM.SetFloat(HashIDs.HurtOrgan, enemyInA_HurtOrgan);
 		}
 		// In one tutorial stage, tutorial enemies go dizzy with a 50% chance per hit, but not
@@ -349,7 +349,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			{
 				// Setting intensity to 1 here makes the hurt intensity written below show a
 				// full-strength hit.
-				num = 1f;
+				intensity = 1f;
 				if (currentEnemyInA.EnemyType != eEnemyType.MOKUJIN)
 				{
 					DoEnemyInADizzyProcess();
@@ -367,7 +367,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 				}
 			}
 		}
-		else if (num == 1f)
+		else if (intensity == 1f)
 		{
 			if (currentEnemyInA.EnemyType != eEnemyType.MOKUJIN)
 			{
@@ -385,7 +385,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		}
 		// These are written after the branches so the dizzy-punch intensity of 1 reaches the
 		// animator.
-		aM.SetFloat(HashIDs.HurtIntensity, num);
+		aM.SetFloat(HashIDs.HurtIntensity, intensity);
 		aM.SetFloat(HashIDs.HurtOrgan, enemyInA_HurtOrgan);
 		// During these tutorial steps, and for enemies that must not attack, the enemy is sent
 		// back to idle after 0.5 s.
@@ -416,16 +416,16 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		if (PlayerCtrlPhase4.Instance.FlourishRegenHPBuff > 0f)
 		{
 			HPCtrl pimmHPCtrl = PlayerCtrlPhase4.Instance.PimmHPCtrl;
-			float num = PlayerCtrlPhase4.Instance.FlourishRegenHPBuff;
+			float regenHP = PlayerCtrlPhase4.Instance.FlourishRegenHPBuff;
 			if (PlayerCtrlPhase4.Instance.HasDebuff(eDebuffType.HEAL_ABSORB))
 			{
 				// The heal-absorb debuff scales healing by strength as a percent. For example, a
 				// heal of 20 with strength 50 restores 10.
-				num = num * PlayerCtrlPhase4.Instance.HealAbsorbStrength / 100f;
+				regenHP = regenHP * PlayerCtrlPhase4.Instance.HealAbsorbStrength / 100f;
 			}
-			pimmHPCtrl.IncreaseHP(num);
+			pimmHPCtrl.IncreaseHP(regenHP);
 			UILifeMeter.Instance.SetPimmHP(pimmHPCtrl.NowHP);
-			if (num > 0f)
+			if (regenHP > 0f)
 			{
 				HamsterdamEffects.Get().EnableEffect("HPRecover_Particle", PlayerCtrlPhase4.Instance.transform.position);
 				// The recover particle is switched off again 1 s after it is switched on.
@@ -452,7 +452,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		Boss003BeatUpPhaseCtrl boss = Boss003BeatUpPhaseCtrl.Get();
 		ParameterDescription usingParam = HamsterdamParameter.Instance.UsingParam;
 		JsonData jsonData = JsonMapper.ToObject(e.stringParameter);
-		float num = (float)jsonData["intensity"];
+		float intensity = (float)jsonData["intensity"];
 		float hurtOrgan = (float)jsonData["organ"];
 		float parameter = ((!jsonData.ContainsKey("offset")) ? 0f : ((float)jsonData["offset"]));
 		float disarmProgress = boss.BlockingDisarmedProgress;
@@ -482,7 +482,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 	{
 		ParameterDescription usingParam = HamsterdamParameter.Instance.UsingParam;
 		JsonData jsonData = JsonMapper.ToObject(e.stringParameter);
-		float num = (float)jsonData["intensity"];
+		float intensity = (float)jsonData["intensity"];
 		float hurtOrgan = (float)jsonData["organ"];
 		float parameter = ((!jsonData.ContainsKey("offset")) ? 0f : ((float)jsonData["offset"]));
 		// The attack bonus adds extra progress and is consumed by this one hit.
@@ -581,7 +581,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		currentEnemyInA.BlockingProgress.fillAmount = 1f - disarmProgress / usingParam.GetDisArmedParameters(currentEnemyInA.EnemyType).SuccessProcessThreshold;
 		currentEnemyInA.AM.SetTrigger(HashIDs.DoAdditiveAnim);
 		currentEnemyInA.AM.SetInteger(HashIDs.AdditiveGenericType, (int)AdditiveAnimType);
-		currentEnemyInA.AM.SetFloat(HashIDs.HurtIntensity, num);
+		currentEnemyInA.AM.SetFloat(HashIDs.HurtIntensity, intensity);
 		currentEnemyInA.AM.SetFloat(HashIDs.HurtOrgan, hurtOrgan);
 	}
 
@@ -628,7 +628,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 	{
 		ParameterDescription usingParam = HamsterdamParameter.Instance.UsingParam;
 		JsonData jsonData = JsonMapper.ToObject(e.stringParameter);
-		float num = (float)jsonData["intensity"];
+		float intensity = (float)jsonData["intensity"];
 		float hurtOrgan = (float)jsonData["organ"];
 		float parameter = ((!jsonData.ContainsKey("offset")) ? 0f : ((float)jsonData["offset"]));
 		BlockingDisArmedParameters disArmedParameters = usingParam.GetDisArmedParameters(currentEnemyInA.EnemyType);
@@ -678,9 +678,9 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 				}
 				else
 				{
-					int num = (_controller.AM.GetBool(HashIDs.ToFullCharged) ? usingParam.ChargeAttackDamage_Full : usingParam.ChargeAttackDamage_Medium);
+					int chargeDamage = (_controller.AM.GetBool(HashIDs.ToFullCharged) ? usingParam.ChargeAttackDamage_Full : usingParam.ChargeAttackDamage_Medium);
 					_controller.AM.SetBool(HashIDs.ToFullCharged, value: false);
-					Boss003Ctrl.Get().ReduceHP(num);
+					Boss003Ctrl.Get().ReduceHP(chargeDamage);
 				}
 				ChainMgrPhase4.Instance.AddChain(eExecutionPointType.CHARGE_ATK);
 				boss.Animator.SetTrigger(HashIDs.DoGetHitNow);
@@ -901,7 +901,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		// An optional "damageType" key chooses the formula. When it is absent, NONE is treated the
 		// same as regular damage.
 		result = ((!jsonData.ContainsKey("damageType")) ? result : HamsterdamExtensions.ParseEnum<EnemyHurtingDamageType>((string)jsonData["damageType"]));
-		int num = 0;
+		int damage = 0;
 		float dmgFromNormal = EnemyDataMgr.Instance.dic_EnemyData[currentEnemyInA.EnemyID].DmgFromNormal;
 		float dmgFromPerfectTimed = EnemyDataMgr.Instance.dic_EnemyData[currentEnemyInA.EnemyID].DmgFromPerfectTimed;
 		switch (result)
@@ -909,38 +909,38 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		case EnemyHurtingDamageType.NONE:
 		case EnemyHurtingDamageType.REGULAR_A_DAMAGE:
 		{
-			num = ((!_controller.Temp_IsInPerfectAttackAnimation()) ? PlayerCtrlPhase4.Instance.PimmAttackDamage : ChainMgrPhase4.Instance.GetPerfectAtkAdditiveDamage());
+			damage = ((!_controller.Temp_IsInPerfectAttackAnimation()) ? PlayerCtrlPhase4.Instance.PimmAttackDamage : ChainMgrPhase4.Instance.GetPerfectAtkAdditiveDamage());
 			// The enemy's multiplier is applied, then the result is truncated to an int. For
 			// example, 15 damage × 0.5 gives 7.
-			num = ((!_controller.Temp_IsInPerfectAttackAnimation()) ? ((int)((float)num * dmgFromNormal)) : ((int)((float)num * dmgFromPerfectTimed)));
+			damage = ((!_controller.Temp_IsInPerfectAttackAnimation()) ? ((int)((float)damage * dmgFromNormal)) : ((int)((float)damage * dmgFromPerfectTimed)));
 			if (PlayerCtrlPhase4.Instance.JCSetBuff == 3)
 			{
-				num += 10;
+				damage += 10;
 			}
 			if (ChainMgrPhase4.Instance.MetAttackBonusThreshold)
 			{
-				num += (int)HamsterdamParameter.Instance.UsingParam.AttackBonusSystemParameter.DamageBonus;
-				BonusObjectiveCheck_BigHits(_controller.Temp_IsInPerfectAttackAnimation(), currentEnemyInA, num);
+				damage += (int)HamsterdamParameter.Instance.UsingParam.AttackBonusSystemParameter.DamageBonus;
+				BonusObjectiveCheck_BigHits(_controller.Temp_IsInPerfectAttackAnimation(), currentEnemyInA, damage);
 			}
 			if (_controller.Temp_IsInPerfectAttackAnimation())
 			{
-				BonusObjectiveCheck_PerfectAtkKills(num, currentEnemyInA.EnemyHPCtrl.NowHP);
+				BonusObjectiveCheck_PerfectAtkKills(damage, currentEnemyInA.EnemyHPCtrl.NowHP);
 				AchievementDataMgr.Instance.SetStatsDataValue("STATS02");
 			}
 			break;
 		}
 		case EnemyHurtingDamageType.COUNTER_ATTACK_A_DAMAGE:
-			num = (int)((float)usingParam.PimmCounterAttackDamage * dmgFromNormal);
+			damage = (int)((float)usingParam.PimmCounterAttackDamage * dmgFromNormal);
 			break;
 		default:
 			Debug.LogError("THIS IS NOT POSSIBLE.");
 			break;
 		}
-		currentEnemyInA.SpecialAbilityCheck(eEnemyType.LARGE, ref num);
+		currentEnemyInA.SpecialAbilityCheck(eEnemyType.LARGE, ref damage);
 		// Casting the bool gives label 1 for a perfect hit and 0 for a regular one.
 		eDamageLabelType damageLabelType = (eDamageLabelType)(_controller.Temp_IsInPerfectAttackAnimation() ? 1 : 0);
 		currentEnemyInA.SetDamageLabel(damageLabelType);
-		currentEnemyInA.EnemyHPCtrl.ReduceHP(num);
+		currentEnemyInA.EnemyHPCtrl.ReduceHP(damage);
 		MaterialEffects component = currentEnemyInA.AM.GetComponent<MaterialEffects>();
 		MaterialEffect materialEffect = component.GetMaterialEffect(HamsterdamDefine.ME_HURT);
 		materialEffect.PlaySimpleForward();
@@ -1278,18 +1278,18 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		if (currentTargetEnemy != null)
 		{
 			float dmgFromTIA = EnemyDataMgr.Instance.dic_EnemyData[currentTargetEnemy.EnemyID].DmgFromTIA;
-			int num = HamsterdamParameter.Instance.GetEnemyParam(currentTargetEnemy.EnemyType).GetTIADmgFromPimm();
-			num = (int)((float)num * dmgFromTIA);
+			int damage = HamsterdamParameter.Instance.GetEnemyParam(currentTargetEnemy.EnemyType).GetTIADmgFromPimm();
+			damage = (int)((float)damage * dmgFromTIA);
 			if (PlayerCtrlPhase4.Instance.JCSetBuff == 3)
 			{
-				num += 25;
+				damage += 25;
 			}
 			if (PlayerCtrlPhase4.Instance.EnablePerfectTIAIncreaseDamage && TimedInputAttackManager.Get().TIADegreePoint == TimedInputAttackManager.Get().TIADegreeCount)
 			{
-				num *= 10;
+				damage *= 10;
 			}
 			currentTargetEnemy.SetDamageLabel(eDamageLabelType.NORMAL);
-			currentTargetEnemy.EnemyHPCtrl.ReduceHP(num);
+			currentTargetEnemy.EnemyHPCtrl.ReduceHP(damage);
 			// When the last enemy set's target dies, the fight HUD is hidden and the camera is
 			// reset to play the fighter exit.
 			if (PrototypePhase4Manager.Instance.LstEnemySet.Count == 1 && currentTargetEnemy.EnemyHPCtrl.NowHP <= 0f)
@@ -1374,9 +1374,9 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		if (currentTargetEnemy != null)
 		{
 			float dmgFromPushCounter = EnemyDataMgr.Instance.dic_EnemyData[currentTargetEnemy.EnemyID].DmgFromPushCounter;
-			int num = (int)((float)PlayerCtrlPhase4.Instance.PimmPushAndCounterDamage * dmgFromPushCounter);
+			int damage = (int)((float)PlayerCtrlPhase4.Instance.PimmPushAndCounterDamage * dmgFromPushCounter);
 			currentTargetEnemy.SetDamageLabel(eDamageLabelType.NORMAL);
-			currentTargetEnemy.EnemyHPCtrl.ReduceHP(num);
+			currentTargetEnemy.EnemyHPCtrl.ReduceHP(damage);
 		}
 		PrototypePhase4Manager.Instance.NumberOfPushAndCounters++;
 		HPCtrl pimmHPCtrl = PlayerCtrlPhase4.Instance.PimmHPCtrl;
