@@ -43,17 +43,17 @@ public class UIDragCircle : MonoBehaviour, IBeginDragHandler, IEndDragHandler, I
     {
         Vector3 mousePosition = Input.mousePosition;
         Vector2 from = new Vector2(mousePosition.x - this.CirclePoint.x, mousePosition.y - this.CirclePoint.y);
-        float num = Vector2.Angle(new Vector2(1f, 0f), from);
+        float angle = Vector2.Angle(new Vector2(1f, 0f), from);
         if (Vector3.Cross(new Vector2(1f, 0f), from).z < 0f)
         {
-            num = 360f - num;
+            angle = 360f - angle;
         }
         // A jump from near 0° to near 360° (a clockwise pass over 0°) arms the count without
         // rotating; a jump from near 360° to near 0° disarms it. Other increases change nothing.
-        if (num < this.LastAngle && this.LastAngle - num < 180f)
+        if (angle < this.LastAngle && this.LastAngle - angle < 180f)
         {
-            this.pic_Circle.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, num));
-            if (num < this.StartAngle)
+            this.pic_Circle.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, angle));
+            if (angle < this.StartAngle)
             {
                 if (this.CanCount)
                 {
@@ -62,11 +62,11 @@ public class UIDragCircle : MonoBehaviour, IBeginDragHandler, IEndDragHandler, I
                 }
             }
         }
-        else if (Mathf.Abs(num - this.LastAngle) > 180f)
+        else if (Mathf.Abs(angle - this.LastAngle) > 180f)
         {
-            this.CanCount = num > this.LastAngle;
+            this.CanCount = angle > this.LastAngle;
         }
-        this.LastAngle = num;
+        this.LastAngle = angle;
     }
 
     public void OnEndDrag(PointerEventData eventData)
