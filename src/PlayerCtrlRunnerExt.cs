@@ -720,28 +720,28 @@ public class PlayerCtrlRunnerExt : BaseCharacterCtrl
 			{
 				// Vector2.Angle returns 0 to 180 only. The cross product sign below picks the
 				// side, which turns it into a full 0 to 360 angle measured from straight up.
-				float num = Vector2.Angle(new Vector2(0f, 1f), _accuDragVector);
+				float dragAngle = Vector2.Angle(new Vector2(0f, 1f), _accuDragVector);
 				// A positive z in the cross product means the drag points left of up, so the angle
 				// is mirrored. For example, a drag of (-30, 0) gives 90, which becomes 270 and
 				// counts as a left swipe.
-				num = ((Vector3.Cross(new Vector2(0f, 1f), _accuDragVector).z > 0f) ? (360f - num) : num);
+				dragAngle = ((Vector3.Cross(new Vector2(0f, 1f), _accuDragVector).z > 0f) ? (360f - dragAngle) : dragAngle);
 				// The accumulator is cleared once a swipe is classified, so one held drag can fire
 				// several swipes, one per 20 units of travel.
 				_accuDragVector = Vector2.zero;
 				// Boundary angles such as exactly 45 match the earlier branch, because the checks
 				// run in order. Swipe events are invoked with null rather than the finger.
-				if (num >= 315f || num <= 45f)
+				if (dragAngle >= 315f || dragAngle <= 45f)
 				{
 					this.OnSwipeUpEvent.TryInvoke(null);
 				}
-				else if (num >= 45f && num <= 135f)
+				else if (dragAngle >= 45f && dragAngle <= 135f)
 				{
 				}
-				else if (num >= 135f && num <= 225f)
+				else if (dragAngle >= 135f && dragAngle <= 225f)
 				{
 					this.OnSwipeDownEvent.TryInvoke(null);
 				}
-				else if (num >= 225f && num <= 315f)
+				else if (dragAngle >= 225f && dragAngle <= 315f)
 				{
 					this.OnSwipeLeftEvent.TryInvoke(null);
 				}
@@ -754,14 +754,14 @@ public class PlayerCtrlRunnerExt : BaseCharacterCtrl
 		// Forward step per physics tick is speed times frame time times the multiplier, e.g. calc
 		// speed 10, deltaTime 0.02, multiplier 1.5 gives 0.3 units along +Z. Inside FixedUpdate,
 		// Time.deltaTime returns the fixed timestep.
-		Vector3 vector = H_DIR * _hSpeeds.GetCalcSpeed() * Time.deltaTime * SpeedMultiplier;
+		Vector3 step = H_DIR * _hSpeeds.GetCalcSpeed() * Time.deltaTime * SpeedMultiplier;
 		// The position is recorded before the height sync and the move, so the gizmo line in
 		// OnDrawGizmos spans one step of travel.
 		this._prevColliderPosition = this._animator.transform.position;
 		// The visual height is copied from the jump locator before the root moves, so the
 		// animator's local height follows the locator while the root carries the forward motion.
 		SyncHeightPosition();
-		base.transform.position += vector;
+		base.transform.position += step;
 	}
 
 	private void SetSpeedMultiplier(float Multiplier)
