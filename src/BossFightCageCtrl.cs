@@ -233,8 +233,8 @@ public class BossFightCageCtrl : MonoBehaviour, IPointerClickHandler
 				{
 					// A blocked cage that lands within 1 unit of the player is turned into an
 					// empty one.
-					float num = Vector3.Distance(base.transform.position, PlayerCtrlPhase4.Instance.transform.position);
-					if (num < 1f)
+					float distanceToPimm = Vector3.Distance(base.transform.position, PlayerCtrlPhase4.Instance.transform.position);
+					if (distanceToPimm < 1f)
 					{
 						SetType(eBossFightCage.EMPTY);
 					}
