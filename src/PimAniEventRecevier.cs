@@ -912,7 +912,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			damage = ((!_controller.Temp_IsInPerfectAttackAnimation()) ? PlayerCtrlPhase4.Instance.PimmAttackDamage : ChainMgrPhase4.Instance.GetPerfectAtkAdditiveDamage());
 			// The enemy's multiplier is applied, then the result is truncated to an int. For
 			// example, 15 damage × 0.5 gives 7.
-			damage = ((!_controller.Temp_IsInPerfectAttackAnimation()) ? ((int)((float)damage * dmgFromNormal)) : ((int)((float)damage * dmgFromPerfectTimed)));
+			damage = ((!_controller.Temp_IsInPerfectAttackAnimation()) ? ((int)(damage * dmgFromNormal)) : ((int)(damage * dmgFromPerfectTimed)));
 			if (PlayerCtrlPhase4.Instance.JCSetBuff == 3)
 			{
 				damage += 10;
@@ -930,7 +930,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 			break;
 		}
 		case EnemyHurtingDamageType.COUNTER_ATTACK_A_DAMAGE:
-			damage = (int)((float)usingParam.PimmCounterAttackDamage * dmgFromNormal);
+			damage = (int)(usingParam.PimmCounterAttackDamage * dmgFromNormal);
 			break;
 		default:
 			Debug.LogError("THIS IS NOT POSSIBLE.");
@@ -1279,7 +1279,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		{
 			float dmgFromTIA = EnemyDataMgr.Instance.dic_EnemyData[currentTargetEnemy.EnemyID].DmgFromTIA;
 			int damage = HamsterdamParameter.Instance.GetEnemyParam(currentTargetEnemy.EnemyType).GetTIADmgFromPimm();
-			damage = (int)((float)damage * dmgFromTIA);
+			damage = (int)(damage * dmgFromTIA);
 			if (PlayerCtrlPhase4.Instance.JCSetBuff == 3)
 			{
 				damage += 25;
@@ -1374,7 +1374,7 @@ public class PimAniEventRecevier : BaseAnimationEventHandler
 		if (currentTargetEnemy != null)
 		{
 			float dmgFromPushCounter = EnemyDataMgr.Instance.dic_EnemyData[currentTargetEnemy.EnemyID].DmgFromPushCounter;
-			int damage = (int)((float)PlayerCtrlPhase4.Instance.PimmPushAndCounterDamage * dmgFromPushCounter);
+			int damage = (int)(PlayerCtrlPhase4.Instance.PimmPushAndCounterDamage * dmgFromPushCounter);
 			currentTargetEnemy.SetDamageLabel(eDamageLabelType.NORMAL);
 			currentTargetEnemy.EnemyHPCtrl.ReduceHP(damage);
 		}
