@@ -53,17 +53,13 @@ namespace UnityEngine
         // shapes as their bounds), nearest first.
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            Vector3 dir = direction.normalized;
+            var ray = new Ray(origin, direction);
             var hits = new System.Collections.Generic.List<RaycastHit>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {
-                float distance;
-                Vector3 normal;
-                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !RayMeetsBox(origin, dir, c.bounds, out distance, out normal) || distance > maxDistance)
-                    continue;
-                var hit = new RaycastHit { point = origin + dir * distance, distance = distance, normal = normal };
-                hit.m_Collider = c;
-                hits.Add(hit);
+                RaycastHit hit;
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out hit, maxDistance))
+                    hits.Add(hit);
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
