@@ -25,13 +25,13 @@ public class LegacyTests
         return enemy;
     }
 
-    // Pimm's attack on a key; its clip plays the hit.
-    static void Attack(KeyCode key)
+    // Pimm's attack on a key; its clip plays the hit in the frames after.
+    static void Attack(KeyCode key, int after = 40)
     {
         Input.SetKeys(new[] { key });
         Engine.Step();
         Input.SetKeys(new KeyCode[0]);
-        Engine.Step(40);
+        Engine.Step(after);
     }
 
     [Fact]
@@ -68,13 +68,8 @@ public class LegacyTests
 
     static void UpArrowTwice()
     {
-        for (int i = 0; i < 2; i++)
-        {
-            Input.SetKeys(new[] { KeyCode.UpArrow });
-            Engine.Step();
-            Input.SetKeys(new KeyCode[0]);
-            Engine.Step();
-        }
+        Attack(KeyCode.UpArrow, 1);
+        Attack(KeyCode.UpArrow, 1);
     }
 
     // UpArrow pressed twice in one warning: the wind-up's throw, then the attack in A's dodge, each counted once.
