@@ -28,6 +28,7 @@ public class BaseVectorLine : BaseIAWidget
     #endregion
 
     #region private variables
+    [SerializeField]
     private RectTransform[] _curveRefPoints;
     #endregion
 
@@ -91,7 +92,7 @@ public class BaseVectorLine : BaseIAWidget
     protected virtual void RebuildVector2Points()
     {
         var result = new System.Collections.Generic.List<Vector2>();
-        // _curveRefPoints is never assigned here, so subclasses rebuilding points must override
+        // The reference points come from the scene; subclasses with their own anchors override
         // this method.
         var count = _curveRefPoints.Length;
         for (int i = 0; i < count; i++)

@@ -736,7 +736,7 @@ public partial class UIFighterResult : MonoBehaviour
         }
 
         // With nothing new to celebrate, the screen moves on after 1.5 s. Otherwise the achieved
-        // sound loops, and the auto advance waits 8 s for each entry in IsChallengeGet.
+        // sound loops, and the auto advance waits 8 s for each entry in IsBonusGoalGet.
         if (countIdx == 0)
         {
             HamsterdamExtensions.SetDelayCall(this, 1.5f, AutoGotoNewItemPage);
@@ -747,7 +747,7 @@ public partial class UIFighterResult : MonoBehaviour
 
             string evtName = FMODAudioManager.GetDefaultDesc().ChallengeBoardFMODParams.ChallengeAchievedEvent;
             FMODAudioManager.Get().PlayLoopSound(evtName);
-            this.SetDelayCall(8f * IsChallengeGet.Count, AutoGotoNewItemPage);
+            this.SetDelayCall(8f * IsBonusGoalGet.Count, AutoGotoNewItemPage);
         }
     }
 

@@ -282,10 +282,11 @@ namespace Manager.State
 		/// </summary>
 		private void DelayCall_ProjectileAttack()
 		{
-			DoProjectileAttackAnimation();
-			// After the first throw runs at once, the timer repeats DoProjectileAttackAnimation at
-			// this interval until StopProjectileAttack unregisters it.
+			// The timer is registered before the first throw, so a stop inside that throw
+			// unregisters it; it then repeats DoProjectileAttackAnimation at this interval until
+			// StopProjectileAttack unregisters it.
 			Timer.Register(_currentBombFlyingStructure.DelayBetweenEachBombThrowing, DoProjectileAttackAnimation, -1);
+			DoProjectileAttackAnimation();
 		}
 
 		/// <summary>

@@ -48,6 +48,10 @@ namespace Character.State.Boss
         {
             _controller.AddHitByBombProcess();
 
+            // The attack type is read before the hit reaction below overwrites GenericType.
+            int animAttackType = _controller.Animator.GetInteger(HashIDs.GenericType);
+            eBoss001AttackType attackType = animAttackType.ParseEnum<eBoss001AttackType>();
+
             // The first two bomb hits play the light reaction (type 0); the third stops the
             // throwing and plays type 1.
             if (_controller.GetHitByBomb < 3)
@@ -62,9 +66,6 @@ namespace Character.State.Boss
 
             _controller.Animator.SetTrigger(HashIDs.DoGetHitNow);
             _controller.OpenAttachedCitizens(_controller.GetHitByBomb, citizenColorPreset);
-            
-            int animAttackType = _controller.Animator.GetInteger(HashIDs.GenericType);
-            eBoss001AttackType attackType = animAttackType.ParseEnum<eBoss001AttackType>();
             
             BossFightManager.Get().SetPlaneStatus(attackType, eBossFightPlaneStatus.DEFAULT);
         }

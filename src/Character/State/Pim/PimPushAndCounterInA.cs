@@ -12,6 +12,7 @@ namespace Character.State.Pim
             // The fail-attack flag stays set only while this state is active; OnExit clears it.
             _controller.AM.SetBool(HashIDs.FailAttack, true);
             _controller.GetHitEvent += DoGetHit;
+            _controller.EnemyGetPushAndCounterAnimEvent += EnemyGetPushAndCounterAnimHandler;
             _controller.EnemyGetPushAndCounter_EndAnimEvent += EnemyGetPushAndCounter_EndAnimHandler;
         }
 
@@ -27,6 +28,7 @@ namespace Character.State.Pim
             base.OnExit();
             _controller.AM.SetBool(HashIDs.FailAttack, false);
             _controller.GetHitEvent -= DoGetHit;
+            _controller.EnemyGetPushAndCounterAnimEvent -= EnemyGetPushAndCounterAnimHandler;
             _controller.EnemyGetPushAndCounter_EndAnimEvent -= EnemyGetPushAndCounter_EndAnimHandler;
         }
 

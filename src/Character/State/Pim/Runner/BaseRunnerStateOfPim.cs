@@ -441,11 +441,9 @@ namespace Character.State.Pim.Runner
                             // 只有從上面穿越的才需檢查，底部碰撞的不穿越。
                             if (info.transform.position.y > 1) {
                                 _runnerExtCtrl.AddIgnoreCollider(col);
+                                throughPlatInfos.Add(info);
                             }
                         }
-                        // Every overlapping collider is counted, even those without PlatformInfo,
-                        // so any overlap leads to a forced fall.
-                        throughPlatInfos.Add(info);
                     }
                     if (throughPlatInfos.Count > 0)
                     {
