@@ -151,6 +151,33 @@ public class Boss2Tests : System.IDisposable
         }
     }
 
+    // A citizen left untouched is thrown again: the first thrower's final set (its one citizen) loops, each round its
+    // throw, the pause after the set, the wrap's pause and their delays, with no throw in the pauses.
+    [Fact]
+    public void Phase3TheFinalSetLoopsWithNoThrowInItsPauses()
+    {
+        using (var game = new GameHost())
+        {
+            game.EnterFromMap("StageF012");
+            RunnerBossFightStrategy.EnterState = typeof(RunnerBoss_Phase3);
+            game.Load("CoreMechanicPhase4_testRunnerBoss", 70);
+            var small = HamsterdamParameter.Instance.UsingParam.SecondBossFightPhase3Parameter.SmallBombFlyingStructure;
+            float round = 3 * small.DelayBetweenEachBombThrowing + 2 * small.DelayAfterFinishThrowing;
+            var citizens = new System.Collections.Generic.List<int>();
+            var flying = new System.Collections.Generic.HashSet<RunnerBossProjectileObject>();
+            for (int f = 0; f < 60 * 30; f++)
+            {
+                var now = new System.Collections.Generic.HashSet<RunnerBossProjectileObject>(Object.FindObjectsOfType<RunnerBossProjectileObject>());
+                foreach (var p in now) if (!flying.Contains(p) && p.ObjectType == eBossProjectileType.CITIZEN) citizens.Add(f);
+                flying = now;
+                Engine.Step();
+            }
+            Assert.True(citizens.Count >= 4);
+            for (int i = 2; i < citizens.Count; i++)   // from the final set's first throw (the first is the basic set's)
+                Assert.InRange(citizens[i] - citizens[i - 1], round * 60f - 5f, round * 60f + 5f);
+        }
+    }
+
     // Phase 3 entered from the map (its retry starts it again there): Marlo's intro brings the throwers; each throws
     // bombs and a citizen, which Pimm touches so that it flies back; the thrower's car crashes into Marlo, whose hit
     // calls the next thrower; the third hit breaks his ball (100 seeds), Pimm celebrates and the result opens, the
