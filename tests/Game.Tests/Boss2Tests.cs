@@ -115,6 +115,19 @@ public class Boss2Tests : System.IDisposable
         }
     }
 
+    // Steps up to 30 s (until done), telling each projectile that appears with the frame it appeared in.
+    static void WatchThrows(System.Func<bool> done, System.Action<int, RunnerBossProjectileObject> thrown)
+    {
+        var flying = new System.Collections.Generic.HashSet<RunnerBossProjectileObject>();
+        for (int f = 0; f < 60 * 30 && !done(); f++)
+        {
+            var now = new System.Collections.Generic.HashSet<RunnerBossProjectileObject>(Object.FindObjectsOfType<RunnerBossProjectileObject>());
+            foreach (var p in now) if (!flying.Contains(p)) thrown(f, p);
+            flying = now;
+            Engine.Step();
+        }
+    }
+
     // A throwing entry of several throws throws them all, one each period of its repeating timer: the first thrower's
     // bombs and citizen made one entry (the shipped table gives its citizen its own) come low bomb, middle bomb, citizen.
     [Fact]
@@ -137,14 +150,7 @@ public class Boss2Tests : System.IDisposable
             try
             {
                 var thrown = new System.Collections.Generic.List<eBossProjectileType>();
-                var flying = new System.Collections.Generic.HashSet<RunnerBossProjectileObject>();
-                for (int f = 0; f < 60 * 30 && thrown.Count < 3; f++)
-                {
-                    var now = new System.Collections.Generic.HashSet<RunnerBossProjectileObject>(Object.FindObjectsOfType<RunnerBossProjectileObject>());
-                    foreach (var p in now) if (!flying.Contains(p)) thrown.Add(p.ObjectType);
-                    flying = now;
-                    Engine.Step();
-                }
+                WatchThrows(() => thrown.Count >= 3, (f, p) => thrown.Add(p.ObjectType));
                 Assert.Equal(new[] { eBossProjectileType.BOMB, eBossProjectileType.BOMB, eBossProjectileType.CITIZEN }, thrown);
             }
             finally { basic.SetValue(small, shipped); }   // the description stays loaded for the later tests
@@ -164,14 +170,7 @@ public class Boss2Tests : System.IDisposable
             var small = HamsterdamParameter.Instance.UsingParam.SecondBossFightPhase3Parameter.SmallBombFlyingStructure;
             float round = 3 * small.DelayBetweenEachBombThrowing + 2 * small.DelayAfterFinishThrowing;
             var citizens = new System.Collections.Generic.List<int>();
-            var flying = new System.Collections.Generic.HashSet<RunnerBossProjectileObject>();
-            for (int f = 0; f < 60 * 30; f++)
-            {
-                var now = new System.Collections.Generic.HashSet<RunnerBossProjectileObject>(Object.FindObjectsOfType<RunnerBossProjectileObject>());
-                foreach (var p in now) if (!flying.Contains(p) && p.ObjectType == eBossProjectileType.CITIZEN) citizens.Add(f);
-                flying = now;
-                Engine.Step();
-            }
+            WatchThrows(() => false, (f, p) => { if (p.ObjectType == eBossProjectileType.CITIZEN) citizens.Add(f); });
             Assert.True(citizens.Count >= 4);
             for (int i = 2; i < citizens.Count; i++)   // from the final set's first throw (the first is the basic set's)
                 Assert.InRange(citizens[i] - citizens[i - 1], round * 60f - 5f, round * 60f + 5f);
